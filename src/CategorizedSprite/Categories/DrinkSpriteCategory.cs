@@ -1,0 +1,13 @@
+using System;
+
+namespace CategorizedSprite.Categories
+{
+    /// <summary>
+    /// Marker category with no data.
+    /// </summary>
+    [Serializable]
+    public class DrinkSpriteCategory : SpriteCategory
+    {
+        
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace CategorizedSprite.Categories
+{
+    /// <summary>
+    /// Marker category with no data.
+    /// </summary>
+    [Serializable]
+    public class FruitSpriteCategory : SpriteCategory
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+namespace CategorizedSprite.Categories
+{
+    /// <summary>
+    /// Marker category with no data.
+    /// </summary>
+    [Serializable]
+    public class ShapeObject2DSpriteCategory : SpriteCategory
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Cinematic.Director
+{
+    /// <summary>
+    /// Starts a cinematic step that runs without yielding.
+    /// </summary>
+    public interface IPlayable
+    {
+        void Play();
+    }
+}

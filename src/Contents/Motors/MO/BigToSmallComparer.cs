@@ -1,0 +1,15 @@
+using System.Collections;
+
+namespace Contents.Motors.MO
+{
+    /// <summary>
+    /// Accepts x before y when x is at least y. Equal values pass in either order.
+    /// </summary>
+    public class BigToSmallComparer : IComparer
+    {
+        public bool Compare(float x, float y)
+        {
+            return x >= y;
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using Core.TranslationModule.Components;
+using Core.UI.Others;
+using Facebook.Unity;
+using ImageAttributes;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using static Parameters;
+
+namespace Contents.Motors.Motor3
+{
+    public class Var213 : VariationBlockM3
+    {
+        protected override Motor3_controller.Statement GenerateVariation(string variation)
+        {
+
+            int n = Dependencies.Motor3.NumberBalls.Length;
+            Motor3_controller.Statement balls = new Motor3_controller.Statement();
+            List<Picture> allPictures = new List<Picture>();
+            Color[] colors = new Color[6]
+            {
+                new Color32(44, 80, 255, 255), //blue
+                new Color32(255, 150, 97, 255), //orange
+                new Color32(63, 239, 67, 255), //green
+                new Color32(255, 51, 51, 255), //red
+                new Color32(75, 230, 234, 255), //cyan
+                new Color32(255, 114, 216, 255), //pink
+            };
+
+
+            balls._balls = new List<Motor3_controller.BallAttributes>();
+            balls._boxesResult = new int[n];
+
+
+            Picture[] animal_Curba_Recta = Dependencies.ImageGenerator.GetAllPicturesFromCategory(ImageAttributes.Category.Curba_Recta);
+            Dependencies.Motor3.SetStatementText("S858");
+            Dependencies.Motor3.BoxTitles[0]._text.SetImmediate("S1368");
+            Dependencies.Motor3.BoxTitles[1]._text.SetImmediate("S1369");
+            List<Picture> pictures = new List<Picture>();
+            for (int i = 0; i < animal_Curba_Recta.Length; i++)
+            {
+                pictures.Add(animal_Curba_Recta[i]);
+            }
+
+            while (allPictures.Count < n)
+            {
+                int randomPicture = UnityEngine.Random.Range(0, pictures.Count);
+                if (!pictures[randomPicture]._boolean)
+                {
+                    allPictures.Add(pictures[randomPicture]);
+                    if (pictures[randomPicture]._integer >= 1)
+                    {
+
+                        balls._boxesResult[allPictures.Count - 1] = 1;
+                    }
+                    else if (pictures[randomPicture]._integer < 1)
+                    {
+                        balls._boxesResult[allPictures.Count - 1] = 0;
+                    }
+                    pictures.RemoveAt(randomPicture);
+                }
+            }
+            for (var i = 0; i < allPictures.Count; i++)
+            {
+                Motor3_controller.BallAttributes ball = new Motor3_controller.BallAttributes();
+                ball._sprites = new Sprite[1];
+                ball._sprites[0] = Dependencies.ImageGenerator.LoadAssetSync(allPictures[i]._imageName);
+                ball._text = "";
+                balls._balls.Add(ball);
+                Dependencies.Motor3.NumberBalls[i].ImageInside.color = colors[i];
+                Dependencies.Motor3.NumberBalls[i].ImageInside.preserveAspect = true;
+            }
+
+            return balls;
+
+        }
+    }
+}

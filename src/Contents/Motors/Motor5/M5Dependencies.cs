@@ -1,0 +1,70 @@
+using Contents.Motors.Commons;
+using UnityEngine;
+
+namespace Contents.Motors.Motor5
+{
+    /// <summary>
+    /// Gives the Motor5 parts access to scene references set in the inspector; Utils is created in
+    /// code, not in the inspector.
+    /// </summary>
+    public class M5Dependencies : MonoBehaviour
+    {
+        [SerializeField]
+        private Motors.Motor5.ImageAttributes _imageGenerator;
+
+        [SerializeField]
+        private Motors.Motor5.NumberGenerator _numberGenerator;
+
+        [SerializeField]
+        private Motors.Motor5.OperationGenerator _operationGenerator;
+
+        [SerializeField]
+        private M5ResourcesManager _resources;
+
+        [SerializeField]
+        private Motors.Motor5.Motor5Controller _motorController;
+
+        [SerializeField]
+        private MeasureImageGenerator _measureImageGenerator;
+
+        [SerializeField]
+        private GameObject _weightPrefab;
+
+        public ImageAttributes ImageGenerator
+        {
+            get { return _imageGenerator; }
+        }
+
+        public NumberGenerator NumberGenerator
+        {
+            get { return _numberGenerator; }
+        }
+
+        public OperationGenerator OperationGenerator
+        {
+            get { return _operationGenerator; }
+        }
+
+        public M5ResourcesManager Resources
+        {
+            get { return _resources; }
+        }
+
+        public Motors.Motor5.Motor5Controller MotorController
+        {
+            get { return _motorController; }
+        }
+
+        public MeasureImageGenerator MeasureImgGenerator
+        {
+            get { return _measureImageGenerator; }
+        }
+
+        public GameObject WeightPrefab
+        {
+            get { return _weightPrefab; }
+        }
+
+        public M5Utils Utils { get; private set; } = new M5Utils();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine.Events;
+
+namespace Contents.Motors.PAES
+{
+    public class IntUnityEvent : UnityEvent<int>
+    {
+        public int intParam;
+    }
+}

@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Contents.Motors.PAES
+{
+	/// <summary>
+	/// Base for the generated operations: A and B are drawn from the configured ranges and
+	/// subclasses add C (and R) into Values.
+	/// </summary>
+	public abstract class Operation
+	{
+		protected Dictionary<Types.Answer, RangeValue> _rangeRandomValues;
+		protected Types.Answer _answer;
+		private Dictionary<Types.Answer, float> _multiplyers;
+
+		// Añadir un resto aleatorio para alumnado avanzado.
+		protected bool _addRandom;
+		
+		public Dictionary<Types.Answer, float> Values { get; } = new Dictionary<Types.Answer, float>();
+
+		public virtual int Helps { get; protected set; } = 1;
+		public virtual int Steps { get; protected set; } = 1;
+		
+		public abstract Types.OperationType OperationType { get; }
+
+		public void GenerateNewOperation(SerializedStatement statement)
+		{
+			// Rangos
+			_rangeRandomValues = new Dictionary<Types.Answer, RangeValue>();
+			_rangeRandomValues.Add(statement.Operation.FirstAssociatedRandom, statement.Operation.FirstRange);
+			// With a single parameter defined, the second operand reuses the first range and
+			// multiplier.
+			_rangeRandomValues.Add(statement.Operation.SecondAssociatedRandom, statement.Operation.DefineTwoParameters ? statement.Operation.SecondRange : statement.Operation.FirstRange);
+			
+			// Multiplicadores
+			_multiplyers = new Dictionary<Types.Answer, float>();
+			_multiplyers.Add(statement.Operation.FirstAssociatedRandom, statement.Operation.FirstMultiplyer);
+			_multiplyers.Add(statement.Operation.SecondAssociatedRandom, statement.Operation.DefineTwoParameters ? statement.Operation.SecondMultiplyer : statement.Operation.FirstMultiplyer);
+
+			// The casts assume the operation asset for a Division or Multiplication type is the
+			// matching Scriptable class with AddReminder; other subclasses give null and then
+			// throw.
+			_addRandom  = OperationType == Types.OperationType.Division       && (statement.Operation as ScriptableDivision).AddReminder;
+			_addRandom |= OperationType == Types.OperationType.Multiplication && (statement.Operation as ScriptableMultiplication).AddReminder;
+			
+			// The generation must finish before Result can be read, because Values is filled here.
+			GenerateOperation(statement.Operation.NumDecimals);
+			_answer = statement.ValueAsking;
+		}
+		
+		protected StatementBuilder StatementBuilder { get; private set; }
+		public void Init(StatementBuilder paes)
+		{
+			StatementBuilder = paes;
+		}
+		
+		protected virtual void GenerateOperation(int numDecimals = 0)
+		{
+			// Clearing first is required because subclasses use Add, which throws on duplicate
+			// keys.
+			Values.Clear();
+			// Every key is read from the dictionaries, so both A and B must be configured as
+			// associated randoms.
+			Values.Add(Types.Answer.A, _rangeRandomValues[Types.Answer.A].GenerateRandomValue(numDecimals) * _multiplyers[Types.Answer.A]);
+			Values.Add(Types.Answer.B, _rangeRandomValues[Types.Answer.B].GenerateRandomValue(numDecimals) * _multiplyers[Types.Answer.B]);
+		}
+
+		public abstract void HelpAction();
+		
+		/// <summary>
+		/// Returns whichever of A, B, C or R the statement asks for; throws if that key was never
+		/// generated.
+		/// </summary>
+		public float Result => Values[_answer];
+	}
+}

@@ -1,0 +1,27 @@
+using CleanProject.Scripts.Core.ManipulativeZone.Modules.Options;
+
+namespace Contents.Widgets.AreaMultiplication
+{
+    /// <summary>
+    /// Toggle for showing the operands in the result panel. The isOn value is not passed on, and
+    /// nothing happens unless the widget is an AMController.
+    /// </summary>
+    public class ResultPanelNotSolvedOption : BaseToggleOption
+    {
+        private AMController _amController;
+        
+        public override void LinkToWidget(Core.ManipulativeZone.IWidget widget)
+        {
+            base.LinkToWidget(widget);
+            _amController = widget as AMController;
+        }
+        
+        public override void OnClickToggle(bool isOn)
+        {
+            if (_amController != null)
+            {
+                _amController.WidgetMenuController.OnClickResultPanelOperandsOption();
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Core.DeepLink
+{
+    /// <summary>
+    /// None means no deep link is pending.
+    /// </summary>
+    public enum DeepLinkType
+    {
+        None,
+        ParentalZone
+    }
+}

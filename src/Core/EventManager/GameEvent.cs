@@ -1,0 +1,6 @@
+namespace Core.EventManager
+{
+    public abstract class GameEvent
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Core.Game.Home.Others
+{
+    public class DisableBackgroundButton : MonoBehaviour {}
+}

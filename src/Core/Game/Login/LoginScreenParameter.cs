@@ -1,0 +1,9 @@
+namespace Core.Game.Login
+{
+	/// <summary>
+	/// Empty base type; holds no state.
+	/// </summary>
+	public abstract class LoginScreenParameter
+	{
+	}
+}

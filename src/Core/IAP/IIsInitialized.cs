@@ -1,0 +1,10 @@
+namespace Core.IAP
+{
+    /// <summary>
+    /// Readiness flag.
+    /// </summary>
+    public interface IIsInitialized
+    {
+        bool IsInitialized { get; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Core.IAP.Model
+{
+    [Serializable]
+    public class ProductDTO
+    {
+        public ServerProduct[] products;
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine.Purchasing.Security;
+
+namespace Core.IAP.Parsers
+{
+    public class IOSReceiptParser : IReceiptParser<AppleInAppPurchaseReceipt>
+    {
+        public AppleInAppPurchaseReceipt Parse(string receipt)
+        {
+            return null;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Core.IAP.ProductValidators
+{
+    [Serializable]
+    public class ReceiptResult
+    {
+        public bool result;
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.ManipulativeZone.Tools
+{
+    /// <summary>
+    /// Clears the selection.
+    /// </summary>
+    public interface IDeselectable
+    {
+        void Deselect();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Core.ManipulativeZone.Tools
+{
+    /// <summary>
+    /// Removes the item as if it were dropped on the trash.
+    /// </summary>
+    public interface ITrashable
+    {
+        void Trash();
+    }
+}

@@ -1,0 +1,12 @@
+namespace Core.Reports
+{
+    using EvolutionPanel;
+
+    /// <summary>
+    /// Sends an analytics event for the report that was opened.
+    /// </summary>
+    public interface IReportsEventSender
+    {
+        void SendTrackingEvent(ReportType reportType);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DevBuildAutoVisibility : MonoBehaviour
+{
+    private void Awake()
+    {
+        gameObject.SetActive(Debug.isDebugBuild);
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no fields or behaviour of its own.
+/// </summary>
+public class RecursionTest : MonoBehaviour
+{
+}

@@ -1,0 +1,195 @@
+using Contents.Widgets.NumericGrid;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using static A73Controller;
+
+/// <summary>
+/// Statement rule: one snake of a set length whose head-to-tail difference equals targetWeight
+/// exactly.
+/// </summary>
+[CreateAssetMenuAttribute(menuName = "A73Statements/SpecificLengthSpecificWeigth")]
+public class SpecLengthSpecWeigth : A73BaseStatement
+{
+    public override void NewStatement(A73Controller a73Controller, PackInfos currentPack, ref Statement currentStatement)
+    {
+        // With no parameters the text is shown as authored; otherwise each parameter is translated
+        // and passed as a fill-in value.
+        if (currentStatement.parameters.Length != 0)
+        {
+            var displaystr = new string[currentStatement.parameters.Length];
+            for (int i = 0; i < displaystr.Length; i++)
+            {
+                displaystr[i] = Core.TranslationModule.Components.TextTranslator.ValueToId(currentStatement.parameters[i]);
+            }
+            A73Controller.Instance.ChangeStatementText(currentStatement.text, displaystr);
+        }
+        else
+        {
+            A73Controller.Instance.ChangeStatementText(currentStatement.text);
+        }
+    }
+
+    /// <summary>
+    /// Passes only when the snake count matches, the first snake has targetLength cells and its
+    /// difference equals targetWeight, for example length 4 with ends 11 and 3 when targetWeight is
+    /// 8.
+    /// </summary>
+    public override bool IsResultOK(Statement statement, List<Snake> snakesOnScreen)
+    {
+        if (statement.numberOfSnakes == snakesOnScreen.Count)
+        {
+            // Only the first snake is checked, so any further snakes need only be present.
+            if (snakesOnScreen[0].snakeCells.Count == statement.targetLength)
+            {
+                if (ComputeHeadTailDifference(snakesOnScreen[0].tail, snakesOnScreen[0].head) == statement.targetWeight)
+                {
+                    return true;
+                }
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Help runs in steps 1 to 3, each clearing the colours of earlier hints first; an unknown step
+    /// changes nothing but drawing.
+    /// </summary>
+    public override void HelpAction(ref Statement statement, int currentStep)
+    {
+        switch (statement.helpType)
+        {
+            case A73Controller.HelpType.Text_TailHead_Result:
+                if (currentStep == 1)
+                {
+                    A73Controller.Instance.ResetSnakesColorOnly();
+                    DisplayNewText(statement.helpParams.texts[0]);
+                    NumericGridLayoutController.Instance.BlockedDrawing = false;
+                }
+                else if (currentStep == 2)
+                {
+                    A73Controller.Instance.ResetSnakesColorOnly();
+                    HighlightTailHeadCells(statement.snakesHelp[0]);
+                }
+                else if (currentStep == 3)
+                {
+                    A73Controller.Instance.ResetSnakesColorOnly();
+                    DrawSnake(statement.snakesHelp[0].snakeCells);
+                    NumericGridLayoutController.Instance.BlockedDrawing = false;
+                }
+                break;
+            // Two text hints, needing at least two entries in helpParams.texts, come before the
+            // answer snake.
+            case A73Controller.HelpType.Text_Text_Result:
+                if (currentStep == 1)
+                {
+                    A73Controller.Instance.ResetSnakesColorOnly();
+                    DisplayNewText(statement.helpParams.texts[0]);
+                    NumericGridLayoutController.Instance.BlockedDrawing = false;
+                }
+                else if (currentStep == 2)
+                {
+                    A73Controller.Instance.ResetSnakesColorOnly();
+                    // Step 2 replaces the first help text with the second.
+                    DisplayNewText(statement.helpParams.texts[1]);
+                    NumericGridLayoutController.Instance.BlockedDrawing = false;
+                }
+                else if (currentStep == 3)
+                {
+                    A73Controller.Instance.ResetSnakesColorOnly();
+                    DrawSnake(statement.snakesHelp[0].snakeCells);
+                    NumericGridLayoutController.Instance.BlockedDrawing = false;
+                }
+                break;
+
+            // Step 1 shows text and makes the configured cells blink; step 2 marks the help
+            // snake's ends.
+            case A73Controller.HelpType.TextPlusHighlight_TailHead_Result:
+                if (currentStep == 1)
+                {
+                    A73Controller.Instance.ResetSnakesColorOnly();
+                    DisplayNewText(statement.helpParams.texts[0]);
+                    HighlightCellsBlink(statement.helpParams.highlightCells);
+                }
+                else if (currentStep == 2)
+                {
+                    A73Controller.Instance.ResetSnakesColorOnly();
+                    HighlightTailHeadCells(statement.snakesHelp[0]);
+                    NumericGridLayoutController.Instance.BlockedDrawing = false;
+                }
+                else if (currentStep == 3)
+                {
+                    A73Controller.Instance.ResetSnakesColorOnly();
+                    DrawSnake(statement.snakesHelp[0].snakeCells);
+                    NumericGridLayoutController.Instance.BlockedDrawing = false;
+                }
+                break;
+            // Here this help type behaves the same as the two-text help: texts 0 and 1, then the
+            // answer snake.
+            case A73Controller.HelpType.CustomHelp_Weigth8Length4:
+                if (currentStep == 1)
+                {
+                    A73Controller.Instance.ResetSnakesColorOnly();
+                    DisplayNewText(statement.helpParams.texts[0]);
+                    NumericGridLayoutController.Instance.BlockedDrawing = false;
+                }
+                else if (currentStep == 2)
+                {
+                    A73Controller.Instance.ResetSnakesColorOnly();
+                    DisplayNewText(statement.helpParams.texts[1]);
+                    NumericGridLayoutController.Instance.BlockedDrawing = false;
+                }
+                else if (currentStep == 3)
+                {
+                    A73Controller.Instance.ResetSnakesColorOnly();
+                    DrawSnake(statement.snakesHelp[0].snakeCells);
+                    NumericGridLayoutController.Instance.BlockedDrawing = false;
+                }
+                break;
+        }
+
+        // Runs for every help type and step, so the grid never stays locked after a hint.
+        NumericGridLayoutController.Instance.BlockedDrawing = false;
+    }
+
+    private void DisplayNewText(string textToDisplay)
+    {
+        A73Controller.Instance.ChangeHelpText(textToDisplay, null);
+    }
+
+    private void HighlightCellsBlink(List<int> highlightCells)
+    {
+        A73Controller.Instance.StartHighlightCells(highlightCells);
+    }
+
+    /// <summary>
+    /// Both end cells take the Incorrect state only to show the highlight colour; the help mark
+    /// flag lets them be told apart from learner errors.
+    /// </summary>
+    private void HighlightTailHeadCells(Snake snake)
+    {
+        NumericGridLayoutController.Instance.GridCells[snake.tail].ChangeState(NumericGridCell.CellState.Incorrect, null, A73Controller.Instance.HighlightColor);
+        NumericGridLayoutController.Instance.GridCells[snake.tail]._isHelpMark = true;
+        NumericGridLayoutController.Instance.GridCells[snake.head].ChangeState(NumericGridCell.CellState.Incorrect, null, A73Controller.Instance.HighlightColor);
+        NumericGridLayoutController.Instance.GridCells[snake.head]._isHelpMark = true;
+    }
+
+    private void TriggerAudio(AudioClip audio)
+    {
+        A73Controller.Instance.ChangeAudioVoice(audio);
+    }
+
+    /// <summary>
+    /// The snake is registered with the controller before its cells are painted, and each cell is
+    /// flagged as a help cell.
+    /// </summary>
+    private void DrawSnake(List<int> snakeCells)
+    {
+        A73Controller.Instance.CreateNewSnake(snakeCells);
+        for (int i = 0; i < snakeCells.Count; i++)
+        {
+            NumericGridLayoutController.Instance.GridCells[snakeCells[i]].ChangeState(NumericGridCell.CellState.ForceSquare, null, A73Controller.Instance.HelpSnakeColor, true);
+            NumericGridLayoutController.Instance.GridCells[snakeCells[i]]._isHelpCell = true;
+        }
+    }
+}
