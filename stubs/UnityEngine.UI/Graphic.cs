@@ -4,12 +4,12 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] protected Color m_Color = Color.white;
         [SerializeField] protected Material m_Material;
         [SerializeField] private bool m_RaycastTarget = true;
-        private float _crossFadeAlpha = 1f;
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public virtual Material material { get => m_Material; set => m_Material = value; }
@@ -17,8 +17,10 @@ namespace UnityEngine.UI
         public virtual Texture mainTexture => null;
         public RectTransform rectTransform => transform as RectTransform;
 
-        /// <summary>Unity fades the renderer's alpha, not color; the target alpha is only kept here.</summary>
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => _crossFadeAlpha = alpha;
+        public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>();
+
+        /// <summary>Fades the renderer's alpha, not color; nothing is drawn, so it takes the end value at once.</summary>
+        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer?.SetAlpha(alpha);
     }
 
     public abstract class MaskableGraphic : Graphic

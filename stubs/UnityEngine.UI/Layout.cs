@@ -5,6 +5,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour
     {
         [SerializeField] protected RectOffset m_Padding = new RectOffset();
@@ -44,6 +45,7 @@ namespace UnityEngine.UI
         public int constraintCount { get => m_ConstraintCount; set => m_ConstraintCount = Mathf.Max(1, value); }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class LayoutElement : UIBehaviour
     {
         [SerializeField] private bool m_IgnoreLayout;
