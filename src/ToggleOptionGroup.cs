@@ -1,5 +1,4 @@
 using CleanProject.Scripts.Core.ManipulativeZone.Modules.Options;
-using Core.ManipulativeZone.Toggle;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using Core.LoadingState;
 using Core.TranslationModule;
 using Core.TranslationModule.Components;
 using TMPro;

@@ -1,5 +1,4 @@
 using TMPro;
-using UI.Utils;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

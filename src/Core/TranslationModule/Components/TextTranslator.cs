@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
-using Core.Managers;
 using Core.TranslationModule.Entities;
 using Core.TranslationModule.Dictionaries;
 using Core.UI.NotificationModule;

@@ -1,6 +1,6 @@
 namespace Core.UI.TutorialHand {
     using System.Collections;
-    using Core.Definitions.General;
+    using static Definitions.General;
     using UnityEngine;
     using UnityEngine.UI;
 

@@ -1,0 +1,11 @@
+// Stands in for UnityEngine.ParticleSystem (Unity's particle effects): nothing is drawn, the playing state is kept.
+namespace UnityEngine
+{
+    public class ParticleSystem : Component
+    {
+        public bool isPlaying { get; private set; }
+
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+    }
+}
