@@ -42,4 +42,7 @@ namespace MyBox
     {
         public MinMaxRangeAttribute(float min, float max) { }
     }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public class SearchableEnumAttribute : Attribute { }
 }
