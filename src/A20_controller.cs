@@ -1,5 +1,5 @@
 using Core.Contents;
-using Definitions.General;
+using static Definitions.General;
 using TMPro;
 using UnityEngine;
 using static System.Math;

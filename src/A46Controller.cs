@@ -9,7 +9,7 @@ using Core.VisualModule;
 using Core.VisualModule.Components;
 using System.Collections.Generic;
 using Core.TranslationModule.Components;
-using Definitions.General;
+using static Definitions.General;
 using Core.SoundModule;
 
 /// <summary>

@@ -6,7 +6,7 @@ using Contents.Widgets.NumericGrid;
 using Core.Contents;
 using Core.TranslationModule.Components;
 using Core.UI.Others;
-using Definitions.General;
+using static Definitions.General;
 
 public class A72_1Controller : Applet
 {

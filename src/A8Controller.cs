@@ -1,7 +1,7 @@
 using System.Collections;
 using Contents.Tools;
 using Core.Contents;
-using Definitions.General;
+using static Definitions.General;
 using TMPro;
 using UnityEngine;
 using static Keyboard;

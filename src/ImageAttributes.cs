@@ -1,4 +1,4 @@
-using Definitions.General;
+using static Definitions.General;
 using System;
 using System.Collections.Generic;
 using System.IO;

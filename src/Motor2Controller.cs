@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using TMPro;
 using Contents.Motors.Motor2;
 using Core.Contents;
-using Definitions.General;
+using static Definitions.General;
 using Utils;
 using Contents.Motors;
 using Contents.Motors.Commons;

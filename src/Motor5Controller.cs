@@ -2,7 +2,7 @@ using Contents.Motors;
 using Contents.Motors.Commons;
 using Contents.Motors.Motor5;
 using Core.Contents;
-using Definitions.General;
+using static Definitions.General;
 using Definitions.Transitions;
 using System;
 using System.Collections;

@@ -1,7 +1,7 @@
 using System.Collections;
 using Core.Contents;
 using Core.TranslationModule.Components;
-using Definitions.General;
+using static Definitions.General;
 using TMPro;
 using UI;
 using UnityEngine;

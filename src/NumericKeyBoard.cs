@@ -1,6 +1,6 @@
 using Core.UI;
 using Definitions;
-using Definitions.General;
+using static Definitions.General;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,6 +1,6 @@
 using Contents.Tools;
 using Definitions;
-using Definitions.General;
+using static Definitions.General;
 using System;
 using TMPro;
 using UnityEngine;

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using NaughtyAttributes;
-using Definitions.General;
+using static Definitions.General;
 using Definitions;
 using Contents.Widgets.RectangularMultiplicationModel;
 using Contents.AppletControllers.DistributionDivision;

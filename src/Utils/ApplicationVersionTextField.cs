@@ -1,6 +1,6 @@
 using UnityEngine;
 using TMPro;
-using Definitions.General;
+using static Definitions.General;
 
 // this is the script that fills the Version text field in a canvas/textField, when the scene starts
 namespace Utils

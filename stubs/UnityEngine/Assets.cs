@@ -120,6 +120,8 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
+        public Vector2 mainTextureOffset { get; set; }
+        public Vector2 mainTextureScale { get; set; } = Vector2.one;
         public int renderQueue { get; set; }
         public void SetColor(string name, Color value) => _props[name] = value;
         public Color GetColor(string name) => _props.TryGetValue(name, out var v) ? (Color)v : Color.white;

@@ -256,3 +256,16 @@ namespace UnityEngine
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 }
+
+namespace UnityEngine
+{
+    /// <summary>The project's sorting layers, as its tag manager would list them.</summary>
+    public struct SortingLayer
+    {
+        public static readonly System.Collections.Generic.List<string> Names = new System.Collections.Generic.List<string> { "Default" };
+        /// <summary>The layer's id, or 0 for a name the project does not list.</summary>
+        public static int NameToID(string name) => Names.IndexOf(name) < 0 ? 0 : Names.IndexOf(name);
+        public static string IDToName(int id) => id >= 0 && id < Names.Count ? Names[id] : "";
+        public static int GetLayerValueFromName(string name) => Names.IndexOf(name);
+    }
+}

@@ -14,7 +14,7 @@ using Core.UI;
 using Core.UI.NotificationModule;
 using Core.UI.NotificationModule.NotificationTypes;
 using Core.UI.NotificationModule.NotificationTypes.TranslatableNotification;
-using Definitions.General;
+using static Definitions.General;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -12,7 +12,7 @@ using Core.ManipulativeZone.Trash;
 using Core.Others;
 using Core.Tutors;
 using Core.UI.Components;
-using Definitions.General;
+using static Definitions.General;
 using TMPro;
 using UI.Utils;
 using Utils;

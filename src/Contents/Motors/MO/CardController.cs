@@ -1,4 +1,4 @@
-using Definitions.General;
+using static Definitions.General;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,7 +2,7 @@ using System.Collections;
 using Contents.Motors.Shared;
 using Core.EventManager;
 using Core.UI.TutorialHand;
-using Definitions.General;
+using static Definitions.General;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -9,7 +9,7 @@ using UnityEngine.UI.Extensions;
 using Utils;
 using UtilsComponents;
 using DevTools;
-using Definitions.General;
+using static Definitions.General;
 using Core;
 using Core.Managers;
 using Core.EventManager;

@@ -1,6 +1,6 @@
 using Core.BDebug;
 using Core.TranslationModule.Components;
-using Definitions.General;
+using static Definitions.General;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -6,7 +6,7 @@ using Contents.Widgets.AreaMultiplication;
 using OperacionsVerticals;
 using Core.EventManager;
 using Core.EventManager.Events.Concrete;
-using Definitions.General;
+using static Definitions.General;
 using static Contents.Widgets.AreaMultiplication.AMGridValidator;
 
 namespace Contents.Widgets.AreaMultiplication

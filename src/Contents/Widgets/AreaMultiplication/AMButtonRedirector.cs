@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using Core.UI;
-using Definitions.General;
+using static Definitions.General;
 
 namespace Contents.Widgets.AreaMultiplication
 {

@@ -7,7 +7,7 @@ using Core;
 using Core.Contents;
 using Core.EventManager;
 using Core.UI.Components;
-using Definitions.General;
+using static Definitions.General;
 using MyBox;
 using UnityEngine;
 using UnityEngine.Events;

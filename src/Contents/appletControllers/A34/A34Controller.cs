@@ -8,7 +8,7 @@ using Core.Sound;
 using Core.Torretes;
 using Contents.Tools;
 using UnityEngine.Events;
-using Definitions.General;
+using static Definitions.General;
 
 namespace Contents.AppletControllers.A34
 {

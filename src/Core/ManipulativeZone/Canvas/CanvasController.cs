@@ -4,7 +4,7 @@ using Core.ManipulativeZone.Resetter;
 using Core.ManipulativeZone.Selector;
 using Core.ManipulativeZone.Tools;
 using Core.UI;
-using Definitions.General;
+using static Definitions.General;
 using UnityEngine;
 
 namespace Core.ManipulativeZone.Canvas

@@ -2,7 +2,7 @@ using Core.ManipulativeZone.Canvas;
 using Core.ManipulativeZone.Factory;
 using Core.ManipulativeZone.Tools;
 using CleanProject.Scripts.Core.ManipulativeZone.Modules.Options;
-using Definitions.General;
+using static Definitions.General;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,7 @@ using Core.ManipulativeZone.Configuration;
 using Core.ManipulativeZone.Factory;
 using Core.ManipulativeZone.Selector;
 using Core.TranslationModule.Components;
-using Definitions.General;
+using static Definitions.General;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -6,7 +6,7 @@ using Core.Game.Entities.UserManagement;
 using Core.ManipulativeZone.Configuration;
 using Core.ManipulativeZone.Factory;
 using Core.ManipulativeZone.Trash;
-using Definitions.General;
+using static Definitions.General;
 using UnityEngine;
 using UnityEngine.Events;
 

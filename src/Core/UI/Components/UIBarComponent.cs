@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using Definitions;
-using Definitions.General;
+using static Definitions.General;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using System;
 using Core.UI.Others;
-using Definitions.General;
+using static Definitions.General;
 using UnityEngine;
 
 namespace Core.UI.Components

@@ -1,5 +1,5 @@
 using Core.UI.Others;
-using Definitions.General;
+using static Definitions.General;
 using System;
 using System.Collections;
 using UnityEngine;

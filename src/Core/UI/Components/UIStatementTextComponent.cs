@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Contents.Motors.Shared;
 using Core.TranslationModule.Components;
-using Definitions.General;
+using static Definitions.General;
 using TMPro;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using Definitions.General;
+using static Definitions.General;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Contents.Widgets.Geopla.Others;
 using Contents.Widgets.Geopla.Shape;
-using Definitions.General;
+using static Definitions.General;
 
 namespace Contents.Widgets.Geopla.Tools
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Contents.Tools;
 using Contents.Widgets.Geopla.GridGenerators;
-using Definitions.General;
+using static Definitions.General;
 
 namespace Contents.Widgets.Geopla.Tools
 {

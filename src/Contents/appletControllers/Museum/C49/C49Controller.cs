@@ -6,7 +6,7 @@ namespace Contents.AppletControllers.Museum.C49
     using Core.TranslationModule.Components;
     using Widgets;
     using Widgets.Geopla.Shape;
-    using Definitions.General;
+    using static Definitions.General;
     using Core.UI.Components;
     using Core.UI.Others;
     using UnityEngine;

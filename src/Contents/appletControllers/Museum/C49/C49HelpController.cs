@@ -5,7 +5,7 @@ namespace Contents.AppletControllers.Museum.C49
     using Core.UI.Components;
     using Core.UI.Others;
     using Widgets.Geopla.Shape;
-    using Definitions.General;
+    using static Definitions.General;
     using UnityEngine;
 
     /// <summary>

@@ -2,7 +2,7 @@ namespace Contents.AppletControllers.Museum.C49
 {
     using System.Collections;
     using Core.UI.TutorialHand;
-    using Definitions.General;
+    using static Definitions.General;
     using Motors.Shared;
     using UnityEngine;
     using UnityEngine.UI;

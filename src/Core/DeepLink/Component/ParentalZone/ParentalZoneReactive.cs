@@ -1,7 +1,7 @@
 using Core.DeepLink.Actions.ParentalZone;
 using Core.DeepLink.Data;
 using Core.DeepLink.Validators.ParentalZone;
-using Definitions.General;
+using static Definitions.General;
 using UnityEngine;
 using Contents.AppletSelector;
 using Contents.UI.Others;

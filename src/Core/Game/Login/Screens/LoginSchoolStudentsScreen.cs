@@ -5,7 +5,7 @@ using Contents.UI.Others;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using Core.Definitions.General;
-using Definitions.General;
+using static Definitions.General;
 using Core.Game.Entities.UserManagement;
 using Contents.UI.UtilsUI;
 using Core.Definitions.General;
