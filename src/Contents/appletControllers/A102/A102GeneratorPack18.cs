@@ -1,6 +1,7 @@
 using UnityEngine;
 
 
+using static Contents.AppletControllers.A102.A102StatementGenerator;
 namespace Contents.AppletControllers.A102
 {
     /// <summary>

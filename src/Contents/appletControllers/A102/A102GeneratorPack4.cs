@@ -1,5 +1,6 @@
 using UnityEngine;
 
+using static Contents.AppletControllers.A102.A102StatementGenerator;
 namespace Contents.AppletControllers.A102
 {
     /// <summary>

@@ -1,5 +1,5 @@
 using Definitions;
-using Definitions.General;
+using static Definitions.General;
 using System.Collections;
 using System.Collections.Generic;
 using TMPro;

@@ -8,14 +8,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using TMPro;
-using Core.Services.System;
-using Core.Tutorial;
 using Definitions;
-using Definitions.EventSystem;
-using Definitions.Models;
-using Definitions.Models.Contents.SessionPacks;
-using Definitions.Schema;
-using Definitions.ServiceInterfaces;
 
 namespace Contents.AppletControllers.A145_2
 {

@@ -1,5 +1,5 @@
 using System.Collections;
-using Definitions.General;
+using static Definitions.General;
 using TMPro;
 using UnityEngine;
 

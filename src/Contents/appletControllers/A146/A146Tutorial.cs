@@ -1,6 +1,6 @@
 using System.Collections;
 using Core.UI.TutorialHand;
-using Definitions.General;
+using static Definitions.General;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,5 @@
 using Definitions;
-using StatementValidator;
+using static Contents.AppletControllers.A146.StatementValidator;
 using UnityEngine;
 using Contents.Tools;
 

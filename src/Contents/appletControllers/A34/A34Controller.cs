@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using Core.ParseTools;
-using Core.Sound;
-using Core.Torretes;
 using Contents.Tools;
 using UnityEngine.Events;
-using Definitions.General;
+using static Definitions.General;
 
 namespace Contents.AppletControllers.A34
 {

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Contents.Tools;
 using Core.Contents;
-using Definitions.General;
+using static Definitions.General;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

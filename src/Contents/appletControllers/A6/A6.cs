@@ -1,8 +1,7 @@
 using System;
 using Contents.Motors.Commons;
-using Contents.Widgets.Unity;
 using Core.Contents;
-using Definitions.General;
+using static Definitions.General;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Serialization;

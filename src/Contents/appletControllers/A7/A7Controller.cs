@@ -8,7 +8,7 @@ using Definitions;
 using Contents.Tools;
 using UIComponents;
 using TutorialComponents;
-using Definitions.General;
+using static Definitions.General;
 
 namespace Contents.AppletControllers.A7
 {

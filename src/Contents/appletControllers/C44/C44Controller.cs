@@ -12,7 +12,6 @@ using Core.Contents;
 using Core.TranslationModule.Components;
 using Core.UI.Others;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Configs.AppletsSettings;
 using Contents.Widgets.Geopla.Shape;
 using Core.TranslationModule.Components;
 using Core.UI.Components;

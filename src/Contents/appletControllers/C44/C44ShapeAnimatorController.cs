@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using Definitions.General;
+using static Definitions.General;
 using Contents.Widgets.Geopla.Shape;
 using UnityEngine;
 

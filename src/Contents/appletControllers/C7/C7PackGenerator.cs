@@ -7,7 +7,7 @@ using Contents.Widgets.Geopla.Others;
 using Contents.Widgets.Geopla.Shape;
 using Contents.Widgets.Geopla.Tools;
 using Core.UI.Components;
-using Definitions.General;
+using static Definitions.General;
 using UnityEngine;
 
 namespace Contents.AppletControllers.C7

@@ -6,7 +6,7 @@ using Contents.Widgets.Geopla;
 using Contents.Widgets.Geopla.Others;
 using Contents.Widgets.Geopla.Shape;
 using Contents.Widgets.Geopla.Tools;
-using Definitions.General;
+using static Definitions.General;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

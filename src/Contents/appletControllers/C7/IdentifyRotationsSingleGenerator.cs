@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Contents.AppletControllers.Common;
 using Contents.Widgets.Geopla;
 using Contents.Widgets.Geopla.Others;
 using Contents.Widgets.Geopla.Shape;

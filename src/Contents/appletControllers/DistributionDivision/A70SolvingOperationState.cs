@@ -1,7 +1,5 @@
-using Configs;
 using Contents.AppletControllers.DistributionDivision;
 using Core.EventManager;
-using Sound;
 using UnityEngine;
 
 namespace Contents.AppletControllers.DistributionDivision

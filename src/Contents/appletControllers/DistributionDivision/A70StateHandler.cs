@@ -1,4 +1,3 @@
-using Configs;
 using Contents.AppletControllers.DistributionDivision;
 
 namespace Contents.AppletControllers.DistributionDivision

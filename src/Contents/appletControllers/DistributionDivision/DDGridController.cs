@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Configs;
 using UnityEngine;
 
 namespace Contents.AppletControllers.DistributionDivision

@@ -1,5 +1,5 @@
 using System;
-using Definitions.General;
+using static Definitions.General;
 using Contents.Tools;
 using TMPro;
 using UnityEngine;

@@ -1,5 +1,5 @@
 using System;
-using Definitions.General;
+using static Definitions.General;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

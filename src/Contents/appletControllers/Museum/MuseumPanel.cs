@@ -1,7 +1,7 @@
 using Contents.Widgets.Geopla.Others;
 using Contents.Widgets.Geopla.Shape;
 using Core.TranslationModule.Components;
-using Definitions.General;
+using static Definitions.General;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,11 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using Core.Contents;
-using Core.Managers;
-using Core.Audio;
 using System.Collections.Generic;
 using System.Linq;
-using Core.Constants;
 using Core.TranslationModule.Components;
 using Core.UI.Others;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Core.Contents;
-using Core.Contents.Widgets;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;

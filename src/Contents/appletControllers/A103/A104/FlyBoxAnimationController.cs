@@ -1,4 +1,3 @@
-using Data.UserDataManagement.DataStructures;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

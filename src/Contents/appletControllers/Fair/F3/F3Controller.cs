@@ -1,6 +1,5 @@
-using Contents.WrapperControllers;
 using Core.Game.Fair;
-using Definitions.General;
+using static Definitions.General;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
