@@ -146,6 +146,58 @@ namespace Cinematic.Director
         }
     }
 
+    public class AmbientalBaseMusicCinematicSubphase : BaseMusicCinematicSubphase
+    {
+        public AmbientalBaseMusicCinematicSubphase(
+            CinematicPhase.YesNo stopBackgroundMusicType,
+            bool backgroundMusic,
+            AudioClip backgroundMusicToPlay,
+            float backgroundMusicVolume,
+            float backgroundMusicFadeOutTime,
+            CinematicMusicController musicController,
+            MonoBehaviour coroutineHolder,
+            int sequenceNumber,
+            int phaseNumber) : base(
+                stopBackgroundMusicType,
+                backgroundMusic,
+                backgroundMusicToPlay,
+                backgroundMusicVolume,
+                backgroundMusicFadeOutTime,
+                musicController,
+                coroutineHolder,
+                sequenceNumber,
+                phaseNumber)
+        { }
+
+        protected override SoundManager.MusicTypes SubphaseMusicType => SoundManager.MusicTypes.Ambiental;
+    }
+
+    public class BackgroundMusicCinematicSubphase : BaseMusicCinematicSubphase
+    {
+        public BackgroundMusicCinematicSubphase(
+            CinematicPhase.YesNo stopBackgroundMusicType,
+            bool backgroundMusic,
+            AudioClip backgroundMusicToPlay,
+            float backgroundMusicVolume,
+            float backgroundMusicFadeOutTime,
+            CinematicMusicController musicController,
+            MonoBehaviour coroutineHolder,
+            int sequenceNumber,
+            int phaseNumber) : base(
+                stopBackgroundMusicType,
+                backgroundMusic,
+                backgroundMusicToPlay,
+                backgroundMusicVolume,
+                backgroundMusicFadeOutTime,
+                musicController,
+                coroutineHolder,
+                sequenceNumber,
+                phaseNumber)
+        { }
+
+        protected override SoundManager.MusicTypes SubphaseMusicType => SoundManager.MusicTypes.Background;
+    }
+
     public class SoundEffectCinematicSubphase : ICinematicSubphase
     {
         private bool _shouldPlaySoundEffect;
