@@ -215,6 +215,8 @@ namespace UnityEngine
 
     public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 
+    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+
     /// <summary>Keeps its clip and whether it plays; nothing is heard.</summary>
     public sealed class AudioSource : Behaviour
     {
@@ -224,6 +226,8 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
+        public bool ignoreListenerVolume { get; set; }
+        public AudioRolloffMode rolloffMode { get; set; }
         public float time { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = clip != null;

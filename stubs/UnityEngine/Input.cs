@@ -20,6 +20,8 @@ namespace UnityEngine
     {
         public static readonly HashSet<KeyCode> KeysHeld = new HashSet<KeyCode>();
         public static readonly HashSet<int> MouseButtonsHeld = new HashSet<int>();
+        /// <summary>Device acceleration in g; a test may set it (no sensor).</summary>
+        public static Vector3 acceleration { get; set; }
         public static readonly List<Touch> Touches = new List<Touch>();
         public static Vector3 mousePosition { get; set; }
         public static Vector2 mouseScrollDelta { get; set; }

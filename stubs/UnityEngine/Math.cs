@@ -213,6 +213,7 @@ namespace UnityEngine
         private float m_XMin, m_YMin, m_Width, m_Height;
         public Rect(float x, float y, float width, float height) { m_XMin = x; m_YMin = y; m_Width = width; m_Height = height; }
         public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
+        public Rect(Rect source) : this(source.x, source.y, source.width, source.height) { }
         public static Rect zero => new Rect(0, 0, 0, 0);
         public float x { get => m_XMin; set => m_XMin = value; }
         public float y { get => m_YMin; set => m_YMin = value; }
