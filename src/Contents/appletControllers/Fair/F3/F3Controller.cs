@@ -1,4 +1,3 @@
-using Contents.WrapperControllers;
 using Core.Game.Fair;
 using static Definitions.General;
 using System.Collections;
