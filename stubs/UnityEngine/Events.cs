@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Events (Unity engine): UnityAction delegates and UnityEvent, which
-// keep their listeners and call them on Invoke.
+// keep their listeners and call them on Invoke. Listeners added in code are not copied by
+// Instantiate, as in Unity.
 using System;
 using System.Collections.Generic;
 
@@ -37,7 +38,7 @@ namespace UnityEngine.Events
         internal override UnityEventBase CloneEvent()
         {
             var copy = (UnityEventBase<TDelegate>)MemberwiseClone();
-            copy.listeners = new List<TDelegate>(listeners);
+            copy.listeners = new List<TDelegate>();
             return copy;
         }
     }
