@@ -1,6 +1,5 @@
 using System;
 using Contents.Motors.Commons;
-using Contents.Widgets.Unity;
 using Core.Contents;
 using static Definitions.General;
 using TMPro;
