@@ -215,6 +215,8 @@ namespace UnityEngine
 
     public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 
+    public enum AudioRolloffMode { Logarithmic, Linear, Custom }
+
     /// <summary>Keeps its clip and whether it plays; nothing is heard.</summary>
     public sealed class AudioSource : Behaviour
     {
@@ -224,6 +226,8 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
+        public bool ignoreListenerVolume { get; set; }
+        public AudioRolloffMode rolloffMode { get; set; }
         public float time { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = clip != null;
@@ -255,4 +259,17 @@ namespace UnityEngine
 
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
     public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+}
+
+namespace UnityEngine
+{
+    /// <summary>The project's sorting layers, as its tag manager would list them.</summary>
+    public struct SortingLayer
+    {
+        public static readonly System.Collections.Generic.List<string> Names = new System.Collections.Generic.List<string> { "Default" };
+        /// <summary>The layer's id, or 0 for a name the project does not list.</summary>
+        public static int NameToID(string name) => Names.IndexOf(name) < 0 ? 0 : Names.IndexOf(name);
+        public static string IDToName(int id) => id >= 0 && id < Names.Count ? Names[id] : "";
+        public static int GetLayerValueFromName(string name) => Names.IndexOf(name);
+    }
 }
