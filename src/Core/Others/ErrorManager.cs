@@ -1,6 +1,7 @@
 using Definitions;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.SceneManagement;
 
 namespace Core.Others
 {
@@ -30,7 +31,7 @@ namespace Core.Others
         {
             Debug.LogError($"Error {errorType}: {message}");
             CrashlyticsHelper.Log($"Error {errorType}: {message}");
-            SceneLoader.LoadScene(Scenes.ERROR);
+            SceneManager.LoadScene(Scenes.ERROR);
         }
     }
 }
