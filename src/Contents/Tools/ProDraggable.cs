@@ -17,6 +17,7 @@ namespace Contents.Tools
         private Vector3 _offset;
         private float _lastClickTime = -1f;
         private bool _isDragging;
+        private bool _isManualDrag;
 
         public bool IsDraggable { get => _isDraggable; set => _isDraggable = value; }
         public bool IsUsingOffset { get => _isUsingOffset; set => _isUsingOffset = value; }
@@ -79,7 +80,34 @@ namespace Contents.Tools
         {
             if (!_isDragging) return;
             _isDragging = false;
+            _isManualDrag = false;
             OnDragEndEvent?.Invoke(gameObject);
+        }
+
+        /// <summary>
+        /// Starts a drag with no press on this object (for objects created under the pointer); it
+        /// follows the mouse until the button is released.
+        /// </summary>
+        public void ManualDrag()
+        {
+            _offset = Vector3.zero;
+            _isDragging = true;
+            _isManualDrag = true;
+            OnDragStartEvent?.Invoke(gameObject);
+        }
+
+        private void Update()
+        {
+            if (!_isManualDrag) return;
+            if (!Input.GetMouseButton(0))
+            {
+                OnEndDrag(null);
+                return;
+            }
+            Vector3 position = Camera.main != null ? Camera.main.ScreenToWorldPoint(Input.mousePosition) : Input.mousePosition;
+            position.z = transform.position.z;
+            transform.position = position;
+            OnDragEvent?.Invoke(gameObject);
         }
 
         private Vector3 PointerWorldPosition(PointerEventData eventData)
