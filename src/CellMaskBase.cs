@@ -1,5 +1,4 @@
 using UnityEngine;
-using static Utils.CustomGlobalEnums;
 using static AdjustableInputGridController;
 
 /// <summary>
