@@ -28,7 +28,7 @@ namespace Core.TranslationModule
         private UnityAction _onEndQueueCallback;
         private bool _isForceStop;
         
-        public void EnqueueLoadClip(string languagePrefix, string keyId, SoundTranslator.VoiceTypes voiceType, UnityAction<AudioClip> callback)
+        public void EnqueueLoadClip(string languagePrefix, string keyId, SoundTranslator.VoiceTypes voiceType, UnityAction<AudioClip> callback = null)
         {
             var path = $"{languagePrefix}{GetAudioClipName(keyId, out bool _, voiceType)}";
             // An unknown key or an empty clip name leaves only the prefix. That entry is still
