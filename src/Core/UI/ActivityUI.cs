@@ -14,7 +14,6 @@ using Core.Tutors;
 using Core.UI.Components;
 using static Definitions.General;
 using TMPro;
-using UI.Utils;
 using Utils;
 using UnityEngine;
 using UnityEngine.Serialization;

@@ -1,4 +1,3 @@
-using Core.BDebug;
 using Core.TranslationModule.Components;
 using static Definitions.General;
 using TMPro;
