@@ -77,7 +77,7 @@ namespace Core.Game.Login.Screens
 		private bool _isLogged;
 		private bool _recoveryMailIsAlreadySended;
 
-		private SocialNetworkAuthenticationController _socialNetworkAuthenticationController;
+		private SocialNetworkAuthenticationController _socialNetworkAuthenticationController = new SocialNetworkAuthenticationController();
 
 		public bool IsLogging => _isLogging;
 		public bool IsLogged => _isLogged;

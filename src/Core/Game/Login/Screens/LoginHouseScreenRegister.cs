@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 using static Core.Game.GameRequests.GameRequestsController.RegisterRequests;
 using Utils;
-using static LoginHouseInformation;
+using static Core.Game.Login.LoginHouseInformation;
 using Contents.UI.UtilsUI;
 using Debug = UnityEngine.Debug;
 using TMPro;
@@ -65,7 +65,7 @@ namespace Core.Game.Login.Screens
 
         private int _pendingRequests = 0;
 
-        SocialNetworkAuthenticationController _socialNetworkAuthenticationController;
+        SocialNetworkAuthenticationController _socialNetworkAuthenticationController = new SocialNetworkAuthenticationController();
         string _inputEmail;
         
         public override void OnTransitionEnd()
