@@ -110,7 +110,7 @@ namespace SocialNetworkAuthentication
             public void Init()
             {
                 _signInWithApple = new GameObject("SignInWithApple").AddComponent<SignInWithApple>();
-                Object.DontDestroyOnLoad(_signInWithApple.gameObject);
+                UnityEngine.Object.DontDestroyOnLoad(_signInWithApple.gameObject);
             }
 
             public void Login(Action<SocialNetworkLoginResultMessage> onLoginResultCallback)
