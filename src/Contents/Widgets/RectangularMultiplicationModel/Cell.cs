@@ -1,4 +1,4 @@
-using Contents.Utils;
+using Utils;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
