@@ -11,10 +11,6 @@ using static Definitions.General;
 using Utils;
 using Contents.Motors;
 using Contents.Motors.Commons;
-using Contents.ProfileCreation;
-using WelrorixTools.Logging;
-using Core.DataObservers;
-using Core.Contents.Commons;
 
 public class Motor2Controller : Applet
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Contents.Widgets.Geopla.Shape;
-using Contents.Widgets.Geopla.Transformations;
 using Contents.Motors.Motor2;
 using Contents.Widgets.Geopla.Tools;
 using TMPro;

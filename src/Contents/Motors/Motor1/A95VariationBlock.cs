@@ -2,7 +2,6 @@
 #pragma warning disable 0108
 
 using System;
-using Core.Utils;
 using UnityEngine;
 using Random = UnityEngine.Random;
 

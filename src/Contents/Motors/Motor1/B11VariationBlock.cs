@@ -2,6 +2,7 @@ namespace Contents.Motors.Motor1
 {
     using Commons;
     using Commons.Series;
+    using Commons.Series.ColorShapeSeriesGenerator;
     using System;
     using System.Collections;
     using System.Collections.Generic;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Contents.Motors.Commons.Series.ColorShapeSeriesGenerator;
 using Contents.Motors.Commons.Series.MovementSeriesGenerator;
 using Contents.Motors.Commons.Series.RotationSeriesGenerator;
-using Motors;
 using Utils;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System;
 using Core.TranslationModule.Components;
-using Dependencies;
-using ImageAttributes;
+using static ImageAttributes;
 using Utils;
 using Random = UnityEngine.Random;
 using System.Collections.Generic;

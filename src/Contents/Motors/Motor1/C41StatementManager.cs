@@ -1,4 +1,4 @@
-using Contents.Motors.Commons.OrientationGrid;
+using static Contents.Motors.Commons.OrientationGrid;
 using Contents.Motors.Motor1;
 using UnityEngine;
 using Utils;

@@ -3,7 +3,6 @@ namespace Contents.Motors.Motor1
     using Core.UI.Others;
     using System.Collections;
     using System.Collections.Generic;
-    using UI.Buttons;
     using UnityEngine;
     using UnityEngine.UI;
     using Utils;

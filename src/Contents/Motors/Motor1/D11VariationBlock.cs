@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using static Dependencies;
 using Core.TranslationModule.Components;
 using System;
 

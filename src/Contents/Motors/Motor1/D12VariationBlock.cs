@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Random = UnityEngine.Random;
-using static Dependencies;
 
 namespace Contents.Motors.Motor1
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Random = UnityEngine.Random;
-using static Dependencies;
 using Utils;
 
 namespace Contents.Motors.Motor1

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Contents.Motors.Commons.MeasureImageGenerator;
+using Contents.Motors.Commons;
 using UnityEngine;
 using Utils;
 using Random = UnityEngine.Random;

@@ -1,4 +1,4 @@
-using Contents.Motors.Commons.MeasureImageGenerator;
+using Contents.Motors.Commons;
 using System.Collections.Generic;
 using UnityEngine;
 using Utils;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;
-using Contents.Motors.Commons.MeasureImageGenerator;
+using Contents.Motors.Commons;
 using Utils;
 using Core.UI.Others;
 

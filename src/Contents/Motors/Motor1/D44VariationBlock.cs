@@ -1,6 +1,6 @@
 using System;
 
-using Contents.Motors.Commons.MeasureImageGenerator;
+using Contents.Motors.Commons;
 using Utils;
 
 namespace Contents.Motors.Motor1

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using TMPro;
-using Contents.Motors.Commons.StatisticTypes;
+using static Contents.Motors.Commons.StatisticTypes;
 using Core.TranslationModule.Components;
 using MyBox;
 

@@ -1,8 +1,6 @@
-using Contents.MotorBase;
 using System;
 using System.Collections.Generic;
 using Utils;
-using Dependencies;
 using UnityEngine;
 using Core.UI.Others;
 using Core.TranslationModule.Components;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using TranslationModule;
-using Contents.MotorBase;
 using UnityEngine.UI;
 using Core.TranslationModule.Components;
 

@@ -1,4 +1,3 @@
-using Contents.MotorBase;
 using System.Collections.Generic;
 using UnityEngine;
 using Core.UI.Others;

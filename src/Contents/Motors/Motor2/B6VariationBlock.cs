@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Contents.MotorBase;
 using Contents.Motors.Commons.Series;
 using UnityEngine;
 using NumericSerie = Contents.Motors.Commons.Series.NumericSerieGenerator.NumericSerie;

@@ -14,9 +14,9 @@ namespace Contents.Motors.Motor2
         private const int ALPHA_VALUE = 255;
         private readonly Dictionary<MassUnits, ColorRange> COLOR_MASSUNIT = new Dictionary<MassUnits, ColorRange>()
     {
-        { MassUnits.GRAM , new ColorRange(new Color32(253, 225, 236, ALPHA_VALUE), new Color32(133, 196, 221, ALPHA_VALUE), new Color32(131, 234, 208, ALPHA_VALUE)) },
-        { MassUnits.KILO, new ColorRange(new Color32(233, 151, 192, ALPHA_VALUE), new Color32(107, 186, 223, ALPHA_VALUE), new Color32(70, 218, 174, ALPHA_VALUE)) },
-        { MassUnits.QUINTAL, new ColorRange(new Color32(227, 84, 156, ALPHA_VALUE), new Color32(62, 180, 226, ALPHA_VALUE), new Color32(12, 200, 144, ALPHA_VALUE)) }
+        { MassUnits.g , new ColorRange(new Color32(253, 225, 236, ALPHA_VALUE), new Color32(133, 196, 221, ALPHA_VALUE), new Color32(131, 234, 208, ALPHA_VALUE)) },
+        { MassUnits.kg, new ColorRange(new Color32(233, 151, 192, ALPHA_VALUE), new Color32(107, 186, 223, ALPHA_VALUE), new Color32(70, 218, 174, ALPHA_VALUE)) },
+        { MassUnits.q, new ColorRange(new Color32(227, 84, 156, ALPHA_VALUE), new Color32(62, 180, 226, ALPHA_VALUE), new Color32(12, 200, 144, ALPHA_VALUE)) }
     };
         [SerializeField] private Image _objectImage;
         [SerializeField] private GameObject _wheightPrefab;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Utils;
 using Core.TranslationModule;
-using Core.TranslationModule.Model;
 using Core.TranslationModule.Components;
 
 /*

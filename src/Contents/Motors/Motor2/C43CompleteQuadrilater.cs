@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Contents.Motors.Commons;
-using Contents.Pipelines;
 
 namespace Contents.Motors.Motor2
 {

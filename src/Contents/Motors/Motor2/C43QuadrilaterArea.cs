@@ -1,5 +1,4 @@
 using Contents.Motors.Commons;
-using Contents.Pipelines;
 using NaughtyAttributes;
 using System.Collections.Generic;
 using UnityEngine;

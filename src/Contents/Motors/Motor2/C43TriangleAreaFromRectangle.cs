@@ -1,5 +1,4 @@
 using Contents.Motors.Commons;
-using Core.MatchingModule;
 using System.Collections.Generic;
 using UnityEngine;
 

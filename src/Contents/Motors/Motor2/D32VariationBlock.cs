@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Contents.Motors.Commons;
-using Core.Managers;
 using UnityEngine;
 
 namespace Contents.Motors.Motor2

@@ -1,4 +1,3 @@
-using Contents.General;
 using Contents.Motors.Commons;
 using Core.UI.Others;
 using TMPro;

@@ -1,4 +1,3 @@
-using Core.MatchingModule;
 using NaughtyAttributes;
 using System;
 using TMPro;

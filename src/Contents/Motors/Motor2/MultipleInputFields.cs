@@ -1,4 +1,3 @@
-using Core.MatchingModule;
 using System;
 using System.Collections.Generic;
 using TMPro;

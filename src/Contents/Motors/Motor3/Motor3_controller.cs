@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Core.Contents;
 using Utils;
-using Definitions.EndScreen;
-using Definitions.DevTool;
 using Contents.Tools;
 using Core.TranslationModule.Components;
 

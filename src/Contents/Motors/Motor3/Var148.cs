@@ -1,16 +1,13 @@
 using Core.TranslationModule.Components;
 using Core.UI.Others;
 using Facebook.Unity;
-using ImageAttributes;
+using static ImageAttributes;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using static Parameters;
 using TMPro;
-using Core.ScenesManagement;
 using System;
 using Core.Game;
-using Core.AnalyticsModule;
 
 namespace Contents.Motors.Motor3
 {

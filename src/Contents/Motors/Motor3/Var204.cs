@@ -1,13 +1,11 @@
 using Core.TranslationModule.Components;
 using Core.UI.Others;
-using Core.UI.Popup;
 using Facebook.Unity;
-using ImageAttributes;
+using static ImageAttributes;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using static Parameters;
 
 namespace Contents.Motors.Motor3
 {

@@ -1,11 +1,10 @@
 using Core.TranslationModule.Components;
 using Core.UI.Others;
 using Facebook.Unity;
-using ImageAttributes;
+using static ImageAttributes;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using static Parameters;
 
 namespace Contents.Motors.Motor3
 {

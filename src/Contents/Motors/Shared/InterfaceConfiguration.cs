@@ -1,4 +1,4 @@
-using Core.ManipulativeZone.UIWidgetsComponent;
+using static Core.ManipulativeZone.UIWidgetsComponent;
 
 namespace Contents.Motors.Shared
 {

@@ -1,5 +1,4 @@
-using Contents.Motors.Commons.Sprites;
-using Contents.Motors.Commons.Utils;
+using Utils;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

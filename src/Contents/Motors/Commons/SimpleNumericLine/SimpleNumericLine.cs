@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Contents.Motors.Commons.Utils;
+using Utils;
 using UnityEngine;
 
 namespace Contents.Motors.Commons.SimpleNumericLine
