@@ -12,6 +12,8 @@ namespace Contents.Motors.PAES
         [SerializeField] private float _maxRange;
         
         public float RANDOM_VALUE_GENERATED { get; private set; }
+        public float Begin => _minRange;
+        public float End => _maxRange;
         
         /// <summary>
         /// With decimals the float range is inclusive and rounded, e.g. 1.2345 with 2 decimals
