@@ -1,6 +1,7 @@
 using System;
 using Core.DeepLink.Data;
 using Core.DeepLink.Data.Interfaces;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 
 namespace Core.DeepLink

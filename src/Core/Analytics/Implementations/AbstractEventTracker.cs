@@ -14,6 +14,7 @@ namespace Core.Analytics.Implementations
        /// </summary>
        public void Send(AnalyticsHelper.EventType eventType)
        {
+           SendEvent(eventType);
        }
 
        /// <summary>
@@ -21,6 +22,7 @@ namespace Core.Analytics.Implementations
        /// </summary>
        public void SetUserProperties(TrackEventsUserData trackEventsUserData)
        {
+           SetEventProperties(trackEventsUserData.Data);
        }
 
        protected abstract void SendEvent(AnalyticsHelper.EventType eventType);
