@@ -1,6 +1,6 @@
 namespace Core.Reports
 {
-    using EvolutionPanel;
+    using static EvolutionPanel;
 
     /// <summary>
     /// Sends an analytics event for the report that was opened.

@@ -79,30 +79,44 @@ namespace Core.Push.Service
 
         public void InitializeNotificationsOnLogin(UserDefinedNotificationsData userDefinedNotifications = null)
         {
+            if (userDefinedNotifications != null)
+            {
+                _notificationPersistanceService.SaveUserDefinedNotification(userDefinedNotifications);
+            }
+
+            SetNotificationsImplementation();
+            InitializePredefinedNotificationsOnLogin();
         }
 
         public void InitializeB2CNotifications()
         {
+            SetNotificationsImplementation();
+            InitializePredefinedNotificationsForB2C();
         }
 
         public void ScheduleNotification(NotificationData notificationData)
         {
+            _pushNotificationImplementation.ScheduleNotification(notificationData);
         }
 
         public void ImmediateNotification(NotificationData notificationData)
         {
+            _pushNotificationImplementation.ImmediateNotification(notificationData);
         }
 
         public void CancelAllNotification()
         {
+            _pushNotificationImplementation.CancelAllNotification();
         }
 
         public void CancelNotification(int id)
         {
+            _pushNotificationImplementation.CancelNotification(id);
         }
 
         public void InitializeService()
         {
+            _pushNotificationImplementation.InitializeNotificationService();
         }
 
         public void AcceptNotifications()

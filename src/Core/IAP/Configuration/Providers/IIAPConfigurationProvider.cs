@@ -1,5 +1,3 @@
-using Core.IAP.Configuration.AssetsProvider;
-
 namespace Core.IAP.Configuration.Providers
 {
     /// <summary>
