@@ -1,6 +1,5 @@
-// Stand-in for Unity's Addressables and its ResourceManagement types (Unity package): no asset
-// bundles ship, so an addressable sprite or audio clip loads as a blank placeholder named by its key
-// on the next frame; other asset types fail to load; a scene loads through SceneManager.
+// Stands in for UnityEngine.AddressableAssets (the Addressables package): assets are looked up by key in the shipped Resources folder, a frame later;
+// no asset bundles ship, so a sprite or audio clip that is not there loads as a blank placeholder named by its key; a scene loads through SceneManager.
 using System;
 using UnityEngine.ResourceManagement.AsyncOperations;
 using UnityEngine.ResourceManagement.ResourceLocations;
@@ -11,25 +10,31 @@ namespace UnityEngine.AddressableAssets
 {
     public static class Addressables
     {
-        public static AsyncOperationHandle<T> LoadAssetAsync<T>(object key)
+        /// <summary>Succeeds with the asset found under the key in Resources (or a blank sprite or clip); fails when there is none.</summary>
+        public static AsyncOperationHandle<TObject> LoadAssetAsync<TObject>(object key)
         {
-            var handle = new AsyncOperationHandle<T>(new AsyncOperationHandle<T>.Operation());
-            var name = key?.ToString() ?? "";
-            object asset = typeof(T) == typeof(Sprite) ? Sprite.Blank(name) : typeof(T) == typeof(AudioClip) ? new AudioClip { name = name } : null;
-            Runtime.Post(() => handle.operation.Finish(asset == null ? default : (T)asset, asset != null));
-            return handle;
+            var state = new AsyncOperationState<TObject>();
+            Runtime.Post(() =>
+            {
+                object asset = key == null ? null : Resources.Load(key.ToString(), typeof(TObject));
+                if (asset == null && key != null && typeof(TObject) == typeof(Sprite)) asset = Sprite.Blank(key.ToString());
+                if (asset == null && key != null && typeof(TObject) == typeof(AudioClip)) asset = new AudioClip { name = key.ToString() };
+                if (asset is TObject found) state.Complete(found, AsyncOperationStatus.Succeeded);
+                else state.Complete(default, AsyncOperationStatus.Failed);
+            });
+            return new AsyncOperationHandle<TObject>(state);
         }
 
         public static AsyncOperationHandle<SceneInstance> LoadSceneAsync(object key, LoadSceneMode loadMode = LoadSceneMode.Single, bool activateOnLoad = true, int priority = 100)
         {
-            var handle = new AsyncOperationHandle<SceneInstance>(new AsyncOperationHandle<SceneInstance>.Operation());
+            var state = new AsyncOperationState<SceneInstance>();
             var name = key is IResourceLocation location ? location.PrimaryKey : key?.ToString();
             Runtime.Post(() =>
             {
                 SceneManager.LoadScene(name, loadMode);
-                handle.operation.Finish(new SceneInstance { Scene = SceneManager.GetSceneByName(name) }, true);
+                state.Complete(new SceneInstance { Scene = SceneManager.GetSceneByName(name) }, AsyncOperationStatus.Succeeded);
             });
-            return handle;
+            return new AsyncOperationHandle<SceneInstance>(state);
         }
 
         public static AsyncOperationHandle<SceneInstance> LoadSceneAsync(IResourceLocation location, LoadSceneMode loadMode = LoadSceneMode.Single, bool activateOnLoad = true, int priority = 100) =>
@@ -44,40 +49,6 @@ namespace UnityEngine.AddressableAssets
         public AssetReference(string guid) { m_AssetGUID = guid; }
         public object RuntimeKey => m_AssetGUID;
         public AsyncOperationHandle<T> LoadAssetAsync<T>() => Addressables.LoadAssetAsync<T>(m_AssetGUID);
-    }
-}
-
-namespace UnityEngine.ResourceManagement.AsyncOperations
-{
-    public enum AsyncOperationStatus { None, Succeeded, Failed }
-
-    public struct AsyncOperationHandle<TObject>
-    {
-        internal class Operation
-        {
-            public TObject result;
-            public AsyncOperationStatus status;
-            public Action<AsyncOperationHandle<TObject>> completed;
-            public void Finish(TObject value, bool succeeded)
-            {
-                result = value;
-                status = succeeded ? AsyncOperationStatus.Succeeded : AsyncOperationStatus.Failed;
-                completed?.Invoke(new AsyncOperationHandle<TObject>(this));
-            }
-        }
-
-        internal readonly Operation operation;
-        internal AsyncOperationHandle(Operation operation) { this.operation = operation; }
-
-        public TObject Result => operation.result;
-        public AsyncOperationStatus Status => operation.status;
-        public bool IsDone => operation.status != AsyncOperationStatus.None;
-
-        public event Action<AsyncOperationHandle<TObject>> Completed
-        {
-            add { if (IsDone) value(this); else operation.completed += value; }
-            remove { operation.completed -= value; }
-        }
     }
 }
 
