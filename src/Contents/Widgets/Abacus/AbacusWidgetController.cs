@@ -1,5 +1,3 @@
-using CleanProject.Scripts.Core.ToolBox;
-using CleanProject.Scripts.Utils;
 using Contents.Widgets.Abacus.Tools;
 using Core.ManipulativeZone;
 using Core.ManipulativeZone.Tools;

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using Contents.Widgets.AreaMultiplication;
 using OperacionsVerticals;
 using Core.EventManager;
-using Core.EventManager.Events.Concrete;
 using static Definitions.General;
 using static Contents.Widgets.AreaMultiplication.AMGridValidator;
 

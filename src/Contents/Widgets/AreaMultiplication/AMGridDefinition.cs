@@ -1,5 +1,4 @@
 using System;
-using CleanProject.Scripts.Widgets.AreaMultiplication;
 using UnityEngine;
 
 namespace Contents.Widgets.AreaMultiplication

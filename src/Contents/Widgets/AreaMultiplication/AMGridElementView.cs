@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using CleanProject.Scripts.Widgets.AreaMultiplication;
 using UnityEngine;
 
 namespace Contents.Widgets.AreaMultiplication

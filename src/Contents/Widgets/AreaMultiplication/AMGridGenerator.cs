@@ -7,10 +7,8 @@ using Random = System.Random;
 using UnityEngine.Events;
 
 using Object = UnityEngine.Object;
-using Contents.Applets;
 using MyBox;
 using ObjectPoolerNamespace;
-using Contents.Managers;
 using Core.EventManager;
 using System;
 

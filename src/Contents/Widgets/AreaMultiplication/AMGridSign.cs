@@ -1,4 +1,3 @@
-using Contents.Widgets.AreaMultiplication.Grids;
 using System;
 using UnityEngine;
 

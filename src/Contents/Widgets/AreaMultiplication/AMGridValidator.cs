@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CleanProject.Scripts.Widgets.AreaMultiplication;
 using UnityEngine;
 using Utils;
 

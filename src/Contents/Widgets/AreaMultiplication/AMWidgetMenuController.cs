@@ -1,4 +1,3 @@
-using Core.Managers;
 using DG.Tweening;
 using System.Collections.Generic;
 using UnityEngine;

@@ -11,7 +11,6 @@ using static Definitions.General;
 using MyBox;
 using UnityEngine;
 using UnityEngine.Events;
-using Utilities;
 using Random = UnityEngine.Random;
 
 namespace Contents.Widgets.AreaMultiplication

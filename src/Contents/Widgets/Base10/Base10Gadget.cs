@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Contents.AppletControllers.A40;
-using Core.Gadgets;
 using Core.ManipulativeZone;
 using NaughtyAttributes;
 using UnityEngine;

@@ -2,7 +2,6 @@ using UnityEngine;
 using TMPro;
 using Utils;
 using Core.TranslationModule.Components;
-using UnityEngine.UIElements;
 using UnityEngine.Events;
 
 namespace Contents.Widgets.Base10

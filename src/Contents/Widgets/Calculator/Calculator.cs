@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Core.ManipulativeZone;
-using Core.ManipulativeZone.Consumables;
 using NaughtyAttributes;
 using TMPro;
 using UnityEngine;

@@ -5,7 +5,6 @@ using Contents.Widgets.Geopla.Others;
 using Contents.Widgets.Geopla.Shape;
 using Contents.Widgets.Geopla.Tools;
 using Core.ManipulativeZone;
-using Core.ModulesScripts.Core;
 using NaughtyAttributes;
 using UnityEngine;
 using UnityEngine.UI.Extensions;

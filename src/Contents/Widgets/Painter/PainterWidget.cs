@@ -5,7 +5,6 @@ using Contents.Widgets.NumericGrid;
 using Contents.Widgets.RandomNumberGenerator;
 using Core.ManipulativeZone;
 using Core.UI;
-using Core.UI.Button;
 using Definitions;
 using NaughtyAttributes;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Contents.AppletControllers.D3;
-using Contents.Widgets.Geopla.Interfaces;
 using Contents.Widgets.Geopla.Others;
 using Contents.Widgets.Geopla.Tools;
 using UnityEngine;

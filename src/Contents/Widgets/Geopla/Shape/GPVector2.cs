@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Definitions.UI.Help;
 using Contents.Widgets.Geopla.Tools;
 using Contents.Widgets.Geopla.Measure;
 

@@ -1,4 +1,5 @@
 using Contents.Widgets.Geopla.Shape;
+using Contents.Widgets.Geopla.Others;
 using Contents.Tools;
 using Definitions;
 using System.Collections.Generic;

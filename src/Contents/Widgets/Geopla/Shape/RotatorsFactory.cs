@@ -1,6 +1,7 @@
+using Contents.Widgets.Geopla.Shape;
 using UnityEngine;
 
-namespace Contents.Widgets.Geopla.Shape
+namespace Contents.Widgets.Geopla.Others
 {
     /// <summary>
     /// Chooses instant or animated rotation, one rotator per shape.
