@@ -1,4 +1,4 @@
-// Stands in for UnityEngine's 2D rigid bodies and box colliders (Unity's 2D physics): no physics runs; bodies and colliders keep the values set on them, MovePosition places the body's object.
+// Stands in for UnityEngine's 2D rigid bodies (Unity's 2D physics): no physics runs; bodies keep the values set on them, MovePosition places the body's object.
 namespace UnityEngine
 {
     [System.Flags]
@@ -22,10 +22,5 @@ namespace UnityEngine
         {
             transform.position = new Vector3(position.x, position.y, transform.position.z);
         }
-    }
-
-    public class BoxCollider2D : Collider2D
-    {
-        public Vector2 size { get; set; } = Vector2.one;
     }
 }
