@@ -1,0 +1,167 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Core.Contents.ActivitySelector;
+using Core.TranslationModule;
+using Core.TranslationModule.Components;
+using Core.TranslationModule.Entities;
+using Core.TranslationModule.NumberSoundManagers;
+using Core.UI.NotificationModule;
+using Core.UI.NotificationModule.NotificationTypes;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// The activity UI, the translations, the selectors and the manipulative zone.
+public class ActivityUITests
+{
+    public ActivityUITests()
+    {
+        Runtime.Reset();
+        LanguageManager.CurrentLanguage = SystemLanguage.English;
+        // The texts as the loader hands them over after downloading them.
+        TranslationsAPIHandler.UpdateReleaseTextsFile(
+            new[]
+            {
+                new TextTranslatorEntity { id = "S1", engTraduction = "Hello", catTraduction = "Hola", microEngText = "Hi" },
+                new TextTranslatorEntity { id = "S2", engTraduction = "apples", catTraduction = "pomes" },
+            },
+            new[]
+            {
+                new TextTranslatorComposedEntity { id = "C1", engTraduction = "You have {n} #S2#~ {who}", catTraduction = "Tens {n} #S2#~ {who}" },
+            });
+    }
+
+    private static void Set(object target, string field, object value)
+    {
+        var type = target.GetType();
+        FieldInfo info = null;
+        while (info == null && type != null)
+        {
+            info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            type = type.BaseType;
+        }
+        info.SetValue(target, value);
+    }
+
+    [Fact]
+    public void TextsAndComposedTextsAreShownByKeyInTheUsersLanguage()
+    {
+        var go = new GameObject("text");
+        var label = go.AddComponent<TextMeshProUGUI>();
+        var translator = go.AddComponent<TextTranslator>();
+
+        translator.SetImmediate("C1", new[] { "1200", "Anna" });
+        Assert.Equal("You have 1,200 apples, Anna", label.text);
+        Assert.Equal(new[] { "N1200", "S2" }, translator.DecodedTextKeys);
+
+        // Switching language redraws the text on its own.
+        LanguageManager.CurrentLanguage = SystemLanguage.Catalan;
+        Assert.Equal("Tens 1\u00A0200 pomes, Anna", label.text);
+
+        // A simple text set through the id is drawn once, at the end of the frame.
+        LanguageManager.CurrentLanguage = SystemLanguage.English;
+        translator.Id = "S1";
+        translator.Parameters = null;
+        Runtime.Step();
+        Assert.Equal("Hello", label.text);
+        translator.IsMicroStatement = true;
+        Assert.Equal("Hi", label.text);
+    }
+
+    [Fact]
+    public void NumbersAreReadAsWordKeysInEachLanguage()
+    {
+        // 2345 in English: two thousand three hundred and forty-five.
+        Assert.Equal(new[] { "N2", "S3177", "N300", "S6", "N45" },
+            new EngNumberSoundManager().GetDecodedNumberAudioKeysFromNumberKey("N2345"));
+        Assert.Empty(new EngNumberSoundManager().GetDecodedNumberAudioKeysFromNumberKey("N"));
+    }
+
+    private static NotificationsSystem CreateNotificationsSystem()
+    {
+        new GameObject("sound").AddComponent<SoundManager>();
+
+        var builder = new GameObject("builder", typeof(RectTransform));
+        builder.SetActive(false);
+        var component = builder.AddComponent<BasicNotificationComponent>();
+        var message = new GameObject("message").AddComponent<TextMeshProUGUI>();
+        var panel = new GameObject("panel").AddComponent<Image>();
+        message.transform.SetParent(builder.transform);
+        panel.transform.SetParent(builder.transform);
+        Set(component, "_messageField", message);
+        Set(component, "_panelImage", panel);
+
+        var systemObject = new GameObject("notifications");
+        systemObject.SetActive(false);
+        var system = systemObject.AddComponent<NotificationsSystem>();
+        Set(systemObject.GetComponent<NotificationComponentFactory>(), "_notificationBuilders", new NotificationComponent[] { component });
+        Set(system, "_targetCanvas", new GameObject("canvas").AddComponent<Canvas>());
+        Set(system, "_initialNotificationPosition", new GameObject("start").transform);
+        Set(system, "_notificationsLerpMultiplier", 2f);
+        NotificationsSystem.Instance = null;
+        systemObject.SetActive(true);
+        return system;
+    }
+
+    [Fact]
+    public void NotificationsQueueOverwriteAndCloseAfterTheirDuration()
+    {
+        var system = CreateNotificationsSystem();
+
+        var first = system.ShowNotification(new Notification("first", Notification.PriorityType.high, 1f), NotificationsSystem.NotificationShowMethod.queue);
+        var second = system.ShowNotification(new Notification("second", Notification.PriorityType.low, 0f), NotificationsSystem.NotificationShowMethod.queue);
+        Assert.Equal("first", ((TextMeshProUGUI)typeof(NotificationComponent).GetProperty("MessageField", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(first)).text);
+        Assert.Equal((Color)new Color32(238, 93, 57, 191), ((Image)typeof(NotificationComponent).GetProperty("PanelImage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(first)).color);
+
+        // The first one closes after its second; the second has no duration and stays.
+        Runtime.RunSeconds(1.5f);
+        Assert.True(first.IsDestroying);
+        Assert.False(second.IsDestroying);
+
+        // Overwrite closes what is shown; the closing ones are gone after their exit delay.
+        var third = system.ShowNotification(new Notification("third", Notification.PriorityType.medium, 0f));
+        Assert.True(second.IsDestroying);
+        Assert.False(third.IsDestroying);
+        Runtime.RunSeconds(6f);
+        Assert.True(first == null && second == null);
+        Assert.True(third != null);
+    }
+
+    [Fact]
+    public void ActivitySelectorListsTheBuildScenesAndLoadsTheChosenOne()
+    {
+        SceneManager.BuildScenes.Clear();
+        SceneManager.BuildScenes.AddRange(new[] { "ActivitySelectorReview", "A1", "A2", "A3" });
+
+        var list = new GameObject("list").transform;
+        var row = new GameObject("row");
+        row.transform.SetParent(list);
+        var element = new GameObject("element");
+        var elementComponent = element.AddComponent<ActivityElement>();
+        var button = element.AddComponent<Button>();
+        Set(elementComponent, "_playActivityButton", button);
+        Set(elementComponent, "_activityNameText", element.AddComponent<TextMeshProUGUI>());
+
+        var selectorObject = new GameObject("selector");
+        selectorObject.SetActive(false);
+        var selector = selectorObject.AddComponent<ActivitySelectorController>();
+        Set(selector, "_elementsPerRow", 2);
+        Set(selector, "_activityRowElementPrefab", row);
+        Set(selector, "_activityElementPrefab", element);
+        selectorObject.SetActive(true);
+
+        // Two rows are made next to the hidden row prefab: A1 and A2, then A3.
+        var rows = Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i)).Where(r => r.gameObject.activeSelf).ToList();
+        Assert.Equal(2, rows.Count);
+        Assert.Equal(new[] { 2, 1 }, rows.Select(r => r.childCount));
+        var a3 = rows[1].GetChild(0).GetComponent<ActivityElement>();
+        Assert.Equal("A3", a3.GetComponent<TextMeshProUGUI>().text);
+
+        a3.GetComponent<Button>().onClick.Invoke();
+        Runtime.RunFrames(2);
+        Assert.Equal("A3", SceneManager.GetActiveScene().name);
+    }
+}
