@@ -115,14 +115,14 @@ public class SoundManager : MonoBehaviour
     /// restartIfSame false the same clip already sounding goes on instead of starting again.
     /// </summary>
     public void PlayMusic(AudioClip clip, bool loop = true, float volume = 1f, bool replaceCurrent = true,
-        bool restartIfSame = false, MusicTypes musicType = MusicTypes.Background)
+        bool restartIfSame = false, MusicTypes type = MusicTypes.Background)
     {
         if (clip == null)
         {
             return;
         }
 
-        var source = GetMusicSource(musicType);
+        var source = GetMusicSource(type);
         if (source.isPlaying && (!replaceCurrent || (source.clip == clip && !restartIfSame)))
         {
             return;

@@ -73,6 +73,9 @@ namespace UnityEngine
         public Color32[] GetPixels32() => Array.ConvertAll(_pixels, c => (Color32)c);
         public void SetPixels32(Color32[] colors) => _pixels = Array.ConvertAll(colors, c => (Color)c);
         public void Apply() { }
+        /// <summary>Nothing is rendered, so the pixels read are blank.</summary>
+        public void ReadPixels(Rect source, int destX, int destY) { }
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { }
         public void Apply(bool updateMipmaps) { }
         public bool LoadImage(byte[] data) => data != null && data.Length > 0;
         public byte[] EncodeToPNG() => new byte[0];
@@ -132,6 +135,7 @@ namespace UnityEngine
         public void SetTexture(string name, Texture value) => _props[name] = value;
         public Texture GetTexture(string name) => _props.TryGetValue(name, out var v) ? (Texture)v : null;
         public void SetVector(string name, Vector4 value) => _props[name] = value;
+        public void SetTextureOffset(string name, Vector2 value) => _props[name + "_ST_offset"] = value;
         public bool HasProperty(string name) => _props.ContainsKey(name);
         public void EnableKeyword(string keyword) { }
         public void DisableKeyword(string keyword) { }

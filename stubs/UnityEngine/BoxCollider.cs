@@ -1,9 +1,8 @@
 // Stand-in for Unity's 3D box collider (Unity engine physics): no physics runs; it keeps its centre and size and gives its world bounds.
 namespace UnityEngine
 {
-    public class BoxCollider : Behaviour
+    public class BoxCollider : Collider
     {
-        public bool isTrigger { get; set; }
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
 

@@ -13,6 +13,28 @@ namespace Core.Analytics
         {
             family_activity,
             family_city_freetimeexceeded,
+            family_city_loading,
+            family_city_shop,
+            family_city_shop_category1,
+            family_city_shop_category2,
+            family_city_shop_category3,
+            family_city_shop_category4,
+            family_city_shop_category5,
+            family_city_startsession,
+            family_city_motivation,
+            family_activity_motivation2,
+            family_city_fair,
+            school_city_loading,
+            school_city_shop,
+            school_city_shop_category1,
+            school_city_shop_category2,
+            school_city_shop_category3,
+            school_city_shop_category4,
+            school_city_shop_category5,
+            school_city_startsession,
+            school_city_motivation,
+            school_activity_motivation2,
+            school_city_fair,
             family_configuration_Reminders_ActivatedNotifications,
             family_login_socialnetwork_apple_ok,
             family_login_socialnetwork_apple_parentalgate,
@@ -57,6 +79,17 @@ namespace Core.Analytics
             { TrackEventServicesType.GoogleAnalytics, new GoogleAnalyticsEventTracker() },
             { TrackEventServicesType.AppsFlyer, new AppsFlyerEventTracker() }
         };
+
+        /// <summary>
+        /// Logs the event of that name; a name that is not an event is ignored.
+        /// </summary>
+        public static void LogEvent(TrackEventServicesType services, string eventName)
+        {
+            if (System.Enum.TryParse(eventName, out EventType eventType))
+            {
+                LogEvent(services, eventType);
+            }
+        }
 
         public static void LogEvent(TrackEventServicesType services, EventType eventType)
         {

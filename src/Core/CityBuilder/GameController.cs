@@ -358,7 +358,7 @@ namespace Core.CityBuilder
                 {
                     showedNotification = true;
                     NotificationsSystem.Instance.ShowNotification(
-                        new TranslatableNotification("S3934", notificationPriority: Notification.PriorityType.highest),
+                        new TranslatableNotification("S3934", priority: Notification.PriorityType.highest),
                         showMethod: NotificationsSystem.NotificationShowMethod.overwrite);
                 }
             }

@@ -1,4 +1,3 @@
-using Core.AddressablesLoading;
 using UnityEngine;
 using UnityEngine.UI;
 

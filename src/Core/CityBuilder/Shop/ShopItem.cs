@@ -1,8 +1,6 @@
 using Core.CityBuilder.Entities;
-using Core.CityBuilder.Items;
 using Core.CityBuilder.Tutorial;
 using Core.TranslationModule.Components;
-using Definitions.PopUpsModule;
 using Scripts.Utils;
 using TMPro;
 using UnityEngine;

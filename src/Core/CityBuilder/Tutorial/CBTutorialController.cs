@@ -4,7 +4,6 @@ using Core.Game.GameRequests;
 using Core.Game.Tour;
 using Core.Others;
 using Core.TranslationModule.Components;
-using EventManager = Core.EventManager.EventManager;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,6 +12,8 @@ using UnityEngine.UI;
 
 namespace Core.CityBuilder.Tutorial
 {
+    using EventManager = Core.EventManager.EventManager;
+
     /// <summary>
     /// Runs the first-visit tutorials. Init picks at most one path: parents' zone tour and/or city
     /// tutorial, else the fair tutorial, else hides the content.

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using Contents.Widgets.CityBuilder.Options;
 using CleanProject.Scripts.Core;
-using GenericStorageW8MVC.Scripts.Core;
 
 using GridsManager = CleanProject.Scripts.Core.ManipulativeZone.Modules.Drag_and_Drop.Scripts.GridsManager;
 using Grid = CleanProject.Scripts.Core.ManipulativeZone.Modules.Drag_and_Drop.Scripts.Grid;
