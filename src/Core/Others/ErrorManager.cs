@@ -1,6 +1,5 @@
 using Definitions;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 namespace Core.Others
@@ -25,9 +24,11 @@ namespace Core.Others
             Server
         }
 
-        public static UnityAction<ErrorType, string> OnError = ShowError;
+        public delegate void ErrorDelegate(ErrorType errorType, string message = "");
 
-        private static void ShowError(ErrorType errorType, string message)
+        public static ErrorDelegate OnError = ShowError;
+
+        private static void ShowError(ErrorType errorType, string message = "")
         {
             Debug.LogError($"Error {errorType}: {message}");
             CrashlyticsHelper.Log($"Error {errorType}: {message}");
