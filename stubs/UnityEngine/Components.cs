@@ -153,6 +153,7 @@ namespace UnityEngine
         public float length { get; set; }
         public float frameRate { get; set; } = 60f;
         public bool legacy { get; set; }
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
     }
 
     public struct AnimatorStateInfo

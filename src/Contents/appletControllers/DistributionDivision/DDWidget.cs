@@ -93,8 +93,8 @@ namespace Contents.AppletControllers.DistributionDivision
 		{
 			_evaluationHandler = new DDWidgetEvaluationHandler( _widgetOperands, ResultOperand );
 			_evaluationHandler.CreateEvaluationMethod( _operationController.ActiveDecimals,
-				onIncorrectReleasedCallback: new DDWidgetEvaluation.EvaluationCallback( null, DelayedIncorrectOperation ),
-				onResultEvaluationCallback: new DDWidgetEvaluation.EvaluationCallback( OnCorrectResult, OnIncorrectResult ),
+				new DDWidgetEvaluation.EvaluationCallback( null, DelayedIncorrectOperation ),
+				new DDWidgetEvaluation.EvaluationCallback( OnCorrectResult, OnIncorrectResult ),
 				inputParameters
 			);
 		}
@@ -247,7 +247,7 @@ namespace Contents.AppletControllers.DistributionDivision
 
 		private void OnIncorrectResult( DDWidgetEvaluationHandler.WidgetOperandResult widgetOperandResult )
 		{
-			if ( widgetOperandResult.IncorrectOperand == DDWidgetOperand.WidgetOperandType.Result )
+			if ( widgetOperandResult.IncorrectOperand == DDWidgetOperand.WidgetOperandType.None )
 			{
 				ResultOperand.IncorrectResultOnOperation();
 				return;

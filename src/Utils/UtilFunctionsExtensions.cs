@@ -1,0 +1,27 @@
+using UnityEngine;
+
+namespace Utils
+{
+    /// <summary>
+    /// The text helpers of UtilFunctions in the extension form that some callers use
+    /// (value.NumberToString(), text.ColorText(color), array.ShuffleArray()).
+    /// </summary>
+    public static class UtilFunctionsExtensions
+    {
+        public static string NumberToString(this string number) => UtilFunctions.NumberToString(number);
+
+        public static string NumberToString(this int number) => UtilFunctions.NumberToString(number);
+
+        public static string NumberToString(this float number) => UtilFunctions.NumberToString(number);
+
+        public static string NumberToString(this double number) => UtilFunctions.NumberToString(number);
+
+        public static string ColorText(this string text, Color color) => UtilFunctions.ColorText(text, color);
+
+        public static string RemoveColorText(this string text) => UtilFunctions.RemoveColorText(text);
+
+        public static string SuperscriptText(this string text) => UtilFunctions.SuperscriptText(text);
+
+        public static void ShuffleArray<T>(this T[] array) => UtilFunctions.ShuffleArray(array);
+    }
+}
