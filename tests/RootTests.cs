@@ -1,5 +1,11 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using CategorizedSprite;
+using CategorizedSprite.Categories;
+using Cinematic.Director;
+using Cinematic.Director.Events;
+using Core.EventManager;
 using ObjectPoolerNamespace;
 using UnityEngine;
 using Xunit;
@@ -23,6 +29,11 @@ public class RootTests
         info.SetValue(target, value);
     }
 
+    private static object Get(object target, string field)
+    {
+        return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    }
+
     [Fact]
     public void Object_pooler_hands_out_and_takes_back_objects()
     {
@@ -44,5 +55,91 @@ public class RootTests
         Assert.False(first.activeSelf);
         Assert.Equal(2, pool._objectPool.Count);
         Assert.Null(pooler.SpownFromPool("Green", Vector3.zero, Quaternion.identity));
+    }
+
+    [Fact]
+    public void Cinematic_sequence_plays_its_phases_with_music_and_objects_then_asks_for_the_next_sequence()
+    {
+        var sound = new GameObject("SoundManager").AddComponent<SoundManager>();
+        var launcher = new GameObject("Director").AddComponent<CinematicEventLauncher>();
+        var music = new CinematicMusicController(null);
+        var theme = new AudioClip { name = "theme", length = 10f };
+        var shown = new GameObject("Shown");
+
+        var first = new CinematicPhase();
+        Set(first, "_backgroundMusic", true);
+        Set(first, "_backgroundMusicToPlay", theme);
+        var toActivate = new CinematicPhase.GameObjectList { shown };
+        Set(first, "_gameObjectsToActivate", toActivate);
+        Set(first, "_postWaitTimeInSeconds", 1f);
+        Set(first, "_event", CinematicEventLauncher.OnFinishEventType.NextPhase);
+
+        var second = new CinematicPhase();
+        Set(second, "_stopsBackgroundMusic", CinematicPhase.YesNo.Yes_FadeOut);
+        Set(second, "_backgroundMusicFadeOutTime", 0.5f);
+        Set(second, "_event", CinematicEventLauncher.OnFinishEventType.NextSequence);
+
+        foreach (var phase in new[] { first, second })
+        {
+            foreach (var list in new[] { "_gameObjectsToActivate", "_gameObjectsToDeactivate" })
+                if (Get(phase, list) == null) Set(phase, list, new CinematicPhase.GameObjectList());
+            Set(phase, "_characters", new CinematicPhase.CharacterAndLayerList());
+        }
+
+        var sequence = new CinematicSequence();
+        Set(sequence, "_phases", new CinematicSequence.CinematicPhaseList { first, second });
+        Set(sequence, "_objectsToActivateDuringThisSequence", new CinematicSequence.GameObjectList());
+        Set(sequence, "_objectsToDeactivateAtThisSequenceStart", new CinematicSequence.GameObjectList());
+
+        bool sequenceEnded = false;
+        EventManager.EventDelegate<NextSequenceEvent> onEnd = e => sequenceEnded = true;
+        EventManager.AddListener(onEnd);
+        try
+        {
+            sequence.Setup(launcher, music, launcher, 0);
+            Assert.False(shown.activeSelf);
+
+            sequence.Play();
+            Runtime.RunFrames(1);
+            Assert.Equal(0, sequence.CurrentPhaseIndex);
+            Assert.True(shown.activeSelf);
+            Assert.Contains(sound.GetComponents<AudioSource>(), s => s.clip == theme && s.isPlaying);
+
+            Assert.True(Runtime.RunUntil(() => sequence.CurrentPhaseIndex == 1, 3f));
+            Assert.False(shown.activeSelf);
+
+            Assert.True(Runtime.RunUntil(() => sequenceEnded, 3f));
+            // The second phase fades the music out over half a second, then stops it.
+            Assert.True(Runtime.RunUntil(() => !sound.GetComponents<AudioSource>().Any(s => s.clip == theme && s.isPlaying), 1f));
+        }
+        finally
+        {
+            EventManager.RemoveListener(onEnd);
+        }
+    }
+
+    [Fact]
+    public void Categorized_sprite_library_finds_sprites_by_category_and_criteria()
+    {
+        CategorizedSprite.CategorizedSprite Tagged(params SpriteCategory[] categories)
+        {
+            var sprite = new CategorizedSprite.CategorizedSprite();
+            sprite.Categories.AddRange(categories);
+            return sprite;
+        }
+
+        var apple = Tagged(new FruitSpriteCategory(), new ColorSpriteCategory());
+        var pear = Tagged(new FruitSpriteCategory());
+        var car = Tagged(new VehicleSpriteCategory());
+        var library = ScriptableObject.CreateInstance<CategorizedSpriteLibrary>();
+        Set(library, "_categorizedSprites", new List<CategorizedSprite.CategorizedSprite> { apple, pear, car });
+
+        Assert.Equal(new[] { apple, pear }, library.GetSpritesByCategory<FruitSpriteCategory>());
+        Assert.Equal(new[] { apple, pear, car }, library.GetSpritesByCategory<SpriteCategory>());
+        Assert.Empty(library.GetSpritesByCategory<AnimalSpriteCategory>());
+
+        var coloured = new SpriteSearchCriteria((input, result) =>
+            result.AddRange(input.FindAll(x => x.Categories.Exists(c => c is ColorSpriteCategory))));
+        Assert.Equal(new[] { apple }, library.GetSpritesByCategory<FruitSpriteCategory>(coloured));
     }
 }
