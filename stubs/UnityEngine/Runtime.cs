@@ -104,7 +104,7 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears the clock, scenes, prefs in memory and queues (for tests).</summary>
         public static void Reset()
         {
-            foreach (var go in gameObjects.ToList()) go.destroyed = true;
+            foreach (var go in gameObjects.ToList()) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             gameObjects.Clear();
             pendingDestroy.Clear();
             scheduled.Clear();
