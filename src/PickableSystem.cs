@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Core.Game.GameRequests;
-using Core.Game.Data.BuildingData;
 using Core.CityBuilder;
 using Core.Premium.Popup;
 using Core.Premium;
-using Core.UiComponents.Popup;
 
 public class PickableSystem : MonoBehaviour
 {
