@@ -164,4 +164,50 @@ public class ActivityUITests
         Runtime.RunFrames(2);
         Assert.Equal("A3", SceneManager.GetActiveScene().name);
     }
+
+    [Fact]
+    public void ComboClimbsEveryFourAnswersAndHelpsBringItDown()
+    {
+        var combo = new Core.UI.Components.ComboLevelHandler(2);
+        for (int i = 0; i < 5; i++) combo.Add();
+        Assert.Equal((1, 1), (combo.CurrentLevel, combo.CurrentStep));
+
+        // The helper takes one step back, crossing into the level below.
+        combo.Reduce(true);
+        combo.Reduce(true);
+        Assert.Equal((0, 3, 0.75f), (combo.CurrentLevel, combo.CurrentStep, combo.CurrentStepFillAmount));
+
+        // Any other help drops a whole level, never under zero.
+        combo.Reduce(false);
+        Assert.Equal((0, 0), (combo.CurrentLevel, combo.CurrentStep));
+
+        // At the top level the bar stays full.
+        for (int i = 0; i < 12; i++) combo.Add();
+        Assert.Equal((2, Core.UI.Components.ComboLevelHandler.MAX_FILL_AMOUNT), (combo.CurrentLevel, combo.CurrentStepFillAmount));
+    }
+
+    [Fact]
+    public void ALockedUIComponentSwallowsClicksUntilEveryLockIsReleased()
+    {
+        var button = new GameObject("button", typeof(RectTransform)).AddComponent<Core.UI.UIComponent>();
+        var image = new GameObject("icon", typeof(RectTransform)).AddComponent<Image>();
+        image.transform.SetParent(button.transform);
+        int clicks = 0;
+        button.OnPointerClickEvent += () => clicks++;
+
+        button.Lock();
+        button.Lock();
+        button.OnPointerClick(null);
+        Assert.Equal(0.4f, image.color.a, 3);
+        button.Unlock();
+        button.OnPointerClick(null);
+        Assert.Equal(0, clicks);
+        Assert.Equal(0.4f, image.color.a, 3);
+
+        button.Unlock();
+        button.OnPointerClick(null);
+        Assert.Equal(1, clicks);
+        Assert.Equal(1f, image.color.a, 3);
+        Assert.True(image.raycastTarget);
+    }
 }
