@@ -1,7 +1,6 @@
 using Core.Game.Data;
 using Core.Others;
 using Core.Premium.Popup;
-using I2.Loc;
 using TMPro;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Core.Game.UI;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
