@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Reflection;
 using Contents.Tools;
+using Contents.Widgets.NumericLine;
 using Contents.Widgets.RectangularMultiplicationModel;
 using TMPro;
 using UnityEngine;
@@ -122,5 +123,19 @@ public class WidgetsTests
         product.SetNumber(210);
         validator.ValidateCell(product, columns);
         Assert.True(product.Correct);
+    }
+
+    [Fact]
+    public void NumericLineJumpsStopAtTheNextTenWhenAColumnCarriesOrBorrows()
+    {
+        var generator = new NumericLineJumpsGenerator();
+
+        generator.DetermineJumps(47, 35, NumericLineController.Operator.SUM);
+        Assert.Equal(new[] { 30, 3, 2 }, generator.Jumps);
+        Assert.Equal(new[] { 77, 80, 82 }, generator.JumpSolutions);
+
+        generator.DetermineJumps(52, 17, NumericLineController.Operator.Substraction);
+        Assert.Equal(new[] { 10, 2, 5 }, generator.Jumps);
+        Assert.Equal(new[] { 42, 40, 35 }, generator.JumpSolutions);
     }
 }

@@ -1,0 +1,17 @@
+namespace Utils
+{
+    /// <summary>
+    /// The number helpers of UtilFunctions in the extension form some callers use
+    /// (value.NumberToString()).
+    /// </summary>
+    public static class UtilFunctionsExtensions
+    {
+        public static string NumberToString(this int number) => UtilFunctions.NumberToString(number);
+        public static string NumberToString(this float number) => UtilFunctions.NumberToString(number);
+        public static string NumberToString(this double number) => UtilFunctions.NumberToString(number);
+        public static string NumberToString(this float number, int decimalPoints) => UtilFunctions.NumberToString(number, decimalPoints);
+        public static string NumberToString(this double number, int decimalPoints) => UtilFunctions.NumberToString(number, decimalPoints);
+        public static UtilFunctions.NumberDecomposition DecomposeNumber(this int number) => UtilFunctions.DecomposeNumber(number);
+        public static bool ApproximatelyThreshold(this float a, float b, float threshold = 0.0001f) => UtilFunctions.ApproximatelyThreshold(a, b, threshold);
+    }
+}
