@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Contents.Tools;
 using Core.Contents;
-using Core.TranslationModule.Data;
 using Core.TranslationModule.Components;
 using TMPro;
 using UnityEngine;

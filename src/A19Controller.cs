@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using TMPro;
 using System;
 using Core.Contents;
-using Core.Managers;
 using Core.TranslationModule.Components;
 using Contents.Tools;
 

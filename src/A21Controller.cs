@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Core.TranslationModule.Components;
-using GameStateHistory;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

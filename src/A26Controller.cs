@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Core.Audio;
 using Core.TranslationModule.Components;
 using TMPro;
 using UnityEngine;

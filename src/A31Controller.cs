@@ -1,7 +1,5 @@
 using System.Collections;
-using Contents.AppletControllers.A33;
 using Core.Contents;
-using Core.SlotSystem;
 using Definitions;
 using TMPro;
 using UnityEngine;

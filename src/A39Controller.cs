@@ -1,11 +1,9 @@
-using Contents.Localization;
 using Contents.Widgets.NumericLine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Utils.Singleton.InGame;
 using static Contents.Widgets.NumericLine.NumericLineController;
 using AddNodeOptions = Contents.Widgets.NumericLine.NumberNodeController.AutoAddNodeOptions;
 using JumpWidth = Contents.Widgets.NumericLine.NumberNodeController.JumpWidth;

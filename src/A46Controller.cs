@@ -1,16 +1,11 @@
 using TMPro;
-using Contents.General;
 using Contents.Widgets.Base10;
-using Core.Gameplay;
 using UnityEngine;
 using Core.Contents;
 using UnityEngine.UI;
-using Core.VisualModule;
-using Core.VisualModule.Components;
 using System.Collections.Generic;
 using Core.TranslationModule.Components;
 using static Definitions.General;
-using Core.SoundModule;
 
 /// <summary>
 /// Drives a two-digit addition or subtraction activity. Addition runs in two hyper steps: build

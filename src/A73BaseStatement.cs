@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Contents.UI_System.Data;
-using Contents.UI_System.Spawners;
 using Contents.Widgets.NumericGrid;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Core.Contents;
 using System.Collections;
-using Config;
 
 public class B2Controller : Applet
 {

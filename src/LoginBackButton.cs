@@ -1,10 +1,7 @@
 using Core.Game.Data;
 using Core.Game.Entities.UserManagement;
-using Core.Game.Login.Manager;
 using Core.Others;
-using Core.Tutorial.Controllers;
 using MyBox;
-using Tests;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

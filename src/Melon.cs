@@ -1,4 +1,3 @@
-using Core.Contents.SoundManager;
 using UnityEngine;
 using UnityEngine.UI;
 

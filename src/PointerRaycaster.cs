@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Core.AudioModule.Components;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Core.Audio.Utils;
 using TMPro;
 using Core.Contents;
 using System.Collections;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Contents.UI_System.Data;
-using Contents.UI_System.Spawners;
 using Contents.Widgets.NumericGrid;
 using UnityEngine;
 

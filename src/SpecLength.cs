@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Contents.UI_System.Data;
-using Contents.UI_System.Spawners;
 using Contents.Widgets.NumericGrid;
 
 [CreateAssetMenu(menuName = "A73Statements/SpecificLength")]
