@@ -173,7 +173,7 @@ namespace Contents.Motors.Motor1
 
                     // The same target is written into the statement and, framed by two translated
                     // texts, into the additional statement line.
-                    Dependencies.MotorController.SetStatementText("C170", resultado.ToString());
+                    Dependencies.MotorController.SetStatementText("C170", new[] { resultado.ToString() });
                     Dependencies.Resources.AdditionalStatementText.enabled = true;
                     bool isTranslationError = false;
                     Dependencies.Resources.AdditionalStatementText.text =

@@ -6,7 +6,7 @@ using Core.UI.Others;
 using TMPro;
 using UnityEngine;
 using Utils;
-using static Contents.Motors.Motor1.Motor1Controller;
+using static Motor1Controller;
 
 namespace Contents.Motors.Motor1 {
     

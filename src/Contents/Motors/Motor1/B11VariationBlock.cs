@@ -566,7 +566,7 @@ namespace Contents.Motors.Motor1
                 // of grid cells.
                 _optionGridLayout[i].enabled = false;
 
-                var currentOption = Dependencies.Resources.TextAndImagePrefab.InstantiateAndGet(Dependencies.Resources.ButtonComponents[i].InstantiationTransform);
+                var currentOption = Dependencies.Resources.TextAndImagePrefab.InstantiateAndGet<TextAndImage>(Dependencies.Resources.ButtonComponents[i].InstantiationTransform);
                 // Options read as the number of pieces added, for example "+4".
                 currentOption.Text.text = "+" + possibleAnswers[i];
                 currentOption.Image.color = growthSerie.StatementColor;

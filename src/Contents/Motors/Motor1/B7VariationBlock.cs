@@ -101,7 +101,7 @@ namespace Contents.Motors.Motor1
             int childCount = Dependencies.SeriesGenerator.GridTransform.childCount;
             for (int i = 0; i < childCount; i++)
             {
-                Destroy(Dependencies.SeriesGenerator.GridTransform.GetChild(i)
+                GameObject.Destroy(Dependencies.SeriesGenerator.GridTransform.GetChild(i)
                     .gameObject);
             }
         }

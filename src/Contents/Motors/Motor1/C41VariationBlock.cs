@@ -203,7 +203,7 @@ namespace Contents.Motors.Motor1
 
         private void InstantiateBeeRobot(Vector2 position, CardinalDirection cardinalDirection)
         {
-            _beeRobot = Instantiate(new GameObject("BeeRobot"), Dependencies.Resources.OrientationGrid.transform.parent);
+            _beeRobot = GameObject.Instantiate(new GameObject("BeeRobot"), Dependencies.Resources.OrientationGrid.transform.parent);
             Image image = _beeRobot.AddComponent<Image>();
             _beeRobotTimeBasedLerping = _beeRobot.AddComponent<TimeBasedLerping>();
             _beeRobotTimeBasedLerping.Initialize(_beeRobot.transform);
@@ -460,7 +460,7 @@ namespace Contents.Motors.Motor1
         /// </summary>
         public override void ResetStatement()
         {
-            Destroy(_beeRobot);
+            GameObject.Destroy(_beeRobot);
             Dependencies.OrientationMovementContainer.Clear();
             Dependencies.Resources.OrientationGrid.gameObject.SetActive(false);
             base.ResetStatement();
@@ -598,7 +598,7 @@ namespace Contents.Motors.Motor1
                         // Vector3.back flips the sign, so a left turn adds +90 degrees about z,
                         // turning the sprite counter-clockwise on screen, matching the -1 heading
                         // step below.
-                        _beeRobotTimeBasedLerping.LerpRotationElement(_beeRobot.transform.rotation.eulerAngles + Vector3.back * (movement == Movement.RotationLeft? -90 : 90));
+                        _beeRobotTimeBasedLerping.LerpRotationElement(_beeRobot.transform.rotation.eulerAngles + Vector3.back * (movement == Movement.RotationLeft? -90 : 90), 1f);
                         cardinalDirectionContainer = GetModifiedCardinalDirection(cardinalDirectionContainer, movement == Movement.RotationLeft ? -1 : 1);
 
                         yield return new WaitForSeconds(1f);

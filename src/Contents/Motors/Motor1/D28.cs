@@ -342,7 +342,7 @@ namespace Contents.Motors.Motor1
             {
                 foreach (GameObject measureLine in _measureLinesList)
                 {
-                    Destroy(measureLine);
+                    GameObject.Destroy(measureLine);
                 }
             }
 

@@ -117,8 +117,8 @@ namespace Contents.Motors.Motor1
                     //Statement
                     Dependencies.MotorController.SetStatementText("S3255");
                     Dependencies.MotorController.SetTextSize(80, 100);
-                    Dependencies.MotorController.ChangeHelpsComposition(helpsActive: 2);
-                    Dependencies.MotorController.ChangeStepComposition(stepsToShow: 2);
+                    Dependencies.MotorController.ChangeHelpsComposition(2);
+                    Dependencies.MotorController.ChangeStepComposition(2);
 
                     //Shared logic
                     int[] keyAnglesToChoose = new [] { 30, 45 };

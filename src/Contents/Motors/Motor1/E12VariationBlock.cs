@@ -96,7 +96,7 @@ namespace Contents.Motors.Motor1
                         options[_correctBox] = grid.Columns[grid.IdColumnHighestValue].Identifier;
                         // The highest value is passed into the question text and the answer is the
                         // column that holds it.
-                        Dependencies.MotorController.SetStatementText(Dependencies.GraphicsGeneratorConsultor.ActualStatement.ThirdQuestion, grid.Columns[grid.IdColumnHighestValue].Value.ToString());
+                        Dependencies.MotorController.SetStatementText(Dependencies.GraphicsGeneratorConsultor.ActualStatement.ThirdQuestion, new[] { grid.Columns[grid.IdColumnHighestValue].Value.ToString() });
                         for (int i = 0; i < options.Length; i++)
                         {
                             if (i != _correctBox)

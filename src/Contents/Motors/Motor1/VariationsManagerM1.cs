@@ -20,6 +20,11 @@ namespace Contents.Motors.Motor1
         /// so calling Help before any generation finds it null.
         /// </summary>
         protected DependenciesM1 Dependencies { get; private set; }
+        protected Motor1Controller MotorController => Dependencies.MotorController;
+        protected ResourcesManagerM1 Resources => Dependencies.Resources;
+        protected ImageAttributes ImageGenerator => Dependencies.ImageGenerator;
+        protected NumberGenerator NumberGenerator => Dependencies.NumberGenerator;
+        protected SliceImageComparer SliceImageComparer => Dependencies.SliceImageComparer;
         /// <summary>
         /// Method to get a statement for the variation ID
         /// </summary>

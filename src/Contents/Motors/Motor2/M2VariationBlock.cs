@@ -11,6 +11,8 @@ namespace Contents.Motors.Motor2
         protected abstract Motor2Controller.Statement GenerateVariation(string variation);
 
         protected M2Dependencies Dependencies { get; private set; }
+        protected Motor2Controller MotorController => Dependencies.MotorController;
+        protected M2ResourcesManager Resources => Dependencies.Resources;
 
         /// <summary>
         /// Dependencies are stored before ResetStatement runs, so overrides of the reset and of the

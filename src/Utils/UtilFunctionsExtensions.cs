@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+
+namespace Utils
+{
+    /// <summary>
+    /// The UtilFunctions helpers that callers write as calls on the value itself, such as
+    /// value.NumberToString() or array.ShuffleArray().
+    /// </summary>
+    public static class UtilFunctionsExtensions
+    {
+        public static string NumberToString(this int number) => UtilFunctions.NumberToString(number);
+
+        public static string NumberToString(this float number) => UtilFunctions.NumberToString(number);
+
+        public static string NumberToString(this double number) => UtilFunctions.NumberToString(number);
+
+        public static string NumberToString(this float number, int decimalPoints) => UtilFunctions.NumberToString(number, decimalPoints);
+
+        public static float RoundToDecimalPoints(this float value, int decimalPoints) => UtilFunctions.RoundToDecimalPoints(value, decimalPoints);
+
+        public static string SuperscriptText(this string text) => UtilFunctions.SuperscriptText(text);
+
+        public static string GetStringMassUnit(this MassUnits unit, float value) => UtilFunctions.GetStringMassUnit(unit, value);
+
+        /// <summary>
+        /// Shuffles the array in place and hands it back.
+        /// </summary>
+        public static T[] ShuffleArray<T>(this T[] array)
+        {
+            UtilFunctions.ShuffleArray(array);
+            return array;
+        }
+
+        public static List<T> ShuffleList<T>(this List<T> list) => UtilFunctions.ShuffleList(list);
+    }
+}
