@@ -3,18 +3,18 @@ using System.Collections.Generic;
 namespace Utils
 {
     /// <summary>
-    /// The UtilFunctions helpers that callers write as calls on the value itself, such as
-    /// value.NumberToString() or array.ShuffleArray().
+    /// The number helpers of UtilFunctions in the extension form some callers use
+    /// (value.NumberToString()).
     /// </summary>
     public static class UtilFunctionsExtensions
     {
         public static string NumberToString(this int number) => UtilFunctions.NumberToString(number);
-
         public static string NumberToString(this float number) => UtilFunctions.NumberToString(number);
-
         public static string NumberToString(this double number) => UtilFunctions.NumberToString(number);
-
         public static string NumberToString(this float number, int decimalPoints) => UtilFunctions.NumberToString(number, decimalPoints);
+        public static string NumberToString(this double number, int decimalPoints) => UtilFunctions.NumberToString(number, decimalPoints);
+        public static UtilFunctions.NumberDecomposition DecomposeNumber(this int number) => UtilFunctions.DecomposeNumber(number);
+        public static bool ApproximatelyThreshold(this float a, float b, float threshold = 0.0001f) => UtilFunctions.ApproximatelyThreshold(a, b, threshold);
 
         public static float RoundToDecimalPoints(this float value, int decimalPoints) => UtilFunctions.RoundToDecimalPoints(value, decimalPoints);
 
