@@ -40,10 +40,22 @@ namespace UnityEngine
                 JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
                 asset = so;
             }
+            else if (type == typeof(Object) && ScriptOf(file) is Type script) asset = Load(path, script);
             else if (type == typeof(TextAsset) || type == typeof(Object)) asset = new TextAsset(File.ReadAllBytes(file));
             else return null;
             asset.name = Path.GetFileNameWithoutExtension(file);
             return asset;
+        }
+
+        /// <summary>
+        /// The ScriptableObject class of a shipped .asset file: a JSON file whose "m_Script" names the
+        /// class (as a Unity asset refers to its script), so that an untyped Load gives that object.
+        /// </summary>
+        private static Type ScriptOf(string file)
+        {
+            if (Path.GetExtension(file) != ".asset") return null;
+            var name = (string)Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(file))["m_Script"];
+            return name == null ? null : AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(t => t != null);
         }
 
         public static T[] LoadAll<T>(string path) where T : Object
