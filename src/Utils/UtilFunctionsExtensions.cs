@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Utils
@@ -18,7 +19,22 @@ namespace Utils
         public static string NumberToString(this string number) => UtilFunctions.NumberToString(number);
         public static string ColorText(this string text, Color color) => UtilFunctions.ColorText(text, color);
         public static string RemoveColorText(this string text) => UtilFunctions.RemoveColorText(text);
+
+        public static float RoundToDecimalPoints(this float value, int decimalPoints) => UtilFunctions.RoundToDecimalPoints(value, decimalPoints);
+
         public static string SuperscriptText(this string text) => UtilFunctions.SuperscriptText(text);
-        public static void ShuffleArray<T>(this T[] array) => UtilFunctions.ShuffleArray(array);
+
+        public static string GetStringMassUnit(this MassUnits unit, float value) => UtilFunctions.GetStringMassUnit(unit, value);
+
+        /// <summary>
+        /// Shuffles the array in place and hands it back.
+        /// </summary>
+        public static T[] ShuffleArray<T>(this T[] array)
+        {
+            UtilFunctions.ShuffleArray(array);
+            return array;
+        }
+
+        public static List<T> ShuffleList<T>(this List<T> list) => UtilFunctions.ShuffleList(list);
     }
 }
