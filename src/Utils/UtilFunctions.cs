@@ -216,13 +216,15 @@ namespace Utils
             return list[Random.Range(0, list.Count)];
         }
 
-        public static void ShuffleArray<T>(T[] array)
+        public static T[] ShuffleArray<T>(T[] array)
         {
             for (int i = array.Length - 1; i > 0; i--)
             {
                 int j = Random.Range(0, i + 1);
                 (array[i], array[j]) = (array[j], array[i]);
             }
+
+            return array;
         }
 
         public static List<T> ShuffleList<T>(List<T> list)

@@ -454,7 +454,7 @@ namespace Contents.AppletControllers.A116
         }
         private void InteriorGuidedProcess()
         {
-            ICell cell = _rectangularMultiplicationModelScheme.ManualSelectCorrectCellType(Cell.Type.INTERIOR);
+            ICell cell = _rectangularMultiplicationModelScheme.ManualSelectCorrectCellType(Cell.Type.INTERIOR, true);
             if (cell != null)
             {
                 InteriorSelectionFeedback(cell.Coordinate);
@@ -539,7 +539,7 @@ namespace Contents.AppletControllers.A116
                 && _rectangularMultiplicationModelScheme.CheckAllEmptyCellsOfType(Cell.Type.PARTIAL))
             {
                 DisableHelp();
-                _rectangularMultiplicationModelScheme.ReturnUntilStateType(State.StateType.PARTIAL_SUM);
+                _rectangularMultiplicationModelScheme.ReturnUntilStateType(Contents.Widgets.RectangularMultiplicationModel.State.StateType.PARTIAL_SUM);
                 _tutorial.InitPartialTutorial();
             }
             else if(_submitClicked)
@@ -578,7 +578,7 @@ namespace Contents.AppletControllers.A116
             }
 
             // Tries to solve partial
-            var nextCell = _rectangularMultiplicationModelScheme.ManualSelectCorrectCellType(Cell.Type.PARTIAL);
+            var nextCell = _rectangularMultiplicationModelScheme.ManualSelectCorrectCellType(Cell.Type.PARTIAL, true);
             // If it is possible to help with partial
             if (nextCell != null)
             {
@@ -586,7 +586,7 @@ namespace Contents.AppletControllers.A116
             }
             else // Tries to solve final
             {
-                nextCell = _rectangularMultiplicationModelScheme.ManualSelectCorrectCellType(Cell.Type.FINAL);
+                nextCell = _rectangularMultiplicationModelScheme.ManualSelectCorrectCellType(Cell.Type.FINAL, true);
                 if (nextCell != null) // If it works show the partial sum
                 {
                     SetHelpText("S5081", null, UIBaffle.BaffleType.horizontal, true);

@@ -135,7 +135,7 @@ namespace Contents.AppletControllers.A116
             SetHelpComponentText(_tutorialSteps[_currentStep]);
         }
 
-        private void SetHelpComponentText(TutorialStep tutorialStep) => _controller.SetHelpText(tutorialStep.Id, action: tutorialStep.Action, preBaffleWaitTime: tutorialStep.PreBaffleWaitTime, postBaffleWaitTime: tutorialStep.PostBaffleWaitTime);
+        private void SetHelpComponentText(TutorialStep tutorialStep) => _controller.SetHelpText(tutorialStep.Id, callback: tutorialStep.Action, preBaffleWaitTime: tutorialStep.PreBaffleWaitTime, postBaffleWaitTime: tutorialStep.PostBaffleWaitTime);
 
         private void Step2RectangleAreaCallback()
         {

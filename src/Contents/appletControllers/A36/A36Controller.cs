@@ -514,7 +514,7 @@ namespace Contents.AppletControllers.A36 {
         
         private void CreateFirstNodeManually(bool showTutorial, bool shouldBeLocked)
         {
-            _numericLine.ActiveTutorial(false);
+            _numericLine.ActiveTutorial(false, 0);
             int offset = IsPackSubstraction ? 1 : 0;
             // gets the position in world where the node should be created, initial node should be created on the
             // leftest or rightest pole depending on the direction
@@ -554,7 +554,7 @@ namespace Contents.AppletControllers.A36 {
 
         protected override void HelpAction(bool calledByHelper)
         {
-            _numericLine.ActiveTutorial(false);
+            _numericLine.ActiveTutorial(false, 0);
             base.HelpAction(calledByHelper);
             
             // Help Calculations if all jumps are generated at start is the same for all helps
@@ -567,7 +567,7 @@ namespace Contents.AppletControllers.A36 {
             // The first help rebuilds the line from a locked start node.
             if (CurrentStep == 1)
             {
-                _numericLine.ActiveTutorial(false);
+                _numericLine.ActiveTutorial(false, 0);
                 
                 if (NumericLineController.NumberNodeRoot != null)
                 {

@@ -23,7 +23,7 @@ namespace Contents.AppletControllers.A6
 
         public NumberRepresentation.RepresentationType Representation => _representation;
         public bool Unpaired => _unpaired;
-        public ImageBox(int number,NumberRepresentation.RepresentationType representation, bool unpaired)
+        public ImageBox(int number,NumberRepresentation.RepresentationType representation, bool unpaired = false)
         {
             _number = number;
             _representation = representation;

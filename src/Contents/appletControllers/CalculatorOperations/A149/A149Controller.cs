@@ -134,8 +134,8 @@ namespace Contents.AppletControllers.CalculatorOperations.A149
             // manager.
             if (IsFirstStatement && _calculatorOutput == null)
             {
-                ChangeHelpsComposition(helpsCompositionValue: HELPS_COMPOSITION);
-                ChangeStepComposition(stepComposition: STEPS_COMPOSITION);
+                ChangeHelpsComposition(HELPS_COMPOSITION);
+                ChangeStepComposition(STEPS_COMPOSITION);
                 _calculatorOutput = new CalculatorOutputManager();
                 _calculatorOutput.SetCalculator(_calculator);
             }

@@ -172,8 +172,8 @@ namespace Contents.AppletControllers.CalculatorOperations.A162
                 _listOfPacksPatterns = new List<List<Pattern>> { PACK_0_PATTERNS, PACK_1_PATTERNS };
 
                 _submitDescription.text = TextTranslator.GetCurrentLanguageValue("S5289", 0, out _, false);
-                ChangeHelpsComposition(helpsCompositionValue: 1);
-                ChangeStepComposition(stepComposition: 1);
+                ChangeHelpsComposition(1);
+                ChangeStepComposition(1);
             }
 
             // Unsubscribe inside ResetStatement runs before InitialSubscriptions, so handlers are
