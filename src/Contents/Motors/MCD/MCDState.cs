@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Contents.HelpSystem.BotController;
 using UnityEngine;
 
 namespace Contents.Motors.MCD

@@ -1,5 +1,4 @@
 using Core.EventManager;
-using Core.SoundManager;
 using System;
 using System.Collections;
 using System.Collections.Generic;

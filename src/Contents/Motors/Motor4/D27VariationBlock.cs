@@ -1,5 +1,5 @@
+using Utils;
 using System.Collections.Generic;
-using Contents.Motors.Motor4.Utils;
 using UnityEngine;
 
 namespace Contents.Motors.Motor4

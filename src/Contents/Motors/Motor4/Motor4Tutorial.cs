@@ -1,5 +1,4 @@
 using System.Collections;
-using Contents.GenericMonoBehaviours;
 using Core.UI.TutorialHand;
 using UnityEngine;
 using UnityEngine.Events;

@@ -3,10 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using MyBox;
 using TMPro;
-using Core.Sound;
 using Core.UI.Others;
-using Core.Gameplay;
-using Core.Data.AssetBundles;
 using Core.TranslationModule.Components;
 
 namespace Contents.Motors.Motor6

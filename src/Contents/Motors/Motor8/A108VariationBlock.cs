@@ -131,18 +131,18 @@ namespace Contents.Motors.Motor8
                     {
                         case BlockId.A108_1:
                         case BlockId.A108_2:
-                            motorController.SetHelpText("S3976", baffleType: UIBaffle.BaffleType.horizontal);
+                            motorController.SetHelpText("S3976", helpType: UIBaffle.BaffleType.horizontal);
                             break;
                         case BlockId.A108_3:
-                            motorController.SetHelpText("S3977", baffleType: UIBaffle.BaffleType.horizontal);
+                            motorController.SetHelpText("S3977", helpType: UIBaffle.BaffleType.horizontal);
                             break;
                         case BlockId.A108_4:
                         case BlockId.A108_5:
-                            motorController.SetHelpText("S3978", baffleType: UIBaffle.BaffleType.horizontal);
+                            motorController.SetHelpText("S3978", helpType: UIBaffle.BaffleType.horizontal);
                             break;
                         case BlockId.A108_6:
                         case BlockId.A108_7:
-                            motorController.SetHelpText("S3979", baffleType: UIBaffle.BaffleType.horizontal);
+                            motorController.SetHelpText("S3979", helpType: UIBaffle.BaffleType.horizontal);
                             break;
                     }
 

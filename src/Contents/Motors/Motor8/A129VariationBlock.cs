@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Contents.Motors.Motor8;
 using Contents.Tools;
 using Core;
-using Core.DataStorage;
-using Core.StateMachine;
 using Core.UI.Others;
 using TMPro;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Contents.Tools;
-using Core.DataStorage;
-using Core.Managers;
 using Core.UI.Others;
 using TMPro;
 using UnityEngine;

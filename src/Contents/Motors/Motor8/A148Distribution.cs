@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Contents.Core.Interfaces;
-using Contents.Managers;
 using Contents.Motors.Commons;
 using Contents.Motors.Motor8.A148;
 using Contents.Tools;
-using Contents.Utils.Application;
-using Contents.Utils.Application.Singleton;
 using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;

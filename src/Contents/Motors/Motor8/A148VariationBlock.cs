@@ -1,6 +1,6 @@
 using Contents.Motors.Motor8.A148;
 using Contents.Tools;
-using Contents.Utils;
+using Utils;
 using Core.UI.Others;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using Contents.Tools;
-using Contents.Utils;
+using Utils;
 using Core.UI.Others;
 using System;
 using System.Collections.Generic;

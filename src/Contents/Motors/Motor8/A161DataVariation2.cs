@@ -1,4 +1,4 @@
-using Contents.Utils;
+using Utils;
 using UnityEngine;
 
 namespace Contents.Motors.Motor8

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Contents.Tools;
-using Contents.Utils;
-using Core.Managers;
+using Utils;
 using UnityEngine.UI;
 using System.Linq;
 using Core.UI.Others;

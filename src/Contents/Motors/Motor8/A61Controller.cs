@@ -3,9 +3,7 @@ using UnityEngine.UI;
 using UnityEngine;
 using Contents.Tools;
 using Core.Contents;
-using Core.Settings;
-using Core.Logic;
-using General;
+using static Definitions.General;
 using TMPro;
 
 namespace Contents.Motors.Motor8

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Contents.Core.Interfaces;
-using Contents.Managers;
 using Contents.Motors.Commons;
 using Contents.Tools;
 using Utils;

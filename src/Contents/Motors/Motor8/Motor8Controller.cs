@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using UnityEngine;
 using Core.Contents;
 using Contents.Tools;
-using General;
+using static Definitions.General;
 using Utils;
 using TMPro;
 
@@ -46,6 +46,14 @@ namespace Contents.Motors.Motor8
         bool _hasTutorialBeenPlayed = false;
 
         int _variatioInt;
+
+        /// <summary>
+        /// Number of steps of a Motor 8 activity.
+        /// </summary>
+        public enum ActivityStructure
+        {
+            Composition = 2
+        }
 
         enum ScreenStatus
         {

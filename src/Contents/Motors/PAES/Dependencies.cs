@@ -1,7 +1,6 @@
 using UnityEngine;
 using Utils;
 using Contents.Widgets.RectangularMultiplicationModel;
-using Contents.Motors.Commons.Scripts.Widgets;
 
 namespace Contents.Motors.PAES
 {
