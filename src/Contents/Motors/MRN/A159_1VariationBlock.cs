@@ -101,7 +101,7 @@ namespace Contents.Motors.MRN
                         result = Random.Range(V662_MIN_RANGE_VALUES, V662_MAX_RANGE_VALUES + 1);
                     } while (_previousResults.Contains(result));
                     _result = result;
-                    Exponent.ExponentParameters exponentParameters = new Exponent.ExponentParameters(_result);
+                    Exponent.ExponentParameters exponentParameters = new Exponent.ExponentParameters(_result, 2);
                     _references.ExponentEquality.Init(exponentParameters);
                     _references.SquareRootEquality.Init(exponentParameters);
                     break;
