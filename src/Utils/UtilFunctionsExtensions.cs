@@ -1,3 +1,6 @@
+using UnityEngine;
+using System.Collections.Generic;
+
 namespace Utils
 {
     /// <summary>
@@ -13,5 +16,13 @@ namespace Utils
         public static string NumberToString(this double number, int decimalPoints) => UtilFunctions.NumberToString(number, decimalPoints);
         public static UtilFunctions.NumberDecomposition DecomposeNumber(this int number) => UtilFunctions.DecomposeNumber(number);
         public static bool ApproximatelyThreshold(this float a, float b, float threshold = 0.0001f) => UtilFunctions.ApproximatelyThreshold(a, b, threshold);
+        public static string NumberToString(this string number) => UtilFunctions.NumberToString(number);
+        public static float StringToFloat(this string text) => UtilFunctions.StringToFloat(text);
+        public static float RoundToDecimalPoints(this float value, int decimalPoints) => UtilFunctions.RoundToDecimalPoints(value, decimalPoints);
+        public static double RoundToDecimalPoints(this double value, int decimalPoints) => UtilFunctions.RoundToDecimalPoints(value, decimalPoints);
+        public static string ConvertToRoman(this int number) => UtilFunctions.ConvertToRoman(number);
+        public static int RomanToDecimal(this string roman) => UtilFunctions.RomanToDecimal(roman);
+        public static string ColorText(this string text, Color color) => UtilFunctions.ColorText(text, color);
+        public static List<T> ShuffleList<T>(this List<T> list) => UtilFunctions.ShuffleList(list);
     }
 }
