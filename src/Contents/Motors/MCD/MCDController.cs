@@ -265,7 +265,7 @@ namespace Contents.Motors.MCD
             {
                 return;
             }
-            string[] variationIds = _variationsManager.GetDevtoolVariationIds();
+            var variationIds = _variationsManager.GetDevtoolVariationIds();
             foreach (var VARIATION in variationIds)
             {
                 Variations.Add(VARIATION);

@@ -41,7 +41,7 @@ namespace Contents.Motors.MO
         /// Steps5 ends at MaxSteps; other compositions end at the last hyper step.
         /// </summary>
         private bool IsLastStep => (_statementConfiguration.StepsConfiguration.CompositionType == 
-                                    StepsConfiguration.Composition.Steps5) ? CurrentStep == MaxSteps : CurrentHyperStep == HyperStepsCount;
+                                    StepsConfiguration.StepsCompositionType.Steps) ? CurrentStep == MaxSteps : CurrentHyperStep == HyperStepsCount;
         
         protected override void LoadStatement()
         {

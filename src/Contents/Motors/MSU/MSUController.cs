@@ -59,7 +59,7 @@ namespace Contents.Motors.MSU
         /// <summary>
         /// Simple step sets end at MaxSteps; other compositions end at the last hyper step.
         /// </summary>
-        private bool IsLastStep => _statementConfiguration.StepsConfiguration.CompositionType == StepsConfiguration.CompositionType.Simple
+        private bool IsLastStep => _statementConfiguration.StepsConfiguration.CompositionType == StepsConfiguration.StepsCompositionType.Steps
             ? CurrentStep == MaxSteps
             : CurrentHyperStep == HyperStepsCount;
 
