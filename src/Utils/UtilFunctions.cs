@@ -276,6 +276,11 @@ namespace Utils
         public static string GetStringCapacityUnit(CapacityUnits unit) => unit.ToString();
 
         /// <summary>
+        /// Text id of a cardinal direction's name (the texts service holds one per direction).
+        /// </summary>
+        public static string GetCardinalDirectionTranslation(Contents.Motors.Commons.OrientationGrid.CardinalDirection direction) => "Cardinal" + direction;
+
+        /// <summary>
         /// The old units are words, singular for 1: "pam", "peu", "pas".
         /// </summary>
         public static string GetStringLongitudeUnit(LongitudeUnits unit, float value)
