@@ -35,6 +35,10 @@ namespace Utils
             return array;
         }
 
+        public static float StringToFloat(this string text) => UtilFunctions.StringToFloat(text);
+        public static double RoundToDecimalPoints(this double value, int decimalPoints) => UtilFunctions.RoundToDecimalPoints(value, decimalPoints);
+        public static string ConvertToRoman(this int number) => UtilFunctions.ConvertToRoman(number);
+        public static int RomanToDecimal(this string roman) => UtilFunctions.RomanToDecimal(roman);
         public static List<T> ShuffleList<T>(this List<T> list) => UtilFunctions.ShuffleList(list);
     }
 }
