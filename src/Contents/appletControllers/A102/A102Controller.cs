@@ -7,7 +7,7 @@ using Core;
 using Core.Game.Entities.SessionsModule;
 using Core.ManipulativeZone;
 using Core.ManipulativeZone.Configuration;
-using Core.ManipulativeZone.UIWidgetsComponent;
+using static Core.ManipulativeZone.UIWidgetsComponent;
 using Core.UI.Others;
 using OperacionsVerticals;
 using OperacionsVerticals.Tools;

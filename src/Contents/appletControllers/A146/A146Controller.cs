@@ -6,7 +6,6 @@ using UnityEngine;
 namespace Contents.AppletControllers.A146
 {
     using Core.Game.Entities.SessionsModule;
-    using Core.Game.Enums;
     using Core.UI.Components;
     using Core.Contents;
 

@@ -6,8 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Definitions;
 using Contents.Tools;
-using UIComponents;
-using TutorialComponents;
 using static Definitions.General;
 
 namespace Contents.AppletControllers.A7
