@@ -3,6 +3,8 @@ using Contents.Motors.Commons;
 using Contents.Motors.Commons.Fractions;
 using Contents.Motors.Commons.Series;
 using Contents.Motors.Commons.Series.ColorShapeSeriesGenerator;
+using Contents.AppletControllers.A3.Components;
+using Contents.Motors.Commons.RandomSpriteGenerator;
 using UnityEngine.UI;
 using UnityEngine;
 using Xunit;
@@ -160,8 +162,80 @@ public class MotorsTests
         Assert.Equal(Vector3.one * 1.5f, grid.transform.localScale);
     }
 
+    [Fact]
+    public void MoneyIsShownWithTheLargestCoinsAndNotesFirst()
+    {
+        GameObject holder = new GameObject("Money", typeof(RectTransform));
+        holder.SetActive(false);
+        CashConverter cash = holder.AddComponent<CashConverter>();
+        float[] values = { 0.5f, 1f, 2f, 5f, 10f };
+        Sprite[] sprites = values.Select(v => Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero)).ToArray();
+        SetField(cash, "_cash", values.Select((v, i) => new CashConverter.Cash { Value = v, Sprite = sprites[i] }).ToArray());
+
+        GameObject parent = new GameObject("Rows", typeof(RectTransform));
+        GameObject row = new GameObject("Row", typeof(RectTransform));
+        row.transform.SetParent(holder.transform);
+        AdaptableGridLayout grid = holder.AddComponent<AdaptableGridLayout>();
+        SetField(grid, "_parentGridLayout", parent.AddComponent<GridLayoutGroup>());
+        SetField(grid, "_defaultGridLayout", row.AddComponent<GridLayoutGroup>());
+        SetField(grid, "_parentRectTransform", parent.GetComponent<RectTransform>());
+        GameObject coin = new GameObject("Coin", typeof(RectTransform));
+        NumberAsMoney money = holder.AddComponent<NumberAsMoney>();
+        SetField(money, "_cashConverter", cash);
+        SetField(money, "_adaptableGridLayout", grid);
+        SetField(money, "_imagePrefab", coin.AddComponent<Image>());
+        holder.SetActive(true);
+
+        money.GenerateEuros(17.5f);
+
+        Assert.Equal(new[] { 0.5f, 1f, 2f, 5f }, cash.GetAllValuesInRange(0, 5));
+        Assert.Equal(4, grid.ContainedGridLayouts.Count);
+        (Sprite sprite, int count)[] rows = grid.ContainedGridLayouts
+            .Select(g => (g.GetComponentsInChildren<Image>().Last().sprite, g.transform.childCount)).ToArray();
+        Assert.Equal(new[] { (sprites[4], 1), (sprites[3], 1), (sprites[2], 1), (sprites[0], 1) }, rows);
+    }
+
+    [Fact]
+    public void RandomSpritesWithTheSamePartsAndPaletteDoNotFitTogether()
+    {
+        Palette blue = ScriptableObject.CreateInstance<Palette>();
+        SetField(blue, "_colors", new[] { Color.blue, Color.white, Color.black });
+        Palette red = ScriptableObject.CreateInstance<Palette>();
+        SetField(red, "_colors", new[] { Color.red, Color.white, Color.black });
+
+        GameObject conchObject = new GameObject("Conch", typeof(RectTransform));
+        Image body = new GameObject("Body", typeof(RectTransform)).AddComponent<Image>();
+        Image mouth = new GameObject("Mouth", typeof(RectTransform)).AddComponent<Image>();
+        Image decoration = new GameObject("Decoration", typeof(RectTransform)).AddComponent<Image>();
+        foreach (Image part in new[] { body, mouth, decoration })
+            part.transform.SetParent(conchObject.transform);
+        ConchRandomSprite conch = conchObject.AddComponent<ConchRandomSprite>();
+        SetField(conch, "_body", body);
+        SetField(conch, "_mouth", mouth);
+        SetField(conch, "_bodyDecorations", new[] { decoration.gameObject });
+        SetField(conch, "_bodyDecorationImages", new[] { decoration });
+        SetField(conch, "_palettes", new[] { blue });
+        conch.Init();
+        conch.Randomize();
+
+        ConchRandomSprite copy = Object.Instantiate(conchObject).GetComponent<ConchRandomSprite>();
+        copy.Init();
+        copy.SetParameters(conch);
+        Assert.False(conch.FitsRequirements(copy));
+        Assert.False(conch.FitsRequirements(conch));
+
+        SetField(copy, "_palettes", new[] { red });
+        copy.RandomizePalette();
+        Assert.True(conch.FitsRequirements(copy));
+        Assert.Equal(Color.red, copy.GetComponentsInChildren<Image>().First(i => i.name.StartsWith("Body")).color);
+    }
+
     private static void SetField(object target, string name, object value)
     {
-        target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+        System.Type type = target.GetType();
+        System.Reflection.FieldInfo field = null;
+        for (; field == null && type != null; type = type.BaseType)
+            field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        field.SetValue(target, value);
     }
 }
