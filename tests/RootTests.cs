@@ -142,4 +142,29 @@ public class RootTests
             result.AddRange(input.FindAll(x => x.Categories.Exists(c => c is ColorSpriteCategory))));
         Assert.Equal(new[] { apple }, library.GetSpritesByCategory<FruitSpriteCategory>(coloured));
     }
+
+    [Fact]
+    public void Vertical_operations_find_the_carries_and_borrows_digit_by_digit()
+    {
+        LanguageManager.CurrentLanguage = SystemLanguage.English;
+        var utils = typeof(SoundManager).Assembly.GetType("OperacionsVerticals.Utils");
+        object Call(string name, params object[] args) => utils.GetMethods(BindingFlags.Static | BindingFlags.NonPublic)
+            .First(m => m.Name == name && m.GetParameters().Length == args.Length).Invoke(null, args);
+
+        int suma = 0, resta = 1, restaPortant = 2, sumaPortant = 3;
+        Assert.Equal(sumaPortant, Call("GetOperationType", new[] { "58", "7" }, suma));
+        Assert.Equal(suma, Call("GetOperationType", new[] { "52", "7" }, suma));
+        Assert.Equal(sumaPortant, Call("GetOperationType", new[] { "1.5", "2.7" }, suma));
+        Assert.Equal(resta, Call("GetOperationType", new[] { "58", "7" }, resta));
+        Assert.Equal(restaPortant, Call("GetOperationType", new[] { "52", "7" }, resta));
+
+        var args = new object[] { new[] { "100", "1" }, null, null };
+        Assert.True((bool)Call("IsRestaPortant", args));
+        Assert.Equal(new[] { true, true }, (bool[])args[1]);
+        Assert.False((bool)args[2]);
+
+        args = new object[] { new[] { "3", "5" }, null, null };
+        Assert.True((bool)Call("IsRestaPortant", args));
+        Assert.True((bool)args[2]);
+    }
 }
