@@ -68,6 +68,7 @@ namespace Backend
         static Server()
         {
             StartRoutes.Register();
+            CityRoutes.Register();
         }
 
         /// <summary>Adds or replaces the handler of method + path (path without query).</summary>

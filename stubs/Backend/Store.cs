@@ -43,6 +43,8 @@ namespace Backend
         };
         /// <summary>Bearer tokens given at sign-in: token -> the account (and user) signed in.</summary>
         public Dictionary<string, Session> Tokens = new Dictionary<string, Session>();
+        /// <summary>Each user's city: user id -> the buildings placed.</summary>
+        public Dictionary<int, List<CityBuilding>> Cities = new Dictionary<int, List<CityBuilding>>();
 
         public Account FindAccount(string email)
         {
