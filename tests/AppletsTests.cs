@@ -1,6 +1,11 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Contents.AppletControllers.A103;
 using Contents.AppletControllers.A146;
+using Contents.AppletControllers.C40;
+using Contents.Widgets.CityBuilder;
 using UnityEngine;
 using Xunit;
 
@@ -48,5 +53,35 @@ public class AppletsTests
             Assert.All(terms.Take(terms.Count - 1), t => Assert.Equal(0, t % statement.Divisor));
             Assert.Equal(statement.Reminder, terms.Last() % statement.Divisor);
         }
+    }
+
+    [Fact]
+    public void C40ColourCopyIsRightOnlyWhenEveryBrickMatches()
+    {
+        var target = Model(BrickColoursOptions.Red, BrickColoursOptions.Blue, null);
+        var validator = (Model3DValidator)Activator.CreateInstance(
+            typeof(Model3DValidator).Assembly.GetType("Contents.AppletControllers.C40.Model3DColorValidator"), true);
+
+        var copy = Model(BrickColoursOptions.Red, BrickColoursOptions.Blue, null);
+        Assert.True(validator.ValidateModels(new List<Model3D> { target }, copy));
+        Assert.Empty(validator.GetWgrongBricks(target, copy));
+
+        // A wrong colour on brick 1 and a brick placed where the target has none.
+        var wrong = Model(BrickColoursOptions.Red, BrickColoursOptions.Red, BrickColoursOptions.Blue);
+        Assert.False(validator.ValidateModels(new List<Model3D> { target }, wrong));
+        Assert.Equal(new[] { 1, 2 }, validator.GetWgrongBricks(target, wrong).Select(b => b.Id));
+    }
+
+    /// <summary>A 2x2 model whose bricks have these colours; null leaves the brick hidden.</summary>
+    private static Model3D Model(params BrickColoursOptions?[] colours)
+    {
+        var model = ScriptableObject.CreateInstance<Model3D>();
+        var bricks = colours.Select(c => new BrickModelParams
+        {
+            _brickAspect = c == null ? BrickAspects.Hidden : BrickAspects.Solid,
+            _brickColor = c ?? BrickColoursOptions.Any
+        }).ToList();
+        typeof(Model3D).GetField("_brickModelParams", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(model, bricks);
+        return model;
     }
 }
