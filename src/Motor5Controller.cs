@@ -3,7 +3,6 @@ using Contents.Motors.Commons;
 using Contents.Motors.Motor5;
 using Core.Contents;
 using static Definitions.General;
-using Definitions.Transitions;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -10,19 +10,19 @@ namespace Contents.Motors.Motor5
     public class M5Dependencies : MonoBehaviour
     {
         [SerializeField]
-        private Motors.Motor5.ImageAttributes _imageGenerator;
+        private ImageAttributes _imageGenerator;
 
         [SerializeField]
-        private Motors.Motor5.NumberGenerator _numberGenerator;
+        private NumberGenerator _numberGenerator;
 
         [SerializeField]
-        private Motors.Motor5.OperationGenerator _operationGenerator;
+        private OperationGenerator _operationGenerator;
 
         [SerializeField]
         private M5ResourcesManager _resources;
 
         [SerializeField]
-        private Motors.Motor5.Motor5Controller _motorController;
+        private Motor5Controller _motorController;
 
         [SerializeField]
         private MeasureImageGenerator _measureImageGenerator;
@@ -50,7 +50,7 @@ namespace Contents.Motors.Motor5
             get { return _resources; }
         }
 
-        public Motors.Motor5.Motor5Controller MotorController
+        public Motor5Controller MotorController
         {
             get { return _motorController; }
         }

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Core.TranslationModule.Components;
+using Utils;
 using static Utils.UtilFunctions;
 
 namespace Contents.Motors.PAES

@@ -1,6 +1,7 @@
 using System;
 using MyBox;
 using UnityEngine;
+using Utils;
 using static Utils.UtilFunctions;
 
 namespace Contents.Motors.PAES
