@@ -26,7 +26,8 @@ public class ActivityUITests
             new[]
             {
                 new TextTranslatorEntity { id = "S1", engTraduction = "Hello", catTraduction = "Hola", microEngText = "Hi" },
-                new TextTranslatorEntity { id = "S2", engTraduction = "apples", catTraduction = "pomes" },
+                new TextTranslatorEntity { id = "S2", engTraduction = "apples", catTraduction = "pomes", audio = "apples" },
+                new TextTranslatorEntity { id = "N21", audio = "21" },
             },
             new[]
             {
@@ -209,5 +210,30 @@ public class ActivityUITests
         Assert.Equal(1, clicks);
         Assert.Equal(1f, image.color.a, 3);
         Assert.True(image.raycastTarget);
+    }
+
+    [Fact]
+    public void ATextIsVoicedWordByWordWithItsNumbersReadAloud()
+    {
+        new GameObject("sound").AddComponent<SoundManager>();
+        var go = new GameObject("voiced text");
+        go.SetActive(false);
+        go.AddComponent<TextMeshProUGUI>();
+        var voice = go.AddComponent<SoundTextTranslator>();
+        go.SetActive(true);
+        var clipNames = new List<string>();
+        bool played = false;
+        voice.SoundTranslator.OnClipsAreUpdated += () => clipNames = voice.SoundTranslator.AreClipsLoaded ? GetClipNames(voice.SoundTranslator) : null;
+        voice.SoundTranslator.OnClipsArePlayed += () => played = true;
+
+        voice.SetImmediate("C1", new[] { "21", "Anna" });
+        Assert.True(Runtime.RunUntil(() => played, 5f));
+        Assert.Equal(new[] { "ENG_21", "ENG_apples" }, clipNames);
+    }
+
+    private static List<string> GetClipNames(SoundTranslator translator)
+    {
+        var clips = (List<AudioClip>)typeof(SoundTranslator).GetField("_audioClips", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(translator);
+        return clips.Select(c => c.name).ToList();
     }
 }
