@@ -3,7 +3,6 @@ using UnityEngine.Events;
 using OperacionsVerticals;
 using Contents.Widgets.Base10;
 using Core.ManipulativeZone;
-using Core.DataPersistence;
 
 public class DragTrashElementsUI : MonoBehaviour
 {

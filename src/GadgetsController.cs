@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Contents.Gadgets.Menu;
 
 public class GadgetsController : MonoBehaviour
 {
