@@ -106,33 +106,39 @@ namespace Contents.Tools.TraceRenderer
             }
 
             var pointer = PointerLocalPosition();
-            var segment = CurrentSegment;
-            if (!_isDrawing)
+            // A segment that starts where the last one ended goes on in the same stroke.
+            while (!IsFinished)
             {
-                if (Vector2.Distance(pointer, segment[_nextPoint]) > _pointRadius)
+                var segment = CurrentSegment;
+                if (!_isDrawing)
+                {
+                    if (Vector2.Distance(pointer, segment[_nextPoint]) > _pointRadius)
+                    {
+                        return;
+                    }
+
+                    if (_onFail != null)
+                    {
+                        enabled = false;
+                        _onFail();
+                        return;
+                    }
+
+                    SetDrawing(true);
+                }
+
+                while (_nextPoint < segment.Length && Vector2.Distance(pointer, segment[_nextPoint]) <= _pointRadius)
+                {
+                    _tracePainter.Paint(segment[_nextPoint]);
+                    MoveBrush(segment[_nextPoint]);
+                    _nextPoint++;
+                }
+
+                if (_nextPoint < segment.Length)
                 {
                     return;
                 }
 
-                if (_onFail != null)
-                {
-                    enabled = false;
-                    _onFail();
-                    return;
-                }
-
-                SetDrawing(true);
-            }
-
-            while (_nextPoint < segment.Length && Vector2.Distance(pointer, segment[_nextPoint]) <= _pointRadius)
-            {
-                _tracePainter.Paint(segment[_nextPoint]);
-                MoveBrush(segment[_nextPoint]);
-                _nextPoint++;
-            }
-
-            if (_nextPoint == segment.Length)
-            {
                 CompleteSegment();
             }
         }
