@@ -29,3 +29,5 @@ namespace Contents.Views.Login { }
 namespace Contents.UI.ThirdParty.UIGradient { }
 namespace Core.EditorTools.Inspector { }
 namespace Core.Network.Requests { }
+namespace Contents.Scripts.Utils.UIToolKit { }
+namespace Contents.Views.Login.Register { }

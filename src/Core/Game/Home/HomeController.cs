@@ -16,7 +16,7 @@ using Core.Game.Login.Screens;
 using Core.Game.Others;
 using Core.Game.Tour;
 using Core.Others;
-using Core.Others.RequestPaths;
+using static Core.Others.RequestPaths;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;

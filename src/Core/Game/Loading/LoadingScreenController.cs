@@ -1,7 +1,7 @@
 using System;
 using Core.TranslationModule;
 using Core.TranslationModule.Entities;
-using Core.Others.RequestPaths;
+using static Core.Others.RequestPaths;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;

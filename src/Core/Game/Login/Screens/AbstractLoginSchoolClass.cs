@@ -5,7 +5,7 @@ using Contents.UI.UtilsUI;
 using Core.Game.Data;
 using Core.Game.Entities.UserManagement;
 using Core.Game.GameRequests;
-using Core.Game.GameRequests.GameRequestsController;
+using static Core.Game.GameRequests.GameRequestsController;
 using Core.Game.Login.Others;
 using Core.TranslationModule.Components;
 using TMPro;

@@ -1,6 +1,6 @@
 using System;
 using Core.Game.Entities.UserManagement;
-using Core.Game.GameRequests.GameRequestsController;
+using static Core.Game.GameRequests.GameRequestsController;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

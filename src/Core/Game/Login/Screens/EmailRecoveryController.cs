@@ -3,7 +3,7 @@ using Contents.Scripts.Utils.UIToolKit;
 using Contents.UI.UtilsUI;
 using Core.Game.Data;
 using Core.Game.GameRequests;
-using Core.Game.GameRequests.GameRequestsController;
+using static Core.Game.GameRequests.GameRequestsController;
 using Core.TranslationModule.Components;
 using TMPro;
 using UnityEngine;

@@ -7,7 +7,7 @@ using UnityEngine;
 using MyBox;
 using NaughtyAttributes;
 
-using Core.Others.RequestPaths;
+using static Core.Others.RequestPaths;
 
 namespace Core.Game.Login.Screens
 {

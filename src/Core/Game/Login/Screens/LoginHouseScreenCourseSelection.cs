@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 
 using Core.Game.Entities.UserManagement;
-using Core.Others.RequestPaths;
+using static Core.Others.RequestPaths;
 using Utils;
 
 namespace Core.Game.Login.Screens

@@ -1,7 +1,7 @@
 #region
 using Contents.UI.UtilsUI;
 using Core.Others;
-using Core.Others.RequestPaths;
+using static Core.Others.RequestPaths;
 using Core.TranslationModule.Components;
 using TMPro;
 using UnityEngine;

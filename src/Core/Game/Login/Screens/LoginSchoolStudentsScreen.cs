@@ -11,7 +11,7 @@ using Contents.UI.UtilsUI;
 using Core.Definitions.General;
 using Core.Game.Data;
 using Core.Game.Login.Others;
-using Core.Others.RequestPaths;
+using static Core.Others.RequestPaths;
 using Core.TranslationModule.Components;
 using MyBox;
 using TMPro;

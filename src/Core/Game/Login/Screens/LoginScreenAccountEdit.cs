@@ -1,5 +1,5 @@
 using System;
-using Core.Others.RequestPaths;
+using static Core.Others.RequestPaths;
 using Core.Game.Data;
 using Core.Game.Login.Utils;
 using Core.TranslationModule.Components;
