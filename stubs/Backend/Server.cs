@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -68,6 +69,15 @@ namespace Backend
         static Server()
         {
             StartRoutes.Register();
+            SignInRoutes.Register();
+        }
+
+        private static readonly List<(string prefix, Func<Request, Response> handler)> _prefixRoutes = new List<(string, Func<Request, Response>)>();
+
+        /// <summary>Adds the handler of method + every path that starts with pathPrefix (paths with ids), used when no exact route matches.</summary>
+        public static void MapPrefix(string method, string pathPrefix, Func<Request, Response> handler)
+        {
+            lock (_lock) _prefixRoutes.Add((method.ToUpperInvariant() + " " + pathPrefix, handler));
         }
 
         /// <summary>Adds or replaces the handler of method + path (path without query).</summary>
@@ -147,6 +157,10 @@ namespace Backend
 
                 Func<Request, Response> handler;
                 lock (_lock) _routes.TryGetValue(request.Method + " " + request.Path, out handler);
+                if (handler == null)
+                {
+                    lock (_lock) handler = _prefixRoutes.Where(r => (request.Method + " " + request.Path).StartsWith(r.prefix)).OrderByDescending(r => r.prefix.Length).Select(r => r.handler).FirstOrDefault();
+                }
                 if (handler == null)
                 {
                     response = Response.Json(404, new { error = "No endpoint " + request.Method + " " + request.Path });
