@@ -8,7 +8,6 @@ namespace Core.Threedium { }
 namespace Core.UI.ConditionsProvider { }
 namespace Core.UI.UtilsUI { }
 namespace Core.Game.Others { }
-namespace Core.Game.Premium { }
 namespace Core.Game.SceneSwitchers { }
 namespace Core.Game.Translator { }
 namespace Core.Game.Login.Entities { }
@@ -31,3 +30,8 @@ namespace Core.EditorTools.Inspector { }
 namespace Core.Network.Requests { }
 namespace Contents.Scripts.Utils.UIToolKit { }
 namespace Contents.Views.Login.Register { }
+namespace Core.EditorTools.Inspector.Attributes { }
+namespace Core.Network.Requests.PRO { }
+namespace UI.LoginController { }
+namespace Core.TranslationModule.TextTranslation { }
+namespace Utils.Common { }

@@ -7,8 +7,6 @@ using Core.EventManager;
 using Core.Game.Data;
 using Core.Game.Fair.Entities;
 using Core.Game.GameRequests;
-using Core.Game.Premium;
-using Core.Game.Premium.Features;
 using Core.Premium.Popup;
 using Core.TranslationModule.Components;
 using Core.UI.Components;
