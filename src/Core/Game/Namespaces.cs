@@ -35,3 +35,4 @@ namespace Core.Network.Requests.PRO { }
 namespace UI.LoginController { }
 namespace Core.TranslationModule.TextTranslation { }
 namespace Utils.Common { }
+namespace Gilzoide.DataDrivenUI { }
