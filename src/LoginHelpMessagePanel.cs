@@ -57,11 +57,11 @@ public class LoginHelpMessagePanel : Core.Game.Login.LoginScreenController
                 _description = "S'ha demanat ajuda generica a la pàgina " + Core.Game.Login.LoginController.Instance.Navigation[Core.Game.Login.LoginController.Instance.Navigation.Count - 1];
                 break;
 
-            case Core.Game.Login.LoginController.HelpTypes.wrongClassName:
+            case Core.Game.Login.LoginController.HelpTypes.wrongClassrooms:
                 _description = "S'ha demanat ajuda perque hi ha algun problema amb les classes. ";
                 break;
 
-            case Core.Game.Login.LoginController.HelpTypes.wrongStudentsFromClass:
+            case Core.Game.Login.LoginController.HelpTypes.wrongStudents:
                 _description = "S'ha demanat ajuda perque hi ha algun problema amb els alumnes a la clase: " + Core.Game.Login.LoginController.Instance.WrongStudentsClassroom;
                 break;
 

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Utils;
 using Random = UnityEngine.Random;
 using Core.Game.Login.AlleraLogin.DataModel;
-using Utils.Common;
+using Core.Game.Data;
 using static Core.Game.Login.LoginController;
 
 /// <summary>

@@ -11,7 +11,6 @@ namespace Core.Game.Others { }
 namespace Core.Game.SceneSwitchers { }
 namespace Core.Game.Translator { }
 namespace Core.Game.Login.Entities { }
-namespace Core.Game.Login.Utils { }
 namespace Core.Game.GameRequests.BackEnd { }
 namespace Core.Game.GameRequests.LicenceRequesters { }
 namespace Core.Game.GameRequests.ProfileRequesters { }
@@ -34,5 +33,5 @@ namespace Core.EditorTools.Inspector.Attributes { }
 namespace Core.Network.Requests.PRO { }
 namespace UI.LoginController { }
 namespace Core.TranslationModule.TextTranslation { }
-namespace Utils.Common { }
 namespace Gilzoide.DataDrivenUI { }
+namespace Core.Push.Service { }

@@ -25,7 +25,9 @@ namespace Core.Others
             Server
         }
 
-        public static UnityAction<ErrorType, string> OnError = ShowError;
+        public delegate void ErrorDelegate(ErrorType errorType, string message = "");
+
+        public static ErrorDelegate OnError = ShowError;
 
         private static void ShowError(ErrorType errorType, string message)
         {

@@ -1,7 +1,7 @@
 namespace Core.Game.Fair
 {
     using Contents;
-    using Contents.UI.Others;
+    using global::Contents.UI.Others;
     using Data;
     using EventManager;
     using UnityEngine;

@@ -3,8 +3,8 @@ namespace Core.Game.Fair
     using UnityEngine;
     using Others;
     using CityBuilder;
-    using Contents.UI.UtilsUI;
-    using Contents.UI.Others;
+    using global::Contents.UI.UtilsUI;
+    using global::Contents.UI.Others;
 
     /// <summary>
     /// Panel shown when fair time is up. Its button sends the player back to the city.

@@ -247,8 +247,8 @@ namespace Core.Game.Login
             _messagePanelScreen.ShowMessage(text, messageType, null);
         }
 
-        public void ShowTranslatorMessage(string textId, string[] parameters,
-            MessagePanelScreen.MessageType messageType)
+        public void ShowTranslatorMessage(string textId, string[] parameters = null,
+            MessagePanelScreen.MessageType messageType = MessagePanelScreen.MessageType.standard)
         {
             _messagePanelScreen.ShowTranslatorMessage(textId, parameters, messageType, null);
         }

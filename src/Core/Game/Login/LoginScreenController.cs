@@ -16,7 +16,8 @@ namespace Core.Game.Login
         {
             None,
             Warning,
-            Error
+            Error,
+            Visible
         }
 
         public class ErrorMessageType

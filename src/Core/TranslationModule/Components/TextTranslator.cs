@@ -269,6 +269,19 @@ namespace Core.TranslationModule.Components
         }
 
         /// <summary>
+        /// Looks the key up in the simple dictionary, then in the composed one.
+        /// </summary>
+        public static string GetCurrentLanguageValue(string key, out bool found)
+        {
+            return GetCurrentLanguageValue(key, 2, out found);
+        }
+
+        public static string GetCurrentLanguageValue(string key)
+        {
+            return GetCurrentLanguageValue(key, out _);
+        }
+
+        /// <summary>
         /// searchDictionaries selects the lookup: 0 is the simple dictionary, 1 the composed one, 2
         /// the simple then the composed. Any other value returns empty with found false. The micro
         /// text falls back to the full translation when it is empty.

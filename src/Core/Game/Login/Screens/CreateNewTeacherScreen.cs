@@ -1,5 +1,6 @@
 using System;
 using Core.Game.Entities.UserManagement;
+using Core.Game.GameRequests;
 using static Core.Game.GameRequests.GameRequestsController;
 using TMPro;
 using UnityEngine;

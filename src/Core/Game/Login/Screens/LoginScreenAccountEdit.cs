@@ -1,7 +1,6 @@
 using System;
 using static Core.Others.RequestPaths;
 using Core.Game.Data;
-using Core.Game.Login.Utils;
 using Core.TranslationModule.Components;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,7 +1,7 @@
 using Contents.UI.UtilsUI;
 using Core.Game.Data;
 using Core.Game.Login.AlleraLogin.DataModel;
-using Core.Game.Login.Allera.RequestData.GameRequestsController;
+using static Core.Game.Login.Allera.RequestData.GameRequestsController;
 using Core.Others;
 using Core.TranslationModule.Components;
 using TMPro;
