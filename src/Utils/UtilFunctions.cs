@@ -216,13 +216,15 @@ namespace Utils
             return list[Random.Range(0, list.Count)];
         }
 
-        public static void ShuffleArray<T>(T[] array)
+        public static T[] ShuffleArray<T>(T[] array)
         {
             for (int i = array.Length - 1; i > 0; i--)
             {
                 int j = Random.Range(0, i + 1);
                 (array[i], array[j]) = (array[j], array[i]);
             }
+
+            return array;
         }
 
         public static List<T> ShuffleList<T>(List<T> list)
@@ -274,6 +276,11 @@ namespace Utils
         public static string GetStringMassUnit(MassUnits unit, float value) => unit.ToString();
 
         public static string GetStringCapacityUnit(CapacityUnits unit) => unit.ToString();
+
+        /// <summary>
+        /// Text id of a cardinal direction's name (the texts service holds one per direction).
+        /// </summary>
+        public static string GetCardinalDirectionTranslation(Contents.Motors.Commons.OrientationGrid.CardinalDirection direction) => "Cardinal" + direction;
 
         /// <summary>
         /// The old units are words, singular for 1: "pam", "peu", "pas".

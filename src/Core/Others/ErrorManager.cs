@@ -1,6 +1,5 @@
 using Definitions;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 namespace Core.Others
@@ -29,7 +28,7 @@ namespace Core.Others
 
         public static ErrorDelegate OnError = ShowError;
 
-        private static void ShowError(ErrorType errorType, string message)
+        private static void ShowError(ErrorType errorType, string message = "")
         {
             Debug.LogError($"Error {errorType}: {message}");
             CrashlyticsHelper.Log($"Error {errorType}: {message}");
