@@ -7,5 +7,14 @@ namespace UnityEngine
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
+
+        public class ColorOverLifetimeModule
+        {
+            public bool enabled { get; set; }
+            public Gradient color { get; set; }
+        }
+
+        private ColorOverLifetimeModule _colorOverLifetime;
+        public ColorOverLifetimeModule colorOverLifetime => _colorOverLifetime ??= new ColorOverLifetimeModule();
     }
 }

@@ -22,6 +22,13 @@ namespace Contents.Tools
         public bool IsDraggable { get => _isDraggable; set => _isDraggable = value; }
         public bool IsUsingOffset { get => _isUsingOffset; set => _isUsingOffset = value; }
         public bool IsDragging => _isDragging;
+        /// <summary>
+        /// When set, the object grows while it is dragged and gets its size back when dropped.
+        /// </summary>
+        public bool HasZoomAnimation { get; set; }
+        private const float DRAG_ZOOM = 1.2f;
+        private Vector3 _scaleBeforeZoom;
+        private bool _isZoomed;
 
         public event GameObjectDelegate OnDragStartEvent;
         public event GameObjectDelegate OnDragEvent;
@@ -64,6 +71,12 @@ namespace Contents.Tools
         {
             if (!enabled || !_isDraggable) return;
             _isDragging = true;
+            if (HasZoomAnimation)
+            {
+                _scaleBeforeZoom = transform.localScale;
+                transform.localScale = _scaleBeforeZoom * DRAG_ZOOM;
+                _isZoomed = true;
+            }
             OnDragStartEvent?.Invoke(gameObject);
         }
 
@@ -81,6 +94,11 @@ namespace Contents.Tools
             if (!_isDragging) return;
             _isDragging = false;
             _isManualDrag = false;
+            if (_isZoomed)
+            {
+                transform.localScale = _scaleBeforeZoom;
+                _isZoomed = false;
+            }
             OnDragEndEvent?.Invoke(gameObject);
         }
 

@@ -725,7 +725,7 @@ namespace Contents.AppletControllers.A103
                 _macs[i].TurnOnScreenAnimation();
                 // During the tutorial the macs first show only the quotient format so the tutorial
                 // animation can highlight the parts one at a time.
-                _macs[i].ShowDivision(_tutorialMode ? (ScreenDivision.DivisionFormat.Quotient) : (ScreenDivision.DivisionFormat.Minimal));
+                _macs[i].ShowDivision(_tutorialMode ? (ScreenDivision.DivisionFormat.DividendOnly) : (ScreenDivision.DivisionFormat.Minimal));
                 yield return new WaitForSeconds(1f);
             }
 

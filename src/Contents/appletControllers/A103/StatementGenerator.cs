@@ -227,7 +227,7 @@ namespace Contents.AppletControllers.A103
             return _decompositions;
         }
 
-        public string GetDecomposition(IDivision division, int type)
+        public string GetDecomposition(IDivision division, int type = 0)
         {
             List<string> allDecompositions = GetAllDecompositions(division);
 

@@ -89,7 +89,7 @@ namespace Contents.AppletControllers.A146
             _florigoneController.FlorigoneReaction(_statement.EstimationCorrection);
             // ACCEPTABLE counts as a failed result here, even though A150 part 2 scores it
             // separately.
-            LastResult = _statement.EstimationCorrection != StatementValidator.EstimationType.NONE
+            LastResult = _statement.EstimationCorrection != StatementValidator.EstimationType.BAD
                          && _statement.EstimationCorrection != StatementValidator.EstimationType.ACCEPTABLE;
             _metrics.AddMetric(_statement.EstimationCorrection, _helpUsed);
             StartCoroutine(NewtAnimation());
