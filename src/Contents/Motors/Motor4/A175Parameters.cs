@@ -13,6 +13,7 @@ namespace Contents.Motors.Motor4
         {
             Quantity,
             Graphic,
+            GraphicAndNumber,
         }
 
         /// <summary>

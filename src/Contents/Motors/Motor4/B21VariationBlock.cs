@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Utils;
+using static UnityEngine.Object;
 
 namespace Contents.Motors.Motor4
 {

@@ -1,14 +1,13 @@
 using System.Collections.Generic;
-using Contents.Core.LegacyScripts.UI.SpriteLibrary;
-using Contents.Core.LegacyScripts.UI.SpriteLibrary.CategorizedSprite.Categories;
-using Contents.Motors.Motor4.Core;
+using CategorizedSprite.Categories;
 using UnityEngine;
 using UnityEngine.UI;
-using CategorizedSprite = Contents.Core.LegacyScripts.UI.SpriteLibrary.CategorizedSprite.CategorizedSprite;
+using static UnityEngine.Object;
 
 namespace Contents.Motors.Motor4
 {
     using static Motor4Controller;
+    using CategorizedSprite = global::CategorizedSprite.CategorizedSprite;
 
     //En: Identify the common shape.
     //Es: Identificar la forma en común.

@@ -110,8 +110,8 @@ namespace Contents.Motors.Motor4
             // "5000 mm" then "5 m".
             for (int i = 0; i < statement._burrows.Count; i += rows)
             {
-                ouputTexts[i] = UtilFunctions.NumberToString(_usedNumbers[conversionIndex]) + " " + UtilFunctions.GetStringLongitudeUnit(_unitsList[conversionIndex]);
-                ouputTexts[i + 1] = UtilFunctions.NumberToString(_conversionNumbers[conversionIndex]) + " " + UtilFunctions.GetStringLongitudeUnit(_unitsConversionList[conversionIndex].LongitudeUnit);
+                ouputTexts[i] = UtilFunctions.NumberToString(_usedNumbers[conversionIndex]) + " " + UtilFunctions.GetStringLongitudeUnit(_unitsList[conversionIndex], _usedNumbers[conversionIndex]);
+                ouputTexts[i + 1] = UtilFunctions.NumberToString(_conversionNumbers[conversionIndex]) + " " + UtilFunctions.GetStringLongitudeUnit(_unitsConversionList[conversionIndex].LongitudeUnit, _conversionNumbers[conversionIndex]);
                 conversionIndex++;
             }
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using static Motor4Controller;
+using static Contents.Motors.Motor4.Motor4Controller;
 
 namespace Contents.Motors.Motor4 {
     public abstract class M4VariationBlock {

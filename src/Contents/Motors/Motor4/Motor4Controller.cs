@@ -7,16 +7,10 @@ using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
 
 using Utils;
-using UtilsComponents;
-using DevTools;
 using static Definitions.General;
 using Core;
-using Core.Managers;
 using Core.EventManager;
 using Core.Contents;
-using Core.Database;
-using Core.Singleton;
-using Core.UI.PopUps;
 using Core.TranslationModule;
 using Core.UI.TutorialHand;
 using Core.TranslationModule.Components;
