@@ -1,6 +1,7 @@
 using System;
 using Core.Game.Entities.UserManagement;
-using Core.Game.GameRequests.GameRequestsController;
+using Core.Game.GameRequests;
+using static Core.Game.GameRequests.GameRequestsController;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
