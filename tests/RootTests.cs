@@ -167,4 +167,30 @@ public class RootTests
         Assert.True((bool)Call("IsRestaPortant", args));
         Assert.True((bool)args[2]);
     }
+
+    [Fact]
+    public void Chronometer_fills_over_its_time_stops_while_paused_and_times_out()
+    {
+        var chronometer = new GameObject("Chronometer").AddComponent<Chronometer>();
+        var fill = new GameObject("Fill").AddComponent<UnityEngine.UI.Image>();
+        Set(chronometer, "_fillImage", fill);
+        Set(chronometer, "_arrowPivot", new GameObject("Arrow", typeof(RectTransform)).GetComponent<RectTransform>());
+        Set(chronometer, "_chronometerAnimator", chronometer.gameObject.AddComponent<Animator>());
+        int timeOuts = 0;
+        chronometer.OnTimeOutEvent += () => timeOuts++;
+
+        chronometer.PlayTimer(2f);
+        Runtime.RunUntil(() => fill.fillAmount >= 0.5f, 5f);
+        chronometer.PauseTimer();
+        Runtime.RunFrames(1);
+        float pausedFill = fill.fillAmount;
+        Runtime.RunFrames(120);
+        Assert.Equal(pausedFill, fill.fillAmount);
+        Assert.Equal(0, timeOuts);
+
+        chronometer.PauseTimer(false);
+        Assert.True(Runtime.RunUntil(() => timeOuts == 1, 1.5f));
+        // The timer then winds back to empty by itself.
+        Assert.True(Runtime.RunUntil(() => fill.fillAmount <= 0.05f, 1.5f));
+    }
 }
