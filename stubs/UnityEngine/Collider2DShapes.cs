@@ -12,5 +12,7 @@ namespace UnityEngine
     {
         public Vector2[] points { get; set; } = new Vector2[0];
         public Vector2 offset { get; set; }
+        /// <summary>The collider keeps one path: path 0 is its points.</summary>
+        public void SetPath(int index, Vector2[] points) { if (index == 0) this.points = points; }
     }
 }

@@ -7,5 +7,6 @@ namespace UnityEngine
 
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
+        public void Clear() { }
     }
 }
