@@ -9,6 +9,7 @@ using UnityEngine.UI;
 using Utils;
 using Random = UnityEngine.Random;
 using Core.Game.Login.AlleraLogin.DataModel;
+using Core.Game.Data;
 using static Core.Game.Login.LoginController;
 
 /// <summary>

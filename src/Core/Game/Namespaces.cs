@@ -8,11 +8,9 @@ namespace Core.Threedium { }
 namespace Core.UI.ConditionsProvider { }
 namespace Core.UI.UtilsUI { }
 namespace Core.Game.Others { }
-namespace Core.Game.Premium { }
 namespace Core.Game.SceneSwitchers { }
 namespace Core.Game.Translator { }
 namespace Core.Game.Login.Entities { }
-namespace Core.Game.Login.Utils { }
 namespace Core.Game.GameRequests.BackEnd { }
 namespace Core.Game.GameRequests.LicenceRequesters { }
 namespace Core.Game.GameRequests.ProfileRequesters { }
@@ -29,3 +27,11 @@ namespace Contents.Views.Login { }
 namespace Contents.UI.ThirdParty.UIGradient { }
 namespace Core.EditorTools.Inspector { }
 namespace Core.Network.Requests { }
+namespace Contents.Scripts.Utils.UIToolKit { }
+namespace Contents.Views.Login.Register { }
+namespace Core.EditorTools.Inspector.Attributes { }
+namespace Core.Network.Requests.PRO { }
+namespace UI.LoginController { }
+namespace Core.TranslationModule.TextTranslation { }
+namespace Gilzoide.DataDrivenUI { }
+namespace Core.Push.Service { }
