@@ -230,6 +230,29 @@ public class MotorsTests
         Assert.Equal(Color.red, copy.GetComponentsInChildren<Image>().First(i => i.name.StartsWith("Body")).color);
     }
 
+    [Fact]
+    public void ModeStatementsHaveTheMostFrequentNumberAsAnswer()
+    {
+        object statement = new StatisticTypes.StatementsOnAString();
+        SetField(statement, "_numbersToGenerate", 9);
+        SetField(statement, "_minRange", 1);
+        SetField(statement, "_maxRange", 10);
+        SetField(statement, "_exerciseTypeSerialized", StatisticTypes.ExerciseType.Mode);
+        SetField(statement, "_valuesToReplace", new string[0]);
+        StatisticGenerator generator = new GameObject().AddComponent<StatisticGenerator>();
+        SetField(generator, "_statementsOnAStrings", new[] { (StatisticTypes.StatementsOnAString)statement });
+
+        for (int i = 0; i < 20; i++)
+        {
+            StatisticTypes.StatementsOnAString generated = generator.GetStringStatement(0);
+            var counts = generated.PossibleResults.GroupBy(n => n).ToDictionary(g => g.Key, g => g.Count());
+            Assert.Equal(9, generated.PossibleResults.Length);
+            Assert.Equal(3, counts.Count);
+            Assert.Single(counts, c => c.Value == counts.Values.Max());
+            Assert.Equal(counts.Values.Max(), counts[generated.CorrectResult]);
+        }
+    }
+
     private static void SetField(object target, string name, object value)
     {
         System.Type type = target.GetType();
