@@ -7,6 +7,7 @@ using Cinematic.Director;
 using Cinematic.Director.Events;
 using Core.EventManager;
 using ObjectPoolerNamespace;
+using Utils.PolygonGenerators;
 using UnityEngine;
 using Xunit;
 
@@ -192,5 +193,43 @@ public class RootTests
         Assert.True(Runtime.RunUntil(() => timeOuts == 1, 1.5f));
         // The timer then winds back to empty by itself.
         Assert.True(Runtime.RunUntil(() => fill.fillAmount <= 0.05f, 1.5f));
+    }
+
+    [Fact]
+    public void Polygon_generators_place_rectangles_and_right_triangles_on_the_grid_points()
+    {
+        Vector2[][] Grid(int columns, int rows)
+        {
+            var grid = new Vector2[columns][];
+            for (int x = 0; x < columns; x++)
+            {
+                grid[x] = new Vector2[rows];
+                for (int y = 0; y < rows; y++) grid[x][y] = new Vector2(10 * x, 10 * y);
+            }
+            return grid;
+        }
+        bool RightAngleAt(Vector2[] p, int i)
+        {
+            var a = p[(i + p.Length - 1) % p.Length] - p[i];
+            var b = p[(i + 1) % p.Length] - p[i];
+            return Mathf.Approximately(Vector2.Dot(a, b), 0f);
+        }
+
+        IPolygonGenerator rectangle = new RectangleGenerator();
+        IPolygonGenerator triangle = new TriangleRectangleGenerator();
+        for (int run = 0; run < 20; run++)
+        {
+            var grid = Grid(4, 4);
+            var r = rectangle.Generate(grid);
+            Assert.Equal(4, r.Length);
+            Assert.All(r, v => Assert.Contains(v, grid.SelectMany(c => c)));
+            Assert.True(Enumerable.Range(0, 4).All(i => RightAngleAt(r, i)));
+            Assert.NotEqual(Vector2.Distance(r[0], r[1]), Vector2.Distance(r[1], r[2]));
+
+            var t = triangle.Generate(Grid(3, 2));
+            Assert.Equal(3, t.Length);
+            Assert.Single(Enumerable.Range(0, 3), i => RightAngleAt(t, i));
+        }
+        Assert.ThrowsAny<System.Exception>(() => rectangle.Generate(Grid(2, 2)));
     }
 }
