@@ -124,7 +124,10 @@ namespace UnityEngine
     }
 
     public sealed class MeshRenderer : Renderer { }
-    public sealed class MeshFilter : Component { }
+    public sealed class MeshFilter : Component
+    {
+        public Mesh mesh { get; set; }
+    }
 
     public sealed class LineRenderer : Renderer
     {

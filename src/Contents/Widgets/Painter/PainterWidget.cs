@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CleanProject.Scripts.Core.ManipulativeZone.Modules.Configuration;
 using Contents.UI.UtilsUI;
 using Contents.Widgets.NumericGrid;
 using Contents.Widgets.RandomNumberGenerator;

@@ -1,5 +1,4 @@
 using System.Collections;
-using CleanProject.Scripts.Core.ManipulativeZone.Tutorials;
 using Contents.UI.UtilsUI;
 using Core.ManipulativeZone;
 using NaughtyAttributes;

@@ -1,6 +1,5 @@
 using CleanProject.Scripts.Core.ManipulativeZone.Modules.Options;
 using Core.ManipulativeZone;
-using Core.ManipulativeZone.Modules.Options;
 using UnityEngine;
 
 namespace Contents.Widgets.Abacus.Options

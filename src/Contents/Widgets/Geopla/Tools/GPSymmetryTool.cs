@@ -50,7 +50,7 @@ namespace Contents.Widgets.Geopla.Tools
 
             Vector2[] points = null;
             GPPoint[] gpPoints = _geopla.Grid.GridGPPoints;
-            Rect bounds = _geopla.Grid.PointBounds;
+            Vector2 bounds = _geopla.Grid.PointBounds;
 
             switch (symmetryType)
             {
