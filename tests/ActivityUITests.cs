@@ -236,4 +236,80 @@ public class ActivityUITests
         var clips = (List<AudioClip>)typeof(SoundTranslator).GetField("_audioClips", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(translator);
         return clips.Select(c => c.name).ToList();
     }
+
+    [Fact]
+    public void TheTutorialHandDragsAnObjectAndGivesItBack()
+    {
+        var handPrefab = new GameObject("drag hand");
+        var animation = handPrefab.AddComponent<Core.UI.TutorialHand.TutorialHandAnimation>();
+        var skin = new GameObject("skin").AddComponent<Image>();
+        var arm = new GameObject("arm").AddComponent<Image>();
+        skin.transform.SetParent(handPrefab.transform);
+        arm.transform.SetParent(handPrefab.transform);
+        Set(animation, "_handImages", new[] { skin });
+        Set(animation, "_armImage", arm);
+        Set(animation, "_handAnimator", handPrefab.AddComponent<Animator>());
+
+        var hands = new GameObject("hands").AddComponent<Core.UI.TutorialHand.TutorialHandController>();
+        Set(hands, "_dragHandPrefab", handPrefab);
+        Set(hands, "_skinColors", new[] { Color.yellow });
+        Set(hands, "_armColors", new[] { Color.blue });
+        var board = new GameObject("board").transform;
+        var piece = new GameObject("piece");
+        piece.transform.SetParent(board);
+        piece.transform.localPosition = new Vector3(1, 1, 0);
+
+        var hand = hands.DragAnimation(piece, new Vector3(3, 1, 0));
+        Assert.Equal(Color.yellow, hand.HandImages[0].color);
+        Assert.Equal(Color.blue, hand.ArmImage.color);
+        Assert.Same(hand.transform, piece.transform.parent);
+
+        // The clip's events: the drag starts, and at its end the hand checks whether to loop.
+        bool ended = false;
+        hand.OnDragAnimationEnd += () => ended = true;
+        hand.StartDrag();
+        Assert.True(Runtime.RunUntil(() => ended, 5f));
+        Assert.Equal(new Vector3(3, 1, 0), hand.transform.localPosition);
+        hand.CheckDragLoop();
+        Runtime.Step();
+        Assert.Same(board, piece.transform.parent);
+        Assert.True(hand == null);
+    }
+
+    [Fact]
+    public void PauseShowsItsPanelsAndIgnoresClicksWhileTheyMove()
+    {
+        new GameObject("sound").AddComponent<SoundManager>();
+        var pause = new GameObject("pause").AddComponent<Core.UI.Components.UIPauseComponent>();
+        var text = new GameObject("pause text");
+        var info = new GameObject("pause info");
+        text.SetActive(false);
+        info.SetActive(false);
+        Set(pause, "_pausePanelText", text);
+        Set(pause, "_pauseInfoPanel", info);
+        Set(pause, "_pauseTextAnimator", text.AddComponent<Animator>());
+        Set(pause, "_pauseInfoAnimator", info.AddComponent<Animator>());
+        var toggle = new GameObject("toggle").AddComponent<ButtonColorToggleSwitch>();
+        Set(toggle, "_buttons", System.Array.CreateInstance(typeof(ButtonColorToggleSwitch).GetNestedType("buttonImages", BindingFlags.NonPublic), 0));
+        Set(pause, "_toggle", toggle);
+        int clicks = 0;
+        pause.OnPointerClickEvent += () => clicks++;
+
+        pause.PauseGameBtn();
+        Runtime.Step();
+        pause.OnPointerClick(null);
+        Assert.True(text.activeSelf && info.activeSelf);
+        Assert.True(pause.IsLocked);
+        Runtime.RunSeconds(0.6f);
+        Assert.False(pause.IsLocked);
+        pause.OnPointerClick(null);
+        Assert.Equal(1, clicks);
+
+        // Pausing again hides the panels once they have moved away.
+        pause.PauseGameBtn();
+        Runtime.Step();
+        Assert.True(text.activeSelf);
+        Runtime.RunSeconds(0.6f);
+        Assert.False(text.activeSelf || info.activeSelf);
+    }
 }
