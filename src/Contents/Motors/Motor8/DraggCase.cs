@@ -24,11 +24,9 @@ namespace Contents.Tools
         public GoalCase CurrentGoalCase { get; private set; }
         public GoalCase PredefinedGoalCase { get; set; }
 
-        protected virtual void Awake()
-        {
-            SaveOrigin();
-        }
-
+        /// <summary>
+        /// The start place is taken when the case first leaves it, once the layout has placed it.
+        /// </summary>
         private void SaveOrigin()
         {
             if (_isOriginSet) return;
@@ -55,11 +53,11 @@ namespace Contents.Tools
         /// </summary>
         public void ResetCase()
         {
-            SaveOrigin();
             LeaveGoal();
             IsLocked = false;
             _isDragging = false;
-            transform.position = _originPosition;
+            if (_isOriginSet)
+                transform.position = _originPosition;
         }
 
         private void LeaveGoal()
