@@ -16,5 +16,6 @@ namespace UnityEngine
 
         private ColorOverLifetimeModule _colorOverLifetime;
         public ColorOverLifetimeModule colorOverLifetime => _colorOverLifetime ??= new ColorOverLifetimeModule();
+        public void Clear() { }
     }
 }
