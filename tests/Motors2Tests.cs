@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Contents.Motors.MO;
 using Contents.Motors.Motor5;
 using Contents.Motors.Motor8.A148;
 using Contents.Tools;
@@ -89,5 +90,31 @@ public class Motors2Tests
             cards[i].value = ConversionController.ConvertMassTo(cards[i].value, cards[i].MassType, MassUnits.g);
         System.Array.Sort(cards, new UnitComparer());
         Assert.Equal(new[] { MassUnits.g, MassUnits.kg, MassUnits.t }, cards.Select(c => c.MassType));
+    }
+
+    [Fact]
+    public void OrderingMotorAcceptsTheAskedOrderAndEitherPlaceForEqualCards()
+    {
+        var cards = new[] { 3f, 1f, 2f, 2f }.Select(w =>
+        {
+            var card = new GameObject("card " + w).AddComponent<CardController>();
+            card.Weight = w;
+            return card;
+        }).ToList();
+        var corrector = new MOCorrector();
+        corrector.SetOrderType(MOCorrector.OrderType.BIG_TO_SMALL);
+        corrector.SetPossibleCardsOrder(cards);
+
+        // 3, 2, 2, 1 in either order of the two 2s.
+        corrector.CorrectCards(new List<CardController> { cards[0], cards[3], cards[2], cards[1] });
+        Assert.True(corrector.IsCorrect);
+        corrector.CorrectCards(new List<CardController> { cards[0], cards[2], cards[3], cards[1] });
+        Assert.True(corrector.IsCorrect);
+
+        // Small to big was not asked.
+        corrector.CorrectCards(new List<CardController> { cards[1], cards[2], cards[3], cards[0] });
+        Assert.False(corrector.IsCorrect);
+        Assert.False(cards[1].IsCorrect);
+        Assert.True(cards[2].IsCorrect || cards[3].IsCorrect);
     }
 }
