@@ -7,7 +7,6 @@ namespace Core.Popups { }
 namespace Core.Threedium { }
 namespace Core.UI.ConditionsProvider { }
 namespace Core.UI.UtilsUI { }
-namespace Core.Game.Others { }
 namespace Core.Game.SceneSwitchers { }
 namespace Core.Game.Translator { }
 namespace Core.Game.Login.Entities { }

@@ -13,7 +13,6 @@ using Core.Game.Login;
 using Core.Game.Login.Entities;
 using Core.Game.Login.Others;
 using Core.Game.Login.Screens;
-using Core.Game.Others;
 using Core.Game.Tour;
 using Core.Others;
 using static Core.Others.RequestPaths;
