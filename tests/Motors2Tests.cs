@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Contents.Motors.MO;
+using Contents.Motors.MRN;
 using Contents.Motors.Motor5;
 using Contents.Motors.Motor8.A148;
 using Contents.Tools;
@@ -116,5 +117,20 @@ public class Motors2Tests
         Assert.False(corrector.IsCorrect);
         Assert.False(cards[1].IsCorrect);
         Assert.True(cards[2].IsCorrect || cards[3].IsCorrect);
+    }
+
+    [Fact]
+    public void DivisionsMotorStatementsDivideExactly()
+    {
+        // A 3 to 9 times table, the dividend doubled.
+        var parameters = new A100Parameters(new A100Parameters.Range(2, 9), new A100Parameters.Range(3, 9), 2);
+        for (var i = 0; i < 30; i++)
+        {
+            parameters.Generate();
+            Assert.InRange(parameters.Divisor, 3, 9);
+            Assert.Equal(0, parameters.Dividend % parameters.Divisor);
+            Assert.Equal(parameters.Dividend / parameters.Divisor, parameters.Quotient);
+            Assert.Equal(0, parameters.Quotient % 2);
+        }
     }
 }

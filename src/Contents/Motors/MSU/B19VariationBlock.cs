@@ -181,7 +181,7 @@ namespace Contents.Motors.MSU
 				case 715:
 				{
 					var random = UnityEngine.Random.Range(0, Dependencies.RandomSprites.Length);
-					var randomSprite = Dependencies.RandomSprites[random].InstantiateAndGet();
+					var randomSprite = Dependencies.RandomSprites[random].InstantiateAndGet<RandomSprite>();
 
 					// Hides the display's sprite image so that only the generated object
 					// instantiated inside it shows.
@@ -225,7 +225,7 @@ namespace Contents.Motors.MSU
 				case 716:
 				{
 					var tetrisRandom = Random.Range(0, Dependencies.TetrisShapes.Length);
-					var tetrisShape = Dependencies.TetrisShapes[tetrisRandom].InstantiateAndGet();
+					var tetrisShape = Dependencies.TetrisShapes[tetrisRandom].InstantiateAndGet<RandomTetrisShape>();
 					Color color = TETRIS_SHAPE_COLORS[Random.Range(0, TETRIS_SHAPE_COLORS.Length)];
 					
 					// Rotation is one of 0, 90, 180 or 270 degrees.
@@ -250,7 +250,7 @@ namespace Contents.Motors.MSU
 						
 						forbiddenTetrisShape.Add(tetrisRandomAux);
 						
-						var tetrisShapeAux = Dependencies.TetrisShapes[tetrisRandomAux].InstantiateAndGet();
+						var tetrisShapeAux = Dependencies.TetrisShapes[tetrisRandomAux].InstantiateAndGet<RandomTetrisShape>();
 						tetrisShapeAux.Init(Random.Range(0, 4) * 90, color);
 
 						_tetrisShapes.Add(tetrisShapeAux);
@@ -369,7 +369,7 @@ namespace Contents.Motors.MSU
         
 		private void InstantiateImage()
 		{
-			_displayImage = Dependencies.DisplayImage.InstantiateAndGet(Dependencies.DisplayZone);
+			_displayImage = Dependencies.DisplayImage.InstantiateAndGet<DisplayImage>(Dependencies.DisplayZone);
 			_displayImage.SizeDelta = Vector2.one * DISPLAY_IMAGE_SIZE;
 		}
 		
@@ -382,7 +382,7 @@ namespace Contents.Motors.MSU
 		{
 			do
 			{
-				RandomSprite newRandomSprite = Dependencies.RandomSprites[randomSpriteId].InstantiateAndGet();
+				RandomSprite newRandomSprite = Dependencies.RandomSprites[randomSpriteId].InstantiateAndGet<RandomSprite>();
 				newRandomSprite.Init();
 				newRandomSprite.SetParameters(randomSprite);
 				GenerateRandomSprites(randomizeType, newRandomSprite, _randomSprites);

@@ -166,7 +166,7 @@ namespace Contents.Motors.MSU
 				case 669:
 				{
 					var random = Random.Range(0, Dependencies.RandomSprites.Length);
-					var randomSprite = Dependencies.RandomSprites[random].InstantiateAndGet();
+					var randomSprite = Dependencies.RandomSprites[random].InstantiateAndGet<RandomSprite>();
 					
 					var _randomSprites = new List<RandomSprite>();
 
@@ -203,7 +203,7 @@ namespace Contents.Motors.MSU
 				case 671:
 				{
 					var tetrisRandom = Random.Range(0, Dependencies.TetrisShapes.Length);
-					var tetrisShape = Dependencies.TetrisShapes[tetrisRandom].InstantiateAndGet();
+					var tetrisShape = Dependencies.TetrisShapes[tetrisRandom].InstantiateAndGet<RandomTetrisShape>();
 					Color color = TETRIS_SHAPE_COLORS[Random.Range(0, TETRIS_SHAPE_COLORS.Length)];
 					
 					tetrisShape.Init(Random.Range(0, 4) * 90, color);
@@ -222,7 +222,7 @@ namespace Contents.Motors.MSU
 
 					for (var i = 1; i < _buttons.Count; i++)
 					{
-						var tetrisShapeAux = Dependencies.TetrisShapes[randomAux].InstantiateAndGet();
+						var tetrisShapeAux = Dependencies.TetrisShapes[randomAux].InstantiateAndGet<RandomTetrisShape>();
 
 						// TetrisShapeExists compares references, and a freshly instantiated shape
 						// is never already in the list. So this loop body always runs exactly
@@ -345,7 +345,7 @@ namespace Contents.Motors.MSU
 		private void GenerateNewSprites(RandomizeType randomizeType, int randomSpriteId, RandomSprite randomSprite,
 			List<RandomSprite> _randomSprites)
 		{
-			RandomSprite newRandomSprite = Dependencies.RandomSprites[randomSpriteId].InstantiateAndGet();
+			RandomSprite newRandomSprite = Dependencies.RandomSprites[randomSpriteId].InstantiateAndGet<RandomSprite>();
 			newRandomSprite.Init();
 			newRandomSprite.SetParameters(randomSprite);
 			GenerateRandomSprites(randomizeType, newRandomSprite, _randomSprites);
@@ -355,7 +355,7 @@ namespace Contents.Motors.MSU
 			// Runs at least once, so there are never fewer than 3 sprites, even with 2 buttons.
 			do
 			{
-				RandomSprite newRandomSprite2 = Dependencies.RandomSprites[randomSpriteId].InstantiateAndGet();
+				RandomSprite newRandomSprite2 = Dependencies.RandomSprites[randomSpriteId].InstantiateAndGet<RandomSprite>();
 				newRandomSprite2.Init();
 				newRandomSprite2.SetParameters(newRandomSprite);
 				
