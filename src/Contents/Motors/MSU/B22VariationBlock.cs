@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Contents.Motors.Shared;
 using Contents.Motors.Commons;
-using UI.InformationPage;
 
 namespace Contents.Motors.MSU
 {
@@ -101,12 +100,12 @@ namespace Contents.Motors.MSU
 
         public override void ButtonsHelp(bool calledByHelper)
         {
-            HelpController.HidePressedButtonAndDesiredTotal();
+            HelpController.HidePressedButtonAndDesiredTotal(0);
         }
 
         public override BackgroundConfiguration ConfigureBackground()
         {
-            return new BackgroundConfiguration(BackgroundConfiguration.CompositionType.Bubbles, new Color(0.5f, 0.5f, 0.5f));
+            return new BackgroundConfiguration(BackgroundConfiguration.CompositionType.Bubbles, new Color(0.5f, 0.5f, 0.5f), new Color(0.5f, 0.5f, 0.5f));
         }
 
         public override ButtonsConfiguration ConfigureButtons()

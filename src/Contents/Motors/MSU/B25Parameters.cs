@@ -40,14 +40,14 @@ namespace Contents.Motors.MSU
         private Dictionary<char, Color> _patternVariableToColor;
         private Dictionary<char, float> _patternVariableToSize;
 
-        public B25Parameters(int numStatementImages, SpriteType[] spriteTypes, List<ShapePatternOption> shapePatternOptions, ShapePatternHiddenType shapePatternHiddenType, ExtraOptionType[] extraOptionTypes, string[] patterns, ButtonsConfiguration buttonsConfiguration)
+        public B25Parameters(int numStatementImages, SpriteType[] spriteTypes, List<ShapePatternOption> shapePatternOptions, ShapePatternHiddenType hiddenType, ExtraOptionType[] extraOptions = null, string[] drawingOrders = null, ButtonsConfiguration buttonsConfiguration = null)
         {
             NumStatementImages = numStatementImages;
             SpriteTypes = spriteTypes;
             ShapePatternOptions = shapePatternOptions;
-            ShapePatternHiddenType = shapePatternHiddenType;
-            ExtraOptionTypes = extraOptionTypes;
-            _patterns = patterns;
+            ShapePatternHiddenType = hiddenType;
+            ExtraOptionTypes = extraOptions ?? new ExtraOptionType[0];
+            _patterns = drawingOrders;
             ButtonsConfiguration = buttonsConfiguration;
             
             PatternImageParameters = new List<PatternImageParameters>();

@@ -78,7 +78,7 @@ namespace Contents.Motors.MSU
         private const string CONTINUE_STATEMENT_ID = "S5466";
 
         private readonly InterfaceConfiguration _interfaceConfiguration = new InterfaceConfiguration(false);
-        private readonly StepsConfiguration _stepsConfiguration = new StepsConfiguration();
+        private readonly StepsConfiguration _stepsConfiguration = new StepsConfiguration(1, 1);
         /// <summary>
         /// The lists are replaced by LoadImagesLists during OnVariationInit. The empty entries make
         /// sure every sprite type has a key before then.

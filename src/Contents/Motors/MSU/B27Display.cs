@@ -1,5 +1,4 @@
 using System;
-using Contents.Motors.MSU.Tutorial;
 using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.Events;

@@ -118,8 +118,7 @@ namespace Contents.Motors.MSU
             if (MotorController.CurrentStep == 1)
             {
                 MotorController.SetHelpText(HELP_ID,
-                    type: UIBaffle.BaffleType.horizontal,
-                    updateText: true);
+                    helpType: UIBaffle.BaffleType.horizontal);
                 UpdateText("It's " + MotorController.CorrectId + "!");
                 return;
             }

@@ -14,6 +14,13 @@ namespace Contents.Motors.MSU
             ButtonType = buttonType;
             TotalButtons = totalButtons;
         }
+
+        /// <summary>
+        /// Square buttons, as many as given.
+        /// </summary>
+        public ButtonsConfiguration(int length) : this(MSUButtonHandler.ButtonType.Squared, length)
+        {
+        }
     }
     
     /// <summary>

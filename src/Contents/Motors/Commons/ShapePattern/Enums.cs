@@ -13,7 +13,8 @@ namespace Contents.Motors.Commons.ShapePattern
         AddSize, 
         AddColorSize, 
         SwitchColor, 
-        SwitchSize 
+        SwitchSize,
+        None
     }
 
     /// <summary>
