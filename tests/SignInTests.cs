@@ -1,0 +1,205 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Core.Game.Data;
+using Core.Game.GameRequests;
+using Core.Game.Login;
+using Core.Game.Login.Screens;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Sign-in, registration, users, home and the requests behind them, run on the Unity and back-end stand-ins.</summary>
+public class SignInTests
+{
+    public SignInTests()
+    {
+        Runtime.Reset();
+        Backend.Server.EnsureStarted();
+        Backend.Server.ResetData();
+        RequestsController.Token = string.Empty;
+        LoginHouseScreenLogin.AlreadyLoggedInMessage = default;
+        LoginHouseScreenRegister.AlreadyLoggedInMessage = default;
+        // As at the app's start, the texts are loaded before any screen shows.
+        Core.TranslationModule.TranslationsAPIHandler.UpdateReleaseTextsFile(new Core.TranslationModule.Entities.TextTranslatorEntity[0], new Core.TranslationModule.Entities.TextTranslatorComposedEntity[0]);
+    }
+
+    // ---- helpers: objects as a scene would hold them ----
+
+    private static readonly Dictionary<Type, Type> Concrete = new Dictionary<Type, Type>
+    {
+        { typeof(TMP_Text), typeof(TextMeshProUGUI) },
+        { typeof(Graphic), typeof(Image) },
+        { typeof(MaskableGraphic), typeof(Image) },
+    };
+
+    /// <summary>
+    /// A component on a new object, its serialized references filled with new objects (depth
+    /// levels deep) unless set by before; Awake runs once everything is in place.
+    /// </summary>
+    private static T Build<T>(Action<T> before = null, Transform parent = null, int depth = 4) where T : Component
+    {
+        var go = new GameObject(typeof(T).Name);
+        go.SetActive(false);
+        if (parent != null) go.transform.SetParent(parent, false);
+        var component = go.AddComponent<T>();
+        before?.Invoke(component);
+        Fill(component, go.transform, depth);
+        go.SetActive(true);
+        return component;
+    }
+
+    private static Component BuildOf(Type type, Transform parent, int depth)
+    {
+        var go = new GameObject(type.Name);
+        go.SetActive(false);
+        go.transform.SetParent(parent, false);
+        var component = go.AddComponent(type);
+        Fill(component, go.transform, depth);
+        go.SetActive(true);
+        return component;
+    }
+
+    /// <summary>Objects of the scene being built: a reference of their type is set to them rather than to a new one.</summary>
+    private static readonly List<Component> Existing = new List<Component>();
+
+    private static void Fill(object target, Transform parent, int depth)
+    {
+        for (var type = target.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType)
+        {
+            foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!field.IsPublic && !field.IsDefined(typeof(SerializeField))) continue;
+                var value = field.GetValue(target);
+                if (value is UnityEngine.Object obj ? obj != null : value != null) continue;
+                var fieldType = field.FieldType;
+                if (fieldType == typeof(GameObject))
+                {
+                    var child = new GameObject(field.Name);
+                    child.transform.SetParent(parent, false);
+                    field.SetValue(target, child);
+                }
+                else if (Existing.FirstOrDefault(e => fieldType.IsInstanceOfType(e) && e != target) is Component existing)
+                {
+                    field.SetValue(target, existing);
+                }
+                else if (fieldType == typeof(TMP_InputField))
+                {
+                    field.SetValue(target, Input((Component)target));
+                }
+                else if (typeof(Component).IsAssignableFrom(fieldType) && depth > 0)
+                {
+                    var concrete = Concrete.TryGetValue(fieldType, out var c) ? c : fieldType;
+                    if (!concrete.IsAbstract) field.SetValue(target, BuildOf(concrete, parent, depth - 1));
+                }
+                else if (fieldType.IsArray)
+                {
+                    field.SetValue(target, Array.CreateInstance(fieldType.GetElementType(), 0));
+                }
+                else if (fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    field.SetValue(target, Activator.CreateInstance(fieldType));
+                }
+            }
+        }
+    }
+
+    private static void Set(object target, string name, object value)
+    {
+        for (var type = target.GetType(); type != null; type = type.BaseType)
+        {
+            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (field != null) { field.SetValue(target, value); return; }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    private static T Get<T>(object target, string name)
+    {
+        for (var type = target.GetType(); type != null; type = type.BaseType)
+        {
+            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (field != null) return (T)field.GetValue(target);
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    /// <summary>The login scene: the controller with the given screens (the first is where it starts).</summary>
+    private static LoginController LoginScene(params (LoginController.LoginScreens id, Type type)[] screens) => LoginScene(null, screens);
+
+    /// <summary>configure sets a screen's fields before the rest are filled.</summary>
+    private static LoginController LoginScene(Action<Component> configure, params (LoginController.LoginScreens id, Type type)[] screens)
+    {
+        LoginController.InitScreen = screens[0].id;
+        Existing.Clear();
+        var controllerObject = new GameObject("Login");
+        controllerObject.SetActive(false);
+        var controller = controllerObject.AddComponent<LoginController>();
+        Existing.Add(controller);
+        var data = new List<LoginController.ScreenData>();
+        foreach (var (id, type) in screens)
+        {
+            var go = new GameObject(type.Name);
+            go.SetActive(false);
+            go.transform.SetParent(controllerObject.transform, false);
+            var screen = (LoginScreenController)go.AddComponent(type);
+            Existing.Add(screen);
+            data.Add(new LoginController.ScreenData { screenId = id, screenController = screen });
+        }
+        foreach (var screen in data.Select(d => d.screenController))
+        {
+            configure?.Invoke(screen);
+            Fill(screen, screen.transform, 4);
+        }
+        Fill(controller, controllerObject.transform, 4);
+        Set(controller, "_screensData", data.ToArray());
+        controllerObject.SetActive(true);
+        Existing.Clear();
+        Runtime.RunFrames(2);
+        return controller;
+    }
+
+    /// <summary>An input field as the screens hold one: inside a framed image, with a placeholder text.</summary>
+    private static TMP_InputField Input(Component owner)
+    {
+        var frame = new GameObject("Frame");
+        frame.transform.SetParent(owner.transform, false);
+        frame.AddComponent<Image>();
+        var input = new GameObject("Input");
+        input.transform.SetParent(frame.transform, false);
+        var field = input.AddComponent<TMP_InputField>();
+        var placeholder = new GameObject("Placeholder");
+        placeholder.transform.SetParent(input.transform, false);
+        field.placeholder = placeholder.AddComponent<TextMeshProUGUI>();
+        return field;
+    }
+
+    private static T Screen<T>(LoginController controller) where T : LoginScreenController =>
+        controller.GetComponentsInChildren<T>(true).First();
+
+    private static bool SceneIs(string name) => SceneManager.GetActiveScene().name == name;
+
+    // ---- jobs ----
+
+    [Fact]
+    public void Home_account_signs_in_with_email_and_password()
+    {
+        var login = LoginScene((LoginController.LoginScreens.house_account_login, typeof(LoginHouseScreenLogin)),
+            (LoginController.LoginScreens.house_account_login_password, typeof(LoginHouseScreenLoginPassword)));
+        var screen = Screen<LoginHouseScreenLogin>(login);
+        Get<TMP_InputField>(screen, "_usernameInput").text = "family@example.com";
+
+        screen.LoginWithEmail("home1234");
+
+        var transition = Get<Contents.UI.Others.TransitionPanelController>(screen, "_transitionPanel");
+        Assert.True(Runtime.RunUntil(() => screen.IsLogged, 30));
+        transition.OnAnimationEnd(); // the event at the end of the panel's clip
+        Assert.True(SceneIs("AppStartLoadingAllera"));
+        Assert.Equal("family@example.com", AccountData.AccountEntity.email);
+        Assert.False(string.IsNullOrEmpty(RequestsController.Token));
+    }
+}
