@@ -99,7 +99,7 @@ namespace Backend
             lock (_lock)
             {
                 if (_listener != null) return;
-                var deadline = DateTime.UtcNow.AddSeconds(60);
+                var deadline = DateTime.UtcNow.AddSeconds(600);
                 while (true)
                 {
                     var listener = new HttpListener();
