@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using Contents.Tools;
 using Contents.Widgets.NumericLine;
@@ -137,5 +138,27 @@ public class WidgetsTests
         generator.DetermineJumps(52, 17, NumericLineController.Operator.Substraction);
         Assert.Equal(new[] { 10, 2, 5 }, generator.Jumps);
         Assert.Equal(new[] { 42, 40, 35 }, generator.JumpSolutions);
+    }
+
+    [Fact]
+    public void GeoplaneBoardSplitsIntoSubgridsThatShareNoPin()
+    {
+        // A board of 10 columns by 5 rows, row by row; two subgrids of at least 5 columns each.
+        var pins = new List<Vector2>();
+        for (int y = 0; y < 5; y++)
+            for (int x = 0; x < 10; x++)
+                pins.Add(new Vector2(x, y));
+
+        var subgrids = new Contents.Widgets.Geopla.GridGenerators.SubGridGenerator()
+            .SubDivide(pins.ToArray(), new Vector2(10, 5), new Vector2(2, 1), 5);
+
+        Assert.Equal(2, subgrids.Count);
+        var first = subgrids[0].SelectMany(row => row).ToList();
+        var second = subgrids[1].SelectMany(row => row).ToList();
+        Assert.Equal(25, first.Count);
+        Assert.Equal(25, second.Count);
+        Assert.All(first, p => Assert.InRange(p.x, 0, 4));
+        Assert.All(second, p => Assert.InRange(p.x, 5, 9));
+        Assert.Equal(pins.OrderBy(p => p.x).ThenBy(p => p.y), first.Concat(second).OrderBy(p => p.x).ThenBy(p => p.y));
     }
 }
