@@ -301,7 +301,7 @@ namespace OperacionsVerticals {
                 case 0:                    
                     // The stored enumerator lets OperationModified stop the grouping animation if
                     // the pupil edits an operand halfway through.
-                    if(Utils.Utils.IsSumaPortant(BuildOperandsVector())) {
+                    if(Utils.IsSumaPortant(BuildOperandsVector())) {
                         _help3AddGrade2 = Help2SumaPortant();
                         StartCoroutine(_help3AddGrade2);
                     }
@@ -316,13 +316,13 @@ namespace OperacionsVerticals {
                     }
                     break;
                 case 1:
-                    if(Utils.Utils.IsRestaPortant(BuildOperandsVector(), out bool[] arrowsLocations, out bool _)) {
+                    if(Utils.IsRestaPortant(BuildOperandsVector(), out bool[] arrowsLocations, out bool _)) {
                         // split and redistribute
-                        Help.Help_RestaPortant(arrowsLocations, AInputsB1[1].Text.text, indicateDoneOperation: 2);
+                        Help.Help_RestaPortant(arrowsLocations, AInputsB1[1].Text.text, help: 2);
                     }
                     else {
                         // set B10
-                        Help.SetB10WithAnimation(enable: true, operand1: AInputsB1[1].Text.text);
+                        Help.SetB10WithAnimation(crossed: true, valueToRepresent: AInputsB1[1].Text.text);
                     }
 
                     _inputsB2[0].ActivateInputField();
@@ -343,9 +343,9 @@ namespace OperacionsVerticals {
                     Help4();
                     break;
                 case 1:
-                    bool result1 = Utils.Utils.IsRestaPortant(BuildOperandsVector(), out bool[] arrowsLocations, out bool _);
+                    bool result1 = Utils.IsRestaPortant(BuildOperandsVector(), out bool[] arrowsLocations, out bool _);
                     if(result1)
-                        Help.Help_RestaPortant(arrowsLocations, AInputsB1[1].Text.text, indicateDoneOperation: 3);
+                        Help.Help_RestaPortant(arrowsLocations, AInputsB1[1].Text.text, help: 3);
 
                     if(!CheckB2(false)) {
                         ResetB2Box();
@@ -625,10 +625,10 @@ namespace OperacionsVerticals {
             OperationModified(Help.InputField);
         }
         private void AInput_DeactivateNextStepArrow() {
-            Help.ShowNextStepArrow(show: false);
+            Help.ShowNextStepArrow(state: false);
         }
         private void AInput_ActivateNextStepArrow() {
-            Help.ShowNextStepArrow(show: true);
+            Help.ShowNextStepArrow(state: true);
         }
         private void AInput_CorrectionAnimationEndedB3(bool result) {
             OnCorrectAnimationEnds?.Invoke(result);
@@ -774,10 +774,10 @@ namespace OperacionsVerticals {
         /// </summary>
         private void Keyboard_OnActivedField(SquareKeyboardInput input) {
             if(!FindInputB1(input)) {
-                _keyboard.LockUnlockOperationButton(unLock: false, operationBtn: _keyboard.Resta_btn);
+                _keyboard.LockUnlockOperationButton(unlocked: false, btn: _keyboard.Resta_btn);
             }
             else {
-                _keyboard.LockUnlockOperationButton(unLock: true, operationBtn: _keyboard.Resta_btn);
+                _keyboard.LockUnlockOperationButton(unlocked: true, btn: _keyboard.Resta_btn);
             }
 
             SortCiphersVertically();
@@ -806,7 +806,7 @@ namespace OperacionsVerticals {
         /// </summary>
         private void ManageDeleteBtnStatus(SquareKeyboardInput input) {
             bool set = false;
-            if(Operation == 1 && AInputsB1.Count > 1 && input == AInputsB1[0].InputField && input == _keyboard.ActiveText && Utils.Utils.IsRestaPortant(BuildOperandsVector())) {
+            if(Operation == 1 && AInputsB1.Count > 1 && input == AInputsB1[0].InputField && input == _keyboard.ActiveText && Utils.IsRestaPortant(BuildOperandsVector())) {
                 // aillar la quantitat de decimals del nombre que es modifica (del primer operant com que si que actsa res només és possible en aquest cas)
                 DecimalProperties activeTextDecimalLenght = input.GetTextDecimalPartLenght();
                 // mirar si el nombre de decimals del primer operant i el de l'àltre és el mateix que és el nombre de decimals de l'operació
@@ -899,7 +899,7 @@ namespace OperacionsVerticals {
                     hideThousands = true;
                 }
                 // Borrowing needs the column that lends to be visible even if its digit is 0.
-                if(Operation == 1 && Utils.Utils.IsRestaPortant(BuildOperandsVector(), out bool[] arrowsLocations, out bool hasAllUnits) && !hasAllUnits) {
+                if(Operation == 1 && Utils.IsRestaPortant(BuildOperandsVector(), out bool[] arrowsLocations, out bool hasAllUnits) && !hasAllUnits) {
                     if(arrowsLocations[arrowsLocations.Length - 1]) {
                         hideTens = true;
                     }
@@ -909,7 +909,7 @@ namespace OperacionsVerticals {
                 }
                 // When carrying, the result's highest column must show so the carried group has
                 // somewhere to land. For 95+7=102 the result has 3 digits, so hundreds are shown.
-                if(Operation == 0 && Utils.Utils.IsSumaPortant(BuildOperandsVector())) {
+                if(Operation == 0 && Utils.IsSumaPortant(BuildOperandsVector())) {
                     string result = CurrentOperationResult().ToString().Replace(Languages.CULTURE_DECIMAL_SEPARATOR, "");
                     if(!hideThousands && result.Length == 4) {
                         hideThousands = true;
@@ -1210,7 +1210,7 @@ namespace OperacionsVerticals {
         private void ManageRestaPortant() {
             if(Operation == 1 && AInputsB1.Count > 1) {
                 //The array of bools may or may not be needed, depending on if the second operator of the subtraction has got the same number of units that the first one or not
-                if(Utils.Utils.IsRestaPortant(bloc: BuildOperandsVector(), arrowsLocations: out bool[] arrowsLocations, hasAllUnits: out bool hasAllUnits)) {
+                if(Utils.IsRestaPortant(opes: BuildOperandsVector(), portantDigits: out bool[] arrowsLocations, isNegative: out bool hasAllUnits)) {
                     if(hasAllUnits) {
                         //hide the secibd operand's B10 grid if the first operand has enough units to be splitted
                         for(int i = 0; i < AInputsB1.Count; i++) {
@@ -1505,7 +1505,7 @@ namespace OperacionsVerticals {
                 }
 
                 if(Operation != -1) {
-                    Help.Operation = Utils.Utils.GetOperationType(BuildOperandsVector(), Operation);
+                    Help.Operation = Utils.GetOperationType(BuildOperandsVector(), Operation);
                 }
 
                 if(FreeGadget && IsB10Active) {
@@ -1543,7 +1543,7 @@ namespace OperacionsVerticals {
             }
 
             // let's check periodic decimal
-            bool IsPeriodicDecimal = Utils.Utils.GetOperationType(BuildOperandsVector(), Operation) == 2;
+            bool IsPeriodicDecimal = Utils.GetOperationType(BuildOperandsVector(), Operation) == 2;
 
             if(InputLinesManager != null) {
                 InputLinesManager.OperationModified(BuildOperandsVector(), IsPeriodicDecimal);
