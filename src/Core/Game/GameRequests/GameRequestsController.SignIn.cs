@@ -262,8 +262,8 @@ namespace Core.Game.GameRequests
             public class AppletPackInfoResponseData
             {
                 public string codeName;
-                public float minDuration;
-                public float maxDuration;
+                public int minDuration;
+                public int maxDuration;
             }
 
             public static void GetAppletPackInfo(string sceneName, string pack, UnityAction<AppletPackInfoResponseData> callback)
