@@ -36,7 +36,19 @@ namespace Core.IAP.Components.UI
 
         private void Awake()
         {
-            this._buttonBehaviour.OnPurchaseFailed +=OnPurchaseFailed;
+            if (Application.isMobilePlatform)
+            {
+                var mobileButton = gameObject.AddComponent<JalleviaMobileButton>();
+                mobileButton.Init(this);
+                this._buttonBehaviour = mobileButton;
+            }
+            else
+            {
+                var desktopButton = gameObject.AddComponent<JalleviaDextopButton>();
+                desktopButton.Init(this);
+                this._buttonBehaviour = desktopButton;
+            }
+            this._buttonBehaviour.OnPurchaseFailed += reason => OnPurchaseFailed?.Invoke(reason);
         }
     }
 }
