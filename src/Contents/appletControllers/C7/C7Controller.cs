@@ -1,4 +1,3 @@
-using Contents.AppletControllers.C7.Attributes;
 using Contents.Tools;
 using Contents.Widgets.Geopla;
 using Contents.Widgets.Geopla.Tools;
