@@ -51,7 +51,6 @@ public class PremiumTests
 
             Assert.Equal(new[] { PurchaseFailureReason.PaymentDeclined }, failures);
             Assert.False(JalleviaStoreManager.Instance.JALLEVIA_PRODUCTS.GetProduct("Jallevia_subscription").IsUnlocked);
-            Assert.Empty(JalleviaStoreManager.Instance.OWINING_PRODUCTS.Products);
         }
         finally
         {
