@@ -273,5 +273,11 @@ namespace UnityEngine
         public static Color ColorHSV() => Color.HSVToRGB(value, value, value);
         public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax) =>
             Color.HSVToRGB(Range(hueMin, hueMax), Range(saturationMin, saturationMax), Range(valueMin, valueMax));
+        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax, float alphaMin, float alphaMax)
+        {
+            var color = ColorHSV(hueMin, hueMax, saturationMin, saturationMax, valueMin, valueMax);
+            color.a = Range(alphaMin, alphaMax);
+            return color;
+        }
     }
 }
