@@ -3,6 +3,7 @@ using System.Linq;
 using System.Reflection;
 using CleanProject.Scripts.Core.Push.Data;
 using Core.Analytics;
+using Core.DeepLink;
 using Core.Game.Data;
 using Core.IAP;
 using Core.IAP.Components.UI;
@@ -11,6 +12,7 @@ using Core.TranslationModule.Dictionaries;
 using Core.TranslationModule.Entities;
 using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -88,5 +90,24 @@ public class PremiumTests
         Assert.Equal(DayOfWeek.Monday, scheduled.FireTime.DayOfWeek);
         Assert.Equal(new TimeSpan(18, 30, 0), scheduled.FireTime.TimeOfDay);
         Assert.StartsWith("Ana ", scheduled.Notification.text);
+    }
+
+    [Fact]
+    public void A_parental_zone_link_waits_for_a_scene_it_may_act_in_then_opens_the_settings()
+    {
+        var appsFlyer = new GameObject("AppsFlyer").AddComponent<AppsFlyerObjectScript>();
+        var listener = new GameObject("DeepLinks");
+        listener.SetActive(false);
+        Set(listener.AddComponent<DeepLinkListener>(), "_appsFlyer", appsFlyer);
+        listener.SetActive(true);
+        SceneManager.LoadScene("Allera_Login");
+
+        appsFlyer.ReceiveDeepLink("{\"deepLinkID\":\"ParentalZone\",\"reaction\":\"Reports\"}");
+        Assert.Equal("Allera_Login", SceneManager.GetActiveScene().name);
+
+        SceneManager.LoadScene("CityBuilder");
+        Assert.Equal("UI_AppletSelector_SettingsMenu", SceneManager.GetActiveScene().name);
+        Assert.Equal(Core.DeepLink.Actions.ParentalZone.ParentalZoneReactionsType.Reports, ((Core.DeepLink.Data.ParentalZoneDeepLink)DeepLinkListener.ActiveDeepLink).ReactionType);
+        DeepLinkListener.ActiveDeepLink = null;
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using Core.DeepLink.Data;
 using Core.DeepLink.Data.Interfaces;
-using UnityEngine;
 using UnityEngine.SceneManagement;
 
 namespace Core.DeepLink
