@@ -200,7 +200,7 @@ public class A19Controller : Applet
         // 8).
         if (_packData[CurrentPack]._gameMode == GAMEMODE.Multiplication)
         {
-            bool[] triggers;
+            bool triggers;
             string tablesText = string.Empty;
             string tablesTextTranslator = string.Empty;
             string[] tablesWolf = new string[_packData[CurrentPack]._mStatements[CurrentStatement]._taules.Length];

@@ -198,12 +198,12 @@ public class A26Controller : Core.Contents.Applet
         switch (ActualStatement.StatementKind)
         {
             case StatementKind.ADDITION:
-                StatementTextComponent.Translator.SetImmediate(_statementIdAddition, TextTranslator.ValueToId(ActualStatement.StatementNumber[CurrentHyperStep]));                
-                _additionalSoundText.TextTranslator.SetImmediate(_statementIdAddition, TextTranslator.ValueToId(ActualStatement.StatementNumber[CurrentHyperStep]));
+                StatementTextComponent.Translator.SetImmediate(_statementIdAddition, new[] { TextTranslator.ValueToId(ActualStatement.StatementNumber[CurrentHyperStep]) });                
+                _additionalSoundText.TextTranslator.SetImmediate(_statementIdAddition, new[] { TextTranslator.ValueToId(ActualStatement.StatementNumber[CurrentHyperStep]) });
                 break;
             case StatementKind.SUBSTRACTION:
-                StatementTextComponent.Translator.SetImmediate(_statementIdSubstraction, TextTranslator.ValueToId(ActualStatement.StatementNumber[CurrentHyperStep]));
-                _additionalSoundText.TextTranslator.SetImmediate(_statementIdSubstraction, TextTranslator.ValueToId(ActualStatement.StatementNumber[CurrentHyperStep]));
+                StatementTextComponent.Translator.SetImmediate(_statementIdSubstraction, new[] { TextTranslator.ValueToId(ActualStatement.StatementNumber[CurrentHyperStep]) });
+                _additionalSoundText.TextTranslator.SetImmediate(_statementIdSubstraction, new[] { TextTranslator.ValueToId(ActualStatement.StatementNumber[CurrentHyperStep]) });
                 break;
         }
 

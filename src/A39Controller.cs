@@ -429,7 +429,7 @@ public class A39Controller : Core.Contents.Applet
             opts._operatorType = _statements[CurrentStatement].Jumps[i].Direction;
             opts._inputValue = _statements[CurrentStatement].Jumps[i].Value;
             // The second-to-last jump is drawn long when the final jump reverses direction.
-            opts._jumpWidthMultiplier = i == _statements[CurrentStatement].Jumps.Length - 2 && _statements[CurrentStatement].Jumps[i].Direction != _statements[CurrentStatement].Jumps[i + 1].Direction ? JumpWidth.Long : JumpWidth.Normal;
+            opts._jumpWidthMultiplier = i == _statements[CurrentStatement].Jumps.Length - 2 && _statements[CurrentStatement].Jumps[i].Direction != _statements[CurrentStatement].Jumps[i + 1].Direction ? JumpWidth.Double : JumpWidth.Default;
             opts._maxJumps = _statements[CurrentStatement].Jumps.Length;
 
             if (lockFirstHalf)

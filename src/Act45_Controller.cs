@@ -221,7 +221,7 @@ public class Act45_Controller : Core.Contents.Applet
 
         if (!_sumaVertical.Operator.activeSelf)
         {
-            _sumaVertical.AInputsB1[0].PlayAnimation(LastResult ? AnimationStates.Correct : AnimationStates.Wrong);
+            _sumaVertical.AInputsB1[0].PlayAnimation(LastResult ? AnimationStates.Correct : AnimationStates.Incorrect);
             yield return new WaitForSeconds(2.0f);
         }
 

@@ -5,6 +5,14 @@ using UnityEngine;
 
 public static class Extensions
 {
+    /// <summary>
+    /// Grid index to (column, row), counting row by row: index 23 with 10 columns gives (3, 2).
+    /// </summary>
+    public static Vector2 Convert1Dto2D(this int index, int cols)
+    {
+        return new Vector2(index % cols, index / cols);
+    }
+
     public static T InstantiateAndGet<T>(this GameObject gameObject) where T : Component
     {
         return MonoBehaviour.Instantiate(gameObject).GetComponent<T>();

@@ -29,7 +29,7 @@ public class SpecDual : A73BaseStatement
     public override bool IsResultOK(A73Controller.Statement statement, List<A73Controller.Snake> snakesOnScreen) {
         if (statement.numberOfSnakes == snakesOnScreen.Count) {
             Debug.Log("Correct Number of snakes");
-            if (statement.statementType == A73Controller.StatementType.Same) {
+            if (statement.statementType == A73Controller.StatementType.Equal) {
                 Debug.Log("Same Length");
                 bool result1 = true;
                 for (int i = 0; i < statement.numberOfSnakes; i++) {
@@ -95,7 +95,7 @@ public class SpecDual : A73BaseStatement
         
         A73Controller.Instance.AddDrawnSnake(statement.snakesHelp[0]);
 
-        if (statement.statementType == A73Controller.StatementType.Same)
+        if (statement.statementType == A73Controller.StatementType.Equal)
         {
             A73Controller.Instance.StartHelpCoroutine(7, new[] { Core.TranslationModule.Components.TextTranslator.ValueToId(statement.targetWeight), Core.TranslationModule.Components.TextTranslator.ValueToId(statement.targetLength) });
         }
@@ -106,7 +106,7 @@ public class SpecDual : A73BaseStatement
 
         if (currentStep == 2)
         {
-            if (statement.statementType == A73Controller.StatementType.Same)
+            if (statement.statementType == A73Controller.StatementType.Equal)
             {
                 A73Controller.Instance.ChangeHelpText(A73Controller.Instance.HelpTexts[6], new[] { Core.TranslationModule.Components.TextTranslator.ValueToId(statement.targetWeight), Core.TranslationModule.Components.TextTranslator.ValueToId(statement.targetLength) });
             }

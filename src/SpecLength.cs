@@ -52,7 +52,7 @@ public class SpecLength : A73BaseStatement {
     public override bool IsResultOK(A73Controller.Statement statement, List<A73Controller.Snake> snakesOnScreen) {
         if (statement.numberOfSnakes == snakesOnScreen.Count) {
             Debug.Log("Correct Number of snakes");
-            if (statement.statementType == A73Controller.StatementType.Same) {
+            if (statement.statementType == A73Controller.StatementType.Equal) {
                 Debug.Log("Same Length");
                 bool result1 = true;
                 for (int i = 0; i < statement.numberOfSnakes; i++) {
@@ -125,7 +125,7 @@ public class SpecLength : A73BaseStatement {
         
         A73Controller.Instance.AddDrawnSnake(statement.snakesHelp[0]);
 
-        if (statement.statementType == A73Controller.StatementType.Same)
+        if (statement.statementType == A73Controller.StatementType.Equal)
         {
             A73Controller.Instance.StartHelpCoroutine(1, new []{ Core.TranslationModule.Components.TextTranslator.ValueToId(statement.targetLength) });
         }
@@ -136,7 +136,7 @@ public class SpecLength : A73BaseStatement {
 
         if (currentStep == 2)
         {
-            if (statement.statementType == A73Controller.StatementType.Same)
+            if (statement.statementType == A73Controller.StatementType.Equal)
             {
                 // The second help snake uses targetLength for Same and targetLength2 for Diff,
                 // trimmed the same way as the first.

@@ -50,7 +50,7 @@ public class SpecWeight : A73BaseStatement
 
             // Same: every snake must have difference targetWeight, so any one miss fails the whole
             // result.
-            if (statement.statementType == StatementType.Same)
+            if (statement.statementType == StatementType.Equal)
             {
                 Debug.Log("Same Length");
                 bool result = true;
@@ -132,7 +132,7 @@ public class SpecWeight : A73BaseStatement
         // The first help snake is registered as drawn, so it counts towards the snakes on screen.
         A73Controller.Instance.AddDrawnSnake(statement.snakesHelp[0]);
 
-        if (statement.statementType == StatementType.Same)
+        if (statement.statementType == StatementType.Equal)
         {
             A73Controller.Instance.StartHelpCoroutine(4, new string[1] { Core.TranslationModule.Components.TextTranslator.ValueToId(statement.targetWeight) });
         }
@@ -145,7 +145,7 @@ public class SpecWeight : A73BaseStatement
         // for Same, targetWeight2 otherwise.
         if (currentStep == 2)
         {
-            if (statement.statementType == StatementType.Same)
+            if (statement.statementType == StatementType.Equal)
             {
                 A73Controller.Instance.ChangeHelpText(A73Controller.Instance.HelpTexts[3], new string[1] { Core.TranslationModule.Components.TextTranslator.ValueToId(statement.targetWeight) });
             }
