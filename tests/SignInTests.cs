@@ -18,10 +18,23 @@ public class SignInTests
 {
     public SignInTests()
     {
+        // Requests an earlier test left in flight finish first, so they reach neither this test's data nor its objects.
+        try { Runtime.RunUntil(() => false, 0); } catch (Exception) { }
         Runtime.Reset();
         Backend.Server.EnsureStarted();
         Backend.Server.ResetData();
         RequestsController.Token = string.Empty;
+        // Requests an earlier test left queued would hold back this test's.
+        var queue = typeof(RequestsController).GetField("_requestsQueue", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        queue.GetType().GetMethod("Clear").Invoke(queue, null);
+        AccountData.Reboot();
+        AccountData.AccountEntity = null;
+        Backend.SignInData.Current.SentMails.Clear();
+        Utils.EncryptedPlayerPrefs.DeleteKey("username");
+        Utils.EncryptedPlayerPrefs.DeleteKey("password");
+        Utils.EncryptedPlayerPrefs.DeleteKey("loginOption");
+        LoginHouseScreenLogin.InitialUsername = string.Empty;
+        LoginHouseScreenLogin.EmailAutoLogin = false;
         LoginHouseScreenLogin.AlreadyLoggedInMessage = default;
         LoginHouseScreenRegister.AlreadyLoggedInMessage = default;
         // As at the app's start, the texts are loaded before any screen shows.
@@ -146,6 +159,8 @@ public class SignInTests
             var go = new GameObject(type.Name);
             go.SetActive(false);
             go.transform.SetParent(controllerObject.transform, false);
+            go.AddComponent<RectTransform>();
+            go.AddComponent<Canvas>();
             var screen = (LoginScreenController)go.AddComponent(type);
             Existing.Add(screen);
             data.Add(new LoginController.ScreenData { screenId = id, screenController = screen });
@@ -201,5 +216,174 @@ public class SignInTests
         Assert.True(SceneIs("AppStartLoadingAllera"));
         Assert.Equal("family@example.com", AccountData.AccountEntity.email);
         Assert.False(string.IsNullOrEmpty(RequestsController.Token));
+    }
+
+    /// <summary>Answers the parental gate as a grown-up would: works out the multiplication shown.</summary>
+    private static void AnswerParentalGate(ParentalPanelController gate, bool right = true)
+    {
+        var parts = Get<TextMeshProUGUI>(gate, "_questionText").text.Split(" x ");
+        int answer = int.Parse(parts[0]) * int.Parse(parts[1]) + (right ? 0 : 1);
+        Get<TMP_InputField>(gate, "_answerInput").text = answer.ToString();
+        gate.Submit();
+    }
+
+    private static LoginController HouseLogin() => LoginScene(
+        (LoginController.LoginScreens.house_account_login, typeof(LoginHouseScreenLogin)),
+        (LoginController.LoginScreens.house_account_login_password, typeof(LoginHouseScreenLoginPassword)),
+        (LoginController.LoginScreens.house_course, typeof(LoginScreenController)));
+
+    [Fact]
+    public void Google_account_signs_in_after_the_parental_gate()
+    {
+        Backend.Server.Data.Accounts.Add(new Backend.Account
+        {
+            id = 7, name = "Laia", email = "google.user@example.com", password = "", loginOption = "Google", isSet = true,
+            profile = new Backend.Profile { id = 2, name = "Home" }, language = new Backend.LanguageEntity { id = 1, acronym = "es" },
+        });
+        var login = HouseLogin();
+        var screen = Screen<LoginHouseScreenLogin>(login);
+        var gate = Get<ParentalPanelController>(screen, "_parentalPanel");
+
+        screen.LoginWithGoogle();
+        Assert.True(gate.IsShown);
+        AnswerParentalGate(gate);
+
+        Assert.True(Runtime.RunUntil(() => screen.IsLogged, 30));
+        Assert.False(gate.IsShown);
+        Assert.Equal("google.user@example.com", AccountData.AccountEntity.email);
+        Assert.Equal("Google", Utils.EncryptedPlayerPrefs.GetString("loginOption"));
+    }
+
+    [Fact]
+    public void A_wrong_parental_answer_starts_no_social_sign_in()
+    {
+        var login = HouseLogin();
+        var screen = Screen<LoginHouseScreenLogin>(login);
+        var gate = Get<ParentalPanelController>(screen, "_parentalPanel");
+
+        screen.LoginWithFacebook();
+        AnswerParentalGate(gate, right: false);
+        Runtime.RunFrames(10);
+
+        Assert.True(gate.IsShown);
+        Assert.False(screen.IsLogging);
+        Assert.Null(AccountData.AccountEntity);
+    }
+
+    [Fact]
+    public void A_social_account_unknown_to_the_server_goes_on_to_registration()
+    {
+        var login = HouseLogin();
+        var screen = Screen<LoginHouseScreenLogin>(login);
+        var gate = Get<ParentalPanelController>(screen, "_parentalPanel");
+
+        screen.LoginWithApple();
+        AnswerParentalGate(gate);
+
+        Assert.True(Runtime.RunUntil(() => login.Navigation.Last().screenId == LoginController.LoginScreens.house_course, 30));
+        var handedOver = LoginHouseScreenRegister.AlreadyLoggedInMessage;
+        Assert.True(handedOver.IsSuccessful);
+        Assert.Equal("apple.user@example.com", handedOver.Email);
+        Assert.Equal(SocialNetworkAuthentication.SocialNetworkAuthenticationController.SocialNetworkProviderType.Apple, handedOver.SocialNetworkProvider);
+    }
+
+    [Fact]
+    public void Wrong_password_of_a_home_account_mails_a_recovery_and_asks_again()
+    {
+        var login = HouseLogin();
+        var screen = Screen<LoginHouseScreenLogin>(login);
+        Get<TMP_InputField>(screen, "_usernameInput").text = "family@example.com";
+
+        screen.LoginWithEmail("wrong");
+
+        Assert.True(Runtime.RunUntil(() => login.Navigation.Last().screenId == LoginController.LoginScreens.house_account_login_password, 30));
+        Assert.True(Runtime.RunUntil(() => Backend.SignInData.Current.SentMails.Contains(("family@example.com", "password recovery")), 30));
+        Assert.False(screen.IsLogged);
+    }
+
+    [Fact]
+    public void School_account_signs_in_and_a_home_account_is_refused_there()
+    {
+        var login = LoginScene((LoginController.LoginScreens.school_account_login, typeof(LoginSchoolScreenLogin)),
+            (LoginController.LoginScreens.school_loginSuccesfull, typeof(LoginScreenController)));
+        var screen = Screen<LoginSchoolScreenLogin>(login);
+        var user = Get<TMP_InputField>(screen, "_usernameInput");
+        var password = Get<TMP_InputField>(screen, "_passwordInput");
+
+        user.text = "family@example.com";
+        password.text = "home1234";
+        Get<GameObject>(screen, "_errorPanel").SetActive(false);
+        screen.Login();
+        Assert.True(Runtime.RunUntil(() => !Get<bool>(screen, "_isLogging"), 30));
+        Assert.True(Get<GameObject>(screen, "_errorPanel").activeSelf);
+        Assert.False(Get<bool>(screen, "_isLogged"));
+
+        user.text = "school@example.com";
+        password.text = "school1234";
+        screen.Login();
+        Assert.True(Runtime.RunUntil(() => Get<bool>(screen, "_isLogged"), 30));
+        Get<Contents.UI.Others.TransitionPanelController>(screen, "_transitionPanel").OnAnimationEnd();
+        Assert.True(SceneIs("Home"));
+        Assert.Equal("school@example.com", AccountData.AccountEntity.email);
+    }
+
+    [Fact]
+    public void Home_account_is_registered_with_its_child()
+    {
+        var login = LoginScene((LoginController.LoginScreens.house_register, typeof(LoginHouseScreenRegister)),
+            (LoginController.LoginScreens.house_b2c_free_try, typeof(LoginScreenController)));
+        var screen = Screen<LoginHouseScreenRegister>(login);
+        var child = login.HouseInformation.CurrentInputs;
+        child.name = "Nil";
+        child.surname = "Roca";
+        Get<TMP_InputField>(screen, "_email").text = "new.family@example.com";
+
+        screen.CreateAccountWithEmail();
+
+        Assert.True(Runtime.RunUntil(() => login.Navigation.Last().screenId == LoginController.LoginScreens.house_b2c_free_try, 30));
+        var account = Backend.Server.Data.FindAccount("new.family@example.com");
+        Assert.Equal("Nil", account.users.Single().name);
+        Assert.Equal(6, Utils.EncryptedPlayerPrefs.GetString("password").Length);
+        Assert.Equal(account.password, Utils.EncryptedPlayerPrefs.GetString("password"));
+        Assert.Equal(Backend.Server.Data.AccountOfToken(RequestsController.Token), account);
+    }
+
+    [Fact]
+    public void Registering_a_taken_email_goes_to_its_sign_in()
+    {
+        var login = LoginScene((LoginController.LoginScreens.house_register, typeof(LoginHouseScreenRegister)),
+            (LoginController.LoginScreens.house_account_login, typeof(LoginHouseScreenLogin)),
+            (LoginController.LoginScreens.house_account_login_password, typeof(LoginHouseScreenLoginPassword)));
+        var screen = Screen<LoginHouseScreenRegister>(login);
+        int accounts = Backend.Server.Data.Accounts.Count;
+        Get<TMP_InputField>(screen, "_email").text = "family@example.com";
+
+        screen.CreateAccountWithEmail();
+
+        Assert.True(Runtime.RunUntil(() => login.Navigation.Any(n => n.screenId == LoginController.LoginScreens.house_account_login), 30));
+        Assert.Equal("family@example.com", LoginHouseScreenLogin.InitialUsername);
+        Assert.Equal(accounts, Backend.Server.Data.Accounts.Count);
+    }
+
+    [Fact]
+    public void Password_recovery_mails_a_known_address_only()
+    {
+        var login = LoginScene((LoginController.LoginScreens.school_loginRecoveryEmail, typeof(EmailRecoveryController)));
+        var screen = Screen<EmailRecoveryController>(login);
+
+        screen.EmailField.text = "nobody@example.com";
+        screen.RequestRemember();
+        Assert.True(Runtime.RunUntil(() => !Get<bool>(screen, "_sendingRequest"), 30));
+        Assert.Empty(Backend.SignInData.Current.SentMails);
+
+        screen.EmailField.text = "family@example.com";
+        screen.RequestRemember();
+        Assert.True(Runtime.RunUntil(() => Backend.SignInData.Current.SentMails.Count == 1, 30));
+        Assert.Equal(("family@example.com", "password recovery"), Backend.SignInData.Current.SentMails[0]);
+        Assert.True(Runtime.RunUntil(() => !Get<bool>(screen, "_sendingRequest"), 30));
+        // Within the cooldown a second request sends nothing.
+        screen.RequestRemember();
+        Runtime.RunFrames(30);
+        Assert.Single(Backend.SignInData.Current.SentMails);
     }
 }
