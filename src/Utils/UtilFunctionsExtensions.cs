@@ -16,6 +16,7 @@ namespace Utils
         public static string NumberToString(this double number, int decimalPoints) => UtilFunctions.NumberToString(number, decimalPoints);
         public static UtilFunctions.NumberDecomposition DecomposeNumber(this int number) => UtilFunctions.DecomposeNumber(number);
         public static bool ApproximatelyThreshold(this float a, float b, float threshold = 0.0001f) => UtilFunctions.ApproximatelyThreshold(a, b, threshold);
+        public static string FirstCharUpperCase(this string text) => UtilFunctions.FirstCharUpperCase(text);
         public static string NumberToString(this string number) => UtilFunctions.NumberToString(number);
         public static string ColorText(this string text, Color color) => UtilFunctions.ColorText(text, color);
         public static string RemoveColorText(this string text) => UtilFunctions.RemoveColorText(text);

@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 namespace Contents.Widgets.Base10
 {
-    public class Base10Gadget : MonoBehaviour, IGadget
+    public class Base10Gadget : MonoBehaviour, IGadget, IWidget
     {
         #region Delegates
 
