@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace Contents.Motors.Motor2
+{
+    /// <summary>
+    /// Variations 391 to 399 and 472 of motor 2. Their generator is not among the game's scripts, so the
+    /// motor reports it and gets no statement for them.
+    /// </summary>
+    public class A98VariationBlock : M2VariationBlock
+    {
+        protected override Motor2Controller.Statement GenerateVariation(string variation)
+        {
+            Debug.LogError("Motor 2 has no generator for variation " + variation);
+            return null;
+        }
+    }
+}
