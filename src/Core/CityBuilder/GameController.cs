@@ -359,7 +359,7 @@ namespace Core.CityBuilder
                     showedNotification = true;
                     NotificationsSystem.Instance.ShowNotification(
                         new TranslatableNotification("S3934", priority: Notification.PriorityType.highest),
-                        showMethod: NotificationsSystem.NotificationShowMethod.overwrite);
+                        method: NotificationsSystem.NotificationShowMethod.overwrite);
                 }
             }
             NotificationsSystem.Instance.DestroyAllNotifications();

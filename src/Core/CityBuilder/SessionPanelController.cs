@@ -1,3 +1,4 @@
+using Core.Analytics;
 using Core.Game.Data;
 using Core.Premium.Popup;
 using Core.TranslationModule.Components;
@@ -19,13 +20,13 @@ namespace Core.CityBuilder
         [SerializeField] private GameObject _activityCompositionContainer;
         [SerializeField] private GameObject _freeAccesExceededTemplate;
         [SerializeField] private Transform _freeAccesPanelParent;
-        [SerializeField] private Contents.UI.UtilsUI.JalleViaButton _acceptButton;
+        [SerializeField] private global::Contents.UI.UtilsUI.JalleViaButton _acceptButton;
         [SerializeField] private FeelingsPresessionUIController _feelingsPresessionUIController;
         [SerializeField] private PremiumPopupController _premiumPopupController;
         [SerializeField] private ParentalPanelController _parentalPanelController;
 
         
-        public Contents.UI.UtilsUI.JalleViaButton AcceptButton => _acceptButton;
+        public global::Contents.UI.UtilsUI.JalleViaButton AcceptButton => _acceptButton;
         
         /// <summary>
         /// Set from outside; while true, the accept button leads to the upgrade flow instead of a

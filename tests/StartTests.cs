@@ -1,0 +1,91 @@
+using System.IO;
+using System.Reflection;
+using Core.Game.AppLoader;
+using Core.Game.Login;
+using Core.Others;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Utils;
+using Xunit;
+
+/// <summary>The first scene's AppLoaderController against the back-end stand-in.</summary>
+public class StartTests
+{
+    private ErrorManager.ErrorType _reportedError = ErrorManager.ErrorType.noError;
+
+    public StartTests()
+    {
+        Runtime.Reset();
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "start-tests");
+        Directory.CreateDirectory(Application.persistentDataPath);
+        PlayerPrefs.DeleteAll();
+        Backend.Server.EnsureStarted();
+        Backend.Server.ResetData();
+        LoginController.InitScreen = LoginController.LoginScreens.menu;
+    }
+
+    /// <summary>Holds the first scene's objects and runs frames until it leaves that scene.</summary>
+    private string RunFirstScene()
+    {
+        var showError = ErrorManager.OnError;
+        ErrorManager.OnError = (type, message) => { _reportedError = type; showError(type, message); };
+        try
+        {
+            SceneManager.LoadScene("AppStartLoadingAllera");
+            var loadingTexts = new GameObject("LoadingTexts");
+            loadingTexts.SetActive(false);
+            var loader = new GameObject("AppLoader").AddComponent<AppLoaderController>();
+            typeof(AppLoaderController).GetField("_loadingTexts", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(loader, loadingTexts);
+            Runtime.RunUntil(() => SceneManager.GetActiveScene().name != "AppStartLoadingAllera", 60f);
+            return SceneManager.GetActiveScene().name;
+        }
+        finally
+        {
+            ErrorManager.OnError = showError;
+        }
+    }
+
+    private static void StoreAccount(string username, string password)
+    {
+        EncryptedPlayerPrefs.SetString("username", username);
+        EncryptedPlayerPrefs.SetString("password", password);
+    }
+
+    [Fact]
+    public void A_first_start_loads_the_login_scene()
+    {
+        Assert.Equal("Allera_Login", RunFirstScene());
+        Assert.Equal(ErrorManager.ErrorType.noError, _reportedError);
+    }
+
+    [Fact]
+    public void A_stored_account_signs_in_and_loads_the_scene_its_user_plays_in()
+    {
+        StoreAccount("family@example.com", "home1234");
+
+        var scene = RunFirstScene();
+
+        Assert.Equal("CityBuilder", scene);
+        Assert.Equal(SessionController.GetSessionSceneToLoadForCurrentUser(), scene);
+        Assert.Equal("Ana", Core.Game.Data.AccountData.User.name);
+    }
+
+    [Fact]
+    public void An_app_version_the_server_no_longer_accepts_reports_updateVersion()
+    {
+        Backend.Server.Data.AppVersions.Remove(Application.version);
+
+        RunFirstScene();
+
+        Assert.Equal(ErrorManager.ErrorType.updateVersion, _reportedError);
+    }
+
+    [Fact]
+    public void A_stored_account_with_a_wrong_password_opens_the_login_screen_its_profile_picks()
+    {
+        StoreAccount("family@example.com", "not-the-password");
+
+        Assert.Equal("Allera_Login", RunFirstScene());
+        Assert.Equal(LoginController.LoginScreens.house_account_login, LoginController.InitScreen);
+    }
+}
