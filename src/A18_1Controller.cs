@@ -5,7 +5,6 @@ using Core.Contents;
 using MyBox;
 using TMPro;
 using UnityEngine;
-using UI = Core.Contents.UI;
 using UnityEngine.UI;
 
 public class A18_1Controller : Applet

@@ -4,7 +4,6 @@ using Core.Contents;
 using static Definitions.General;
 using TMPro;
 using UnityEngine;
-using static Keyboard;
 
 /// <summary>
 /// Two-hyperstep applet: hyperstep 0 places the jump arrow on the track, hyperstep 1 types the
@@ -139,7 +138,7 @@ public class A8Controller : Applet
             StatementTextComponent.Translator.SetImmediate("S30");
             _cartellColocatPos = -1;
             _submitButton.gameObject.SetActive(false);
-            CloseAnimatedNumericKeyboard();
+            Keyboard.CloseAnimatedNumericKeyboard();
             _fletxesEnunciat.SetActive(true);
             _postBackground.SetActive(true);
 
@@ -205,7 +204,7 @@ public class A8Controller : Applet
         {
             _fletxesEnunciat.SetActive(false);
             _postBackground.SetActive(false);
-            OpenAnimatedNumericKeyboard();
+            Keyboard.OpenAnimatedNumericKeyboard();
             _submitButton.gameObject.SetActive(true);
             _cartellHyperstep2.transform.GetChild(0).GetComponent<QuavezoInputField>().AttachedText.text = "";
             // Focuses the answer field so the keyboard input goes to it without a tap.
