@@ -5,7 +5,10 @@ using System.Reflection;
 using Contents.AppletControllers.A103;
 using Contents.AppletControllers.A146;
 using Contents.AppletControllers.C40;
+using Contents.AppletControllers.DistributionDivision;
 using Contents.Widgets.CityBuilder;
+using TMPro;
+using Utils;
 using UnityEngine;
 using Xunit;
 
@@ -83,5 +86,64 @@ public class AppletsTests
         }).ToList();
         typeof(Model3D).GetField("_brickModelParams", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(model, bricks);
         return model;
+    }
+
+    [Fact]
+    public void A70QuestionsAreRightOnlyWithTheResultsOfTheDivision()
+    {
+        // 50 elements shared among 4 robots: 12 each, 48 handed out, 2 left.
+        var division = new DDOperation(50, 4);
+        var panel = new GameObject("questions").AddComponent<A70QuestionsPanel>();
+        var questions = new[] { Question(), Question(), Question() };
+        Set(panel, "_questionPanels", questions);
+        panel.SetQuestionParameters(new[]
+        {
+            new A70QuestionsPanel.QuestionParameters(division.Dividend - division.Remainder, "S1", A70QuestionsPanel.QuestionType.TotalDistributedElements),
+            new A70QuestionsPanel.QuestionParameters(division.Remainder, "S2", A70QuestionsPanel.QuestionType.Remainder),
+            new A70QuestionsPanel.QuestionParameters(division.Coefficient, "S3", A70QuestionsPanel.QuestionType.ElementsPerRobot)
+        });
+        Assert.False(panel.AreInputsFilled);
+
+        questions[0].InputField.Text = "48";
+        questions[1].InputField.Text = "2";
+        questions[2].InputField.Text = "13";
+        Assert.True(panel.AreInputsFilled);
+        Assert.False(panel.AreAllResultsCorrect);
+
+        questions[2].InputField.Text = "12";
+        Assert.True(panel.AreAllResultsCorrect);
+
+        // A solved question shows its result in colour and stays right.
+        questions[1].ClearText();
+        questions[1].Solve();
+        Assert.Equal("2", questions[1].InputField.Text.RemoveColorText());
+        Assert.True(panel.AreAllResultsCorrect);
+    }
+
+    private static A70Question Question()
+    {
+        var fieldObject = new GameObject("field");
+        fieldObject.SetActive(false);
+        var field = fieldObject.AddComponent<QuavezoInputField>();
+        Set(field, "_attachedText", new GameObject("text").AddComponent<TextMeshProUGUI>());
+        fieldObject.SetActive(true);
+
+        var question = new A70Question();
+        Set(question, "_textField", new GameObject("label").AddComponent<TextMeshProUGUI>());
+        Set(question, "_inputField", field);
+        return question;
+    }
+
+    private static void Set(object target, string field, object value)
+    {
+        var type = target.GetType();
+        FieldInfo info = null;
+        while (info == null && type != null)
+        {
+            info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            type = type.BaseType;
+        }
+
+        info.SetValue(target, value);
     }
 }
