@@ -47,13 +47,13 @@ namespace UnityEngine
             old.CopyTo(t);
             var parent = old.parent;
             var index = parent != null ? old.GetSiblingIndex() : 0;
-            foreach (var child in old.children.ToList()) child.SetParent(t, false);
-            old.SetParent(null);
-            components.Remove(old);
             _transform = t;
             t.AttachTo(this);
             components.Remove(t);
             components.Insert(0, t);
+            foreach (var child in old.children.ToList()) child.SetParent(t, false);
+            old.SetParent(null);
+            components.Remove(old);
             if (parent != null) { t.SetParent(parent, false); t.SetSiblingIndex(index); }
             old.destroyed = true;
         }
@@ -108,6 +108,7 @@ namespace UnityEngine
                 foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (t != null && GetComponent(t) == null && !t.IsAbstract) AddComponent(t);
             var c = (Component)Activator.CreateInstance(type, true);
+            Runtime.FillSerializedFields(c);
             c.AttachTo(this);
             if (c is MonoBehaviour m && activeInHierarchy && !awakeSuspended)
             {

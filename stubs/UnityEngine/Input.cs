@@ -20,6 +20,7 @@ namespace UnityEngine
     {
         public static readonly HashSet<KeyCode> KeysHeld = new HashSet<KeyCode>();
         public static readonly HashSet<int> MouseButtonsHeld = new HashSet<int>();
+        public static readonly HashSet<int> MouseButtonsReleased = new HashSet<int>();
         /// <summary>Device acceleration in g; a test may set it (no sensor).</summary>
         public static Vector3 acceleration { get; set; }
         public static readonly List<Touch> Touches = new List<Touch>();
@@ -35,7 +36,7 @@ namespace UnityEngine
         public static Touch GetTouch(int index) => Touches[index];
         public static bool GetMouseButton(int button) => MouseButtonsHeld.Contains(button);
         public static bool GetMouseButtonDown(int button) => MouseButtonsHeld.Contains(button);
-        public static bool GetMouseButtonUp(int button) => false;
+        public static bool GetMouseButtonUp(int button) => MouseButtonsReleased.Contains(button);
         public static bool GetKey(KeyCode key) => KeysHeld.Contains(key);
         public static bool GetKeyDown(KeyCode key) => KeysHeld.Contains(key);
         public static bool GetKeyUp(KeyCode key) => false;

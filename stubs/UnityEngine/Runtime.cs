@@ -173,6 +173,26 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>What Unity's serializer does for a new component: its serialized strings,
+        /// arrays, lists, events and serializable classes start empty rather than null.</summary>
+        internal static void FillSerializedFields(object target)
+        {
+            for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
+            {
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || f.GetValue(target) != null || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    var type = f.FieldType;
+                    if (type == typeof(string)) f.SetValue(target, "");
+                    else if (type.IsArray) f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+                    else if (typeof(Object).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || typeof(Delegate).IsAssignableFrom(type)) continue;
+                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(type));
+                    else if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(type) || (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null))
+                        f.SetValue(target, Activator.CreateInstance(type));
+                }
+            }
+        }
+
         // ---- Instantiate ----------------------------------------------------------------------
         internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation, bool worldPositionStays)
         {
