@@ -145,13 +145,17 @@ public class SignInTests
     private static LoginController LoginScene(params (LoginController.LoginScreens id, Type type)[] screens) => LoginScene(null, screens);
 
     /// <summary>configure sets a screen's fields before the rest are filled.</summary>
-    private static LoginController LoginScene(Action<Component> configure, params (LoginController.LoginScreens id, Type type)[] screens)
+    private static LoginController LoginScene(Action<Component> configure, params (LoginController.LoginScreens id, Type type)[] screens) =>
+        LoginScene(typeof(LoginController), configure, screens);
+
+    private static LoginController LoginScene(Type controllerType, Action<Component> configure, params (LoginController.LoginScreens id, Type type)[] screens)
     {
         LoginController.InitScreen = screens[0].id;
         Existing.Clear();
         var controllerObject = new GameObject("Login");
         controllerObject.SetActive(false);
-        var controller = controllerObject.AddComponent<LoginController>();
+        var controller = (LoginController)controllerObject.AddComponent(controllerType);
+        if (controller is LoginManagerParameter) Set(controller, "_initialScreen", screens[0].id);
         Existing.Add(controller);
         var data = new List<LoginController.ScreenData>();
         foreach (var (id, type) in screens)
@@ -385,5 +389,71 @@ public class SignInTests
         screen.RequestRemember();
         Runtime.RunFrames(30);
         Assert.Single(Backend.SignInData.Current.SentMails);
+    }
+
+    /// <summary>The school-code screen with its six boxes.</summary>
+    private static void SchoolCodeBoxes(Component screen)
+    {
+        if (!(screen is SchoolCodeScreenController)) return;
+        var boxes = new GameObject("Boxes");
+        boxes.transform.SetParent(screen.transform, false);
+        boxes.SetActive(false);
+        var code = boxes.AddComponent<MultipleInputsController>();
+        Set(code, "_inputs", Enumerable.Range(0, 6).Select(i => Input(code)).ToArray());
+        boxes.SetActive(true);
+        Set(screen, "_schoolCode", code);
+    }
+
+    private static void Type(MultipleInputsController boxes, string code)
+    {
+        for (int i = 0; i < code.Length; i++) boxes.AttachedInputs[i].text = code[i].ToString();
+    }
+
+    [Fact]
+    public void Pupil_signs_in_with_a_school_code()
+    {
+        var login = LoginScene(typeof(LoginManagerParameter), SchoolCodeBoxes,
+            (LoginController.LoginScreens.allera_schoolCode, typeof(SchoolCodeScreenController)),
+            (LoginController.LoginScreens.allera_verify_user, typeof(Core.Game.Login.Allera.Screens.PageVerificationScreen)));
+        var screen = Screen<SchoolCodeScreenController>(login);
+        var boxes = Get<MultipleInputsController>(screen, "_schoolCode");
+        try
+        {
+            Type(boxes, "NOPE00");
+            Assert.True(Runtime.RunUntil(() => !Get<bool>(screen, "_sendingRequest"), 30));
+            Runtime.RunSeconds(2);
+            Assert.True(Get<GameObject>(screen, "_invalidCodeText").activeSelf);
+            Assert.Equal("", boxes.InnerText);
+
+            Type(boxes, "XYZ789");
+            Assert.True(Runtime.RunUntil(() => SceneIs("AppStartLoadingAllera"), 30));
+            Assert.Equal("XYZ789", Utils.EncryptedPlayerPrefs.GetString("password"));
+            Assert.Equal("marc", AlleraLoginData.LastUser.username);
+            Assert.True(AlleraLoginData.SchoolCodeOption);
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(login.gameObject);
+        }
+    }
+
+    [Fact]
+    public void A_school_code_without_email_asks_who_the_pupil_is()
+    {
+        var login = LoginScene(typeof(LoginManagerParameter), SchoolCodeBoxes,
+            (LoginController.LoginScreens.allera_schoolCode, typeof(SchoolCodeScreenController)),
+            (LoginController.LoginScreens.allera_verify_user, typeof(Core.Game.Login.Allera.Screens.PageVerificationScreen)));
+        try
+        {
+            Type(Get<MultipleInputsController>(Screen<SchoolCodeScreenController>(login), "_schoolCode"), "ABC123");
+            Assert.True(Runtime.RunUntil(() => login.Navigation.Last().screenId == LoginController.LoginScreens.allera_verify_user, 30));
+            var verify = Screen<Core.Game.Login.Allera.Screens.PageVerificationScreen>(login);
+            Assert.Equal("Joan", Get<TextMeshProUGUI>(verify, "_studentName").text);
+            Assert.False(SceneIs("AppStartLoadingAllera"));
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(login.gameObject);
+        }
     }
 }

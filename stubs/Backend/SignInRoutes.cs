@@ -26,7 +26,8 @@ namespace Backend
         public Dictionary<string, int> LicencesByCourse = new Dictionary<string, int> { ["1EP"] = 25, ["2EP"] = 25, ["3EP"] = 25 };
         public List<JObject> SchoolCodes = new List<JObject>
         {
-            JObject.FromObject(new { id = 1, code = "ABC123", email = (string)null, user = new { id = 21, name = "Joan", username = "joan", surname = "Vidal", password = "" } }),
+            JObject.FromObject(new { id = 1, code = "ABC123", email = (string)null, user = new { id = 21, name = "Joan", username = "joan", surname = "Vidal", password = "", educationalPlan = EducationalPlan.Primary(3) }, account = new { id = 2, name = "Escola Nova" } }),
+            JObject.FromObject(new { id = 2, code = "XYZ789", email = "parent@example.com", user = new { id = 22, name = "Marc", username = "marc", surname = "Soler", password = "", educationalPlan = EducationalPlan.Primary(2) }, account = new { id = 2, name = "Escola Nova" } }),
         };
         public List<JObject> Metrics = new List<JObject>();
         public List<string> Feelings = new List<string>();
@@ -63,6 +64,11 @@ namespace Backend
                 request.Query.TryGetValue("email", out var email);
                 var codes = D.SchoolCodes.Where(c => email != null && string.Equals((string)c["email"], Uri.UnescapeDataString(email), StringComparison.OrdinalIgnoreCase));
                 return Response.Json(200, new { schoolCodes = codes });
+            });
+            Server.MapPrefix("GET", "/api/schoolCode/", request =>
+            {
+                var code = D.SchoolCodes.FirstOrDefault(c => (string)c["code"] == Last(request));
+                return code == null ? Response.Json(404, new { error = "Unknown school code" }) : Response.Json(200, code);
             });
             Server.MapPrefix("POST", "/api/schoolCode/", request =>
             {
