@@ -232,4 +232,34 @@ public class RootTests
         }
         Assert.ThrowsAny<System.Exception>(() => rectangle.Generate(Grid(2, 2)));
     }
+
+    [Fact]
+    public void Testing_session_restarts_its_activity_and_the_activity_manager_returns_to_the_scene_it_came_from()
+    {
+        var container = new GameObject("TestingSessionContainer");
+        var session = new GameObject("TestingSession").AddComponent<TestingSession>();
+        session.transform.SetParent(container.transform);
+        Runtime.RunFrames(1);
+        Assert.Same(session, TestingSession.Instance);
+
+        session.StartActivity("A11", 2);
+        session.RestartActivity();
+        Assert.True(Runtime.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "A11", 3f));
+        Assert.Equal(2, session.ActivityPack);
+
+        // The quit button of the activity closes the session and marks the return from it.
+        ActivityManagerController._fromActivity = false;
+        new GameObject("Quit").AddComponent<TestingQuit>().BackToTesterScene();
+        Runtime.RunFrames(1);
+        Assert.True(container == null);
+        Assert.True(ActivityManagerController._fromActivity);
+
+        ActivityManagerController.LastScene = "Home";
+        var managerObject = new GameObject("ActivityManager");
+        managerObject.SetActive(false);
+        managerObject.AddComponent<ActivityManagerController>().GoLogin();
+        Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.False(ActivityManagerController._fromActivity);
+        ActivityManagerController.LastScene = string.Empty;
+    }
 }
