@@ -456,4 +456,28 @@ public class SignInTests
             UnityEngine.Object.DestroyImmediate(login.gameObject);
         }
     }
+
+    [Fact]
+    public void School_creates_a_teacher()
+    {
+        LoginScene((LoginController.LoginScreens.school_settings, typeof(LoginScreenController)));
+        RequestsController.Token = Backend.Server.Data.NewToken(Backend.Server.Data.FindAccount("school@example.com"));
+        var form = Build<CreateNewTeacherScreen>();
+        Core.Game.Entities.UserManagement.Teacher created = null;
+        form.OnTeacherCreated += teacher => created = teacher;
+        var accept = Get<Button>(form, "_acceptButton");
+
+        Get<TMP_InputField>(form, "_nameInput").text = "Rosa";
+        Get<TMP_InputField>(form, "_surnameInput").text = "Mas";
+        Assert.False(accept.interactable);
+        Get<TMP_InputField>(form, "_emailInput").text = "rosa@example.com";
+        Assert.True(accept.interactable);
+        accept.onClick.Invoke();
+
+        Assert.True(Runtime.RunUntil(() => created != null, 30));
+        Assert.True(created.id > 0);
+        Assert.Equal("Rosa", created.name);
+        Assert.False(form.gameObject.activeSelf);
+        Assert.Equal("rosa@example.com", (string)Backend.SignInData.Current.Teachers.Single()["email"]);
+    }
 }
