@@ -312,4 +312,55 @@ public class ActivityUITests
         Runtime.RunSeconds(0.6f);
         Assert.False(text.activeSelf || info.activeSelf);
     }
+
+    private static Core.Premium.Popup.PremiumPopupController CreatePremiumPopup()
+    {
+        var popupObject = new GameObject("premium popup");
+        popupObject.SetActive(false);
+        var popup = popupObject.AddComponent<Core.Premium.Popup.PremiumPopupController>();
+        Set(popup, "_okButton", new GameObject("ok").AddComponent<Button>());
+        Set(popup, "_closeButton", new GameObject("close").AddComponent<Button>());
+        Set(popup, "_animator", popupObject.AddComponent<Animator>());
+        return popup;
+    }
+
+    [Fact]
+    public void TheAppletSelectorOffersPremiumToFreeAccountsAndOpensTheSettings()
+    {
+        Core.Game.Data.AccountData.Subscription = new CleanProject.Scripts.Core.Game.Login.Subscription(false, null);
+        var popup = CreatePremiumPopup();
+        var selectorObject = new GameObject("applet selector");
+        selectorObject.SetActive(false);
+        var selector = selectorObject.AddComponent<Contents.AppletSelector.AppletSelectorSceneManager>();
+        Set(selector, "_premiumPopupController", popup);
+        Set(selector, "_loadTransition", new GameObject("transition"));
+        selectorObject.SetActive(true);
+        Assert.True(popup.gameObject.activeSelf);
+
+        // A locked user of the dropdown offers premium too; closing the offer from the selector leaves for the start.
+        var icons = ScriptableObject.CreateInstance<Core.Game.Login.Others.UserIconsScriptableObject>();
+        Set(icons, "_userIcons", new[] { Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero) });
+        Set(icons, "_iconBackgroundColors", new[] { Color.red });
+        var item = new GameObject("user").AddComponent<Contents.AppletSelector.UserDropdownItem>();
+        var userName = new GameObject("name").AddComponent<TextMeshProUGUI>();
+        Set(item, "_userNameText", userName);
+        Set(item, "_userImage", new GameObject("icon").AddComponent<Image>());
+        Set(item, "_userImageBackground", new GameObject("icon background").AddComponent<Image>());
+        Set(item, "_rowImage", new GameObject("row").AddComponent<Image>());
+        Set(item, "_userIcons", icons);
+        var button = item.gameObject.AddComponent<Button>();
+        Set(item, "_button", button);
+        item.Init(new Core.Game.Entities.UserManagement.User { name = "Pau", isLocked = true }, popup, false, new GameObject("loading"));
+        Assert.Equal("Pau", userName.text);
+        button.onClick.Invoke();
+        Assert.Equal(Core.Premium.Popup.PremiumPopupController.OriginalCallerType.ADD_USERS, typeof(Core.Premium.Popup.PremiumPopupController).GetField("_originalCaller", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(popup));
+
+        // The settings open two seconds after they are asked for.
+        selector.LoadSceneSettings();
+        Runtime.RunSeconds(1f);
+        Assert.NotEqual("UI_AppletSelector_SettingsMenu", SceneManager.GetActiveScene().name);
+        Runtime.RunSeconds(1.5f);
+        Assert.Equal("UI_AppletSelector_SettingsMenu", SceneManager.GetActiveScene().name);
+        Core.Game.Data.AccountData.Subscription = null;
+    }
 }
