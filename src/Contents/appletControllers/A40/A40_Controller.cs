@@ -1,0 +1,37 @@
+using System;
+using Core.Contents;
+using UnityEngine;
+using Random = UnityEngine.Random;
+
+/// <summary>
+/// Number building with base 10 rods: each statement draws the number to build (Result) from the
+/// current pack's range. Thousands packs start from the thousand rod.
+/// </summary>
+public class A40_Controller : Applet
+{
+    [Serializable]
+    public struct PackInfo
+    {
+        public bool _isThousands;
+        public int _minRndNumber;
+        public int _maxRndNumber;
+    }
+
+    public PackInfo[] _packInfo;
+
+    public int Result { get; private set; }
+
+    private void Start()
+    {
+        OnInit();
+        LoadStatement();
+    }
+
+    protected override void LoadStatement()
+    {
+        base.LoadStatement();
+        var pack = _packInfo[CurrentPack];
+        // Both ends are included.
+        Result = Random.Range(pack._minRndNumber, pack._maxRndNumber + 1);
+    }
+}
