@@ -99,7 +99,12 @@ namespace UnityEngine
             return true;
         }
 
-        public static void RunSeconds(float seconds) => RunUntil(() => false, seconds);
+        /// <summary>Steps frames for the given simulated time, whatever web requests are in flight.</summary>
+        public static void RunSeconds(float seconds)
+        {
+            float end = Time.time + seconds;
+            while (Time.time < end) Step();
+        }
 
         /// <summary>Destroys every object and clears the clock, scenes, prefs in memory and queues (for tests).</summary>
         public static void Reset()
