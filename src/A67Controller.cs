@@ -466,7 +466,7 @@ public class A67Controller : Applet
 
 		for (int j = 0; j < NumericGridLayoutController.Instance.GridCells.Length; j++)
 		{
-			NumericGridLayoutController.Instance.GridCells[j].ChangeState(NumericGridCell.CellState.ForceSquare, default(string), Color.grey, true);
+			NumericGridLayoutController.Instance.GridCells[j].ChangeState(NumericGridCell.CellState.ForceSquare, null, Color.grey, true);
 		}
 		int progressiveSolution = 0;
 		// Uses the 0-based tutorial cells directly, unlike the normal hint that subtracts 1 from
@@ -525,12 +525,12 @@ public class A67Controller : Applet
 		_helpCounterText.text = progressiveSolution.ToString();
 		for (int i = 0; i < NumericGridLayoutController.Instance.GridCells.Length; i++)
 		{
-			NumericGridLayoutController.Instance.GridCells[i].ChangeState(NumericGridCell.CellState.ForceSquare, default(string), Color.grey, true);
+			NumericGridLayoutController.Instance.GridCells[i].ChangeState(NumericGridCell.CellState.ForceSquare, null, Color.grey, true);
 			NumericGridLayoutController.Instance.
 				GridCells[_snakeTail - 1].ChangeState(NumericGridCell.CellState.Neutral);
 		}
-		NumericGridLayoutController.Instance.GridCells[_snakeTail - 1].ChangeState(NumericGridCell.CellState.Correct, default(string), _snakeHighlightColor);
-		NumericGridLayoutController.Instance.GridCells[_snakeHead - 1].ChangeState(NumericGridCell.CellState.Correct, default(string), _snakeHighlightColor);
+		NumericGridLayoutController.Instance.GridCells[_snakeTail - 1].ChangeState(NumericGridCell.CellState.Correct, null, _snakeHighlightColor);
+		NumericGridLayoutController.Instance.GridCells[_snakeHead - 1].ChangeState(NumericGridCell.CellState.Correct, null, _snakeHighlightColor);
 		List<int> pathForHelp = ComputeHelpSnake(_snakeTail - 1, _snakeHead - 1);
 		// Only the last step shows the running count and arrows; earlier steps just colour the
 		// path in yellow.
@@ -550,7 +550,7 @@ public class A67Controller : Applet
 			for (int i = 0; i < pathForHelp.Count; i++)
 			{
 				NumericGridLayoutController.Instance.GridCells[pathForHelp[i]].ChangeState(NumericGridCell.CellState.ForceSquare, 
-																						   default(string), 
+																						   null, 
 																						   Color.yellow, 
 																						   true);
 				yield return new WaitForSeconds(0.75f);
@@ -666,7 +666,7 @@ public class A67Controller : Applet
 	/// </summary>
 	public int HelpLogic(int i, List<int> pathForHelp, int progressiveSolution) {
 		int currentCell = pathForHelp[i];
-		NumericGridLayoutController.Instance.GridCells[currentCell].ChangeState(NumericGridCell.CellState.ForceSquare, default(string), Color.yellow, true);
+		NumericGridLayoutController.Instance.GridCells[currentCell].ChangeState(NumericGridCell.CellState.ForceSquare, null, Color.yellow, true);
 		NumericGridLayoutController.Instance.GridCells[currentCell].ArrowsManager.ResetArrows();
 		if (i + 1 < pathForHelp.Count)
 		{

@@ -28,6 +28,20 @@ namespace Utils
             public int _hundreds;
             public int _thousands;
             public int _millions;
+
+            /// <summary>
+            /// True when every value is one of the non-zero place parts, each used once, e.g. 10
+            /// and 2 for 12.
+            /// </summary>
+            public bool Contains(List<int> values)
+            {
+                var parts = new List<int> { _millions * 1000000, _thousands * 1000, _hundreds * 100, _tens * 10, _units }.Where(p => p != 0).ToList();
+                foreach (int value in values)
+                {
+                    if (!parts.Remove(value)) return false;
+                }
+                return true;
+            }
         }
 
         public static NumberDecomposition DecomposeNumber(int number)

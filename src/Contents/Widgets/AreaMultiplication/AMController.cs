@@ -56,7 +56,8 @@ namespace Contents.Widgets.AreaMultiplication
         public enum ModelType {
             Rectangular, 
             Proportional,
-            Abstract
+            Abstract,
+            Concrete
         }
         #endregion
 

@@ -138,7 +138,7 @@ namespace Contents.Widgets.AreaMultiplication
                 _widgetController.AdditionController.DisableDarkPanel();
                 Keyboard.CloseAnimatedNumericKeyboard();
                 SetVisibility(false);
-                _widgetMenuController.RefreshInteractableOptions(hardRefresh: true);
+                _widgetMenuController.RefreshInteractableOptions(checkDefaultOption: true);
                 _widgetController.PartialBackgroundImage.gameObject.SetActive(true);
                 _widgetController.GridBackgroundImage.gameObject.SetActive(true);
 

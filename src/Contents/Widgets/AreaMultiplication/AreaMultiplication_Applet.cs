@@ -135,7 +135,7 @@ namespace Contents.Widgets.AreaMultiplication
 
         public new void NextStep()
         {
-            base.NextStep();
+            base.NextStep(false);
             // The step counter restarts at 0 for each new step taken through this method.
             CurrentStep = 0;
         }
@@ -416,7 +416,7 @@ namespace Contents.Widgets.AreaMultiplication
 
         private void HideStatementText()
         {
-            StatementTextComponent.ClosePanelText();
+            StatementTextComponent.ClosePanelText(false);
         }
 
         private void OnCloseKeyboard() {}

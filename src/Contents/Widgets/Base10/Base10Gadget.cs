@@ -431,6 +431,9 @@ namespace Contents.Widgets.Base10
             return CreateReglet(regletType, false, positon, false);
         }
 
+        public Reglet CreateRegletExplicit(Reglet.Types regletType, bool prePointerDown = true, Vector3? positon = null,
+            bool autoselect = true) => CreateRegletExplicit((int)regletType, prePointerDown, positon, autoselect);
+
 
         private Reglet CreateReglet(int regletType, bool prePointerDown = true, Vector3? position = null,
             bool autoSelect = true)

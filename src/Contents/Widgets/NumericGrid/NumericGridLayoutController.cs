@@ -28,7 +28,7 @@ namespace Contents.Widgets.NumericGrid
         /// <summary>
         /// None is the numbered grid that the menus act on; Holes is the grid with random holes.
         /// </summary>
-        public enum NumericGridLoaded { None = 0, Holes = 1 }
+        public static class NumericGridLoaded { public const int None = 0; public const int Holes = 1; }
 
         public delegate void CellDelegate(int cellIndex);
 
@@ -59,7 +59,7 @@ namespace Contents.Widgets.NumericGrid
 
         public NumericGridCell[] GridCells => _gridCells;
         public int GridCollumns => _cols;
-        public NumericGridLoaded CurrentGridLoaded { get; set; }
+        public int CurrentGridLoaded { get; set; }
         public bool BlockedDrawing { get; set; }
         public bool UseSquareOnClick { get; set; }
         public bool IsDrawingSnake { get; set; }

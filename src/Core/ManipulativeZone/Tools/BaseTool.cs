@@ -92,7 +92,7 @@ namespace Core.ManipulativeZone.Tools
         /// <summary>
         /// Set by the bin on enter and exit to decide what the next drop does.
         /// </summary>
-        public void SetPostEndDragBehaviour(bool shouldDestroyOnDrop, bool shouldIssueNewToolOnDrop)
+        public void SetPostEndDragBehaviour(bool shouldDestroyOnDrop, bool shouldIssueNewToolOnDrop = false)
         {
             _shouldDestroyOnDrop = shouldDestroyOnDrop;
             _shouldIssueNewToolOnDrop = shouldIssueNewToolOnDrop;
