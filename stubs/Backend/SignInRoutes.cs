@@ -240,13 +240,14 @@ namespace Backend
                 var pack = D.FairPacks.FirstOrDefault(p => p.groupId == groupId && p.pack == packNumber);
                 if (pack.id == 0 || !Status(user, pack.id).available) return Response.WithStatus(400, 4, "Activity not unlocked");
                 bool perfect = (bool?)body["isPerfect"] ?? false;
-                bool newGem = perfect && !Status(user, pack.id).gem;
+                bool previouslyHadGem = Status(user, pack.id).gem;
+                bool newGem = perfect && !previouslyHadGem;
                 Statuses(user)[pack.id] = (true, Status(user, pack.id).gem || perfect);
                 var next = D.FairPacks.FirstOrDefault(p => p.groupId == groupId && p.pack == packNumber + 1);
                 if (next.id != 0) Statuses(user)[next.id] = (true, Status(user, next.id).gem);
                 user.coins += 10;
                 if (newGem) user.gems += 1;
-                return Response.WithStatus(200, 1, "Completed", new { FairDynamicData = FairDynamic(user), currencyEntity = new { user.coins, user.gems } });
+                return Response.WithStatus(200, 1, "Completed", new { FairDynamicData = FairDynamic(user), currencyEntity = new { user.coins, user.gems }, previouslyHadGem });
             }));
         }
 

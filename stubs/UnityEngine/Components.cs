@@ -157,6 +157,13 @@ namespace UnityEngine
         public float frameRate { get; set; } = 60f;
         public bool legacy { get; set; }
         public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+
+        /// <summary>Keeps a copy of the event, as Unity does: later changes to the event don't reach the clip.</summary>
+        public void AddEvent(AnimationEvent evt)
+        {
+            var copy = new AnimationEvent { functionName = evt.functionName, time = evt.time };
+            events = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Append(events, copy));
+        }
     }
 
     public struct AnimatorStateInfo

@@ -360,6 +360,7 @@ namespace Core.Game.GameRequests
             {
                 public FairDynamicDataEntity FairDynamicData;
                 public CurrenciesEntity currencyEntity;
+                public bool previouslyHadGem;
             }
 
             public static void GetFairData(Action<GetFairInfoResponseStatus, GetFairDataResponseData> callback)
