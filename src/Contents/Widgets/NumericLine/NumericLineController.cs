@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Core.ManipulativeZone;
 using UnityEngine;
 
 namespace Contents.Widgets.NumericLine
@@ -9,7 +8,7 @@ namespace Contents.Widgets.NumericLine
     /// node) and keeps them, ordered from left to right, with the root and the last one created.
     /// Jumps to the left subtract and jumps to the right add.
     /// </summary>
-    public class NumericLineController : MonoBehaviour, IWidget
+    public class NumericLineController : MonoBehaviour
     {
         /// <summary>
         /// Values match the jump arrows and the line ends: 0 is left (subtraction), 1 is right.
@@ -42,8 +41,6 @@ namespace Contents.Widgets.NumericLine
         [SerializeField] private GameObject _blockingPanel;
         [SerializeField] private GestureController _gesture;
         [SerializeField] private GameObject[] _directionTutorials;
-        [SerializeField] private GameObject _widgetRootGameObject;
-        [SerializeField] private WidgetConfiguration _widgetConfiguration;
 
         private static NumericLineController _instance;
 
@@ -67,13 +64,6 @@ namespace Contents.Widgets.NumericLine
 
         public bool IsLoaded { get; private set; }
         public Transform[] FunctionalExtremes => _functionalExtremes;
-        public GameObject RootGameObject => _widgetRootGameObject != null ? _widgetRootGameObject : gameObject;
-        public WidgetConfiguration WidgetConfiguration => _widgetConfiguration;
-
-        /// <summary>
-        /// Through IResettable the manipulative zone's reset empties the line.
-        /// </summary>
-        public void Reset() => ClearLines();
 
         public bool BlockingPanelActive
         {
