@@ -99,11 +99,11 @@ namespace UnityEngine
             return true;
         }
 
-        /// <summary>Steps frames for the given simulated time, whatever web requests are in flight.</summary>
+        /// <summary>Steps frames for the given simulated (unscaled) time, whatever web requests are in flight.</summary>
         public static void RunSeconds(float seconds)
         {
-            float end = Time.time + seconds;
-            while (Time.time < end) Step();
+            float end = Time.unscaledTime + seconds;
+            while (Time.unscaledTime < end) Step();
         }
 
         /// <summary>Destroys every object and clears the clock, scenes, prefs in memory and queues (for tests).</summary>
