@@ -34,3 +34,4 @@ namespace UI.LoginController { }
 namespace Core.TranslationModule.TextTranslation { }
 namespace Gilzoide.DataDrivenUI { }
 namespace Core.Push.Service { }
+namespace Utils.Translator { }

@@ -253,6 +253,9 @@ namespace Core.Game.GameRequests
             [Serializable]
             public class Activities
             {
+                public string sceneName;
+                public int pack;
+                public string variation;
             }
         }
 
