@@ -110,4 +110,116 @@ public class PremiumTests
         Assert.Equal(Core.DeepLink.Actions.ParentalZone.ParentalZoneReactionsType.Reports, ((Core.DeepLink.Data.ParentalZoneDeepLink)DeepLinkListener.ActiveDeepLink).ReactionType);
         DeepLinkListener.ActiveDeepLink = null;
     }
+
+    private static (Core.Curriculum.ActivityItem item, Button button, GameObject lockPanel, GameObject premiumLockPanel, Core.Premium.Popup.PremiumPopupController popup, Contents.UI.Others.TransitionPanelController transition) CreateActivityItem()
+    {
+        var popupObject = new GameObject("premium popup");
+        popupObject.SetActive(false);
+        var popup = popupObject.AddComponent<Core.Premium.Popup.PremiumPopupController>();
+        Set(popup, "_okButton", new GameObject("ok").AddComponent<Button>());
+        Set(popup, "_closeButton", new GameObject("close").AddComponent<Button>());
+        Set(popup, "_animator", popupObject.AddComponent<Animator>());
+        var transition = new GameObject("transition").AddComponent<Contents.UI.Others.TransitionPanelController>();
+        Set(transition, "_downAnimator", new GameObject("down").AddComponent<Animator>());
+        Set(transition, "_upAnimator", new GameObject("up").AddComponent<Animator>());
+        var itemObject = new GameObject("activity");
+        var buttons = itemObject.AddComponent<Core.Curriculum.ActivityItemButtonController>();
+        var button = itemObject.AddComponent<Button>();
+        Set(buttons, "_button", button);
+        Set(buttons, "_premiumPopupController", popup);
+        Set(buttons, "_transitionPanelController", transition);
+        Set(buttons, "_animator", itemObject.AddComponent<Animator>());
+        var item = itemObject.AddComponent<Core.Curriculum.ActivityItem>();
+        var lockPanel = new GameObject("locked");
+        var premiumLockPanel = new GameObject("premium locked");
+        Set(item, "_miniatureParent", itemObject.transform);
+        Set(item, "_lockedPanel", lockPanel);
+        Set(item, "_premiumLockPanel", premiumLockPanel);
+        Set(item, "_activityItemButtonController", buttons);
+        return (item, button, lockPanel, premiumLockPanel, popup, transition);
+    }
+
+    [Fact]
+    public void A_curriculum_activity_opens_for_premium_accounts_and_offers_premium_to_free_ones()
+    {
+        var activity = new Core.Game.GameRequests.GameRequestsController.ReportsRequests.Activities { sceneName = "A12", pack = 3 };
+        try
+        {
+            AccountData.Subscription = new CleanProject.Scripts.Core.Game.Login.Subscription(false, null);
+            var free = CreateActivityItem();
+            free.item.InitializeActivity(new GameObject("miniature"), activity, false);
+            Assert.True(free.premiumLockPanel.activeSelf);
+            Assert.False(free.lockPanel.activeSelf);
+            free.button.onClick.Invoke();
+            Assert.True(free.popup.gameObject.activeSelf);
+            Assert.False(Core.Curriculum.CurriculumSession.IsCurriculumSessionActive);
+
+            AccountData.Subscription = new CleanProject.Scripts.Core.Game.Login.Subscription(true, null);
+            var premium = CreateActivityItem();
+            premium.item.InitializeActivity(new GameObject("miniature"), activity, false);
+            Assert.False(premium.premiumLockPanel.activeSelf);
+            premium.button.onClick.Invoke();
+            Assert.True(Core.Curriculum.CurriculumSession.IsCurriculumSessionActive);
+            Assert.Equal(3, Core.Curriculum.CurriculumSession.Pack);
+            premium.transition.OnAnimationEnd();
+            Assert.Equal("Intermidiate_Landscape", SceneManager.GetActiveScene().name);
+        }
+        finally
+        {
+            AccountData.Subscription = null;
+            Core.Curriculum.CurriculumSession.CloseActivity();
+        }
+    }
+
+    [Fact]
+    public void A_report_category_shows_one_row_per_content_with_its_grade_in_bars()
+    {
+        LanguageManager.CurrentLanguage = SystemLanguage.English;
+        TextTranslationDictionary.TextTranslations["C_FRACTIONS"] = new TextTranslatorEntity { id = "C_FRACTIONS", engTraduction = "Fractions" };
+        AccountData.LoggedUser = new Core.Game.Entities.UserManagement.User { educationalPlan = new Core.Game.Entities.UserManagement.EducationalPlan { course = new Core.Game.Entities.UserManagement.Course { translation = "S1" } } };
+        var rows = new Core.Reports.CategoryInformationPanel[2];
+        var bars = new Image[10];
+        for (var i = 0; i < rows.Length; i++)
+        {
+            rows[i] = new GameObject("row").AddComponent<Core.Reports.CategoryInformationPanel>();
+            Set(rows[i], "_text", rows[i].gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+            Set(rows[i], "_images", i == 0 ? bars : new Image[0]);
+        }
+        for (var i = 0; i < bars.Length; i++) bars[i] = new GameObject("bar").AddComponent<Image>();
+        Core.Reports.EvolutionPanel Panel()
+        {
+            var panel = new GameObject("panel").AddComponent<Core.Reports.EvolutionPanel>();
+            foreach (var field in new[] { "_logoImage", "_backgroundImage", "_revertImage", "_highlightImage" })
+                Set(panel, field, new GameObject(field).AddComponent<Image>());
+            Set(panel, "_text", panel.gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+            Set(panel, "_radialLinesAnimator", panel.gameObject.AddComponent<Animator>());
+            return panel;
+        }
+        var chosen = Panel();
+        chosen.SelectedReportType = Core.Reports.EvolutionPanel.ReportType.Geometry;
+        object looks = new Core.Reports.EvolutionPanel.AestheticsValuesStruct();
+        Set(looks, "_backgroundColor", Color.white);
+        Set(looks, "_highlightColor", Color.red);
+        Set(chosen, "_aestheticsValues", looks);
+        chosen.CategoryInformation = new Core.Reports.EvolutionPanel.CategoryInformationStruct
+        {
+            GlobalPercentage = 45,
+            categoryDatas = new[] { new Core.Game.GameRequests.GameRequestsController.ReportsRequests.Contents { name = "C_FRACTIONS", grade = 0.37f } }
+        };
+        var detailed = Panel();
+        var controller = new GameObject("reports").AddComponent<Core.Reports.CategoryInformation_Controller>();
+        Set(controller, "_text", controller.gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+        Set(controller, "_categoryInformationPanels", rows);
+        Set(controller, "_detailedPanel", detailed);
+        Set(controller, "_textGlobalSituation", controller.gameObject.AddComponent<Core.TranslationModule.Components.TextTranslator>());
+
+        controller.SetCategoryInformation(chosen);
+
+        Assert.Equal(0.45f, ((Image)detailed.GetType().GetField("_highlightImage", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(detailed)).fillAmount);
+        Assert.Equal("Fractions", rows[0].GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.False(rows[1].gameObject.activeSelf);
+        Runtime.RunSeconds(2f);
+        Assert.Equal(3, bars.Count(b => b.color == Color.red));
+        AccountData.LoggedUser = null;
+    }
 }
