@@ -2,7 +2,7 @@ using CleanProject.Scripts.Core;
 using UnityEngine;
 using System.Collections.Generic;
 
-using Grid = CleanProject.Scripts.Core.ManipulativeZone.Modules.Drag_and_Drop.Scripts.Grid;
+using Grid = Contents.Widgets.CityBuilder.Grid;
 
 namespace Contents.Widgets.CityBuilder
 {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 
-using GridsManager = CleanProject.Scripts.Core.ManipulativeZone.Modules.Drag_and_Drop.Scripts.GridsManager;
+using GridsManager = Contents.Widgets.CityBuilder.GridsManager;
 
 namespace Contents.Widgets.CityBuilder.Options
 {

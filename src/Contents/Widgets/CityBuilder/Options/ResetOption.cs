@@ -1,4 +1,4 @@
-using CleanProject.Scripts.Core.ManipulativeZone;
+using Core.ManipulativeZone;
 using CleanProject.Scripts.Core.ManipulativeZone.Modules.Options;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
-using CleanProject.Scripts.Core.ManipulativeZone;
+using Core.ManipulativeZone;
 using CleanProject.Scripts.Core.ManipulativeZone.Modules.Options;
 using UnityEngine;
-using CleanProject.Scripts.Core.ManipulativeZone.Modules.Drag_and_Drop;
 
 namespace Contents.Widgets.CityBuilder.Options
 {

@@ -1,11 +1,10 @@
-using CleanProject.Scripts.Core.ManipulativeZone;
+using Core.ManipulativeZone;
 using CleanProject.Scripts.Core.ManipulativeZone.Modules.Options;
 using UnityEngine;
 using UnityEngine.UI;
 
-using CleanProject.Scripts.Core.ManipulativeZone.Modules.Drag_and_Drop;
 
-using ModelsManager = CleanProject.Scripts.Core.ManipulativeZone.Modules.Drag_and_Drop.Scripts.GridsManager;
+using ModelsManager = Contents.Widgets.CityBuilder.GridsManager;
 using Contents.Widgets.CityBuilder.ViewSidebar;
 
 namespace Contents.Widgets.CityBuilder.Options

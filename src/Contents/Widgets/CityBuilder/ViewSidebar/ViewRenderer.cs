@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using Grid = CleanProject.Scripts.Core.ManipulativeZone.Modules.Drag_and_Drop.Scripts.Grid;
+using Grid = Contents.Widgets.CityBuilder.Grid;
 
 namespace Contents.Widgets.CityBuilder.ViewSidebar
 {

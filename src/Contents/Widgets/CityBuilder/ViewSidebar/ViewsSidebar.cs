@@ -6,8 +6,8 @@ using UnityEngine.Events;
 using Contents.Widgets.CityBuilder.Options;
 using CleanProject.Scripts.Core;
 
-using GridsManager = CleanProject.Scripts.Core.ManipulativeZone.Modules.Drag_and_Drop.Scripts.GridsManager;
-using Grid = CleanProject.Scripts.Core.ManipulativeZone.Modules.Drag_and_Drop.Scripts.Grid;
+using GridsManager = Contents.Widgets.CityBuilder.GridsManager;
+using Grid = Contents.Widgets.CityBuilder.Grid;
 
 namespace Contents.Widgets.CityBuilder.ViewSidebar
 {
