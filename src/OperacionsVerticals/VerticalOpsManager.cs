@@ -101,6 +101,17 @@ public class VerticalOpsManager : MonoBehaviour
         _verticalOperation.Help3(helpSteps > 3);
     }
 
+    /// <summary>
+    /// Shows or hides the base-10 blocks of the held operation (as its keyboard's B10 key does).
+    /// </summary>
+    public void SwitchB10()
+    {
+        if (_verticalOperation != null && !_verticalOperation.IsMoving)
+        {
+            _verticalOperation.SwitchB10();
+        }
+    }
+
     private IEnumerator InitializeOperation(InitializeParameters initParams, bool isFreeGadget)
     {
         SumaVertical_Controller operation = _verticalOperation;
