@@ -458,6 +458,41 @@ public class SignInTests
     }
 
     [Fact]
+    public void A_pupil_links_an_email_to_a_school_code()
+    {
+        var login = LoginScene(typeof(LoginManagerParameter), SchoolCodeBoxes,
+            (LoginController.LoginScreens.allera_schoolCode, typeof(SchoolCodeScreenController)),
+            (LoginController.LoginScreens.allera_verify_user, typeof(Core.Game.Login.Allera.Screens.PageVerificationScreen)),
+            (LoginController.LoginScreens.allera_assign_schoolCode_to_email, typeof(Core.Game.Login.Allera.Screens.LinkAssociationScreen)));
+        try
+        {
+            new GameObject("SoundManager").AddComponent<SoundManager>(); // the buttons' click sound
+            Type(Get<MultipleInputsController>(Screen<SchoolCodeScreenController>(login), "_schoolCode"), "ABC123");
+            Assert.True(Runtime.RunUntil(() => login.Navigation.Last().screenId == LoginController.LoginScreens.allera_verify_user && !login.IsTransitioning, 30));
+            Get<Contents.UI.UtilsUI.JalleViaButton>(Screen<Core.Game.Login.Allera.Screens.PageVerificationScreen>(login), "_submitButton").AttachedButton.onClick.Invoke();
+            Assert.True(Runtime.RunUntil(() => login.Navigation.Last().screenId == LoginController.LoginScreens.allera_assign_schoolCode_to_email, 30));
+
+            var link = Screen<Core.Game.Login.Allera.Screens.LinkAssociationScreen>(login);
+            var send = Get<Contents.UI.UtilsUI.JalleViaButton>(link, "_sendButton");
+            var email = Get<TMP_InputField>(link, "_emailInput");
+            email.text = "not an email";
+            Assert.False(send.Interactable);
+            email.text = "joan.parent@example.com";
+            Assert.True(send.Interactable);
+            send.AttachedButton.onClick.Invoke();
+
+            Assert.True(Runtime.RunUntil(() => SceneIs("AppStartLoadingAllera"), 30));
+            Assert.Equal("joan.parent@example.com", (string)Backend.SignInData.Current.SchoolCodes[0]["email"]);
+            Assert.Equal("ABC123", Utils.EncryptedPlayerPrefs.GetString("password"));
+            Assert.Equal("joan.parent@example.com", AlleraLoginData.AssignedSchoolCodeEmail);
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(login.gameObject);
+        }
+    }
+
+    [Fact]
     public void School_creates_a_teacher()
     {
         LoginScene((LoginController.LoginScreens.school_settings, typeof(LoginScreenController)));
@@ -479,5 +514,45 @@ public class SignInTests
         Assert.Equal("Rosa", created.name);
         Assert.False(form.gameObject.activeSelf);
         Assert.Equal("rosa@example.com", (string)Backend.SignInData.Current.Teachers.Single()["email"]);
+    }
+
+    [Fact]
+    public void School_edits_a_teacher_and_deletes_one_without_classrooms_only()
+    {
+        AccountData.SchoolInformation = new LoginSchoolInformation(); // as a school's sign-in leaves it
+        var login = LoginScene((LoginController.LoginScreens.school_settings, typeof(LoginScreenController)));
+        RequestsController.Token = Backend.Server.Data.NewToken(Backend.Server.Data.FindAccount("school@example.com"));
+        Backend.SignInData.Current.Teachers.Add(Newtonsoft.Json.Linq.JObject.FromObject(new { id = 50, name = "Rosa", surname = "Mas", email = "rosa@example.com", classrooms = new int[0] }));
+        var teacher = new Core.Game.Entities.UserManagement.Teacher { id = 50, name = "Rosa", surname = "Mas", email = "rosa@example.com", classrooms = new[] { 3 } };
+        login.SchoolInformation.Teachers = new[] { teacher };
+        var classroom = new GameObject("Classroom").AddComponent<Core.Game.Login.Others.AbstractClassRoomContainer>();
+        classroom.AttachedClassroom = new Core.Game.Entities.UserManagement.Classroom { id = 3, teachers = new[] { new Core.Game.Entities.UserManagement.Teacher { id = 50, name = "Rosa" } } };
+        login.SchoolInformation.EditingClassroom = classroom;
+        var row = Build<SelectTeacherRow>();
+        row.SetTeacher(teacher);
+
+        Get<Button>(row, "_editButton").onClick.Invoke();
+        var edit = Get<LoginSchoolEditTeacherPopup>(row, "_loginSchoolEditTeacherPopup");
+        Assert.Equal("Rosa", Get<TMP_InputField>(edit, "_name").text);
+        Get<TMP_InputField>(edit, "_name").text = "Roser";
+        Get<Button>(edit, "_acceptButton").onClick.Invoke();
+        Assert.True(Runtime.RunUntil(() => (string)Backend.SignInData.Current.Teachers.Single()["name"] == "Roser", 30));
+        Assert.Equal("Mas, Roser", Get<TMP_Text>(row, "_teacherNameText").text);
+        Assert.Equal("Roser", classroom.AttachedClassroom.teachers[0].name);
+
+        // A teacher with classrooms can't be deleted: an error is shown and nothing is sent.
+        Get<Button>(row, "_deleteButton").onClick.Invoke();
+        Assert.True(login.MessagePanel.IsShown);
+        Assert.Equal(Utils.MessagePanelScreen.MessageType.error, login.MessagePanel.CurrentType);
+        Runtime.RunFrames(10);
+        Assert.Single(Backend.SignInData.Current.Teachers);
+
+        // Once the classroom has another teacher, this one can go.
+        teacher.classrooms = new int[0];
+        Backend.SignInData.Current.Teachers[0]["classrooms"] = new Newtonsoft.Json.Linq.JArray();
+        Get<Button>(row, "_deleteButton").onClick.Invoke();
+        Get<Button>(Get<ConfirmDeleteTeacherPopup>(row, "_confirmDeleteTeacherPopup"), "_confirmDeleteButton").onClick.Invoke();
+        Assert.Empty(login.SchoolInformation.Teachers);
+        Assert.True(Runtime.RunUntil(() => Backend.SignInData.Current.Teachers.Count == 0, 30));
     }
 }
