@@ -14,7 +14,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Sign-in, registration, users, home and the requests behind them, run on the Unity and back-end stand-ins.</summary>
-public class SignInTests
+public partial class SignInTests
 {
     public SignInTests()
     {

@@ -33,8 +33,8 @@ namespace Backend
         public List<string> Feelings = new List<string>();
         public int ExpiredSessions;
         public int NextId = 100;
-        /// <summary>Fair: groups (id, cost in gems) and packs (id, group, pack number).</summary>
-        public List<(int id, string codename, int cost)> FairGroups = new List<(int, string, int)> { (1, "shapes", 0), (2, "numbers", 5) };
+        /// <summary>Fair: groups (id, codename: activity letter G/E/F and level I..III, cost in gems) and packs (id, group, pack number).</summary>
+        public List<(int id, string codename, int cost)> FairGroups = new List<(int, string, int)> { (1, "GI", 0), (2, "EI", 5) };
         public List<(int id, int groupId, int pack)> FairPacks = new List<(int, int, int)> { (1, 1, 1), (2, 1, 2), (3, 2, 1), (4, 2, 2) };
         /// <summary>Per user id: the groups bought and the status of each pack.</summary>
         public Dictionary<int, HashSet<int>> BoughtGroups = new Dictionary<int, HashSet<int>>();
