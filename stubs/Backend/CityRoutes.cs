@@ -29,7 +29,8 @@ namespace Backend
                 mapBuildingsEntity = new { buildingEntities = BuildingsOf(user) },
                 currencyEntity = new { coins = user.coins, gems = user.gems },
                 sessionEntity = SessionOf(user),
-                sessionTranslatorEntity = new { sessionLevels = new[] { new { session = 1, zoneLevel = 1, buildingLevel = 1, prizeMultiplier = 1f, gems = 1 } } },
+                // Sessions are numbered from 0 with no gaps, as the game reads them; zone 2 opens at session 3.
+                sessionTranslatorEntity = new { sessionLevels = Enumerable.Range(0, 6).Select(session => new { session, zoneLevel = session < 3 ? 1 : 2, buildingLevel = session == 0 ? 0 : 1, prizeMultiplier = 1f, gems = 1 }).ToArray() },
                 fairDurationInSeconds = 300,
                 fairSessionRequirement = 3,
             })));
