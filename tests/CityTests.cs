@@ -380,6 +380,27 @@ public class CityTests
     }
 
     [Fact]
+    public void A_building_the_player_cannot_afford_is_not_started()
+    {
+        var user = SignIn("family@example.com");
+        Backend.Server.Data.FindAccount("family@example.com").premium = true;
+        AccountData.Subscription = new Subscription(true, null);
+        user.coins = 10;
+        var game = City();
+        Assert.True(Runtime.RunUntil(() => Loaded(game), 30));
+
+        game.ShopController.Open();
+        var item = ShopItemOf(game, 1);
+        Get<Button>(item, "_buyItemButton").onClick.Invoke();
+        Runtime.RunSeconds(3);
+
+        Assert.Equal(ShopItem.States.NotBuyableCoins, item.CurrentState);
+        Assert.Null(game.PickableSystem.LastPickedObject);
+        Assert.Empty(Get<List<CBBuildingDefinition>>(game.MapController, "_buildings"));
+        Assert.Equal(10, user.coins);
+    }
+
+    [Fact]
     public void A_new_player_is_led_by_the_city_tutorial_to_the_shop_and_may_build_there_without_premium()
     {
         var user = SignIn("family@example.com");
