@@ -88,14 +88,6 @@ public class VerticalOpsManager : MonoBehaviour
         _verticalOperation.Help1();
     }
 
-    /// <summary>
-    /// Turns the base-10 blocks of the current operation on or off.
-    /// </summary>
-    public void SwitchB10()
-    {
-        if (_verticalOperation != null) _verticalOperation.SwitchB10();
-    }
-
     public void Help2()
     {
         _verticalOperation.Help2();
