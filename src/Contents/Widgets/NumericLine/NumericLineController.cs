@@ -8,7 +8,7 @@ namespace Contents.Widgets.NumericLine
     /// node) and keeps them, ordered from left to right, with the root and the last one created.
     /// Jumps to the left subtract and jumps to the right add.
     /// </summary>
-    public class NumericLineController : MonoBehaviour
+    public class NumericLineController : MonoBehaviour, Core.ManipulativeZone.IWidget
     {
         /// <summary>
         /// Values match the jump arrows and the line ends: 0 is left (subtraction), 1 is right.
@@ -41,6 +41,11 @@ namespace Contents.Widgets.NumericLine
         [SerializeField] private GameObject _blockingPanel;
         [SerializeField] private GestureController _gesture;
         [SerializeField] private GameObject[] _directionTutorials;
+        [SerializeField] private WidgetConfiguration _widgetConfiguration;
+
+        public GameObject RootGameObject => gameObject;
+        public WidgetConfiguration WidgetConfiguration => _widgetConfiguration;
+        public void Reset() => ClearLines();
 
         private static NumericLineController _instance;
 
