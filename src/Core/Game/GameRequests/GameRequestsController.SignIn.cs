@@ -253,6 +253,9 @@ namespace Core.Game.GameRequests
             [Serializable]
             public class Activities
             {
+                public string sceneName;
+                public int pack;
+                public string variation;
             }
         }
 
@@ -360,6 +363,7 @@ namespace Core.Game.GameRequests
             {
                 public FairDynamicDataEntity FairDynamicData;
                 public CurrenciesEntity currencyEntity;
+                public bool previouslyHadGem;
             }
 
             public static void GetFairData(Action<GetFairInfoResponseStatus, GetFairDataResponseData> callback)
