@@ -1,18 +1,52 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using CleanProject.Scripts.Core.ManipulativeZone.Modules.Options;
+using CleanProject.Scripts.Core.ManipulativeZone.Modules.Selector;
+using Contents.Tools;
 using Core.Contents.ActivitySelector;
+using Core.Game.Entities.UserManagement;
+using Core.ManipulativeZone;
+using Core.ManipulativeZone.Canvas;
+using Core.ManipulativeZone.Factory;
+using Core.ManipulativeZone.Resetter;
+using Core.ManipulativeZone.Selector;
+using Core.ManipulativeZone.Tools;
+using Core.ManipulativeZone.Trash;
 using Core.TranslationModule;
 using Core.TranslationModule.Components;
 using Core.TranslationModule.Entities;
 using Core.TranslationModule.NumberSoundManagers;
+using Core.UI;
 using Core.UI.NotificationModule;
 using Core.UI.NotificationModule.NotificationTypes;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+
+// A widget, a tool and a toggle of the test's own: the zone takes any IWidget, BaseTool and BaseToggleOption.
+public class ZoneTestWidget : MonoBehaviour, IWidget
+{
+    [SerializeField] private WidgetConfiguration _configuration;
+    public WidgetConfiguration WidgetConfiguration => _configuration;
+    public GameObject RootGameObject => gameObject;
+    public int Resets;
+    public void Reset() => Resets++;
+}
+
+public class ZoneTestTool : BaseTool
+{
+    public override void LinkToWidget(IWidget widget) { }
+}
+
+public class ZoneTestToggle : BaseToggleOption
+{
+    public List<bool> Toggles = new List<bool>();
+    public override void OnClickToggle(bool isOn) => Toggles.Add(isOn);
+}
 
 // The activity UI, the translations, the selectors and the manipulative zone.
 public class ActivityUITests
@@ -313,6 +347,71 @@ public class ActivityUITests
         Assert.False(text.activeSelf || info.activeSelf);
     }
 
+    [Fact]
+    public void TheHelperAppearsAfterItsDelayTakesClicksAndItsBubbleStaysTenSeconds()
+    {
+        new GameObject("sound").AddComponent<SoundManager>();
+        UIAutosizeComponent Bubble(string name)
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            var bubble = go.AddComponent<UIAutosizeComponent>();
+            Set(bubble, "_thisGameObject", go);
+            Set(bubble, "_text", go.AddComponent<TextMeshProUGUI>());
+            go.AddComponent<TextTranslator>();
+            go.AddComponent<SoundTranslator>();
+            go.SetActive(false);
+            return bubble;
+        }
+        var baffleObject = new GameObject("baffle");
+        baffleObject.SetActive(false);
+        var baffle = baffleObject.AddComponent<Core.UI.Others.UIBaffle>();
+        var horizontal = Bubble("horizontal");
+        Set(baffle, "_horizontalBaffle", horizontal);
+        Set(baffle, "_verticalBaffle", Bubble("vertical"));
+        baffleObject.SetActive(true);
+
+        var characterPrefab = new GameObject("graph");
+        var animator = characterPrefab.AddComponent<Animator>();
+        characterPrefab.AddComponent<Core.UI.Others.HelpCharacterAnimationController>();
+        var help = new GameObject("help", typeof(RectTransform)).AddComponent<Core.UI.Components.UIHelpComponentPro>();
+        Set(help, "_baffle", baffle);
+        Set(help, "_charactersParent", help.transform);
+        Set(help, "_characterAnimators", new[] { animator });
+        help.Inputs = new Core.UI.Components.UIHelpComponentPro.HelpInputs { _character = Core.UI.Components.UIHelpComponentPro.Character.graph, _delayedAppearT = 1f };
+        var character = help.GetComponentInChildren<Core.UI.Others.HelpCharacterAnimationController>();
+        var characterAnimator = character.GetComponent<Animator>();
+
+        // The first appearance waits its delay; the character shows idle only then.
+        help.CurrentState = Core.UI.Components.UIHelpComponentPro.State.idle;
+        Runtime.RunSeconds(0.5f);
+        Assert.False(characterAnimator.GetBool("Idle"));
+        Runtime.RunSeconds(1f);
+        Assert.True(characterAnimator.GetBool("Idle"));
+
+        // A locked helper ignores taps; an unlocked one hides and reports the tap.
+        int taps = 0;
+        help.OnCharacterClickEvent += () => taps++;
+        help.Lock();
+        character.Click();
+        Assert.Equal(0, taps);
+        help.Unlock();
+        character.Click();
+        Assert.Equal(1, taps);
+        Assert.Equal(Core.UI.Components.UIHelpComponentPro.State.disabled, help.CurrentState);
+
+        // Its text shows in the bubble, which closes ten seconds later when no callback waits.
+        bool finished = false;
+        help.OnFinishedSpeaking += () => finished = true;
+        help.ShowHelpText("S1");
+        Assert.Equal("Hello", horizontal.Text.text);
+        Assert.True(horizontal.gameObject.activeSelf);
+        Runtime.RunSeconds(9f);
+        Assert.True(horizontal.gameObject.activeSelf);
+        Runtime.RunSeconds(1.5f);
+        Assert.False(horizontal.gameObject.activeSelf);
+        Assert.True(finished);
+    }
+
     private static Core.Premium.Popup.PremiumPopupController CreatePremiumPopup()
     {
         var popupObject = new GameObject("premium popup");
@@ -362,5 +461,263 @@ public class ActivityUITests
         Runtime.RunSeconds(1.5f);
         Assert.Equal("UI_AppletSelector_SettingsMenu", SceneManager.GetActiveScene().name);
         Core.Game.Data.AccountData.Subscription = null;
+    }
+
+    private static T Child<T>(Transform parent, string name, bool rect = false) where T : Component
+    {
+        var go = rect ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
+        go.transform.SetParent(parent);
+        return go.AddComponent<T>();
+    }
+
+    private static TextTranslator Label(Transform parent, string name)
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.transform.SetParent(parent);
+        go.AddComponent<TextMeshProUGUI>();
+        return go.AddComponent<TextTranslator>();
+    }
+
+    private static WidgetConfiguration Configuration(ManipulativeZoneController.WidgetTypes type, CanvasController.WidgetCanvasTypes canvas, BaseTool tool = null, OptionGroup options = null)
+    {
+        var configuration = ScriptableObject.CreateInstance<WidgetConfiguration>();
+        Set(configuration, "_widgetType", type);
+        Set(configuration, "_canvasType", canvas);
+        Set(configuration, "_nameId", "S1");
+        var tools = new WidgetConfiguration.ReorderableTools();
+        if (tool != null) tools.Add(tool);
+        Set(configuration, "_tools", tools);
+        var groups = new WidgetConfiguration.ReorderableOptionGroup();
+        if (options != null) groups.Add(options);
+        Set(configuration, "_optionGroups", groups);
+        return configuration;
+    }
+
+    [Fact]
+    public void TheZoneListsTheCoursesWidgetsCreatesOneAndTogglesDragsResetsAndTrashes()
+    {
+        // The activity screen the zone opens in.
+        var activity = new GameObject("activity").AddComponent<ActivityUI>();
+        activity.enabled = false;
+        Set(activity, "_widgets3DParent", new GameObject("3d widgets"));
+
+        var zoneObject = new GameObject("zone");
+        zoneObject.SetActive(false);
+        var zone = zoneObject.AddComponent<ManipulativeZoneController>();
+        Set(zone, "_animator", zoneObject.AddComponent<Animator>());
+
+        // Selector with one course panel and its widget button template.
+        var selector = Child<WidgetSelectorController>(zoneObject.transform, "selector");
+        Set(selector, "_animator", selector.gameObject.AddComponent<Animator>());
+        var coursePanel = Child<CoursePanelController>(selector.transform, "course panel");
+        Set(coursePanel, "_title", Label(coursePanel.transform, "course title"));
+        Set(coursePanel, "_courseWidgetsPanelParent", new GameObject("courses").transform);
+        Set(coursePanel, "_movementButtons", new Button[0]);
+        var widgetsPanel = Child<CourseWidgetsPanel>(null, "course widgets template");
+        widgetsPanel.gameObject.SetActive(false);
+        Set(widgetsPanel, "_widgetButtonsParent", widgetsPanel.transform);
+        Set(widgetsPanel, "_scrollRect", widgetsPanel.gameObject.AddComponent<ScrollRect>());
+        var buttonTemplate = Child<WidgetButton>(null, "widget button template", true);
+        Set(buttonTemplate, "_button", buttonTemplate.gameObject.AddComponent<Button>());
+        Set(buttonTemplate, "_backgroundImage", Child<Image>(buttonTemplate.transform, "background", true));
+        Set(buttonTemplate, "_widgetImage", Child<Image>(buttonTemplate.transform, "icon", true));
+        Set(buttonTemplate, "_nameTextTranslator", Label(buttonTemplate.transform, "name"));
+        Set(widgetsPanel, "_widgetButtonPrefab", buttonTemplate);
+        Set(coursePanel, "_courseWidgetsPanelPrefab", widgetsPanel);
+        Set(selector, "_coursePanelController", coursePanel);
+
+        var tools = Child<ToolController>(zoneObject.transform, "tools");
+        Set(tools, "_toolsLayoutParent", Child<VerticalLayoutGroup>(tools.transform, "tool slots", true));
+        Set(tools, "_widgetNameTextTranslator", Label(tools.transform, "widget name"));
+        Set(tools, "_animator", tools.gameObject.AddComponent<Animator>());
+
+        var options = Child<OptionsController>(zoneObject.transform, "options");
+        Set(options, "_commonOptionsParent", new GameObject("common options").transform);
+        Set(options, "_customOptionsParent", new GameObject("custom options").transform);
+
+        var canvas = Child<CanvasController>(zoneObject.transform, "canvas");
+        var single = new GameObject("single canvas");
+        var multi = new GameObject("multi canvas");
+        Set(canvas, "_singleWidgetCanvas", single);
+        Set(canvas, "_multiWidgetCanvas", multi);
+        Set(canvas, "_animator", canvas.gameObject.AddComponent<Animator>());
+
+        var trashes = Child<TrashController>(zoneObject.transform, "trashes");
+        var binPrefab = new GameObject("bin");
+        var bin = binPrefab.AddComponent<Trash>();
+        Set(bin, "_rootGameObject", binPrefab);
+        Set(bin, "_animator", binPrefab.AddComponent<Animator>());
+        var oldBinPrefab = new GameObject("old bin");
+        Set(oldBinPrefab.AddComponent<OldDraggableGameObjectTrash>(), "_rootGameObject", oldBinPrefab);
+        Set(trashes, "_trashPrefab", binPrefab);
+        Set(trashes, "_oldDraggableGameObjectTrashPrefab", oldBinPrefab);
+        Set(trashes, "_trashParent", trashes.transform);
+
+        var resetter = Child<WidgetResetter>(zoneObject.transform, "resetter");
+        Set(resetter, "_buttonGameObject", resetter.gameObject.AddComponent<Button>());
+        Set(resetter, "_resetPopupGO", new GameObject("reset popup"));
+
+        // The calculator comes with a tool and a group of two toggles; the other widgets are plain.
+        var toolPrefab = new GameObject("tool", typeof(RectTransform));
+        toolPrefab.AddComponent<ProDraggable>();
+        toolPrefab.AddComponent<Collider2D>();
+        var tool = toolPrefab.AddComponent<ZoneTestTool>();
+        Set(tool, "_rootGameObject", toolPrefab);
+        var colours = ScriptableObject.CreateInstance<OptionButtonConfiguration>();
+        Set(colours, "_onColor", Color.green);
+        Set(colours, "_offColor", Color.white);
+        var toggles = new ZoneTestToggle[2];
+        for (int i = 0; i < 2; i++)
+        {
+            var toggleObject = new GameObject("toggle " + i, typeof(RectTransform));
+            toggles[i] = toggleObject.AddComponent<ZoneTestToggle>();
+            Set(toggles[i], "_rootGameObject", toggleObject);
+            Set(toggles[i], "_button", toggleObject.AddComponent<Button>());
+            Set(toggles[i], "_optionButtonConfiguration", colours);
+            Set(toggles[i], "_images", new List<Image> { Child<Image>(toggleObject.transform, "icon", true) });
+        }
+        var group = ScriptableObject.CreateInstance<ToggleOptionGroup>();
+        var groupOptions = new OptionGroup.ReorderableBaseOption();
+        groupOptions.Add(toggles[0]);
+        groupOptions.Add(toggles[1]);
+        Set(group, "_options", groupOptions);
+        Set(group, "_optionEnabledByDefault", toggles[0]);
+
+        var factory = Child<WidgetFactory>(zoneObject.transform, "factory");
+        var entryType = typeof(WidgetFactory).GetNestedType("WidgetTypeAndPrefab", BindingFlags.NonPublic);
+        var entries = (System.Collections.IList)System.Activator.CreateInstance(typeof(List<>).MakeGenericType(entryType));
+        foreach (ManipulativeZoneController.WidgetTypes type in System.Enum.GetValues(typeof(ManipulativeZoneController.WidgetTypes)))
+        {
+            var widgetPrefab = new GameObject(type.ToString());
+            bool calculator = type == ManipulativeZoneController.WidgetTypes.Calculator;
+            Set(widgetPrefab.AddComponent<ZoneTestWidget>(), "_configuration", calculator
+                ? Configuration(type, CanvasController.WidgetCanvasTypes.MultiWidget, tool, group)
+                : Configuration(type, CanvasController.WidgetCanvasTypes.SingleWidget));
+            var entry = System.Activator.CreateInstance(entryType, true);
+            Set(entry, "_widgetType", type);
+            Set(entry, "_prefab", widgetPrefab);
+            entries.Add(entry);
+        }
+        Set(factory, "_widgetPrefabs", entries);
+
+        var course = new Course { id = "1", intValue = 1, translation = "S1" };
+        var courses = ScriptableObject.CreateInstance<CourseWidgetsConfigurations>();
+        var courseConfiguration = new CourseWidgetsConfiguration();
+        Set(courseConfiguration, "_courseType", course);
+        Set(courseConfiguration, "_disabledWidgets", new List<ManipulativeZoneController.WidgetTypes> { ManipulativeZoneController.WidgetTypes.Abacus });
+        var courseList = new CourseWidgetsConfigurations.ReorderableCourseWidgetsConfigurations();
+        courseList.Add(courseConfiguration);
+        Set(courses, "_reorderableCourseWidgetsConfiguration", courseList);
+
+        Set(zone, "_courseWidgetsConfigurations", courses);
+        Set(zone, "_widgetSelectorController", selector);
+        Set(zone, "_toolController", tools);
+        Set(zone, "_optionsController", options);
+        Set(zone, "_canvasController", canvas);
+        Set(zone, "_widgetFactory", factory);
+        Set(zone, "_trashController", trashes);
+        Set(zone, "_widgetResetter", resetter);
+        Core.Game.Data.AccountData.RebootUser();
+        zoneObject.SetActive(true);
+
+        // The course's widgets are listed; the one the course disables is hidden.
+        var buttons = zoneObject.GetComponentsInChildren<WidgetButton>(true).Concat(Object.FindObjectsOfType<WidgetButton>(true)).Distinct().Where(b => b != buttonTemplate).ToList();
+        Assert.Equal(11, buttons.Count);
+        Assert.Equal(1, buttons.Count(b => !b.gameObject.activeSelf));
+
+        // Choosing the calculator creates it in the zone with its tool and its two toggles.
+        var calculatorButton = buttons.First(b => b.GetComponentInChildren<TextMeshProUGUI>() != null && b.gameObject.activeSelf);
+        zone.SelectWidget(ManipulativeZoneController.WidgetTypes.Calculator);
+        var calculatorWidget = zone.GetWidget<ZoneTestWidget>(ManipulativeZoneController.WidgetTypes.Calculator);
+        Assert.Same(multi.transform, calculatorWidget.transform.parent);
+        Assert.Single(zone.GetCurrentTools());
+        var shownToggles = options.GetComponentsInChildren<ZoneTestToggle>(true).Concat(Object.FindObjectsOfType<ZoneTestToggle>(true)).Where(t => t != toggles[0] && t != toggles[1]).Distinct().ToList();
+        Assert.Equal(2, shownToggles.Count);
+        Assert.True(shownToggles[0].IsToggleOn);
+
+        // Turning the second toggle on turns the first off.
+        shownToggles[1].GetComponent<Button>().onClick.Invoke();
+        Assert.True(shownToggles[1].IsToggleOn);
+        Assert.False(shownToggles[0].IsToggleOn);
+        Assert.Equal(new[] { true }, shownToggles[1].Toggles);
+
+        // A tool dragged onto the bin is thrown away and a fresh one takes its place.
+        var draggedTool = (ZoneTestTool)zone.GetCurrentTools()[0];
+        var draggable = draggedTool.GetComponent<ProDraggable>();
+        var pointer = new PointerEventData(null);
+        draggable.OnPointerDown(pointer);
+        draggable.OnBeginDrag(pointer);
+        var shownBin = Object.FindObjectsOfType<Trash>().First(t => t.gameObject.activeInHierarchy && t != bin);
+        typeof(Trash).GetMethod("OnTriggerEnter2D", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(shownBin, new object[] { draggedTool.GetComponent<Collider2D>() });
+        draggable.OnEndDrag(pointer);
+        Runtime.Step();
+        Assert.True(draggedTool == null);
+        Assert.Single(zone.GetCurrentTools());
+        Assert.NotSame(draggedTool, zone.GetCurrentTools()[0]);
+
+        // Reset clears the widgets, the tools and the options.
+        zone.ClearAllWidgets();
+        Runtime.Step();
+        Assert.Equal(1, calculatorWidget.Resets);
+        Assert.Empty(zone.GetCurrentTools());
+        Assert.False(multi.activeSelf);
+        Assert.Equal(0, Object.FindObjectsOfType<ZoneTestToggle>().Count(t => t != toggles[0] && t != toggles[1]));
+    }
+
+    [Fact]
+    public void TheActivityScreenLocksItsButtonsTogetherAndExitsThroughTheTransition()
+    {
+        var screen = new GameObject("activity screen");
+        var ui = screen.AddComponent<ActivityUI>();
+        ui.enabled = false;
+        UIComponent Button(string name) => Child<UIComponent>(screen.transform, name, true);
+        var audio = Button("audio");
+        var widgets = Button("widgets");
+        var submit = Button("submit");
+        var tutorial = Button("tutorial");
+        var pause = Child<Core.UI.Components.UIPauseComponent>(screen.transform, "pause", true);
+        var help = Child<Core.UI.Components.UIHelpComponentPro>(screen.transform, "help", true);
+        var inputObject = new GameObject("input", typeof(RectTransform));
+        inputObject.SetActive(false);
+        var input = inputObject.AddComponent<QuavezoInputField>();
+        Set(ui, "_audioButton", audio);
+        Set(ui, "_manipulativeZoneButton", widgets);
+        Set(ui, "_submitButton", submit);
+        Set(ui, "_tutorialButton", tutorial);
+        Set(ui, "_pauseComponent", pause);
+        Set(ui, "_helpComponentPro", help);
+        Set(ui, "_inputField", input);
+        var transitionObject = new GameObject("transition");
+        var transition = transitionObject.AddComponent<Contents.UI.Others.TransitionPanelController>();
+        var up = new GameObject("up");
+        up.SetActive(false);
+        Set(transition, "_upAnimator", up.AddComponent<Animator>());
+        Set(transition, "_downAnimator", new GameObject("down").AddComponent<Animator>());
+        var transitionComponent = Child<Core.UI.Components.UITransitionPanelComponent>(screen.transform, "transition component", true);
+        Set(transitionComponent, "_transitionPanel", transition);
+        Set(ui, "_uiTransitionPanelComponent", transitionComponent);
+
+        int locks = 0;
+        ui.OnLockEvent += () => locks++;
+        ui.Lock();
+        ui.Lock();
+        Assert.Equal(1, locks);
+        Assert.True(audio.IsLocked && submit.IsLocked && pause.IsLocked && help.IsLocked && tutorial.IsLocked && widgets.IsLocked);
+        Assert.False(input.interactable);
+        ui.UnLock();
+        Assert.True(submit.IsLocked);
+        ui.UnLock();
+        Assert.False(audio.IsLocked || submit.IsLocked || pause.IsLocked || help.IsLocked || tutorial.IsLocked || widgets.IsLocked);
+        Assert.True(input.interactable);
+
+        // Leaving a curriculum activity goes back to the settings menu once the panel has come up.
+        Core.Curriculum.CurriculumSession.StartActivity("A7", 2);
+        ui.CloseApplication();
+        ui.CloseApplication();
+        Assert.True(up.activeSelf);
+        Assert.False(Core.Curriculum.CurriculumSession.IsCurriculumSessionActive);
+        transition.OnAnimationEnd();
+        Runtime.Step();
+        Assert.Equal("UI_AppletSelector_SettingsMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
     }
 }
