@@ -31,6 +31,9 @@ namespace UnityEngine
             return found;
         }
 
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo)
+            => Raycast(new Ray(start, end - start), out hitInfo, Vector3.Distance(start, end));
+
         private static bool Intersect(Ray ray, Bounds bounds, out float distance)
         {
             float near = 0f, far = float.PositiveInfinity;

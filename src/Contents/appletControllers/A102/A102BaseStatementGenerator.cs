@@ -9,6 +9,7 @@ namespace Contents.AppletControllers.A102
 
         public bool RandomizeOptions;
         protected A102StatementGenerator.Operation avt;
+        protected ref A102StatementGenerator.Operation operation => ref avt;
         public A102StatementGenerator.OperationType MissingOperation;
         public int[] OperationOrder;
         public bool HasTutorial;

@@ -647,7 +647,7 @@ namespace Contents.AppletControllers.A102
                 _numericLineHelp = _numericLineHelpObject.InstantiateAndGet<NumericLineHelp>(_instantiatedWidgetTransform);
 
                 var selectedOperation = _operationsArray[_selectedOperation];
-                var isPlusOperator = selectedOperation.Operation.operationSign == A102StatementGenerator.OperationSign.Plus;
+                var isPlusOperator = selectedOperation.Operation.operationSign == A102StatementGenerator.OperationSign.Sum;
                 // The line helper gets both operands and whether the sign is plus; any other sign
                 // is treated as subtraction.
                 _numericLineHelp.SetHelpVariables(selectedOperation.Operation.operandA, selectedOperation.Operation.operandB, 0, isPlusOperator);
@@ -1120,7 +1120,7 @@ namespace Contents.AppletControllers.A102
                                     _positionUp = true;
                                 }
                             }
-                            else if(_operationsArray[_selectedOperation].Operation.operationSign == A102StatementGenerator.OperationSign.Plus ||
+                            else if(_operationsArray[_selectedOperation].Operation.operationSign == A102StatementGenerator.OperationSign.Sum ||
                                      _operationsArray[_selectedOperation].Operation.operationSign == A102StatementGenerator.OperationSign.Rest)
                             {
                                 InstantiateVerticalOps();
@@ -1195,7 +1195,7 @@ namespace Contents.AppletControllers.A102
 
             // Any sign other than plus is built as subtraction; this method is called only for
             // addition and subtraction.
-            parameters._opType = _operationsArray[_selectedOperation].Operation.operationSign == A102StatementGenerator.OperationSign.Plus? 
+            parameters._opType = _operationsArray[_selectedOperation].Operation.operationSign == A102StatementGenerator.OperationSign.Sum? 
                 VerticalOpsManager.OperationType.Addition: VerticalOpsManager.OperationType.Substraction;
 
             parameters._createBlock3 = true;

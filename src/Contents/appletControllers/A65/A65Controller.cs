@@ -171,13 +171,13 @@ namespace Contents.AppletControllers.A65
             GenerateAndSetResult();
             SetZoomLimit();
             if (_packInfos[CurrentPack].isResultInteger)
-                StatementTextComponent.Translator.SetImmediate("C146", TextTranslator.ValueToId((int) _result));
+                StatementTextComponent.Translator.SetImmediate("C146", new[] { TextTranslator.ValueToId((int) _result) });
             else
             {
                 // Rounded again here so the shown text and the value IsInputOK compares against
                 // are the same number.
                 _result = UtilFunctions.RoundToDecimalPoints(_result, _packInfos[CurrentPack].numbersAfterComa);
-                StatementTextComponent.Translator.SetImmediate("C146", TextTranslator.ValueToId(_result));
+                StatementTextComponent.Translator.SetImmediate("C146", new[] { TextTranslator.ValueToId(_result) });
             }
 
             _zoomController.CheckZoomAllowed();
@@ -424,9 +424,9 @@ namespace Contents.AppletControllers.A65
             line.LineImage.color = Color.white;
             _helpObject.SetActive(true);
             if (_packInfos[CurrentPack].isResultInteger)
-                _helpQuestionText.SetImmediate("C151", TextTranslator.ValueToId((int) _result));
+                _helpQuestionText.SetImmediate("C151", new[] { TextTranslator.ValueToId((int) _result) });
             else
-                _helpQuestionText.SetImmediate("C151", UtilFunctions.NumberToString(_result, _packInfos[CurrentPack].numbersAfterComa));
+                _helpQuestionText.SetImmediate("C151", new[] { UtilFunctions.NumberToString(_result, _packInfos[CurrentPack].numbersAfterComa) });
             // Picks which of the three buttons holds the correct range.
             int correctIndex = Random.Range(0, 3);
             GenerateHelpIntervalsText(_helpAnswersText, correctIndex);

@@ -101,7 +101,8 @@ namespace Contents.AppletControllers.C7
             Up,
             Right,
             Down,
-            Left
+            Left,
+            StayHere
         }
 
         protected GPGeoplaController _geoplaController;

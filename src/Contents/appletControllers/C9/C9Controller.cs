@@ -283,7 +283,7 @@ namespace Contents.AppletControllers.C9
                             {
                                 _shapeInstantiatorTool.MaxRubberUses = 2;
                                 StatementTextComponent.Translator.SetImmediate("S735",
-                                    Core.TranslationModule.Components.TextTranslator.ValueToId(2));
+                                    new[] { Core.TranslationModule.Components.TextTranslator.ValueToId(2) });
                             }
                             else
                             {
@@ -297,7 +297,7 @@ namespace Contents.AppletControllers.C9
                             {
                                 _shapeInstantiatorTool.MaxRubberUses = 2;
                                 StatementTextComponent.Translator.SetImmediate("S736",
-                                    Core.TranslationModule.Components.TextTranslator.ValueToId(2));
+                                    new[] { Core.TranslationModule.Components.TextTranslator.ValueToId(2) });
                             }
                             else
                             {

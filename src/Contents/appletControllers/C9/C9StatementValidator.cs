@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Contents.Widgets.Geopla;
+using Contents.Widgets.Geopla.Shape;
 using UnityEngine;
 
 namespace Contents.AppletControllers.C9

@@ -25,7 +25,7 @@ namespace Contents.AppletControllers.D3
         [System.Serializable]
         public enum VariationType { Convexe, NoConvexe }
         [System.Serializable]
-        public enum StatementType { TwoPolygons, DrawBiggerFigure, DrawSmallerFigure, DrawEqualFigure, Draw }
+        public enum StatementType { TwoPolygons, DrawBiggerFigure, DrawSmallerFigure, DrawEqualFigure, Draw, Multiple, Figure, Parcel, FlagField }
         [System.Serializable]
         public struct Statement
         {

@@ -112,7 +112,7 @@ namespace Contents.AppletControllers.D3
                         default:
                             Vector2[] points = GetNonConvexeShapeFromPattern(gridPoints[0]);
                             geopla.MaxSelectableShapes = 1;
-                            GPShape shape = geopla.CreateGPShape(GPVector2.Type.rubber, GPShape.PolygonTypes.square, geopla.GetRandomColorButton(), gridPoints[0], locked: true, false);
+                            GPShape shape = geopla.CreateGPShape(GPVector2.Type.rubber, GPShape.PolygonTypes.square, geopla.GetRandomColorButton(), gridPoints[0], isLocked: true, false);
                             shape.IsDestructable = false;
                             shape.UpdateCollider();
                             shapes.Add(shape);

@@ -61,7 +61,7 @@ namespace Contents.AppletControllers.DistributionDivision
 
         private void OnStatementTextHasFinished()
         {
-            Controller.SetStatementText(id: "S4639");
+            Controller.SetStatementText(textId: "S4639");
             Controller.HandController.StartSelectionTutorial();
             Controller.UnLockUI();
             Controller.ChangeState(A70Controller.ActivityStates.SolvingOperation);

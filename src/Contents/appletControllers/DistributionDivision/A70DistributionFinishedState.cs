@@ -59,7 +59,7 @@ namespace Contents.AppletControllers.DistributionDivision
             {
                 if (!finishedDistributionResponse)
                 {
-                    Controller.SetStatementText(id: "S4639");
+                    Controller.SetStatementText(textId: "S4639");
                 }
                 else
                 {
@@ -100,7 +100,7 @@ namespace Contents.AppletControllers.DistributionDivision
         {
             if (Controller.Operation.Coefficients.Count > 1)
             {
-                Controller.SetStatementText(id: "S4650");
+                Controller.SetStatementText(textId: "S4650");
             }
         }
     }

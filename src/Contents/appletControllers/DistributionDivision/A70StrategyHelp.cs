@@ -89,8 +89,8 @@ namespace Contents.AppletControllers.DistributionDivision
         private void HandleMetricsNotification(StrategyHelpType helpType)
         {
             _activityController.MetricsHandler.TriggerAction(helpType == StrategyHelpType.ExceedsMultiplicationValues
-                ? A70Metric.MetricAction.StrategyHelpGed
-                : A70Metric.MetricAction.StrategyHelpOperations);
+                ? A70Metric.MetricAction.StrategyHelpByError
+                : A70Metric.MetricAction.StrategyHelpExceededCoefficients);
         }
         
         private void ResetOperation()
@@ -109,7 +109,7 @@ namespace Contents.AppletControllers.DistributionDivision
         private void TriggerHelpAndStart(StrategyHelpType helpType) 
         {
             _activityController.ChangeOperationState(A70Controller.SolvingOperationStates.SelectingGrid);
-            _activityController.TriggerHelpText(_strategyHelpTextIds[(int)helpType], callback: ForceElementSelectionAndPaint);
+            _activityController.TriggerHelpText(_strategyHelpTextIds[(int)helpType], onHelpEndCallback: ForceElementSelectionAndPaint);
         }
 
         private void TriggerErrorFeedback()

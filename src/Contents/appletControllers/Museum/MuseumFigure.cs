@@ -1,3 +1,4 @@
+using Contents.Widgets.Geopla;
 using Contents.Widgets.Geopla.Others;
 using Contents.Widgets.Geopla.Shape;
 using System;

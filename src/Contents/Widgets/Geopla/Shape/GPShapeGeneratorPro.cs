@@ -28,7 +28,8 @@ namespace Contents.Widgets.Geopla.Shape
             bool isLocked = true,
             bool isSplittable = true,
             bool isDestructable = false,
-            bool isSelectable = true
+            bool isSelectable = true,
+            bool visibleGridPoints = true
         )
         {
             // A single point gives no vector to hand to shape.Init, so at least two positions are
@@ -66,6 +67,7 @@ namespace Contents.Widgets.Geopla.Shape
                 GPVertex vertex = Instantiate(vertexTemplate, shape.VertexsParent);
                 vertex.gameObject.SetActive(true);
                 vertex.IsLocked = isLocked;
+                if (!visibleGridPoints && vertex.AttachedImage != null) vertex.AttachedImage.enabled = false;
 
                 if (vectorType == GPVector2.Type.yarn && i == vertexPositions.Length - 1)
                 {

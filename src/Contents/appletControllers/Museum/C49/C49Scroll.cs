@@ -35,7 +35,7 @@ namespace Contents.AppletControllers.Museum.C49
         /// </summary>
         public MuseumPicture InstantiatePicture(MuseumPicture picture)
         {
-            _picture = picture.gameObject.InstantiateAndGet<MuseumPicture>(transform:_content);
+            _picture = picture.gameObject.InstantiateAndGet<MuseumPicture>(parent:_content);
             _picture.transform.SetAsFirstSibling();
             return _picture;
         }
