@@ -67,7 +67,6 @@ namespace Contents.Widgets.Geopla.Shape
                 GPVertex vertex = Instantiate(vertexTemplate, shape.VertexsParent);
                 vertex.gameObject.SetActive(true);
                 vertex.IsLocked = isLocked;
-                // Without visible grid points the pins under the vertices are not marked.
                 if (!visibleGridPoints && vertex.AttachedImage != null) vertex.AttachedImage.enabled = false;
 
                 if (vectorType == GPVector2.Type.yarn && i == vertexPositions.Length - 1)
