@@ -7,6 +7,7 @@ using Cinematic.Director;
 using Cinematic.Director.Events;
 using Core.EventManager;
 using ObjectPoolerNamespace;
+using Utils;
 using Utils.PolygonGenerators;
 using UnityEngine;
 using Xunit;
@@ -261,5 +262,85 @@ public class RootTests
         Assert.Equal("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.False(ActivityManagerController._fromActivity);
         ActivityManagerController.LastScene = string.Empty;
+    }
+
+    [Fact]
+    public void Cinematic_director_plays_a_dialog_then_the_next_sequence_stops_while_paused_and_ends_on_its_scene()
+    {
+        LanguageManager.CurrentLanguage = SystemLanguage.English;
+        Core.TranslationModule.TranslationsAPIHandler.UpdateReleaseTextsFile(new[]
+        {
+            new Core.TranslationModule.Entities.TextTranslatorEntity { id = "T1", audio = "hello", engTraduction = "Hello!" }
+        }, new Core.TranslationModule.Entities.TextTranslatorComposedEntity[0]);
+        var sound = new GameObject("SoundManager").AddComponent<SoundManager>();
+
+        CinematicPhase Phase(float postWait, string dialog)
+        {
+            var phase = new CinematicPhase();
+            Set(phase, "_gameObjectsToActivate", new CinematicPhase.GameObjectList());
+            Set(phase, "_gameObjectsToDeactivate", new CinematicPhase.GameObjectList());
+            Set(phase, "_characters", new CinematicPhase.CharacterAndLayerList());
+            Set(phase, "_postWaitTimeInSeconds", postWait);
+            Set(phase, "_dialog", dialog != null);
+            Set(phase, "_dialogIdToPlay", dialog);
+            Set(phase, "_event", CinematicEventLauncher.OnFinishEventType.NextSequence);
+            return phase;
+        }
+        CinematicSequence Sequence(CinematicPhase phase, params GameObject[] shownDuringIt)
+        {
+            var sequence = new CinematicSequence();
+            Set(sequence, "_phases", new CinematicSequence.CinematicPhaseList { phase });
+            var shown = new CinematicSequence.GameObjectList();
+            foreach (var go in shownDuringIt) shown.Add(go);
+            Set(sequence, "_objectsToActivateDuringThisSequence", shown);
+            Set(sequence, "_objectsToDeactivateAtThisSequenceStart", new CinematicSequence.GameObjectList());
+            return sequence;
+        }
+
+        // A token refresh already under way keeps the director's fetch of the texts off line.
+        var tokenRequest = typeof(Core.TranslationModule.TranslationsAPIHandler).GetField("_tokenRequest", BindingFlags.Static | BindingFlags.NonPublic);
+        tokenRequest.SetValue(null, new UnityEngine.Networking.UnityWebRequest());
+        try
+        {
+            var director = new GameObject("Director").AddComponent<CinematicDirector>();
+            var first = Sequence(Phase(0f, "T1"));
+            var scenery = new GameObject("Scenery");
+            var second = Sequence(Phase(1f, null), scenery);
+            Set(director, "_sequences", new CinematicDirector.CinematicSequenceList { first, second });
+            Set(director, "_sceneOnFinish", "Home");
+            Set(director, "_showDebugSequenceAndPhaseText", false);
+
+            // The first sequence voices its dialog, then hands over to the second one.
+            var voice = sound.GetComponents<AudioSource>()[3];
+            Assert.True(Runtime.RunUntil(() => voice.clip != null, 2f));
+            Assert.Equal("ENG_hello", voice.clip.name);
+            Assert.True(Runtime.RunUntil(() => scenery.activeSelf, 2f));
+
+            director.Pause();
+            Assert.Equal(0f, Time.timeScale);
+            Runtime.RunFrames(200);
+            Assert.NotEqual("Home", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+
+            director.Play();
+            Assert.True(Runtime.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Home", 2f));
+            Assert.Equal(1f, Time.timeScale);
+        }
+        finally
+        {
+            tokenRequest.SetValue(null, null);
+            Time.timeScale = 1;
+        }
+    }
+
+    [Fact]
+    public void Unit_conversions_turn_lengths_masses_capacities_and_surfaces_into_other_units()
+    {
+        Assert.Equal(1.25f, ConversionController.ConvertLongitudeTo(125, LongitudeUnits.cm, LongitudeUnits.m));
+        Assert.Equal(1.5f, ConversionController.ConvertLongitudeTo(2, LongitudeUnits.passes, LongitudeUnits.m));
+        Assert.Equal(2500f, ConversionController.ConvertMassTo(2.5f, MassUnits.kg, MassUnits.g));
+        Assert.Equal(0.35f, ConversionController.ConvertVolumeTo(35, CapacityUnits.cl, CapacityUnits.l));
+        Assert.Equal(30000f, ConversionController.ConvertSurfaceTo(3, SurfaceUnits.m2, SurfaceUnits.cm2));
+        // Without a target unit the quantity is left as it is.
+        Assert.Equal(7f, ConversionController.ConvertMassTo(7, MassUnits.kg, MassUnits.none));
     }
 }
