@@ -161,4 +161,347 @@ public class WidgetsTests
         Assert.All(second, p => Assert.InRange(p.x, 5, 9));
         Assert.Equal(pins.OrderBy(p => p.x).ThenBy(p => p.y), first.Concat(second).OrderBy(p => p.x).ThenBy(p => p.y));
     }
+
+    [Fact]
+    public void CalculatorKeysBuildTheOperationAndEqualsShowsItsResult()
+    {
+        var calculator = new GameObject().AddComponent<Contents.Widgets.Calculator.Calculator>();
+        calculator.resultText = new GameObject().AddComponent<TextMeshProUGUI>();
+        calculator.operationText = new GameObject().AddComponent<TextMeshProUGUI>();
+        Runtime.RunFrames(1);
+
+        foreach (var key in new[] { "1", "2", "+", "3", "*", "2", "=" })
+            calculator.GetButtonInput(key);
+
+        Assert.Equal(18d, calculator.Result);
+        Assert.Equal("18", calculator.resultText.text);
+        Assert.Equal("12+3x2 = 18", calculator.operationText.text);
+    }
+
+    [Fact]
+    public void AbacusReadsTheBeadsOnEachPoleAsUnitsAndTens()
+    {
+        var widget = new GameObject("Abacus");
+        widget.SetActive(false);
+        var controller = widget.AddComponent<Contents.Widgets.Abacus.AbacusWidgetController>();
+        var poles = new Contents.Widgets.Abacus.AbacusController[2];
+        for (int i = 0; i < poles.Length; i++)
+        {
+            poles[i] = Child(widget, "Pole" + i).AddComponent<Contents.Widgets.Abacus.AbacusController>();
+            Set(poles[i], "_abacus", new Contents.Widgets.Abacus.AbacusWidgetController.AbacusType
+            {
+                _abacus = Child(poles[i].gameObject, "Frame"),
+                _pole = Child(poles[i].gameObject, "Rod"),
+                _highlight = Child(poles[i].gameObject, "Highlight")
+            });
+            Set(poles[i], "_widgetController", controller);
+            Set(poles[i], "_maxBalls", 9);
+            Set(poles[i], "_text", Child(poles[i].gameObject, "Text"));
+            Set(poles[i], "_image", Child(poles[i].gameObject, "Image"));
+        }
+        var number = Child(widget, "Number").AddComponent<TextMeshProUGUI>();
+        Set(controller, "_abacus", poles);
+        Set(controller, "_number", number);
+        Set(controller, "_numberPanel", Child(widget, "NumberPanel"));
+        Set(controller, "_support", Child(widget, "Support").AddComponent<Image>());
+        widget.SetActive(true);
+        Runtime.RunFrames(2);
+
+        // Three beads on the units pole and two on the tens pole.
+        for (int i = 0; i < 3; i++) Child(poles[0].AbacusType._pole, "Bead");
+        for (int i = 0; i < 2; i++) Child(poles[1].AbacusType._pole, "Bead");
+        controller.UpdateNumber();
+        Runtime.RunFrames(2);
+
+        Assert.Equal("23", number.text);
+        Assert.True(poles[0].CanAddBall);
+    }
+
+    [Fact]
+    public void RandomNumberGeneratorShowsANumberOfTheChosenRange()
+    {
+        var generator = new GameObject().AddComponent<Contents.Widgets.RandomNumberGenerator.RandomNumberGenerator>();
+        var text = new GameObject().AddComponent<TextMeshProUGUI>();
+        var colors = new GameObject().AddComponent<Contents.UI.UtilsUI.ButtonColorMenuController>();
+        Set(colors, "_menuButtonsImages", new Contents.UI.UtilsUI.ButtonColorMenuController.ButtonState[0]);
+        Set(generator, "_numberText", text);
+        Set(generator, "_buttonColorController", colors);
+        Runtime.RunFrames(1);
+        Assert.Equal("? ? ?", text.text);
+
+        generator.ChangeRange((int)Contents.Widgets.RandomNumberGenerator.RandomNumberGenerator.NumberRangeType.hundred);
+        generator.GenerateNumber();
+        Runtime.RunUntil(() => false, 1.5f);
+
+        Assert.InRange(int.Parse(text.text), 1, 99);
+    }
+
+    [Fact]
+    public void GeoplaneShapeFollowsAVertexDroppedOnAnotherPin()
+    {
+        // A 3 by 3 board of pins one unit apart.
+        var pin = new GameObject("Pin", typeof(RectTransform));
+        pin.SetActive(false);
+        pin.AddComponent<Image>();
+        pin.AddComponent<BoxCollider2D>();
+        pin.AddComponent<Contents.Widgets.Geopla.GPPoint>();
+        var grid = new GameObject("Grid").AddComponent<Contents.Widgets.Geopla.GPGridController>();
+        Set(grid, "_pointTemplate", pin.GetComponent<Contents.Widgets.Geopla.GPPoint>());
+        var pins = new List<Vector2>();
+        for (int x = 0; x < 3; x++)
+            for (int y = 0; y < 3; y++)
+                pins.Add(new Vector2(x, y));
+        grid.Set(pins.ToArray(), new Vector2(3, 3), null);
+
+        var shapeTemplate = new GameObject("Shape", typeof(RectTransform));
+        shapeTemplate.SetActive(false);
+        var shape = shapeTemplate.AddComponent<Contents.Widgets.Geopla.Shape.GPShape>();
+        shapeTemplate.AddComponent<CanvasGroup>();
+        Set(shape, "_vertexsParent", Child(shapeTemplate, "Vertexs").transform);
+        Set(shape, "_vectorsParent", Child(shapeTemplate, "Vectors").transform);
+        Set(shape, "_collider", shapeTemplate.AddComponent<PolygonCollider2D>());
+
+        var vertexTemplate = new GameObject("Vertex", typeof(RectTransform));
+        vertexTemplate.SetActive(false);
+        vertexTemplate.AddComponent<Image>();
+        vertexTemplate.AddComponent<ProDraggable>();
+        var vertex = vertexTemplate.AddComponent<Contents.Widgets.Geopla.Shape.GPVertex>();
+        Set(vertex, "_attachedImage", Child(vertexTemplate, "Attached").AddComponent<Image>());
+
+        var generator = new GameObject("Generator").AddComponent<Contents.Widgets.Geopla.Shape.GPShapeGeneratorPro>();
+        Set(generator, "_shapeTemplate", shape);
+        Set(generator, "_vertexTemplate", new[] { vertex, vertex });
+
+        var square = generator.Generate(new[] { new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0) },
+            Contents.Widgets.Geopla.Shape.GPVector2.Type.rubber, default, Contents.Widgets.Geopla.Shape.GPShape.PolygonTypes.square, false);
+
+        Assert.True(square.IsClosed);
+        Assert.Equal(4, square.VertexsCount);
+        Assert.True(square.ShapeIsRegular);
+        Assert.Equal(1f, square.CalculateAreaOfShape());
+
+        // The corner at (1, 1) is dragged near the pin at (2, 2) and snaps onto it.
+        var corner = square.Vertices[2];
+        var pointer = new UnityEngine.EventSystems.PointerEventData(null);
+        corner.Draggable.OnBeginDrag(pointer);
+        corner.transform.position = new Vector3(1.9f, 2.1f, corner.transform.position.z);
+        corner.Draggable.OnEndDrag(pointer);
+
+        Assert.True(corner.IsLastPositionValid);
+        Assert.Equal(new Vector2(2, 2), (Vector2)corner.transform.position);
+        Assert.False(square.ShapeIsRegular);
+        Assert.Equal(2f, square.CalculateAreaOfShape());
+    }
+
+    private static QuavezoInputField InputField(GameObject parent)
+    {
+        var input = Child(parent, "Input");
+        input.SetActive(false);
+        var field = WithEvents(input.AddComponent<QuavezoInputField>());
+        Set(field, "_attachedText", Child(input, "Text").AddComponent<TextMeshProUGUI>());
+        field.targetGraphic = input.AddComponent<Image>();
+        input.SetActive(true);
+        return field;
+    }
+
+    [Fact]
+    public void NumericGridSquaresTheCellsOfTheChosenMultiplicationTable()
+    {
+        var template = new GameObject("Cell", typeof(RectTransform));
+        template.SetActive(false);
+        var cell = template.AddComponent<Contents.Widgets.NumericGrid.NumericGridCell>();
+        cell._correctnessSquare = Child(template, "Correctness").AddComponent<Image>();
+        cell._ruleSetSquare = Child(template, "Square").AddComponent<Image>();
+        cell._paintedCircle = Child(template, "Circle").AddComponent<Image>();
+        cell._inputText = InputField(template);
+
+        var gridObject = new GameObject("Grid", typeof(RectTransform));
+        gridObject.SetActive(false);
+        var grid = gridObject.AddComponent<Contents.Widgets.NumericGrid.NumericGridLayoutController>();
+        Set(grid, "_cellPrefab", cell);
+        gridObject.SetActive(true);
+
+        Assert.Equal(100, grid.GridCells.Length);
+        Assert.Equal(1, grid.GridCells[0]._targetValue);
+        Assert.Equal(100, grid.GridCells[99]._targetValue);
+
+        var table = new Contents.Widgets.NumericGrid.NumericGridLayoutController.Rule { _startingNum = 3, _endingNum = 30, _offsetJump = 3, _ruleColor = Color.red };
+        grid.AddMultiplicationTable(table);
+        foreach (var gridCell in grid.GridCells)
+        {
+            bool inTable = gridCell._targetValue % 3 == 0 && gridCell._targetValue <= 30;
+            Assert.Equal(inTable, gridCell.AestheticState is Contents.Widgets.NumericGrid.SquareStateHandler);
+        }
+        Assert.Equal(Color.red, grid.GridCells[5]._ruleSetSquare.color);
+
+        grid.RemoveMultiplicationTable();
+        Assert.All(grid.GridCells, c => Assert.IsType<Contents.Widgets.NumericGrid.UnmarkedStateHandler>(c.AestheticState));
+    }
+
+    private static Contents.Widgets.LNBLocation.Controllers.LNBSliderController NumberLine(string name, Contents.AppletControllers.A65.A65Controller a65, int posts)
+    {
+        var lineObject = new GameObject(name, typeof(RectTransform));
+        lineObject.SetActive(false);
+        ((RectTransform)lineObject.transform).sizeDelta = new Vector2(500, 50);
+        var line = lineObject.AddComponent<Contents.Widgets.LNBLocation.Controllers.LNBSliderController>();
+        Set(line, "_lineImage", Child(lineObject, "Image").AddComponent<RawImage>());
+        var container = Child(lineObject, "Posts");
+        for (int i = 0; i < posts; i++)
+        {
+            var postObject = Child(container, "Post" + i);
+            var rect = (RectTransform)postObject.transform;
+            rect.sizeDelta = new Vector2(10, 10);
+            postObject.transform.localPosition = new Vector3(-200 + 100 * i, 0, 0);
+            var post = postObject.AddComponent<Contents.Widgets.LNBLocation.Controllers.LinePostController>();
+            Set(post, "_text", Child(postObject, "Text").AddComponent<TextMeshProUGUI>());
+            Set(post, "_rangeMark", Child(postObject, "Mark"));
+            Set(post, "_rectTransform", rect);
+            post.A65Controller = a65;
+            line.LinePosts.Add(post);
+        }
+        lineObject.SetActive(true);
+        return line;
+    }
+
+    [Fact]
+    public void NumberLineNumbersItsPostsRecyclesThemWhileSlidingAndZoomsIntoAnInterval()
+    {
+        var a65Object = new GameObject("A65");
+        a65Object.SetActive(false);
+        var a65 = a65Object.AddComponent<Contents.AppletControllers.A65.A65Controller>();
+        Set(a65, "_packInfos", new[] { new Contents.AppletControllers.A65.A65Controller.PackInfo { isResultInteger = true } });
+        var movement = new GameObject("MovementController").AddComponent<Contents.Widgets.LNBLocation.Controllers.LNBMovementController>();
+        var pooling = new GameObject("Pooling").AddComponent<Contents.Widgets.LNBLocation.Controllers.LNBPoolingController>();
+        Set(movement, "_poolingController", pooling);
+        Set(pooling, "_movementController", movement);
+        Set(pooling, "_a65Controller", a65);
+        movement._lines.Add(NumberLine("Top", a65, 5));
+        movement._lines.Add(NumberLine("Bottom", a65, 5));
+
+        pooling.ManualStart();
+        pooling.IntervalNumber = 10;
+        pooling.StartingNumber = 0;
+        pooling.RealStartingNumber = 30;
+        pooling.RealFinalNumber = 130;
+        pooling.ChangeRange(false);
+        Assert.Equal(new[] { "0", "10", "20", "30", "40" }, pooling.TopLine.LinePosts.Select(p => p.Text.text));
+
+        // Sliding left takes the first post out of the line; it comes back on the right as 50.
+        movement.MoveLine(-1, 60);
+        Runtime.RunFrames(1);
+        Assert.Equal(new[] { 10f, 20f, 30f, 40f, 50f }, pooling.TopLine.LinePosts.Select(p => p.PostNumber));
+        Assert.Equal(240f, pooling.TopLine.LinePosts[4].transform.localPosition.x);
+
+        // Zooming into the interval that starts at 20 shows it in tenths.
+        pooling.AddLastNumbers();
+        pooling.StartingNumber = 20;
+        pooling.ZoomChangeNumbers();
+        pooling.ChangeRange(false);
+        Assert.Equal(1f, pooling.IntervalNumber);
+        Assert.Equal(20f, pooling.RealStartingNumber);
+        Assert.Equal(30f, pooling.RealFinalNumber);
+        Assert.Equal(new[] { "17", "18", "19", "20", "21" }, pooling.TopLine.LinePosts.Select(p => p.Text.text));
+
+        // Going back restores the previous interval.
+        movement._lines.Add(NumberLine("History", a65, 0));
+        movement.CurrentLine = 2;
+        movement.MovementBackButton();
+        Assert.Equal(1, movement.CurrentLine);
+        Assert.Equal(10f, pooling.IntervalNumber);
+        Assert.Equal(30f, pooling.RealStartingNumber);
+    }
+
+    private static Contents.Widgets.Base10.Reglet RegletTemplate(int value)
+    {
+        var template = new GameObject("Reglet" + value, typeof(RectTransform));
+        template.SetActive(false);
+        ((RectTransform)template.transform).sizeDelta = value == 1 ? new Vector2(10, 10) : new Vector2(10, 100);
+        template.AddComponent<DraggableGameObject>();
+        var reglet = template.AddComponent<Contents.Widgets.Base10.Reglet>();
+        Set(reglet, "_selectedImage", Child(template, "Selected"));
+        Set(reglet, "_regletsImage", template.AddComponent<Image>());
+        reglet.Value = value;
+        return reglet;
+    }
+
+    [Fact]
+    public void Base10TenSplitsIntoTenUnitsAndKeepsItsValue()
+    {
+        var gadgetObject = new GameObject("Base10", typeof(RectTransform));
+        gadgetObject.SetActive(false);
+        var gadget = gadgetObject.AddComponent<Contents.Widgets.Base10.Base10Gadget>();
+        Set(gadget, "_instatiateRegletPos", Child(gadgetObject, "Spawn").transform);
+        Set(gadget, "_regletsParent", Child(gadgetObject, "Reglets").transform);
+        var leftBottom = Child(gadgetObject, "LeftBottom").transform;
+        leftBottom.position = new Vector3(-1000, -1000, 0);
+        var rightTop = Child(gadgetObject, "RightTop").transform;
+        rightTop.position = new Vector3(1000, 1000, 0);
+        Set(gadget, "_leftBottomLateralCreationPosition", leftBottom);
+        Set(gadget, "_rightTopLateralCreationPosition", rightTop);
+        Set(gadget, "_shortRegletPrefab", RegletTemplate(1));
+        Set(gadget, "_longRegletPrefab", RegletTemplate(10));
+        Set(gadget, "_numberOfDifferentReglets", 2);
+        Set(gadget, "_regletSpawnOffset", 1f);
+        Set(gadget, "_regletSpawnButtonImages", new Button[0]);
+        Set(gadget, "_creationButtons", new Button[0]);
+        Set(gadget, "_regletSnapValidator", Child(gadgetObject, "Snap").AddComponent<Contents.AppletControllers.A40.RegletSnapValidator>());
+        gadgetObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        var ten = gadget.CreateRegletExplicit(1, false, Vector3.zero);
+        Assert.Equal(10, gadget.CountInstantiatedRegletsValues());
+
+        ten.Select();
+        gadget.PullApartReglets();
+        Runtime.RunFrames(1);
+
+        Assert.Equal(10, gadget._regletsInstantiated.Count);
+        Assert.All(gadget._regletsInstantiated, r => Assert.Equal(Contents.Widgets.Base10.Reglet.Types.Reglet1, r.GetComponent<Contents.Widgets.Base10.Reglet>().Type));
+        Assert.Equal(10, gadget.CountInstantiatedRegletsValues());
+    }
+
+    [Fact]
+    public void PainterDrawsALineAlongThePointerAndUndoesIt()
+    {
+        new GameObject("Camera").AddComponent<Camera>();
+        var bounds = new GameObject("Bounds").AddComponent<ProDraggableBounds>();
+        var uiObject = new GameObject("ActivityUI");
+        uiObject.SetActive(false);
+        var ui = uiObject.AddComponent<Core.UI.ActivityUI>();
+        Set(ui, "_defaultDraggableBounds", bounds);
+        typeof(Core.UI.ActivityUI).GetProperty("Instance").SetValue(null, ui);
+
+        // The line prefab, as a prefab asset is, stays active.
+        var linePrefab = new GameObject("Line", typeof(RectTransform));
+        linePrefab.AddComponent<UnityEngine.UI.Extensions.UILineRenderer>();
+        linePrefab.AddComponent<Contents.Widgets.Painter.LineDraw>();
+
+        var painterObject = new GameObject("Painter");
+        painterObject.SetActive(false);
+        Child(painterObject, "Lines");
+        var painter = painterObject.AddComponent<Contents.Widgets.Painter.PainterWidget>();
+        painter._linePrefab = linePrefab;
+        Set(painter, "_blackboard", Child(painterObject, "Blackboard"));
+        painterObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        painter.DrawEnabled = true;
+        painter.OnBlackBoard();
+        Input.mousePosition = new Vector3(100, 100, 0);
+        Input.MouseButtonsHeld.Add(0);
+        Runtime.RunFrames(1);
+        Input.mousePosition = new Vector3(160, 120, 0);
+        Runtime.RunFrames(1);
+        Input.mousePosition = new Vector3(220, 90, 0);
+        Runtime.RunFrames(1);
+        Input.MouseButtonsHeld.Remove(0);
+
+        var lines = painterObject.transform.GetChild(0).GetComponentsInChildren<Contents.Widgets.Painter.LineDraw>();
+        Assert.Single(lines);
+        Assert.Equal(3, lines[0]._lineRender.Points.Length);
+
+        painter.RemoveLastLine();
+        Runtime.RunFrames(1);
+        Assert.Empty(painterObject.transform.GetChild(0).GetComponentsInChildren<Contents.Widgets.Painter.LineDraw>());
+    }
 }
