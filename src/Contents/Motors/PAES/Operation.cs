@@ -39,11 +39,10 @@ namespace Contents.Motors.PAES
 			_multiplyers.Add(statement.Operation.FirstAssociatedRandom, statement.Operation.FirstMultiplyer);
 			_multiplyers.Add(statement.Operation.SecondAssociatedRandom, statement.Operation.DefineTwoParameters ? statement.Operation.SecondMultiplyer : statement.Operation.FirstMultiplyer);
 
-			// The casts assume the operation asset for a Division or Multiplication type is the
-			// matching Scriptable class with AddReminder; other subclasses give null and then
-			// throw.
-			_addRandom  = OperationType == Types.OperationType.Division       && (statement.Operation as ScriptableDivision).AddReminder;
-			_addRandom |= OperationType == Types.OperationType.Multiplication && (statement.Operation as ScriptableMultiplication).AddReminder;
+			// Only the whole-number Division and Multiplication assets have AddReminder; the
+			// decimal ones add none.
+			_addRandom  = OperationType == Types.OperationType.Division       && statement.Operation is ScriptableDivision { AddReminder: true };
+			_addRandom |= OperationType == Types.OperationType.Multiplication && statement.Operation is ScriptableMultiplication { AddReminder: true };
 			
 			// The generation must finish before Result can be read, because Values is filled here.
 			GenerateOperation(statement.Operation.NumDecimals);
