@@ -504,4 +504,65 @@ public class WidgetsTests
         Runtime.RunFrames(1);
         Assert.Empty(painterObject.transform.GetChild(0).GetComponentsInChildren<Contents.Widgets.Painter.LineDraw>());
     }
+
+    [Fact]
+    public void AreaMultiplicationPlacesPlotsAgainstTheEdgesAndRatesThePartialSums()
+    {
+        // A 10 by 10 base grid with one 4 by 3 plot in its top-left corner.
+        var generator = new GameObject("Grid").AddComponent<Contents.Widgets.AreaMultiplication.AMGridGenerator>();
+        generator.BaseGridDefinition = new Contents.Widgets.AreaMultiplication.AMGridDefinition(Vector2.zero, new Vector2(9, 9));
+        var first = new Contents.Widgets.AreaMultiplication.AMFullGrid(generator, new Contents.Widgets.AreaMultiplication.AMGridDefinition(Vector2.zero, new Vector2(3, 2)));
+        typeof(Contents.Widgets.AreaMultiplication.AMGridGenerator).GetProperty("CurrentGridList")
+            .SetValue(generator, new List<Contents.Widgets.AreaMultiplication.AMFullGrid> { first });
+        Assert.Equal(12f, first.CorrectValue);
+
+        var validator = new Contents.Widgets.AreaMultiplication.AMGridValidator(generator);
+        // Next to the first plot, on the top edge: placed.
+        Assert.True(validator.ValidateNewGridPosition(new Contents.Widgets.AreaMultiplication.AMGridDefinition(new Vector2(4, 0), new Vector2(6, 2)), out var errors));
+        Assert.Empty(errors);
+        // Over the first plot, and floating in the middle with nothing on its left or top.
+        Assert.False(validator.ValidateNewGridPosition(new Contents.Widgets.AreaMultiplication.AMGridDefinition(new Vector2(2, 1), new Vector2(4, 3)), out errors));
+        Assert.Contains(Contents.Widgets.AreaMultiplication.AMGridValidator.ValidationErrorTypes.OverlapsWithAnotherGrid, errors);
+        Assert.False(validator.ValidateNewGridPosition(new Contents.Widgets.AreaMultiplication.AMGridDefinition(new Vector2(6, 6), new Vector2(7, 7)), out errors));
+        Assert.Equal(new[] { Contents.Widgets.AreaMultiplication.AMGridValidator.ValidationErrorTypes.NotLimitingOnLeftAndTop }, errors);
+
+        // Partial sums of 12: its tens and units are the best split; any other exact split is
+        // plain, going over is wrong even with values missing.
+        Assert.Equal(Contents.Widgets.AreaMultiplication.AMGridValidator.AbstractModeValidationType.Optimal, validator.ValidateAbstractModeSigns(new List<int> { 2, 10 }, 2, 12));
+        Assert.Equal(Contents.Widgets.AreaMultiplication.AMGridValidator.AbstractModeValidationType.Normal, validator.ValidateAbstractModeSigns(new List<int> { 7, 5 }, 2, 12));
+        Assert.Equal(Contents.Widgets.AreaMultiplication.AMGridValidator.AbstractModeValidationType.Unfinished, validator.ValidateAbstractModeSigns(new List<int> { 10 }, 2, 12));
+        Assert.Equal(Contents.Widgets.AreaMultiplication.AMGridValidator.AbstractModeValidationType.Incorrect, validator.ValidateAbstractModeSigns(new List<int> { 10, 5 }, 3, 12));
+    }
+
+    [Fact]
+    public void NumericGridIterationHidesOneMarkedNumberButRefillsTheHolesGrid()
+    {
+        var template = new GameObject("Cell", typeof(RectTransform));
+        template.SetActive(false);
+        var cell = template.AddComponent<Contents.Widgets.NumericGrid.NumericGridCell>();
+        cell._correctnessSquare = Child(template, "Correctness").AddComponent<Image>();
+        cell._ruleSetSquare = Child(template, "Square").AddComponent<Image>();
+        cell._paintedCircle = Child(template, "Circle").AddComponent<Image>();
+        cell._inputText = InputField(template);
+        var gridObject = new GameObject("Grid", typeof(RectTransform));
+        gridObject.SetActive(false);
+        var grid = gridObject.AddComponent<Contents.Widgets.NumericGrid.NumericGridLayoutController>();
+        Set(grid, "_cellPrefab", cell);
+        gridObject.SetActive(true);
+        var buttons = new GameObject("Buttons").AddComponent<Contents.Widgets.NumericGrid.NumericGridButtonManager>();
+        int Hidden() => grid.GridCells.Count(c => c.TextState != Contents.Widgets.NumericGrid.NumericGridCell.CellState.ShowText);
+
+        // On the numbered grid, one number of the table's cells is hidden per press.
+        grid.AddMultiplicationTable(new Contents.Widgets.NumericGrid.NumericGridLayoutController.Rule { _startingNum = 5, _endingNum = 50, _offsetJump = 5, _ruleColor = Color.blue });
+        buttons.IterateInterrogation();
+        buttons.IterateInterrogation();
+        Assert.Equal(2, Hidden());
+        Assert.All(grid.GridCells.Where(c => c.TextState != Contents.Widgets.NumericGrid.NumericGridCell.CellState.ShowText), c => Assert.Equal(0, c._targetValue % 5));
+
+        // On the holes grid, a press deals a fresh set of holes instead.
+        grid.SwapGrids();
+        Assert.Equal(Contents.Widgets.NumericGrid.NumericGridLayoutController.NumericGridLoaded.Holes, grid.CurrentGridLoaded);
+        buttons.IterateInterrogation();
+        Assert.Equal(10, Hidden());
+    }
 }
