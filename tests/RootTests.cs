@@ -343,4 +343,40 @@ public class RootTests
         // Without a target unit the quantity is left as it is.
         Assert.Equal(7f, ConversionController.ConvertMassTo(7, MassUnits.kg, MassUnits.none));
     }
+
+    [Fact]
+    public void Number_line_activity_generates_jump_statements_whose_solution_follows_the_pack_direction()
+    {
+        var activity = new GameObject("A39").AddComponent<A39Controller>();
+        var type = typeof(A39Controller);
+        var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+        var packType = type.GetNestedType("PackInfo", BindingFlags.NonPublic);
+        var statementType = type.GetNestedType("Statement", BindingFlags.NonPublic);
+        var pack = System.Activator.CreateInstance(packType);
+        packType.GetField("_packType", flags).SetValue(pack, 1);
+        packType.GetField("_range", flags).SetValue(pack, new Vector2Int(10, 99));
+        packType.GetField("_jumpType", flags).SetValue(pack, 1);
+        var packs = System.Array.CreateInstance(packType, 1);
+        packs.SetValue(pack, 0);
+        Set(activity, "_packInfos", packs);
+
+        for (int run = 0; run < 20; run++)
+        {
+            Set(activity, "_statements", System.Array.CreateInstance(statementType, 1));
+            type.GetMethod("GenerateRandomStatement", flags).Invoke(activity, null);
+            type.GetMethod("SetStatementValues", flags).Invoke(activity, null);
+
+            // A subtraction pack takes the smaller number away from the larger, hop by hop.
+            var statement = ((System.Array)Get(activity, "_statements")).GetValue(0);
+            int start = (int)statementType.GetProperty("StartNumber").GetValue(statement);
+            int solution = (int)statementType.GetProperty("Solution").GetValue(statement);
+            var jumps = ((System.Array)statementType.GetProperty("Jumps").GetValue(statement)).Cast<object>().ToList();
+            var jumpType = jumps[0].GetType();
+            Assert.All(jumps, j => Assert.Equal(Contents.Widgets.NumericLine.NumericLineController.Operator.Substraction, jumpType.GetProperty("Direction").GetValue(j)));
+            Assert.Equal(start - jumps.Sum(j => (int)jumpType.GetProperty("Value").GetValue(j)), solution);
+            Assert.InRange(solution, 0, start);
+            Assert.Equal(solution, (int)Get(activity, "_operationResult"));
+            Assert.Equal(1, (int)Get(activity, "_currentOperand"));
+        }
+    }
 }

@@ -11,12 +11,12 @@ namespace Contents.Widgets.NumericLine
     public class NumericLineController : MonoBehaviour, Core.ManipulativeZone.IWidget
     {
         /// <summary>
-        /// Values match the jump arrows and the line ends: 0 is left (subtraction), 1 is right.
+        /// Values as the applets cast them (A36's jump types, A39's statements): 0 adds, 1 subtracts.
         /// </summary>
         public enum Operator
         {
-            Substraction = 0,
-            Summatory = 1,
+            Summatory = 0,
+            Substraction = 1,
             Rest = Substraction,
             Plus = Summatory,
             SUM = Summatory
