@@ -222,4 +222,26 @@ public class PremiumTests
         Assert.Equal(3, bars.Count(b => b.color == Color.red));
         AccountData.LoggedUser = null;
     }
+
+    [Fact]
+    public void A_home_account_whose_premium_has_expired_goes_back_to_the_start_when_the_back_end_says_unpaid()
+    {
+        Backend.Server.EnsureStarted();
+        Backend.Server.ResetData();
+        var account = Backend.Server.Data.Accounts.First(a => a.email == "family@example.com");
+        RequestsController.Token = Backend.Server.Data.NewToken(account);
+        AccountData.HouseInformation = new Core.Game.Login.LoginHouseInformation();
+        AccountData.Subscription = new CleanProject.Scripts.Core.Game.Login.Subscription(true, DateTime.Now.AddDays(-1));
+        try
+        {
+            Core.Others.SceneLoader.LoadScene("CityBuilder");
+            Assert.True(Runtime.RunUntil(() => SceneManager.GetActiveScene().name == "AppStartLoadingAllera", 10));
+        }
+        finally
+        {
+            AccountData.HouseInformation = null;
+            AccountData.Subscription = null;
+            RequestsController.Token = string.Empty;
+        }
+    }
 }

@@ -71,6 +71,7 @@ namespace Backend
             StartRoutes.Register();
             SignInRoutes.Register();
             CityRoutes.Register();
+            PremiumRoutes.Register();
         }
 
         private static readonly List<(string prefix, Func<Request, Response> handler)> _prefixRoutes = new List<(string, Func<Request, Response>)>();
