@@ -228,6 +228,9 @@ public class PremiumTests
     {
         Backend.Server.EnsureStarted();
         Backend.Server.ResetData();
+        // Requests an earlier test left queued would hold back this one's.
+        var queue = typeof(RequestsController).GetField("_requestsQueue", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        queue.GetType().GetMethod("Clear").Invoke(queue, null);
         var account = Backend.Server.Data.Accounts.First(a => a.email == "family@example.com");
         RequestsController.Token = Backend.Server.Data.NewToken(account);
         AccountData.HouseInformation = new Core.Game.Login.LoginHouseInformation();
