@@ -226,6 +226,9 @@ public class PremiumTests
     [Fact]
     public void A_home_account_whose_premium_has_expired_goes_back_to_the_start_when_the_back_end_says_unpaid()
     {
+        // Requests an earlier test left in flight finish first, so they reach neither this test's data nor its objects.
+        try { Runtime.RunUntil(() => false, 0); } catch (Exception) { }
+        Runtime.Reset();
         Backend.Server.EnsureStarted();
         Backend.Server.ResetData();
         // Requests an earlier test left queued would hold back this one's.
