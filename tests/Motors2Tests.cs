@@ -134,3 +134,71 @@ public class Motors2Tests
         }
     }
 }
+
+// Motor 6: the lanterns of the times-table activity (A97), generated and checked through Motor6Controller.
+public class Motor6Tests
+{
+    public Motor6Tests()
+    {
+        Runtime.Reset();
+    }
+
+    private static void Set(object target, System.Type type, string field, object value)
+    {
+        type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    [Fact]
+    public void Motor6HangsTheTimesTableLanternsAndAcceptsOnlyAllTheMultiples()
+    {
+        // A lantern as the prefab has it: its image, a grid, a text and a string.
+        var lanternObject = new GameObject("lantern");
+        lanternObject.SetActive(false);
+        lanternObject.AddComponent<RectTransform>();
+        var lantern = lanternObject.AddComponent<Contents.Motors.Motor6.JapaneseLantern>();
+        lanternObject.AddComponent<Animator>();
+        var grid = new GameObject("grid").AddComponent<UnityEngine.UI.GridLayoutGroup>();
+        grid.transform.SetParent(lanternObject.transform, false);
+        new GameObject("text").AddComponent<TextMeshProUGUI>().transform.SetParent(lanternObject.transform, false);
+        var rope = new GameObject("string").AddComponent<RectTransform>();
+        rope.SetParent(lanternObject.transform, false);
+        lantern._image = lanternObject.AddComponent<UnityEngine.UI.Image>();
+        lantern._string = rope;
+        Set(lantern, typeof(Contents.Motors.Motor6.JapaneseLantern), "_imageColors", new[] { Color.white, Color.yellow, Color.red });
+
+        var motorObject = new GameObject("motor 6");
+        motorObject.SetActive(false);
+        var motor = motorObject.AddComponent<Motor6Controller>();
+        var dependencies = motorObject.AddComponent<Contents.Motors.Motor6.M6Dependencies>();
+        Set(dependencies, dependencies.GetType(), "_motorController", motor);
+        Set(motor, typeof(Motor6Controller), "_dependencies", dependencies);
+        Set(motor, typeof(Motor6Controller), "_lanternPrefab", lantern);
+        Set(motor, typeof(Motor6Controller), "_lanternsPanel", new GameObject("panel").AddComponent<RectTransform>());
+        var statementObject = new GameObject("statement");
+        statementObject.AddComponent<TextMeshProUGUI>();
+        var translator = statementObject.AddComponent<Core.TranslationModule.Components.TextTranslator>();
+        statementObject.AddComponent<Core.TranslationModule.Components.SoundTranslator>();
+        var statement = statementObject.AddComponent<Core.UI.Components.UIStatementTextComponent>();
+        Set(motor, typeof(Core.Contents.Applet), "_statementTextComponent", statement);
+        motorObject.SetActive(true);
+
+        // Variation 382: the 2 times table.
+        var manager = (Contents.Motors.Motor6.M6VariationsManager)typeof(Motor6Controller)
+            .GetField("_variationManager", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(motor);
+        var variation = manager.GenerateVariation(382);
+        Assert.Equal("C141", translator.Id);
+        Assert.Equal(6, variation._buttons.Length);
+        Assert.Contains(variation._buttons, b => b._correct);
+        foreach (var button in variation._buttons)
+            Assert.Equal(int.Parse(button._textMesh.text) % 2 == 0, button._correct);
+
+        var isResultOk = typeof(Motor6Controller).GetMethod("IsResultOk", BindingFlags.Instance | BindingFlags.NonPublic);
+        // Every multiple pressed and nothing else: right.
+        foreach (var button in variation._buttons)
+            button.SimulatePress(button._correct);
+        Assert.True((bool)isResultOk.Invoke(motor, null));
+        // One multiple left out: wrong.
+        variation._buttons.First(b => b._correct).SimulatePress(false);
+        Assert.False((bool)isResultOk.Invoke(motor, null));
+    }
+}

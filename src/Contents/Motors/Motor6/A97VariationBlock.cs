@@ -100,7 +100,7 @@ namespace Contents.Motors.Motor6
                 }
             }
 
-            Dependencies.MotorController.CreateVariation(motor6Variation, numButtons, "C141", new string[] { _multiplicationTable.ValueToId() });
+            Dependencies.MotorController.CreateVariation(motor6Variation, numButtons, "C141", new string[] { TextTranslator.ValueToId(_multiplicationTable) });
             Dependencies.MotorController.SetButtonTexts(resultsStrings.ToArray(), 80);
 
             for (int i = 0; i < motor6Variation._buttons.Length; i++)
