@@ -1,13 +1,21 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Contents.Motors.MCD;
 using Contents.Motors.MO;
 using Contents.Motors.MRN;
+using Contents.Motors.Motor4;
 using Contents.Motors.Motor5;
+using Contents.Motors.Motor8;
 using Contents.Motors.Motor8.A148;
+using Contents.Motors.PAES;
 using Contents.Tools;
+using Core.TranslationModule.Components;
+using Core.UI;
+using Core.UI.Components;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Utils;
 using Xunit;
 
@@ -132,5 +140,419 @@ public class Motors2Tests
             Assert.Equal(parameters.Dividend / parameters.Divisor, parameters.Quotient);
             Assert.Equal(0, parameters.Quotient % 2);
         }
+    }
+
+    private static T Inactive<T>(string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        return go.AddComponent<T>();
+    }
+
+    private static void SetProperty(object target, string property, object value) =>
+        target.GetType().GetProperty(property).SetValue(target, value);
+
+    private static QuavezoInputField InputField()
+    {
+        var go = new GameObject("input");
+        go.SetActive(false);
+        var field = go.AddComponent<QuavezoInputField>();
+        Set(field, "_attachedText", go.AddComponent<TextMeshProUGUI>());
+        go.SetActive(true);
+        return field;
+    }
+
+    [Fact]
+    public void VerticalOperationsMotorBuildsASumAndChecksTheTypedResult()
+    {
+        var range = new RangeValue();
+        Set(range, "_minRange", 100f);
+        Set(range, "_maxRange", 999f);
+        var sum = ScriptableObject.CreateInstance<ScriptableAddition>();
+        Set(sum, "_firstAssociatedRandom", Types.Answer.A);
+        Set(sum, "_firstRange", range);
+        var statement = ScriptableObject.CreateInstance<SerializedStatement>();
+        Set(statement, "_operation", sum);
+        Set(statement, "_valueAsking", Types.Answer.C);
+
+        var addition = new Addition();
+        addition.GenerateNewOperation(statement);
+        var a = addition.Values[Types.Answer.A];
+        var b = addition.Values[Types.Answer.B];
+        Assert.InRange(a, 100, 999);
+        Assert.InRange(b, 100, 999);
+        Assert.Equal(a + b, addition.Result);
+
+        var selector = new GameObject("options").AddComponent<OptionSelector>();
+        var input = InputField();
+        Set(selector, "_inputField", input);
+        input.Text = addition.Result.NumberToString();
+        Assert.True(selector.CheckCorrectAnswer(addition.Result));
+        input.Text = (addition.Result + 10).NumberToString();
+        Assert.False(selector.CheckCorrectAnswer(addition.Result));
+    }
+
+    [Fact]
+    public void VerticalDivisionsWithDecimalsRoundTheQuotientAndWholeOnesWithAReminderDropIt()
+    {
+        RangeValue Range(float min, float max)
+        {
+            var range = new RangeValue();
+            Set(range, "_minRange", min);
+            Set(range, "_maxRange", max);
+            return range;
+        }
+        SerializedStatement Statement(ScriptableOperation operation)
+        {
+            Set(operation, "_firstAssociatedRandom", Types.Answer.A);
+            Set(operation, "_firstRange", Range(10, 99));
+            Set(operation, "_defineTwoParameters", true);
+            Set(operation, "_secondRange", Range(2, 9));
+            var statement = ScriptableObject.CreateInstance<SerializedStatement>();
+            Set(statement, "_operation", operation);
+            Set(statement, "_valueAsking", Types.Answer.C);
+            return statement;
+        }
+
+        // A decimal division: the quotient to two decimals.
+        var decimals = ScriptableObject.CreateInstance<ScriptableDivisionDecimals>();
+        Set(decimals, "_numDecimals", 2);
+        var division = new Division();
+        division.GenerateNewOperation(Statement(decimals));
+        var a = division.Values[Types.Answer.A];
+        var b = division.Values[Types.Answer.B];
+        Assert.Equal((float)System.Math.Round(a / b, 2), division.Result, 3);
+
+        // A whole division with a reminder: the reminder is taken off the dividend first, so
+        // the quotient is at least one less than the plain one.
+        var whole = ScriptableObject.CreateInstance<ScriptableDivision>();
+        Set(whole, "_addReminder", true);
+        for (var i = 0; i < 20; i++)
+        {
+            division.GenerateNewOperation(Statement(whole));
+            a = division.Values[Types.Answer.A];
+            b = division.Values[Types.Answer.B];
+            Assert.Equal(0, division.Result % 1);
+            Assert.True(division.Result <= (int)a / (int)b - 1);
+        }
+    }
+
+    [Fact]
+    public void MentalDivisionMotorShowsTheDivisionAndChecksTheQuotient()
+    {
+        new GameObject("camera").AddComponent<Camera>();
+        var controller = Inactive<MRNController>("mrn");
+        SetProperty(controller, "CurrentVariation", 470);
+        var dependencies = new GameObject("dependencies").AddComponent<MRNDependencies>();
+        var template = new GameObject("text template");
+        template.AddComponent<TextMeshProUGUI>();
+        var display = new GameObject("display").transform;
+        Set(dependencies, "_motorController", controller);
+        Set(dependencies, "_textTemplate", template);
+        Set(dependencies, "_displayZone", display);
+        var input = Inactive<SingleValueInput>("single input");
+        var field = InputField();
+        Set(input, "_inputField", field);
+        Set(input, "_inputImage", new GameObject("image").AddComponent<Image>());
+        Set(input, "_inputColorsConfiguration", ScriptableObject.CreateInstance<Contents.Motors.Shared.InputColorsConfiguration>());
+        input.gameObject.SetActive(true);
+        Runtime.Step();
+
+        var block = new A100VariationBlock();
+        var loaded = false;
+        block.InitializeVariation(dependencies, () => loaded = true);
+        Assert.True(loaded);
+        block.OnInputConfigured(input);
+        block.Generate();
+
+        // "dividend : divisor = ?", an exact division of the 2 to 10 tables.
+        var shown = display.GetComponentInChildren<TextMeshProUGUI>().text;
+        var parts = shown.Replace(" = ?", "").Split(" : ");
+        var dividend = int.Parse(parts[0].Replace(",", ""));
+        var divisor = int.Parse(parts[1]);
+        Assert.Equal(0, dividend % divisor);
+
+        field.Text = (dividend / divisor).ToString();
+        Assert.True(block.IsInputCorrect());
+        field.Text = (dividend / divisor + 1).ToString();
+        Assert.False(block.IsInputCorrect());
+        field.Text = "";
+        Assert.False(block.IsInputCorrect());
+    }
+
+    private static CardController Card(int i)
+    {
+        var card = new GameObject("card " + i).AddComponent<CardController>();
+        var content = card.gameObject.AddComponent<CardContentHandler>();
+        Set(content, "_textObject", new GameObject("text object"));
+        Set(content, "_text", card.gameObject.AddComponent<TextMeshProUGUI>());
+        Set(card, "_cardContentHandler", content);
+        return card;
+    }
+
+    [Fact]
+    public void OrderingMotorDealsOddOrEvenCardsInTurnAndChecksTheirOrder()
+    {
+        var controller = Inactive<MOController>("mo");
+        SetProperty(controller, "CurrentVariation", 816);
+        var block = new A179VariationBlock();
+        block.InitializeVariation(controller);
+
+        // Variation 816: five cards, even or odd numbers up to 10, to order from small to big.
+        var statement = block.GenerateStatement();
+        Assert.Equal(5, statement.NumberCards);
+        Assert.Equal(MOCorrector.OrderType.SMALL_TO_BIG, statement.OrderType);
+        var cards = Enumerable.Range(0, statement.NumberCards).Select(Card).ToList();
+        block.GenerateCards(cards.Select(c => new CardData(c)).ToList());
+        var first = cards.Select(c => int.Parse(c.CardContentHandler.Text.text)).ToList();
+        Assert.Equal(Enumerable.Range(0, 5).Select(i => first[0] + 2 * i), first);
+        Assert.InRange(first[4], 0, 10);
+
+        var corrector = new MOCorrector();
+        corrector.SetOrderType(statement.OrderType);
+        corrector.SetPossibleCardsOrder(cards);
+        corrector.CorrectCards(cards);
+        Assert.True(corrector.IsCorrect);
+        var swapped = new List<CardController>(cards);
+        (swapped[0], swapped[1]) = (swapped[1], swapped[0]);
+        corrector.CorrectCards(swapped);
+        Assert.False(corrector.IsCorrect);
+
+        // The next round deals the other parity.
+        block.GenerateCards(cards.Select(c => new CardData(c)).ToList());
+        Assert.NotEqual(first[0] % 2, int.Parse(cards[0].CardContentHandler.Text.text) % 2);
+    }
+
+    /// <summary>
+    /// The statement text that the applet writes its statements into.
+    /// </summary>
+    private static void GiveStatementText(Core.Contents.Applet applet)
+    {
+        var statement = new GameObject("statement");
+        statement.AddComponent<TextMeshProUGUI>();
+        statement.AddComponent<TextTranslator>();
+        statement.AddComponent<SoundTranslator>();
+        Set(applet, "_statementTextComponent", statement.AddComponent<UIStatementTextComponent>());
+    }
+
+    [Fact]
+    public void RelationsMotorPairsEachTimeWithItsTwinAndChecksTheDrawnRelations()
+    {
+        var controller = Inactive<Motor4Controller>("motor 4");
+        GiveStatementText(controller);
+        var dependencies = new GameObject("dependencies").AddComponent<M4Dependencies>();
+        Set(dependencies, "_motorController", controller);
+
+        // Variation 284: four o'clock times, each written twice, to join in pairs.
+        var statement = new M4VariationsManager(dependencies).GenerateVariation("284");
+        Assert.NotNull(statement);
+        Assert.Equal(4, statement._relations.Length);
+        var times = statement._relations.Select(r => statement._burrows[r.Relation[0]]._text).ToList();
+        foreach (var relation in statement._relations)
+            Assert.Equal(statement._burrows[relation.Relation[0]]._text, statement._burrows[relation.Relation[1]]._text);
+        Assert.Equal(4, times.Distinct().Count());
+        Assert.All(times, t => Assert.EndsWith(":00", t));
+
+        // The player's relations, one per column, as the controller keeps them.
+        var resultType = typeof(Motor4Controller).GetNestedType("ResultRelations", BindingFlags.NonPublic);
+        System.Array Drawn(int[][] pairs)
+        {
+            var drawn = System.Array.CreateInstance(resultType, pairs.Length);
+            for (var i = 0; i < pairs.Length; i++)
+                drawn.SetValue(System.Activator.CreateInstance(resultType, pairs[i], null, false), i);
+            return drawn;
+        }
+        bool Check(int[][] pairs)
+        {
+            Set(controller, "_targetStatement", statement);
+            Set(controller, "_relations", Drawn(pairs));
+            return (bool)typeof(Motor4Controller).GetMethod("IsInputOk", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(controller, null);
+        }
+        var right = statement._relations.Select(r => r.Relation.ToArray()).Reverse().ToArray();
+        Assert.True(Check(right));
+        var wrong = statement._relations.Select(r => r.Relation.ToArray()).ToArray();
+        (wrong[0][1], wrong[1][1]) = (wrong[1][1], wrong[0][1]);
+        Assert.False(Check(wrong));
+    }
+
+    [Fact]
+    public void SortingMotorDealsFractionsInTheirAnswerOrderAndChecksThePlayersSorting()
+    {
+        var controller = Inactive<Motor5Controller>("motor 5");
+        GiveStatementText(controller);
+        var packType = typeof(Core.Contents.Applet).GetNestedType("Pack", BindingFlags.NonPublic);
+        Set(controller, "_packs", System.Array.CreateInstance(packType, 1));
+        var resources = new GameObject("resources").AddComponent<M5ResourcesManager>();
+        var arrow = new GameObject("arrow").transform;
+        object comparision = new M5ResourcesManager.HigherLowerComparision();
+        Set(comparision, "_transform", arrow);
+        Set(resources, "_higherLowerComparision", comparision);
+        var dependencies = new GameObject("dependencies").AddComponent<M5Dependencies>();
+        Set(dependencies, "_motorController", controller);
+        Set(dependencies, "_resources", resources);
+
+        // Variation 504: four different fractions of halves, thirds and quarters.
+        var statement = new M5VariationsManager(dependencies).GenerateVariation("504");
+        Assert.NotNull(statement);
+        var values = statement._boxes.Select(b => b._text.Split(" / ")).Select(f => float.Parse(f[0]) / float.Parse(f[1])).ToList();
+        Assert.Equal(4, values.Distinct().Count());
+        // The arrow shown turns round for big to small: the cards come in that order.
+        var bigToSmall = arrow.localEulerAngles.y == 180;
+        Assert.Equal(bigToSmall ? values.OrderByDescending(v => v) : values.OrderBy(v => v), values);
+
+        // Slot i must hold card i.
+        bool Check(int[] sorting)
+        {
+            Set(controller, "_actualBoxSorting", sorting);
+            return (bool)typeof(Motor5Controller).GetMethod("IsResultOk", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(controller, null);
+        }
+        Assert.True(Check(new[] { 0, 1, 2, 3 }));
+        Assert.False(Check(new[] { 0, 2, 1, 3 }));
+    }
+
+    /// <summary>
+    /// An applet as its scene holds it, with the submit button and the statement text it uses.
+    /// </summary>
+    private static void GiveActivityUI(Core.Contents.Applet applet)
+    {
+        var ui = Inactive<ActivityUI>("activity ui");
+        Set(ui, "_submitButton", new GameObject("submit").AddComponent<UIComponent>());
+        Set(applet, "_activityUI", ui);
+        GiveStatementText(applet);
+    }
+
+    private static List<T> Many<T>(int count) where T : Component =>
+        Enumerable.Range(0, count).Select(i => new GameObject(typeof(T).Name + i).AddComponent<T>()).ToList();
+
+    [Fact]
+    public void Motor8TablesActivityDistributesTheOperationAndChecksIt()
+    {
+        var controller = Inactive<Motor8Controller>("motor 8");
+        GiveActivityUI(controller);
+        Set(controller, "_hasTutorialBeenPlayed", true);
+        var dependencies = new GameObject("dependencies").AddComponent<M8Dependencies>();
+        var resources = new GameObject("resources").AddComponent<M8ResourcesManager>();
+        Set(dependencies, "_resources", resources);
+        Set(dependencies, "_motorController", controller);
+        Set(resources, "_tutorial", Inactive<SmartDraggAnimationController>("tutorial"));
+        var panel = new GameObject("A61").AddComponent<M8GoalsDistribution>();
+        var balls = Many<DraggCaseText>(4);
+        foreach (var ball in balls)
+            Set(ball, "_text", ball.gameObject.AddComponent<TextMeshProUGUI>());
+        Set(panel, "_goals", Many<GoalCase>(4));
+        Set(panel, "_draggables", balls);
+        Set(resources, "_a61ActivityPanel", panel);
+
+        // Variation 510: the table of 2. The balls get the digits of 2 x m = 2m.
+        var block = new A61VariationBlock();
+        block.InitVariation((int)BlockId.A61_1, dependencies);
+        block.GenerateVariation();
+        var used = balls.Where(b => b.gameObject.activeSelf).ToList();
+        Assert.All(used, b => Assert.NotNull(b.PredefinedGoalCase));
+        var digits = used.OrderBy(b => panel.Goals.IndexOf(b.PredefinedGoalCase)).Select(b => int.Parse(b.Text.text)).ToList();
+        Assert.Equal(2, digits[0]);
+        var result = digits.Count == 4 ? digits[2] * 10 + digits[3] : digits[2];
+        Assert.Equal(2 * digits[1], result);
+
+        // Right: every ball in its goal.
+        foreach (var ball in used)
+            ball.SendToGoal(ball.PredefinedGoalCase);
+        Assert.True(block.IsResulOK());
+
+        // Wrong: the table and the first digit of the product swapped.
+        block.GenerateVariation();
+        used = balls.Where(b => b.gameObject.activeSelf).ToList();
+        var first = used.First(b => b.PredefinedGoalCase == panel.Goals[0]);
+        var product = used.First(b => b.PredefinedGoalCase == panel.Goals[2]);
+        first.SendToGoal(panel.Goals[2]);
+        product.SendToGoal(panel.Goals[0]);
+        foreach (var ball in used.Where(b => b != first && b != product))
+            ball.SendToGoal(ball.PredefinedGoalCase);
+        Assert.False(block.IsResulOK());
+    }
+
+
+    private static MCDSet McdSet(string name, Vector3 position, MCDTag tagPrefab)
+    {
+        var set = new GameObject(name, typeof(RectTransform)).AddComponent<MCDSet>();
+        set.transform.position = position;
+        ((RectTransform)set.transform).sizeDelta = new Vector2(200, 200);
+        Set(set, "_tagPrefab", tagPrefab);
+        Set(set, "_globalTagPrefab", tagPrefab);
+        Set(set, "_nextPositionPrefab", new GameObject("next place"));
+        Set(set, "_addTagButton", new GameObject("add tag"));
+        Set(set, "_tagZone", new GameObject("tag zone"));
+        Set(set, "_tagsParent", new GameObject("tags").transform);
+        Set(set, "_visibleTagsParent", new GameObject("visible tags").transform);
+        Set(set, "_contentParent", new GameObject("content").transform);
+        return set;
+    }
+
+    private static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent.transform);
+        return child.AddComponent<T>();
+    }
+
+    [Fact]
+    public void CardsMotorPlacesCardsInTheSetsOfTheirTagsAndHelpsWithTheWrongOnes()
+    {
+        // Prefabs as the scene holds them: a tag with its images and button, a draggable card.
+        var tagObject = new GameObject("tag prefab");
+        tagObject.SetActive(false);
+        var tagPrefab = tagObject.AddComponent<MCDTag>();
+        Set(tagPrefab, "_bigImage", Child<Image>(tagObject, "big"));
+        Set(tagPrefab, "_smallImage", Child<Image>(tagObject, "small"));
+        Set(tagPrefab, "_modifierImage", Child<Image>(tagObject, "modifier"));
+        Set(tagPrefab, "_button", tagObject.AddComponent<Button>());
+        var cardObject = new GameObject("card prefab");
+        cardObject.SetActive(false);
+        var cardPrefab = cardObject.AddComponent<MCDCard>();
+        Set(cardPrefab, "_bigImage", Child<Image>(cardObject, "big"));
+        Set(cardPrefab, "_smallImage", Child<Image>(cardObject, "small"));
+        Set(cardPrefab, "_draggable", cardObject.AddComponent<ProDraggable>());
+
+        var sets = new[] { McdSet("left", new Vector3(-300, 0, 0), tagPrefab), McdSet("right", new Vector3(300, 0, 0), tagPrefab) };
+        var answers = new GameObject("answers").transform;
+        var controller = Inactive<MCDController>("mcd");
+        var state = new MCDCardStateFactory().Generate(controller, cardPrefab, sets, answers);
+        state.InitState();
+
+        // Red on the left, blue on the right.
+        var tagBlock = ScriptableObject.CreateInstance<MCDTagScriptableObject>();
+        Set(tagBlock, "TagScriptables", new[]
+        {
+            new MCDTagScriptable { Tag = MCDController.TagsType.Red, Sprite = Sprite.Create(null, new Rect(), Vector2.zero) },
+            new MCDTagScriptable { Tag = MCDController.TagsType.Blue, Sprite = Sprite.Create(null, new Rect(), Vector2.zero) },
+        });
+        state.InstantiateTags(tagBlock, new[]
+        {
+            new MCDVariationScriptableObject.TagPosition { tag = MCDController.TagsType.Red, setPosition = MCDSet.SetPosition.Left },
+            new MCDVariationScriptableObject.TagPosition { tag = MCDController.TagsType.Blue, setPosition = MCDSet.SetPosition.Right },
+        });
+        Assert.True(sets[0].IsTagInSet(MCDController.TagsType.Red));
+
+        var cards = state.InstantiateBlankCards(2);
+        cards[0].SetCardInfo(null, null, Color.red, new[] { MCDController.TagsType.Red, MCDController.TagsType.Circle }, true);
+        cards[1].SetCardInfo(null, null, Color.blue, new[] { MCDController.TagsType.Blue, MCDController.TagsType.Square }, true);
+
+        // The red card dropped on the right set, the blue one on the left: wrong.
+        Drop(cards[0], sets[1]);
+        Drop(cards[1], sets[0]);
+        Assert.Same(sets[1], cards[0].AttachedSet);
+        Assert.False(state.IsInputOk());
+
+        // The last help puts each card in its set.
+        state.HelpAction(2, true);
+        Assert.Same(sets[0], cards[0].AttachedSet);
+        Assert.Same(sets[1], cards[1].AttachedSet);
+        Assert.True(state.IsInputOk());
+    }
+
+    private static void Drop(MCDCard card, MCDSet set)
+    {
+        card.transform.position = set.transform.position;
+        card.OnDragEnd(card.gameObject);
     }
 }
