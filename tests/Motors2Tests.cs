@@ -397,7 +397,7 @@ public class Motors2Tests
         var values = statement._boxes.Select(b => b._text.Split(" / ")).Select(f => float.Parse(f[0]) / float.Parse(f[1])).ToList();
         Assert.Equal(4, values.Distinct().Count());
         // The arrow shown turns round for big to small: the cards come in that order.
-        var bigToSmall = arrow.localEulerAngles.y == 180;
+        var bigToSmall = arrow.forward.z < 0;
         Assert.Equal(bigToSmall ? values.OrderByDescending(v => v) : values.OrderBy(v => v), values);
 
         // Slot i must hold card i.

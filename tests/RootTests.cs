@@ -312,8 +312,7 @@ public class RootTests
 
             // The first sequence voices its dialog, then hands over to the second one.
             var voice = sound.GetComponents<AudioSource>()[3];
-            Assert.True(Runtime.RunUntil(() => voice.clip != null, 2f));
-            Assert.Equal("ENG_hello", voice.clip.name);
+            Assert.True(Runtime.RunUntil(() => voice.clip != null && voice.clip.name == "ENG_hello", 2f));
             Assert.True(Runtime.RunUntil(() => scenery.activeSelf, 2f));
 
             director.Pause();

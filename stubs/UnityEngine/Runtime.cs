@@ -106,7 +106,7 @@ namespace UnityEngine
             while (Time.unscaledTime < end) Step();
         }
 
-        /// <summary>Destroys every object and clears the clock, scenes, prefs in memory and queues (for tests).</summary>
+        /// <summary>Destroys every object and clears the clock, scenes, prefs in memory and queues, and reseeds Random (for tests).</summary>
         public static void Reset()
         {
             foreach (var go in gameObjects.ToList()) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
@@ -115,6 +115,7 @@ namespace UnityEngine
             scheduled.Clear();
             lock (mainThreadLock) mainThread.Clear();
             Time.ResetClock();
+            Random.InitState(0);
             SceneManagement.SceneManager.ResetScenes();
             OnReset?.Invoke();
         }
