@@ -412,6 +412,44 @@ public class ActivityUITests
         Assert.True(finished);
     }
 
+    [Fact]
+    public void ChoosingAnotherUserSignsItInAndReloadsTheSettingsOrShowsTheError()
+    {
+        Backend.Server.EnsureStarted();
+        Backend.Server.ResetData();
+        var account = Backend.Server.Data.FindAccount("family@example.com");
+        RequestsController.Token = Backend.Server.Data.NewToken(account);
+        var icons = ScriptableObject.CreateInstance<Core.Game.Login.Others.UserIconsScriptableObject>();
+        Set(icons, "_userIcons", new[] { Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero), Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero) });
+        Set(icons, "_iconBackgroundColors", new[] { Color.red, Color.green });
+        Contents.AppletSelector.UserDropdownItem Item(Core.Game.Entities.UserManagement.User user, GameObject loading)
+        {
+            var item = new GameObject(user.name).AddComponent<Contents.AppletSelector.UserDropdownItem>();
+            Set(item, "_userNameText", new GameObject("name").AddComponent<TextMeshProUGUI>());
+            Set(item, "_userImage", new GameObject("icon").AddComponent<Image>());
+            Set(item, "_userImageBackground", new GameObject("icon background").AddComponent<Image>());
+            Set(item, "_rowImage", new GameObject("row").AddComponent<Image>());
+            Set(item, "_userIcons", icons);
+            Set(item, "_button", item.gameObject.AddComponent<Button>());
+            item.Init(user, null, false, loading);
+            return item;
+        }
+
+        var loading = new GameObject("loading");
+        loading.SetActive(false);
+        Item(new Core.Game.Entities.UserManagement.User { id = 12, name = "Pau", password = "2222", icon = 1 }, loading).GetComponent<Button>().onClick.Invoke();
+        Assert.True(loading.activeSelf);
+        Assert.True(Runtime.RunUntil(() => SceneManager.GetActiveScene().name == "UI_AppletSelector_SettingsMenu", 30));
+        Assert.Equal(12, Core.Game.Data.AccountData.UserId);
+        Assert.Equal("Pau", Core.Game.Data.AccountData.User.name);
+
+        // A wrong password leaves the user as it was and goes to the error scene.
+        RequestsController.Token = Backend.Server.Data.NewToken(account);
+        Item(new Core.Game.Entities.UserManagement.User { id = 11, name = "Ana", password = "9999", icon = 0 }, loading).GetComponent<Button>().onClick.Invoke();
+        Assert.True(Runtime.RunUntil(() => SceneManager.GetActiveScene().name == Definitions.Scenes.ERROR, 30));
+        Assert.Equal(12, Core.Game.Data.AccountData.UserId);
+    }
+
     private static Core.Premium.Popup.PremiumPopupController CreatePremiumPopup()
     {
         var popupObject = new GameObject("premium popup");
