@@ -49,7 +49,7 @@ public class ZoneTestToggle : BaseToggleOption
 }
 
 // The activity UI, the translations, the selectors and the manipulative zone.
-public class ActivityUITests
+public class ActivityUITests : System.IDisposable
 {
     public ActivityUITests()
     {
@@ -67,6 +67,14 @@ public class ActivityUITests
             {
                 new TextTranslatorComposedEntity { id = "C1", engTraduction = "You have {n} #S2#~ {who}", catTraduction = "Tens {n} #S2#~ {who}" },
             });
+    }
+
+    // The translators are destroyed after each test, as a scene change does, so none stays
+    // subscribed to the language and voices its text in the next test.
+    public void Dispose()
+    {
+        foreach (var translator in Object.FindObjectsOfType<TextTranslator>(true))
+            Object.DestroyImmediate(translator);
     }
 
     private static void Set(object target, string field, object value)
