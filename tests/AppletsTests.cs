@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Contents.AppletControllers.A102;
 using Contents.AppletControllers.A103;
 using Contents.AppletControllers.A146;
 using Contents.AppletControllers.C40;
+using Contents.AppletControllers.CalculatorOperations;
 using Contents.AppletControllers.DistributionDivision;
 using Contents.Widgets.CityBuilder;
 using TMPro;
@@ -118,6 +120,56 @@ public class AppletsTests
         questions[1].Solve();
         Assert.Equal("2", questions[1].InputField.Text.RemoveColorText());
         Assert.True(panel.AreAllResultsCorrect);
+    }
+
+    [Fact]
+    public void A162PowersOnThePageStayInAscendingOrderOfTheirValue()
+    {
+        var page = new GameObject("page").AddComponent<PageResults>();
+        var preset = new GameObject("entry").AddComponent<TextMeshProUGUI>();
+        preset.gameObject.SetActive(false);
+        Set(page, "_textPreset", preset);
+        Set(page, "_entriesParent", new GameObject("entries", typeof(RectTransform)).GetComponent<RectTransform>());
+
+        page.AddLogEntry(new PowerRepresentation(2, 5));
+        page.AddLogEntry(new PowerRepresentation(3, 2));
+        page.AddLogEntry(new PowerRepresentation(10, 1));
+
+        // 3^2 = 9 < 10^1 = 10 < 2^5 = 32, whatever order they were entered in.
+        var values = page.InstantiatedEntries.Select(e => e.text.Substring(e.text.LastIndexOf('=') + 1).Trim()).ToArray();
+        Assert.Equal(new[] { "9", "10", "32" }, values);
+        Assert.All(page.InstantiatedEntries, e => Assert.True(e.gameObject.activeSelf));
+
+        page.ClearPage();
+        Assert.Empty(page.InstantiatedEntries);
+    }
+
+    [Fact]
+    public void A102PackFiveGivesSixDistinctSubtractionsAcrossTheCategories()
+    {
+        // The six categories of the round, chained in a ring as the scene links them.
+        var types = new[] { A102StatementGenerator.OperationType.Calculator, A102StatementGenerator.OperationType.Write, A102StatementGenerator.OperationType.Mental };
+        var categories = Enumerable.Range(0, 6).Select(i => new GameObject("category " + i).AddComponent<MillionaireOperationCategory>()).ToArray();
+        for (int i = 0; i < 6; i++)
+        {
+            Set(categories[i], "_operationType", types[i % 3]);
+            Set(categories[i], "_nextOperationType", categories[(i + 1) % 6]);
+        }
+
+        var generator = new GameObject("generator").AddComponent<A102StatementGenerator>();
+        generator.InitializePack(5);
+        var statement = generator.GenerateStatement(categories[0]);
+
+        Assert.Equal(6, statement.Operations.Length);
+        Assert.Equal(6, statement.Operations.Select(o => (o.operandA, o.operandB)).Distinct().Count());
+        Assert.Equal(2, statement.Operations.Count(o => o.type == A102StatementGenerator.OperationType.Mental));
+        Assert.All(statement.Operations, o =>
+        {
+            Assert.Equal(A102StatementGenerator.OperationSign.Rest, o.operationSign);
+            Assert.Equal(o.operandA - o.operandB, o.result);
+            Assert.Equal($"{o.operandA} - {o.operandB} = ", o.text);
+        });
+        Assert.All(categories, c => Assert.True(c.gameObject.activeSelf));
     }
 
     private static A70Question Question()
