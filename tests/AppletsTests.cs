@@ -172,6 +172,25 @@ public class AppletsTests
         Assert.All(categories, c => Assert.True(c.gameObject.activeSelf));
     }
 
+    [Fact]
+    public void A70MetricsTellAnOperationSolvedWithTheStrategyHelpFromOneSolvedAlone()
+    {
+        var metrics = new A70MetricsHandler();
+        // One slip in the operation, the strategy help given after it, one slip adding coefficients.
+        metrics.TriggerAction(A70Metric.MetricAction.MistakeInOperation);
+        metrics.TriggerAction(A70Metric.MetricAction.StrategyHelpByError);
+        metrics.TriggerAction(A70Metric.MetricAction.ErrorAddingCoefficients);
+        metrics.TriggerAction(A70Metric.MetricAction.FinishedStatement);
+        Assert.Equal("0-0-0-1-0-0-0-1-0-1-0-0-12", metrics.CreateMetricsDictionary(default).metric);
+
+        // The next statement starts clean and is solved alone; a failed division question with one slip counts half.
+        metrics.TriggerAction(A70Metric.MetricAction.ResetStatement);
+        metrics.TriggerAction(A70Metric.MetricAction.FailedDivisionQuestion);
+        metrics.TriggerAction(A70Metric.MetricAction.ErrorInDivisionQuestion);
+        metrics.TriggerAction(A70Metric.MetricAction.FinishedStatement);
+        Assert.Equal("1-0-0-1-0-0-1-1-0-1-1-0-12", metrics.CreateMetricsDictionary(default).metric);
+    }
+
     private static A70Question Question()
     {
         var fieldObject = new GameObject("field");
