@@ -6,6 +6,11 @@ using Contents.Motors.Commons.Series.ColorShapeSeriesGenerator;
 using Contents.AppletControllers.A3.Components;
 using Contents.Motors.Commons.RandomSpriteGenerator;
 using UnityEngine.UI;
+using System.Collections.Generic;
+using Core.Contents;
+using Core.UI;
+using Core.UI.Components;
+using Core.TranslationModule.Components;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +20,7 @@ public class MotorsTests
     public MotorsTests()
     {
         Runtime.Reset();
+        Core.Others.SessionController.RebootState();
     }
 
     [Fact]
@@ -251,6 +257,478 @@ public class MotorsTests
             Assert.Single(counts, c => c.Value == counts.Values.Max());
             Assert.Equal(counts.Values.Max(), counts[generated.CorrectResult]);
         }
+    }
+
+    [Fact]
+    public void Motor1CountsFruitsGradesTheBoxesShakesAWrongOneAndLoadsTheNextStatement()
+    {
+        Screen screen = ActivityScreen("Motor1", 1);
+        var motorObject = new GameObject("Motor1");
+        motorObject.SetActive(false);
+        var motor = motorObject.AddComponent<Motor1Controller>();
+        var dependencies = motorObject.AddComponent<Contents.Motors.Motor1.DependenciesM1>();
+        var resources = motorObject.AddComponent<Contents.Motors.Motor1.ResourcesManagerM1>();
+        var images = Pictures(motorObject, ImageAttributes.Category.Aliments_Fruites);
+        SetField(dependencies, "_imageGenerator", images);
+        SetField(dependencies, "_numberGenerator", motorObject.AddComponent<NumberGenerator>());
+        SetField(dependencies, "_resources", resources);
+        SetField(dependencies, "_motorController", motor);
+        var grid = new GameObject("grid", typeof(RectTransform));
+        SetField(resources, "_gridLayout", grid.transform);
+        SetField(resources, "_gridLayoutGroup", grid.AddComponent<GridLayoutGroup>());
+        SetField(resources, "_centerImage", Make<Image>("center"));
+        SetField(resources, "_imageVariationContainer", Make<Image>("variation image"));
+        SetField(resources, "_imageContainerPrefab", Make<Image>("image prefab"));
+        SetField(resources, "_additionalStatementText", Make<TMPro.TextMeshProUGUI>("additional text"));
+        SetField(resources, "_prefabContainer", new GameObject("prefabs"));
+        SetField(resources, "_orientationGrid", Make<Contents.Motors.Commons.OrientationGrid>("orientation"));
+        object c27 = new Contents.Motors.Motor1.ResourcesManagerM1.C27VariationsObjects();
+        SetField(c27, "_point", new GameObject("point"));
+        SetField(resources, "_c27Objects", c27);
+        var options = new GameObject("options");
+        var boxes = new Contents.Motors.Motor1.Motor1ButtonComponents[4];
+        for (int i = 0; i < 4; i++)
+        {
+            var box = new GameObject("box " + i, typeof(RectTransform));
+            box.transform.SetParent(options.transform);
+            boxes[i] = box.AddComponent<Contents.Motors.Motor1.Motor1ButtonComponents>();
+            box.AddComponent<Animator>();
+            SetField(boxes[i], "_fallingObjectDirector", box.AddComponent<FallingObjectDirector>());
+            SetField(boxes[i], "_animator", box.GetComponent<Animator>());
+            SetField(boxes[i], "_paper", Make<Image>("paper", box.transform));
+            SetField(boxes[i], "_text", Make<TMPro.TextMeshProUGUI>("text", box.transform));
+            SetField(boxes[i], "_littleImage", Make<Image>("little", box.transform));
+            SetField(boxes[i], "_topImage", Make<Image>("top", box.transform));
+            SetField(boxes[i], "_bigImage", Make<Image>("big", box.transform));
+        }
+        SetField(resources, "_motor1ButtonComponents", boxes);
+        var truck = new GameObject("truck");
+        truck.AddComponent<Animator>();
+        truck.AddComponent<FallingObjectDirector>();
+        SetField(motor, "_dependencies", dependencies);
+        SetField(motor, "_opcionsPare", options);
+        SetField(motor, "_truck", truck);
+        SetField(motor, "_buttonPostions", Enumerable.Range(0, 9).Select(i => new GameObject("slot " + i).transform).ToArray());
+        SetField(motor, "_activityUI", screen.UI);
+        motorObject.SetActive(true);
+
+        // The testing session's variation 1 is the fruit count of A48: four different numbers, one
+        // of them the count of the fruits shown.
+        Runtime.RunFrames(2);
+        screen.EndQueuedAnimations();
+        // The testing session asks the back end for the activity's durations.
+        Assert.True(Runtime.RunUntil(() => Core.Others.SessionController.CurrentActivity.max_duration > 0, 10f));
+        Assert.False(screen.UI.IsLocked);
+        string[] texts = boxes.Select(b => b.Text.text).ToArray();
+        Assert.Equal(4, texts.Distinct().Count());
+        var statement = motor.TargetStatement;
+        bool[] right = { statement._OP1Correcta, statement._OP2Correcta, statement._OP3Correcta, statement._OP4Correcta };
+        int answer = System.Array.IndexOf(right, true);
+        Assert.Single(right, r => r);
+        Assert.Equal(int.Parse(texts[answer]), motor.InstantiatedImages.Count);
+
+        // A wrong box turns red; once the character has cheered, the help shakes it.
+        int wrong = (answer + 1) % 4;
+        motor.SelectedBox(wrong);
+        Assert.Equal(Color.red, boxes[wrong].Paper.color);
+        Runtime.RunFrames(2);
+        screen.EndExpression();
+        Assert.Equal(1, motor.CurrentStep);
+        Runtime.RunSeconds(1f);
+        Assert.True(boxes[wrong].GetComponent<Animator>().IsTriggerSet("WrongAnimation"));
+        Runtime.RunSeconds(2f);
+        Assert.False(screen.UI.IsLocked);
+
+        // The right box turns green, fills the bar, and a new statement follows.
+        motor.SelectedBox(answer);
+        Assert.Equal(Color.green, boxes[answer].Paper.color);
+        Runtime.RunFrames(2);
+        screen.EndQueuedAnimations();
+        Assert.True(screen.Bar.TotalProgress > 0f);
+        screen.EndExpression();
+        Runtime.RunFrames(2);
+        Assert.NotSame(statement, motor.TargetStatement);
+        Assert.Equal(0, motor.CurrentStep);
+    }
+
+    [Fact]
+    public void Motor3SortsNumbersIntoEvenAndOddBoxesHelpsWithAWrongBallAndLoadsTheNextStatement()
+    {
+        Screen screen = ActivityScreen("Motor3", 24);
+        var motorObject = new GameObject("Motor3");
+        motorObject.SetActive(false);
+        var motor = motorObject.AddComponent<Contents.Motors.Motor3.Motor3_controller>();
+        var dependencies = motorObject.AddComponent<Contents.Motors.Motor3.DependenciesM3>();
+        SetField(dependencies, "_imageGenerator", Pictures(motorObject, ImageAttributes.Category.Aliments_Fruites));
+        SetField(dependencies, "_numberGenerator", motorObject.AddComponent<NumberGenerator>());
+        SetField(dependencies, "_motor3", motor);
+        var ballsParent = new GameObject("balls", typeof(RectTransform)).transform;
+        var balls = new BallController[4];
+        for (int i = 0; i < balls.Length; i++)
+        {
+            var ball = new GameObject("ball " + i, typeof(RectTransform));
+            ball.SetActive(false);
+            ball.transform.SetParent(ballsParent);
+            ball.transform.position = new Vector3(0, i, 0);
+            ball.AddComponent<Image>();
+            ball.AddComponent<DraggableGameObject>();
+            balls[i] = ball.AddComponent<BallController>();
+            SetField(balls[i], "_ballImage", Make<Image>("inside", ball.transform));
+            SetField(balls[i], "_ballText", Make<TMPro.TextMeshProUGUI>("number", ball.transform));
+            SetField(balls[i], "_grid", Make<GridLayoutGroup>("grid", ball.transform));
+            ball.SetActive(true);
+        }
+        var boxes = new[] { new GameObject("even box").transform, new GameObject("odd box").transform };
+        boxes[0].position = new Vector3(5, 0, 0);
+        boxes[1].position = new Vector3(-5, 0, 0);
+        SetField(motor, "_numberBallsParent", ballsParent);
+        SetField(motor, "_goalPositions", boxes);
+        SetField(motor, "_imagePrefab", Make<Image>("image prefab"));
+        SetField(motor, "_boxesTitles", boxes.Select(b => new Contents.Motors.Motor3.Motor3_controller.BoxTittleObjects
+        {
+            _image1 = Make<Image>("title image 1"),
+            _image2 = Make<Image>("title image 2"),
+            _text = Label("title", null)
+        }).ToArray());
+        SetField(motor, "_correctButton", (Color32)Color.green);
+        SetField(motor, "_errorButton", (Color32)Color.red);
+        SetField(motor, "_stdButton", (Color32)Color.white);
+        SetField(motor, "_lockedBAlls", new GameObject("locked balls"));
+        var handObject = new GameObject("hand", typeof(RectTransform));
+        handObject.SetActive(false);
+        var hand = handObject.AddComponent<Contents.Tools.SmartDraggAnimationController>();
+        SetField(hand, "_hand", Make<Image>("hand image", handObject.transform));
+        SetField(hand, "_handCanvas", handObject.AddComponent<CanvasGroup>());
+        handObject.SetActive(true);
+        SetField(motor, "_smartAnimation", hand);
+        SetField(motor, "_dependencies", dependencies);
+        SetField(motor, "_activityUI", screen.UI);
+        SetSteps(motor, 1, 1);
+        motorObject.SetActive(true);
+
+        // Variation 24 of the testing session: four different numbers from 1 to 20, the even ones
+        // go in the first box and the odd ones in the second.
+        Runtime.RunFrames(2);
+        Assert.True(Runtime.RunUntil(() => Core.Others.SessionController.CurrentActivity.max_duration > 0, 10f));
+        int[] numbers = balls.Select(b => int.Parse(b.TMPro.text)).ToArray();
+        Assert.Equal(4, numbers.Distinct().Count());
+        Assert.All(numbers, n => Assert.InRange(n, 1, 20));
+        int BoxOf(int ball) => numbers[ball] % 2 == 0 ? 0 : 1;
+
+        // The first ball goes in the wrong box: the help sends it home and the hand carries it to
+        // its box.
+        Drag(balls[0], boxes[1 - BoxOf(0)].position);
+        for (int i = 1; i < balls.Length; i++)
+            Drag(balls[i], boxes[BoxOf(i)].position);
+        Assert.Equal(1 - BoxOf(0), balls[0].PositionOccuped);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Runtime.RunFrames(2);
+        screen.EndExpression();
+        Assert.Equal(1, motor.CurrentStep);
+        Assert.True(Runtime.RunUntil(() => balls[0].PositionOccuped == BoxOf(0) && !screen.UI.IsLocked, 20f));
+        Assert.Equal(Color.green, balls[0].GetComponent<Image>().color);
+
+        // Now every ball is in its box: the answer is right, it fills the bar and new numbers come.
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Runtime.RunFrames(2);
+        Assert.True(screen.Bar.TotalProgress > 0f);
+        screen.EndExpression();
+        Assert.True(Runtime.RunUntil(() => !BallController.IsSomeBallMoving && !screen.UI.IsLocked, 20f));
+        Assert.Equal(0, motor.CurrentStep);
+        Assert.All(balls, b => Assert.Equal(-1, b.PositionOccuped));
+        Assert.NotEqual(numbers, balls.Select(b => int.Parse(b.TMPro.text)).ToArray());
+    }
+
+    [Fact]
+    public void Motor2CountsCoinsInTwosChecksTheTypedNumberAndLoadsTheNextStatement()
+    {
+        Screen screen = ActivityScreen("Motor2", 20);
+        new GameObject("camera").AddComponent<Camera>();
+        var truck = new GameObject("truck");
+        truck.AddComponent<Animator>();
+        ((List<AnimationObjectBase>)GetField(AnimationsQueueController.Instance, "_animationsToTrigger")).Add(truck.AddComponent<FallingObjectDirector>());
+        var keyboardObject = new GameObject("keyboard", typeof(RectTransform));
+        keyboardObject.SetActive(false);
+        var keyboard = keyboardObject.AddComponent<NumericKeyBoard>();
+        var caret = Make<CaretController>("caret", keyboardObject.transform);
+        new GameObject("caret line", typeof(RectTransform)).transform.SetParent(caret.transform);
+        SetField(keyboard, "_caretBlink", caret);
+        SetField(keyboard, "_animator", keyboardObject.AddComponent<Animator>());
+        object decimals = System.Activator.CreateInstance(typeof(NumericKeyBoard).GetField("_keyboardDecimalComponents", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).FieldType, true);
+        SetField(decimals, "_decimalTexts", new TMPro.TextMeshProUGUI[0]);
+        foreach (var key in new[] { "_largeDelete", "_shortDelete", "_decimalButton" })
+            SetField(decimals, key, new GameObject(key));
+        SetField(keyboard, "_keyboardDecimalComponents", decimals);
+        keyboardObject.SetActive(true);
+        var zone = new GameObject("zone");
+        zone.SetActive(false);
+        SetField(screen.UI, "<ManipulativeZoneController>k__BackingField", zone.AddComponent<Core.ManipulativeZone.ManipulativeZoneController>());
+
+        var motorObject = new GameObject("Motor2");
+        motorObject.SetActive(false);
+        var motor = motorObject.AddComponent<Motor2Controller>();
+        var dependencies = motorObject.AddComponent<Contents.Motors.Motor2.M2Dependencies>();
+        var resources = motorObject.AddComponent<Contents.Motors.Motor2.M2ResourcesManager>();
+        SetField(dependencies, "_imageGenerator", Pictures(motorObject, ImageAttributes.Category.Euros, 2));
+        SetField(dependencies, "_numberGenerator", motorObject.AddComponent<NumberGenerator>());
+        SetField(dependencies, "_resources", resources);
+        SetField(dependencies, "_motorController", motor);
+        var grid = Make<GridLayoutGroup>("grid");
+        SetField(resources, "_gridLayout", grid);
+        var imagePrefab = new GameObject("image prefab", typeof(RectTransform));
+        imagePrefab.AddComponent<Image>();
+        SetField(motor, "_imagePrefab", imagePrefab);
+        SetField(motor, "_imageContainerPrefab", Make<Image>("image container"));
+        foreach (var image in new[] { "_centerImg", "_secondaryImage", "_secondaryImage_2", "_inputFieldBackground" })
+            SetField(motor, image, Make<Image>(image));
+        SetField(motor, "_whiteBackground", new GameObject("white background"));
+        var resultPanel = new GameObject("result panel", typeof(RectTransform));
+        var result = Make<TMPro.TextMeshProUGUI>("result", Make<Image>("result background", resultPanel.transform).transform);
+        SetField(motor, "_resultShowEnd", result);
+        var fraction = motorObject.AddComponent<Contents.Motors.Motor2.InteractiveFraction>();
+        foreach (var part in new[] { "_numerator", "_denominator" })
+        {
+            object properties = GetField(fraction, part);
+            SetField(properties, "_backgroundImage", Make<Image>(part));
+            SetField(fraction, part, properties);
+        }
+        SetField(motor, "_interactiveFraction", fraction);
+        SetField(motor, "_multipleInputField", motorObject.AddComponent<Contents.Motors.Motor2.MultipleInputFields>());
+        var custom = motorObject.AddComponent<Contents.Motors.Motor2.CustomInputField>();
+        SetField(custom, "_inputBackground", Make<Image>("custom background"));
+        SetField(motor, "_customInputField", custom);
+        SetField(motor, "_dependencies", dependencies);
+        SetField(motor, "_activityUI", screen.UI);
+        SetSteps(motor, 1, 1);
+        motorObject.SetActive(true);
+
+        // Variation 20 of the testing session: coins of 2 to count, the answer is their value.
+        Runtime.RunFrames(2);
+        Assert.True(Runtime.RunUntil(() => Core.Others.SessionController.CurrentActivity.max_duration > 0, 10f));
+        screen.EndQueuedAnimations();
+        int coins = grid.transform.childCount;
+        Assert.InRange(coins, 2, 8);
+        Assert.Equal((coins * 2).ToString(), result.text);
+
+        // A wrong number turns the box red and is cleared; the character cheers and the help
+        // step begins.
+        var input = screen.UI.InputField;
+        input.Text = (coins * 2 + 1).ToString();
+        Runtime.RunFrames(1);
+        Assert.True(screen.UI.SubmitButton.gameObject.activeSelf);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(Color.red, ((Image)GetField(motor, "_inputFieldBackground")).color);
+        Assert.True(Runtime.RunUntil(() => input.Text == "", 5f));
+        screen.EndExpression();
+        Assert.Equal(1, motor.CurrentStep);
+
+        // The right number turns it green, fills the bar and a new statement follows.
+        input.Text = (coins * 2).ToString();
+        Runtime.RunFrames(1);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(Color.green, ((Image)GetField(motor, "_inputFieldBackground")).color);
+        Assert.True(screen.Bar.TotalProgress > 0f);
+        screen.EndQueuedAnimations();
+        screen.EndExpression();
+        Runtime.RunFrames(2);
+        Assert.Equal(0, motor.CurrentStep);
+        Assert.Equal("", input.Text);
+        Assert.Equal(Color.white, ((Image)GetField(motor, "_inputFieldBackground")).color);
+    }
+
+    /// <summary>The player drags a ball from where it is and lets it go at the given point.</summary>
+    private static void Drag(BallController ball, Vector3 to)
+    {
+        var draggable = ball.GetComponent<DraggableGameObject>();
+        draggable.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null) { position = ball.transform.position });
+        draggable.OnBeginDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = ball.transform.position });
+        draggable.OnDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = to });
+        draggable.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null) { position = to });
+        draggable.OnEndDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = to });
+    }
+
+    /// <summary>The steps and helps the motor's scene gives each statement.</summary>
+    private static void SetSteps(Applet applet, int steps, int helps)
+    {
+        object parameters = GetField(applet, "_nonHyperstepsAppletParameters");
+        SetField(parameters, "_maxSteps", steps);
+        SetField(parameters, "_maxHelps", helps);
+        SetField(applet, "_nonHyperstepsAppletParameters", parameters);
+    }
+
+    private static TextTranslator Label(string name, Transform parent)
+    {
+        var label = new GameObject(name, typeof(RectTransform));
+        label.transform.SetParent(parent);
+        label.AddComponent<TMPro.TextMeshProUGUI>();
+        return label.AddComponent<TextTranslator>();
+    }
+
+    /// <summary>The activity screen of a motor's scene, its testing session and the sounds.</summary>
+    private sealed class Screen
+    {
+        public ActivityUI UI;
+        public UIBarComponent Bar;
+        public UICharacterExpressionsComponent Expressions;
+
+        /// <summary>The character's expression animation plays: its start and end events fire.</summary>
+        public void EndExpression()
+        {
+            foreach (var character in Expressions.GetComponentsInChildren<UICharacterExpressionAnimationController>())
+            {
+                character.OnAnimationStart();
+                character.OnAnimationEnd();
+            }
+        }
+
+        /// <summary>Each queued animation reaches its end event once the queue has run.</summary>
+        public void EndQueuedAnimations()
+        {
+            var queue = AnimationsQueueController.Instance;
+            Runtime.RunUntil(() => GetField(queue, "_animationQueueCorroutine") == null, 20f);
+            foreach (var animation in ((List<AnimationObjectBase>)GetField(queue, "_animationsToTrigger")).Where(a => a.gameObject.activeSelf).ToList())
+                animation.AnimationEnded();
+            Runtime.RunFrames(1);
+        }
+    }
+
+    private static Screen ActivityScreen(string scene, int variation)
+    {
+        Backend.Server.EnsureStarted();
+        LanguageManager.CurrentLanguage = SystemLanguage.English;
+        Core.TranslationModule.TranslationsAPIHandler.UpdateReleaseTextsFile(
+            new[] { "S815", "S820", "S1353", "S1354", "C131" }.Select(id => new Core.TranslationModule.Entities.TextTranslatorEntity { id = id, engTraduction = id }).ToArray(), null);
+        new GameObject("queue").AddComponent<AnimationsQueueController>();
+        var audios = new GameObject("audios");
+        audios.SetActive(false);
+        SetField(audios.AddComponent<AppletAudiosWrapper>(), "_correctClips", new[] { new AudioClip(), new AudioClip() });
+        SetField(audios.GetComponent<AppletAudiosWrapper>(), "_errorClips", new[] { new AudioClip() });
+        audios.SetActive(true);
+        var testing = new GameObject("TestingSession").AddComponent<TestingSession>();
+        Runtime.Step();
+        testing.StartActivity(scene, 1, variation);
+
+        var screenObject = new GameObject("activity screen");
+        screenObject.SetActive(false);
+        var ui = screenObject.AddComponent<ActivityUI>();
+        ui.enabled = false;
+        foreach (var button in new[] { "_audioButton", "_tutorialButton", "_submitButton", "_pauseButton", "_manipulativeZoneButton" })
+            SetField(ui, button, Make<UIComponent>(button, screenObject.transform));
+        SetField(ui, "_pauseComponent", Make<UIPauseComponent>("pause", screenObject.transform));
+        SetField(ui, "_offlineModePanel", new GameObject("offline"));
+        var input = new GameObject("input", typeof(RectTransform));
+        input.SetActive(false);
+        SetField(ui, "_inputField", input.AddComponent<QuavezoInputField>());
+        SetField(input.GetComponent<QuavezoInputField>(), "_attachedText", Make<TMPro.TextMeshProUGUI>("input text", input.transform));
+        input.SetActive(true);
+
+        var bar = Make<UIBarComponent>("bar", screenObject.transform);
+        SetField(bar, "_barImage", Make<Image>("bar image", bar.transform));
+        SetField(bar, "_animator", bar.gameObject.AddComponent<Animator>());
+        SetField(bar, "_coins", new CoinUpgrader[0]);
+        SetField(ui, "_progressBarComponent", bar);
+
+        var tutorialObject = new GameObject("tutorial", typeof(RectTransform));
+        tutorialObject.SetActive(false);
+        SetField(ui, "_tutorialComponent", tutorialObject.AddComponent<UITutorialComponent>());
+
+        var textObject = new GameObject("statement", typeof(RectTransform));
+        textObject.SetActive(false);
+        textObject.AddComponent<TMPro.TextMeshProUGUI>();
+        var translator = textObject.AddComponent<TextTranslator>();
+        textObject.AddComponent<SoundTranslator>();
+        var statementText = textObject.AddComponent<UIStatementTextComponent>();
+        SetField(statementText, "_textToSize", textObject.GetComponent<TMPro.TextMeshProUGUI>());
+        SetField(statementText, "_rect", textObject.GetComponent<RectTransform>());
+        SetField(statementText, "_animator", textObject.AddComponent<Animator>());
+        textObject.SetActive(true);
+        statementText.Inputs = new UIStatementTextComponent.TextInputs();
+        SetField(ui, "_statementText", statementText);
+
+        // The character that plays the expressions after each answer.
+        var characterObject = new GameObject("character");
+        characterObject.SetActive(false);
+        var expressionCharacter = characterObject.AddComponent<Core.UI.Others.UIExpressionCharacter>();
+        var animated = new GameObject("animated");
+        animated.transform.SetParent(characterObject.transform);
+        animated.AddComponent<TMPro.TextMeshProUGUI>();
+        animated.AddComponent<TextTranslator>();
+        animated.AddComponent<SoundTranslator>();
+        SetField(expressionCharacter, "_targetCharacter", animated.AddComponent<UICharacterExpressionAnimationController>());
+        SetField(expressionCharacter, "_animator", animated.AddComponent<Animator>());
+        SetField(expressionCharacter, "_expressions", System.Enum.GetValues(typeof(Core.UI.Others.UIExpressionCharacter.Expression)).Cast<object>().Select(e =>
+        {
+            object entry = new Core.UI.Others.UIExpressionCharacter.CharacterExpression();
+            SetField(entry, "_targetExpression", e);
+            return (Core.UI.Others.UIExpressionCharacter.CharacterExpression)entry;
+        }).ToArray());
+        characterObject.SetActive(true);
+        var expressions = Make<UICharacterExpressionsComponent>("expressions", screenObject.transform);
+        SetField(expressions, "_characterExpressions", new[] { expressionCharacter });
+        SetField(expressions, "_charactersParent", expressions.transform);
+        object expressionInputs = new UICharacterExpressionsComponent.ExpressionsInputs();
+        SetField(expressionInputs, "_positionsRange", new[] { new GameObject("from").transform, new GameObject("to").transform });
+        expressions.Inputs = expressionInputs;
+        SetField(ui, "_characterExpressionsComponent", expressions);
+
+        // The help character and its speech baffles.
+        var helpObject = new GameObject("help", typeof(RectTransform));
+        helpObject.transform.SetParent(screenObject.transform);
+        helpObject.SetActive(false);
+        var help = helpObject.AddComponent<UIHelpComponentPro>();
+        var baffle = Make<Core.UI.Others.UIBaffle>("baffle", helpObject.transform);
+        baffle.gameObject.SetActive(false);
+        foreach (var side in new[] { "_horizontalBaffle", "_verticalBaffle" })
+        {
+            var sideObject = new GameObject(side, typeof(RectTransform));
+            sideObject.AddComponent<TMPro.TextMeshProUGUI>();
+            sideObject.AddComponent<TextTranslator>();
+            sideObject.AddComponent<SoundTranslator>();
+            var autosize = sideObject.AddComponent<Core.UI.UIAutosizeComponent>();
+            SetField(autosize, "_thisGameObject", sideObject);
+            SetField(baffle, side, autosize);
+        }
+        baffle.gameObject.SetActive(true);
+        var helpCharacter = new GameObject("help character");
+        helpCharacter.AddComponent<Animator>();
+        helpCharacter.AddComponent<Core.UI.Others.HelpCharacterAnimationController>();
+        helpCharacter.SetActive(false);
+        SetField(help, "_baffle", baffle);
+        SetField(help, "_characterAnimators", new[] { helpCharacter.GetComponent<Animator>() });
+        SetField(help, "_charactersParent", helpObject.transform);
+        helpObject.SetActive(true);
+        help.Inputs = new UIHelpComponentPro.HelpInputs();
+        SetField(ui, "_helpComponentPro", help);
+
+        screenObject.SetActive(true);
+        return new Screen { UI = ui, Bar = bar, Expressions = expressions };
+    }
+
+    /// <summary>The motors' picture catalogue with one picture in the given category.</summary>
+    private static ImageAttributes Pictures(GameObject owner, ImageAttributes.Category category, int integer = 0)
+    {
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.streamingAssetsPath, "Linux", "motores"));
+        var picture = new ImageAttributes.Picture { _imageName = "picture", _integer = integer, _tags = new[] { category } };
+        var images = owner.AddComponent<ImageAttributes>();
+        SetField(images, "_pictures", new[] { picture });
+        SetField(images, "_defaultPicture", picture);
+        return images;
+    }
+
+    private static T Make<T>(string name, Transform parent = null) where T : Component
+    {
+        var gameObject = new GameObject(name, typeof(RectTransform));
+        gameObject.transform.SetParent(parent);
+        return gameObject.AddComponent<T>();
+    }
+
+    private static object GetField(object target, string name)
+    {
+        System.Type type = target.GetType();
+        System.Reflection.FieldInfo field = null;
+        for (; field == null && type != null; type = type.BaseType)
+            field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        return field.GetValue(target);
     }
 
     private static void SetField(object target, string name, object value)

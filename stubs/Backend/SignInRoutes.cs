@@ -204,7 +204,7 @@ namespace Backend
             {
                 request.Query.TryGetValue("sceneName", out var scene);
                 request.Query.TryGetValue("pack", out var pack);
-                return Response.Json(200, new { codeName = scene + "_" + pack, minDuration = 60f, maxDuration = 600f });
+                return Response.Json(200, new { codeName = scene + "_" + pack, minDuration = 60, maxDuration = 600 });
             });
             Server.Map("POST", "/api/free/complete", request => CompleteApplet(request));
             Server.Map("POST", "/api/session/complete", request => CompleteApplet(request));
