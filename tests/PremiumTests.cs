@@ -222,4 +222,32 @@ public class PremiumTests
         Assert.Equal(3, bars.Count(b => b.color == Color.red));
         AccountData.LoggedUser = null;
     }
+
+    [Fact]
+    public void A_home_account_whose_premium_has_expired_goes_back_to_the_start_when_the_back_end_says_unpaid()
+    {
+        // Requests an earlier test left in flight finish first, so they reach neither this test's data nor its objects.
+        try { Runtime.RunUntil(() => false, 0); } catch (Exception) { }
+        Runtime.Reset();
+        Backend.Server.EnsureStarted();
+        Backend.Server.ResetData();
+        // Requests an earlier test left queued would hold back this one's.
+        var queue = typeof(RequestsController).GetField("_requestsQueue", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        queue.GetType().GetMethod("Clear").Invoke(queue, null);
+        var account = Backend.Server.Data.Accounts.First(a => a.email == "family@example.com");
+        RequestsController.Token = Backend.Server.Data.NewToken(account);
+        AccountData.HouseInformation = new Core.Game.Login.LoginHouseInformation();
+        AccountData.Subscription = new CleanProject.Scripts.Core.Game.Login.Subscription(true, DateTime.Now.AddDays(-1));
+        try
+        {
+            Core.Others.SceneLoader.LoadScene("CityBuilder");
+            Assert.True(Runtime.RunUntil(() => SceneManager.GetActiveScene().name == "AppStartLoadingAllera", 10));
+        }
+        finally
+        {
+            AccountData.HouseInformation = null;
+            AccountData.Subscription = null;
+            RequestsController.Token = string.Empty;
+        }
+    }
 }
