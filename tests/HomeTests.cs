@@ -4,6 +4,8 @@ using Core.Game.Data;
 using Core.Game.Fair;
 using Core.Game.Fair.Home;
 using Core.Game.GameRequests;
+using Core.Game.Login;
+using Core.Game.Login.Screens;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -23,15 +25,18 @@ public partial class SignInTests
         return child;
     }
 
-    /// <summary>A serialized array of a private struct type, its string fields set per element.</summary>
-    private static Array Structs(Type owner, string typeName, int count, string field = null, Func<int, object> value = null)
+    /// <summary>A serialized array of a private struct type, the fields of each element set by fields(i).</summary>
+    private static Array Structs(Type owner, string typeName, int count, Func<int, (string field, object value)[]> fields = null)
     {
         var type = owner.GetNestedType(typeName, System.Reflection.BindingFlags.NonPublic);
         var array = Array.CreateInstance(type, count);
         for (int i = 0; i < count; i++)
         {
             var element = Activator.CreateInstance(type);
-            if (field != null) type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(element, value(i));
+            foreach (var (field, value) in fields?.Invoke(i) ?? new (string, object)[0])
+            {
+                type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(element, value);
+            }
             array.SetValue(element, i);
         }
         return array;
@@ -53,7 +58,7 @@ public partial class SignInTests
         {
             Set(home, "_fairPackGroupButtonPrefab", groupPrefab);
             Set(home, "_fairPackButtonPrefab", packPrefab);
-            Set(home, "_fairActivities", Structs(typeof(FairHomeController), "FairActivity", 4, "textId", i => "S380" + i));
+            Set(home, "_fairActivities", Structs(typeof(FairHomeController), "FairActivity", 4, i => new[] { ("textId", (object)("S380" + i)) }));
         });
         // Closed until opened, as the scene holds them.
         Get<GameObject>(Get<FairBuyPanel>(fairHome, "_buyPanel"), "_panel").SetActive(false);
@@ -148,5 +153,126 @@ public partial class SignInTests
         {
             AccountData.Subscription = null;
         }
+    }
+
+    [Fact]
+    public void School_home_lets_a_pupil_in_with_the_password_of_the_pupil()
+    {
+        var school = Backend.Server.Data.FindAccount("school@example.com");
+        school.users.Add(new Backend.User { id = 21, name = "Joan", surname = "Vidal", password = "1234", educationalPlan = Backend.EducationalPlan.Primary(3) });
+        Core.Game.Login.AuthenticationAPIHandler.AuthenticateAccount("school@example.com", "school1234", LoginHouseScreenRegister.LoginOptionType.Email, null, false, null);
+        Assert.True(Runtime.RunUntil(() => AccountData.AccountEntity != null, 30));
+        var joan = new Core.Game.Entities.UserManagement.User { id = 21, name = "Joan", surname = "Vidal", password = "1234", language = new Core.Game.Entities.Others.Language { id = 2 } };
+        AccountData.SchoolInformation = new LoginSchoolInformation
+        {
+            Classrooms = new[] { new Core.Game.Entities.UserManagement.Classroom { id = 3, name = "3A", course = "3EP", icon = 0, max_users = 2, users = new[] { joan } } },
+            Courses = new[] { new Core.Game.Entities.UserManagement.Course { id = "3EP", intValue = 5 } },
+        };
+        Core.Game.Data.ClassroomData.Instance.Classrooms = null;
+        Utils.EncryptedPlayerPrefs.SetBool("PLAYED_TOUR", true);
+        var courseButton = Build<Button>();
+        courseButton.gameObject.SetActive(false);
+        // The students page the classroom tiles open belongs to the login scene: not loaded here.
+        var loginOnly = new GameObject("Login scene");
+        loginOnly.SetActive(false);
+        var classroomTemplate = Build<Core.Game.Login.Others.ClassroomContainer>(c => Set(c, "_studentsPageController", loginOnly.AddComponent<StudentsPageController>()));
+        var home = Build<Core.Game.Home.HomeController>(h =>
+        {
+            Set(h, "_classroomTemplate", classroomTemplate);
+            Set(h, "_mainUsers", new[] { Build<Core.Game.Login.Others.UserContainer>(), Build<Core.Game.Login.Others.UserContainer>() });
+            Set(h, "_coursesButtons", Structs(typeof(Core.Game.Home.HomeController), "CourseButton", 1,
+                i => new[] { ("_button", (object)courseButton), ("_outline", Build<Outline>()), ("_colorImage", Build<Image>()), ("_courseIntValue", 5) }));
+        });
+        classroomTemplate.transform.SetParent(home.transform, false);
+        var password = Get<Core.Game.Home.Others.PasswordPanel>(home, "_passwordPanel");
+        Set(password, "_dots", Enumerable.Range(0, 4).Select(i => Build<Image>()).ToArray());
+        Runtime.RunFrames(2);
+
+        Assert.True(courseButton.gameObject.activeSelf);
+        courseButton.onClick.Invoke();
+        var classroom = home.GetComponentsInChildren<Core.Game.Login.Others.ClassroomContainer>(true).Single(c => c.AttachedClassroom?.id == 3 && c.gameObject.activeSelf);
+        home.ActiveClassroom(classroom);
+        var pupils = home.GetComponentsInChildren<Core.Game.Login.Others.UserContainer>().Where(u => u.UserNumber > 0).ToArray();
+        Assert.Equal(2, pupils.Length); // Joan and a free place
+        home.ActiveUser(pupils.Single(u => u.AttachedUser == joan));
+
+        foreach (var digit in new[] { 1, 2, 3, 5 }) password.AddDigit(digit);
+        password.Submit();
+        Runtime.RunSeconds(1.5f);
+        Assert.True(Get<GameObject>(password, "_forgotPasswordText").activeSelf);
+        Assert.NotEqual(21, AccountData.UserId);
+
+        foreach (var digit in new[] { 1, 2, 3, 4 }) password.AddDigit(digit);
+        password.Submit();
+        Assert.True(Runtime.RunUntil(() => AccountData.UserId == 21, 30));
+        Get<Contents.UI.Others.TransitionPanelController>(home, "_transitionPanel").OnAnimationEnd();
+        Assert.True(SceneIs("CityBuilder"));
+        Assert.Equal(Backend.Server.Data.UserOfToken(RequestsController.Token), school.users.Single());
+    }
+
+    [Fact]
+    public void An_infantil_child_gets_a_session_plays_its_activity_and_comes_back_to_the_selector()
+    {
+        Core.Game.Login.AuthenticationAPIHandler.AuthenticateAccount("family@example.com", "home1234", LoginHouseScreenRegister.LoginOptionType.Email, null, false, null);
+        Assert.True(Runtime.RunUntil(() => AccountData.HouseInformation != null, 30));
+        var pau = AccountData.HouseInformation.Users.Single(u => u.name == "Pau");
+        bool signedIn = false;
+        Core.Game.Login.AuthenticationAPIHandler.AuthenticateUser(pau, string.Empty, (ok, data, response) => signedIn = ok);
+        Assert.True(Runtime.RunUntil(() => signedIn, 30));
+        Core.Others.SessionController.RebootState();
+
+        var userTemplate = Build<Core.Game.UIAppletSelector.UserPanel>(u => Set(u, "_userImages", new Sprite[2]));
+        var selector = Build<Core.Game.UIAppletSelector.UIAppletSelectorController>(s =>
+        {
+            Set(s, "_appletPanels", Enumerable.Range(0, 3).Select(i => Build<Core.Game.UIAppletSelector.AppletPanel>()).ToArray());
+            Set(s, "_usersPanel", Build<Core.Game.UIAppletSelector.UsersPanel>(p => Set(p, "_userPanelTemplate", userTemplate)));
+            Set(s, "_compositionManager", Build<CompositionManager>(c =>
+            {
+                var miniature = new GameObject("Miniature");
+                miniature.AddComponent<RectTransform>();
+                Set(c, "_selectorMiniatureCompositionDefault", miniature);
+            }));
+        });
+        var panels = Get<Core.Game.UIAppletSelector.AppletPanel[]>(selector, "_appletPanels");
+        Assert.True(Runtime.RunUntil(() => panels[0].Activity != null, 30));
+        Assert.Equal(new[] { "A2", "M1_A76" }, panels.Take(2).Select(p => p.Activity.codename));
+        Assert.False(panels[2].gameObject.activeSelf);
+
+        selector.Refresh();
+        Assert.True(Runtime.RunUntil(() => panels[0].Activity != null && Backend.SignInData.Current.ExpiredSessions == 1, 30));
+
+        selector.StartActivity(panels[0]);
+        Get<Contents.UI.Others.TransitionPanelController>(selector, "_transitionPanel").OnAnimationEnd();
+        Assert.True(SceneIs("A2"));
+        Assert.True(Core.Others.SessionController.IsSet);
+
+        // What the activity does when it ends: the session had only it, so the child goes back to the selector.
+        Assert.True(Core.Others.SessionController.CompleteActivity());
+        Assert.True(SceneIs("UI_AppletSelector"));
+        Assert.False(Core.Others.SessionController.IsSet);
+        Assert.Equal("A2", Core.Others.SessionController.GetSavedActivity().codename);
+    }
+
+    [Fact]
+    public void The_tour_goes_page_by_page_and_closes_after_the_last()
+    {
+        var pages = Enumerable.Range(0, 2).Select(i => Build<Core.Game.Tour.TourPage>()).ToArray();
+        var tour = Build<Core.Game.Tour.TourController>(t => Set(t, "_tourPages", pages));
+        var tourObject = Get<GameObject>(tour, "_tourObject");
+        tourObject.SetActive(false);
+        bool ended = false;
+
+        tour.EnableTour(0.5f, () => ended = true);
+        Assert.True(tour.IsActive);
+        Assert.False(tourObject.activeSelf);
+        Runtime.RunSeconds(0.6f);
+        Assert.True(tourObject.activeSelf);
+
+        Get<Button>(pages[0], "_continueButton").onClick.Invoke();
+        Assert.True(tour.IsActive);
+        Get<Button>(pages[1], "_continueButton").onClick.Invoke();
+        Assert.False(tour.IsActive);
+        Assert.False(tourObject.activeSelf);
+        Assert.True(ended);
     }
 }
