@@ -220,6 +220,7 @@ public partial class SignInTests
         Core.Game.Login.AuthenticationAPIHandler.AuthenticateUser(pau, string.Empty, (ok, data, response) => signedIn = ok);
         Assert.True(Runtime.RunUntil(() => signedIn, 30));
         Core.Others.SessionController.RebootState();
+        Core.Others.SessionController.DeleteSavedActivity(); // an activity an earlier run finished would show first
 
         var userTemplate = Build<Core.Game.UIAppletSelector.UserPanel>(u => Set(u, "_userImages", new Sprite[2]));
         var selector = Build<Core.Game.UIAppletSelector.UIAppletSelectorController>(s =>
