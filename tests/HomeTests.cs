@@ -158,6 +158,13 @@ public partial class SignInTests
     [Fact]
     public void School_home_lets_a_pupil_in_with_the_password_of_the_pupil()
     {
+        var language = LanguageManager.CurrentLanguage;
+        try { SchoolHomeLetsAPupilIn(); }
+        finally { LanguageManager.CurrentLanguage = language; } // the home screen switches to the school's and the pupil's language
+    }
+
+    private void SchoolHomeLetsAPupilIn()
+    {
         var school = Backend.Server.Data.FindAccount("school@example.com");
         school.users.Add(new Backend.User { id = 21, name = "Joan", surname = "Vidal", password = "1234", educationalPlan = Backend.EducationalPlan.Primary(3) });
         Core.Game.Login.AuthenticationAPIHandler.AuthenticateAccount("school@example.com", "school1234", LoginHouseScreenRegister.LoginOptionType.Email, null, false, null);
@@ -275,5 +282,64 @@ public partial class SignInTests
         Assert.False(tour.IsActive);
         Assert.False(tourObject.activeSelf);
         Assert.True(ended);
+    }
+
+    /// <summary>A button template of the child form (in the scene, cloned per choice): a selectable button with an image, a background and an icon.</summary>
+    private static GameObject FormButton()
+    {
+        var button = Build<Core.UI.Settings.SelectableButton>();
+        button.gameObject.AddComponent<Image>();
+        button.gameObject.AddComponent<Button>();
+        Build<Image>(parent: button.transform);
+        return button.gameObject;
+    }
+
+    [Fact]
+    public void A_home_account_adds_a_child_and_renames_it()
+    {
+        Core.Game.Login.AuthenticationAPIHandler.AuthenticateAccount("family@example.com", "home1234", LoginHouseScreenRegister.LoginOptionType.Email, null, false, null);
+        Assert.True(Runtime.RunUntil(() => AccountData.HouseInformation != null, 30));
+        ManageUserSettingsScreen.AvailableEducationalPlans = null;
+        ManageUserSettingsScreen.TargetUser = null;
+        var icons = ScriptableObject.CreateInstance<Core.Game.Login.Others.UserIconsScriptableObject>();
+        Set(icons, "_userIcons", new Sprite[2]);
+        Set(icons, "_iconBackgroundColors", new[] { Color.red, Color.blue });
+        var form = Build<ManageUserSettingsScreen>(f =>
+        {
+            Set(f, "_userIconsLibrary", icons);
+            Set(f, "_iconPrefab", FormButton());
+            Set(f, "_educationalPlanPrefab", FormButton());
+            Set(f, "_alleraSchoolOptions", new[] { FormButton().GetComponent<Button>(), FormButton().GetComponent<Button>() });
+        });
+        var submit = Get<Contents.UI.UtilsUI.JalleViaButton>(form, "_submitButton");
+        int backs = 0;
+        Get<Button>(form, "_backButton").onClick.AddListener(() => backs++);
+        Assert.True(Runtime.RunUntil(() => Get<GameObject[]>(form, "_availablePlans") != null, 30));
+
+        Get<TMP_InputField>(form, "_nameField").text = "Nil";
+        Runtime.RunFrames(1);
+        Assert.False(submit.Interactable); // no course chosen yet
+        int thirdYear = Array.FindIndex(ManageUserSettingsScreen.AvailableEducationalPlans, p => p.course.id == "3EP");
+        Get<GameObject[]>(form, "_availablePlans")[thirdYear].GetComponent<Button>().onClick.Invoke();
+        Runtime.RunFrames(1);
+        Assert.True(submit.Interactable);
+        form.SendRequest();
+
+        Assert.True(Runtime.RunUntil(() => backs == 1, 30));
+        var account = Backend.Server.Data.FindAccount("family@example.com");
+        var nil = account.users.Single(u => u.name == "Nil");
+        Assert.Equal("3EP", nil.educationalPlan.course.id);
+        var added = AccountData.HouseInformation.Users.Single(u => u.name == "Nil");
+        Assert.Equal(nil.id, added.id);
+
+        form.gameObject.SetActive(false);
+        ManageUserSettingsScreen.TargetUser = added;
+        form.gameObject.SetActive(true);
+        Assert.Equal("Nil", Get<TMP_InputField>(form, "_nameField").text);
+        Get<TMP_InputField>(form, "_nameField").text = "Nil Roca";
+        form.SendRequest();
+        Assert.True(Runtime.RunUntil(() => backs == 2, 30));
+        Assert.Equal("Nil Roca", nil.name);
+        Assert.Equal("3EP", nil.educationalPlan.course.id);
     }
 }

@@ -1,5 +1,6 @@
 // Stand-in for the game's back end: the endpoints of registration, password recovery, school codes,
-// teachers, classrooms and students, school settings, sessions, applet metrics, feelings and the
+// teachers, classrooms and students, a home account's children and the educational plans, school
+// settings, sessions, applet metrics, feelings and the
 // fair, answered from SignInData (kept beside each Store).
 using System;
 using System.Collections.Generic;
@@ -178,6 +179,27 @@ namespace Backend
                 }
                 return Response.Json(404, new { error = "No such student" });
             }));
+            Server.Map("GET", "/api/educationalPlan", request => Response.Json(200, new
+            {
+                educationalPlans = Enumerable.Range(0, 3).Select(EducationalPlan.Infantil).Concat(Enumerable.Range(1, 6).Select(EducationalPlan.Primary)),
+            }));
+            // A home account's children: added and edited from the settings.
+            Server.Map("POST", "/api/user", request => Authorised(request, account =>
+            {
+                var body = request.Json();
+                if (string.IsNullOrWhiteSpace((string)body["name"])) return Response.Json(400, new { error = "A child needs a name" });
+                var user = new User { id = D.NextId++, username = ((string)body["name"]).ToLowerInvariant(), password = "" };
+                Update(user, body);
+                account.users.Add(user);
+                return Response.Json(200, new { user });
+            }));
+            Server.MapPrefix("PUT", "/api/user/", request => Authorised(request, account =>
+            {
+                var user = account.users.FirstOrDefault(u => u.id.ToString() == Last(request));
+                if (user == null) return Response.Json(404, new { error = "No such user" });
+                Update(user, request.Json());
+                return Response.Json(200, new { user });
+            }));
             Server.MapPrefix("PUT", "/api/school/", request => Authorised(request, account =>
             {
                 D.ReportsMails[int.Parse(Last(request))] = (bool?)request.Json()["sendReports"] ?? false;
@@ -307,6 +329,16 @@ namespace Backend
                 user.gems += (int?)metrics["gems"] ?? 0;
                 return Response.Json(200, new { user.coins, user.gems });
             });
+        }
+
+        /// <summary>The fields of a user that the game sends.</summary>
+        private static void Update(User user, JObject body)
+        {
+            user.name = (string)body["name"] ?? user.name;
+            user.icon = (int?)body["icon"] ?? user.icon;
+            user.schoolLinked = (bool?)body["schoolLinked"] ?? user.schoolLinked;
+            user.educationalPlan = body["educationalPlan"] is JObject plan && plan.HasValues ? plan.ToObject<EducationalPlan>() : user.educationalPlan;
+            user.language = body["language"] is JObject language && language.HasValues ? language.ToObject<Language>() : user.language;
         }
 
         private static string Last(Request request) => request.Path.Substring(request.Path.LastIndexOf('/') + 1);
