@@ -379,4 +379,52 @@ public class RootTests
             Assert.Equal(1, (int)Get(activity, "_currentOperand"));
         }
     }
+
+    [Fact]
+    public void Sorting_activity_swaps_a_dropped_panel_into_place_and_accepts_only_the_right_order()
+    {
+        var activity = new GameObject("B1").AddComponent<B1Controller>();
+        var screen = new GameObject("activity screen").AddComponent<Core.UI.ActivityUI>();
+        screen.enabled = false;
+        Set(activity, "_activityUI", screen);
+        var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+        object Call(string name, params object[] args) => typeof(B1Controller).GetMethod(name, flags).Invoke(activity, args);
+
+        var panels = new UnityEngine.UI.Image[4];
+        var numbers = new GameObject[4];
+        var slots = new Vector3[4];
+        for (int i = 0; i < 4; i++)
+        {
+            panels[i] = new GameObject("panel " + i).AddComponent<UnityEngine.UI.Image>();
+            panels[i].gameObject.AddComponent<Contents.Tools.ProDraggable>();
+            numbers[i] = new GameObject("number " + i);
+            slots[i] = new Vector3(100 * i, 0, 0);
+        }
+        var statementType = typeof(B1Controller).GetNestedType("Statement", BindingFlags.NonPublic);
+        var statements = System.Array.CreateInstance(statementType, 1);
+        var statement = System.Activator.CreateInstance(statementType);
+        statementType.GetField("_panelSprites").SetValue(statement, new Sprite[4]);
+        statements.SetValue(statement, 0);
+        Set(activity, "_statements", statements);
+        Set(activity, "_panels", panels);
+        Set(activity, "_numberPanels", numbers);
+        Set(activity, "_initialPanelPositions", slots);
+
+        // The first two pictures start swapped.
+        var sorting = new[] { panels[1].gameObject, panels[0].gameObject, panels[2].gameObject, panels[3].gameObject };
+        for (int i = 0; i < 4; i++) sorting[i].transform.position = slots[i];
+        Set(activity, "_actualSorting", sorting);
+        Assert.False((bool)Call("IsResultOk"));
+
+        // The pupil drags the picture in the first slot onto the second one.
+        Call("OnPanelPointerDown", panels[1].gameObject);
+        Assert.All(numbers, n => Assert.False(n.activeSelf));
+        panels[1].transform.position = slots[1] + new Vector3(1, 0, 0);
+        Call("OnPanelPointerUp", panels[1].gameObject);
+
+        Assert.All(numbers, n => Assert.True(n.activeSelf));
+        Assert.Equal(slots[0], panels[0].transform.position);
+        Assert.Equal(slots[1], panels[1].transform.position);
+        Assert.True((bool)Call("IsResultOk"));
+    }
 }
