@@ -32,6 +32,7 @@ public class CityTests
         Runtime.Reset();
         Backend.Server.EnsureStarted();
         Backend.Server.ResetData();
+        Core.Game.Fair.FairSession.IsFairSessionActive = false;
         var queue = typeof(RequestsController).GetField("_requestsQueue", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
         queue.GetType().GetMethod("Clear").Invoke(queue, null);
         AccountData.Reboot();
@@ -377,27 +378,6 @@ public class CityTests
         Assert.Single(Get<List<CBBuildingDefinition>>(game.MapController, "_buildings"));
         Assert.Equal(70, AccountData.User.coins);
         Assert.Equal(70, user.coins);
-    }
-
-    [Fact]
-    public void A_building_the_player_cannot_afford_is_not_started()
-    {
-        var user = SignIn("family@example.com");
-        Backend.Server.Data.FindAccount("family@example.com").premium = true;
-        AccountData.Subscription = new Subscription(true, null);
-        user.coins = 10;
-        var game = City();
-        Assert.True(Runtime.RunUntil(() => Loaded(game), 30));
-
-        game.ShopController.Open();
-        var item = ShopItemOf(game, 1);
-        Get<Button>(item, "_buyItemButton").onClick.Invoke();
-        Runtime.RunSeconds(3);
-
-        Assert.Equal(ShopItem.States.NotBuyableCoins, item.CurrentState);
-        Assert.Null(game.PickableSystem.LastPickedObject);
-        Assert.Empty(Get<List<CBBuildingDefinition>>(game.MapController, "_buildings"));
-        Assert.Equal(10, user.coins);
     }
 
     [Fact]

@@ -2,3 +2,17 @@ using Xunit;
 
 // The game and the Unity stand-in keep static state (objects, scenes, clock, prefs): one test at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+internal static class TestSetup
+{
+    // Listeners of the game's static event bus belong to the objects of one test only.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void ClearEventBusOnReset() => UnityEngine.Runtime.OnReset += () =>
+    {
+        foreach (var name in new[] { "_listeners", "_onceListeners" })
+        {
+            var field = typeof(Core.EventManager.EventManager).GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            field.FieldType.GetMethod("Clear").Invoke(field.GetValue(null), null);
+        }
+    };
+}

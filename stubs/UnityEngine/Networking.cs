@@ -116,6 +116,7 @@ namespace UnityEngine.Networking
         {
             var op = new UnityWebRequestAsyncOperation { webRequest = this };
             System.Threading.Interlocked.Increment(ref Runtime.pendingWebRequests);
+            int generation = Runtime.generation;
             Task.Run(async () =>
             {
                 Result res; long code = 0; string err = null; byte[] body = null;
@@ -150,6 +151,7 @@ namespace UnityEngine.Networking
                 }
                 Runtime.Post(() =>
                 {
+                    if (generation != Runtime.generation) return;
                     System.Threading.Interlocked.Decrement(ref Runtime.pendingWebRequests);
                     responseCode = code; error = err; result = res; _responseHeaders = headers;
                     if (downloadHandler != null) { downloadHandler.bytes = body; downloadHandler.isDone = true; }

@@ -18,6 +18,8 @@ namespace UnityEngine
         private static readonly Queue<Action> mainThread = new Queue<Action>();
         private static readonly object mainThreadLock = new object();
         internal static int pendingWebRequests;
+        /// <summary>Counts the resets: a web request started before the last one is not answered after it.</summary>
+        internal static int generation;
 
         /// <summary>Seconds of simulated time a frame lasts.</summary>
         public static float FrameTime = 1f / 60f;
@@ -109,6 +111,10 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears the clock, scenes, prefs in memory and queues, and reseeds Random (for tests).</summary>
         public static void Reset()
         {
+            // As when a scene unloads, each behaviour gets OnDisable and OnDestroy, so it lets go of static events.
+            foreach (var go in gameObjects.ToList())
+                foreach (var c in go.components.ToList())
+                    if (!c.destroyed) { try { DestroyComponent(c, go.activeInHierarchy); } catch (Exception) { } }
             foreach (var go in gameObjects.ToList()) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             gameObjects.Clear();
             pendingDestroy.Clear();
@@ -116,6 +122,8 @@ namespace UnityEngine
             lock (mainThreadLock) mainThread.Clear();
             Time.ResetClock();
             Random.InitState(0);
+            generation++;
+            pendingWebRequests = 0;
             SceneManagement.SceneManager.ResetScenes();
             OnReset?.Invoke();
         }
