@@ -33,6 +33,8 @@ public class CityTests
         Backend.Server.EnsureStarted();
         Backend.Server.ResetData();
         Core.Game.Fair.FairSession.IsFairSessionActive = false;
+        // A session played by an earlier test would start the fair timer on this city.
+        Core.CityBuilder.GameController.StartTimerOnCity = false;
         var queue = typeof(RequestsController).GetField("_requestsQueue", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
         queue.GetType().GetMethod("Clear").Invoke(queue, null);
         AccountData.Reboot();
@@ -545,5 +547,26 @@ public class CityTests
         Assert.True(arrows.Arrows[Directions.Left].gameObject.activeSelf);
         Assert.False(arrows.Arrows[Directions.Right].gameObject.activeSelf);
         Assert.Same(top, arrows.Arrows[Directions.Left].SideToRender);
+    }
+
+    [Fact]
+    public void A_building_the_player_cannot_afford_is_not_started()
+    {
+        var user = SignIn("family@example.com");
+        Backend.Server.Data.FindAccount("family@example.com").premium = true;
+        AccountData.Subscription = new Subscription(true, null);
+        user.coins = 10;
+        var game = City();
+        Assert.True(Runtime.RunUntil(() => Loaded(game), 30));
+
+        game.ShopController.Open();
+        var item = ShopItemOf(game, 1);
+        Get<Button>(item, "_buyItemButton").onClick.Invoke();
+        Runtime.RunSeconds(3);
+
+        Assert.Equal(ShopItem.States.NotBuyableCoins, item.CurrentState);
+        Assert.Null(game.PickableSystem.LastPickedObject);
+        Assert.Empty(Get<List<CBBuildingDefinition>>(game.MapController, "_buildings"));
+        Assert.Equal(10, user.coins);
     }
 }
