@@ -458,7 +458,7 @@ public class ActivityUITests : System.IDisposable
         Assert.Equal(12, Core.Game.Data.AccountData.UserId);
     }
 
-    private static Core.Premium.Popup.PremiumPopupController CreatePremiumPopup()
+    internal static Core.Premium.Popup.PremiumPopupController CreatePremiumPopup()
     {
         var popupObject = new GameObject("premium popup");
         popupObject.SetActive(false);

@@ -113,12 +113,7 @@ public class PremiumTests
 
     private static (Core.Curriculum.ActivityItem item, Button button, GameObject lockPanel, GameObject premiumLockPanel, Core.Premium.Popup.PremiumPopupController popup, Contents.UI.Others.TransitionPanelController transition) CreateActivityItem()
     {
-        var popupObject = new GameObject("premium popup");
-        popupObject.SetActive(false);
-        var popup = popupObject.AddComponent<Core.Premium.Popup.PremiumPopupController>();
-        Set(popup, "_okButton", new GameObject("ok").AddComponent<Button>());
-        Set(popup, "_closeButton", new GameObject("close").AddComponent<Button>());
-        Set(popup, "_animator", popupObject.AddComponent<Animator>());
+        var popup = ActivityUITests.CreatePremiumPopup();
         var transition = new GameObject("transition").AddComponent<Contents.UI.Others.TransitionPanelController>();
         Set(transition, "_downAnimator", new GameObject("down").AddComponent<Animator>());
         Set(transition, "_upAnimator", new GameObject("up").AddComponent<Animator>());
