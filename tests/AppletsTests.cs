@@ -147,15 +147,7 @@ public class AppletsTests
     [Fact]
     public void A102PackFiveGivesSixDistinctSubtractionsAcrossTheCategories()
     {
-        // The six categories of the round, chained in a ring as the scene links them.
-        var types = new[] { A102StatementGenerator.OperationType.Calculator, A102StatementGenerator.OperationType.Write, A102StatementGenerator.OperationType.Mental };
-        var categories = Enumerable.Range(0, 6).Select(i => new GameObject("category " + i).AddComponent<MillionaireOperationCategory>()).ToArray();
-        for (int i = 0; i < 6; i++)
-        {
-            Set(categories[i], "_operationType", types[i % 3]);
-            Set(categories[i], "_nextOperationType", categories[(i + 1) % 6]);
-        }
-
+        var categories = A102Categories();
         var generator = new GameObject("generator").AddComponent<A102StatementGenerator>();
         generator.InitializePack(5);
         var statement = generator.GenerateStatement(categories[0]);
@@ -170,6 +162,31 @@ public class AppletsTests
             Assert.Equal($"{o.operandA} - {o.operandB} = ", o.text);
         });
         Assert.All(categories, c => Assert.True(c.gameObject.activeSelf));
+    }
+
+    // The six categories of the round, chained in a ring as the scene links them.
+    static MillionaireOperationCategory[] A102Categories()
+    {
+        var types = new[] { A102StatementGenerator.OperationType.Calculator, A102StatementGenerator.OperationType.Write, A102StatementGenerator.OperationType.Mental };
+        var categories = Enumerable.Range(0, 6).Select(i => new GameObject("category " + i).AddComponent<MillionaireOperationCategory>()).ToArray();
+        for (int i = 0; i < 6; i++)
+        {
+            Set(categories[i], "_operationType", types[i % 3]);
+            Set(categories[i], "_nextOperationType", categories[(i + 1) % 6]);
+        }
+        return categories;
+    }
+
+    [Fact]
+    public void A102PackTwentyOneLaysItsFixedExercisesInItsOwnOrder()
+    {
+        var generator = new GameObject("generator").AddComponent<A102StatementGenerator>();
+        generator.InitializePack(21);
+        var operations = generator.GenerateStatement(A102Categories()[0]).Operations;
+
+        Assert.Equal("435 + 177 = ", operations[1].text);
+        Assert.Equal("805 - 467 = ", operations[2].text);
+        Assert.Equal(612, operations[1].result);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using UnityEngine;
+using static Contents.AppletControllers.A102.A102StatementGenerator;
 
 
 namespace Contents.AppletControllers.A102
