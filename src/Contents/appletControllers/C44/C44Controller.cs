@@ -543,7 +543,7 @@ namespace Contents.AppletControllers.C44
             }
 
             GeneratedShape = _geoplaController.ShapeGenerator.Generate(vertices, 
-                GPVector2.Type.rubber,_geoplaController.GetRandomColorButton());
+                GPVector2.Type.rubber,_geoplaController.GetRandomColorButton(), _currentStatementInfo.PolygonType);
         }
 
         private IEnumerator WaitAfterCorrectAnswer()
