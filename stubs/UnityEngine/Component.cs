@@ -92,14 +92,21 @@ namespace UnityEngine
         {
             awoken = false;
             started = false;
+            enableSent = false;
             _coroutines = new List<Coroutine>();
             _invokes = new List<InvokeCall>();
         }
 
         internal bool IsRunning => !destroyed && awoken && enabled && gameObject != null && gameObject.activeInHierarchy;
 
+        /// <summary>OnEnable was sent and no OnDisable since.</summary>
+        internal bool enableSent;
+
         internal void Send(string message)
         {
+            // As in Unity, OnEnable and OnDisable alternate: a behaviour reached twice in one activation pass gets one OnEnable.
+            if (message == "OnEnable") { if (enableSent) return; enableSent = true; }
+            else if (message == "OnDisable") { if (!enableSent) return; enableSent = false; }
             var m = Runtime.FindMethod(GetType(), message);
             if (m == null) return;
             var result = Runtime.Invoke(this, m);
