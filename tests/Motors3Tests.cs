@@ -221,4 +221,81 @@ public class Motors3Tests
         Assert.Equal(3, controller.CurrentButtons.Count);
         Assert.Empty(controller.CurrentButtons.SelectMany(b => b.InstantiationParent.GetComponentsInChildren<DiceController>()));
     }
+
+    [Fact]
+    public void ProbabilityQuestionsDrawTheSpinnerAndTheBallsAndGradeTheLikelyColour()
+    {
+        // Motor 1 plays the probability blocks: its boxes, the spinner and the ball box.
+        var motor = Inactive<Motor1Controller>("motor 1");
+        var statementObject = new GameObject("statement");
+        statementObject.AddComponent<TextMeshProUGUI>();
+        var translator = statementObject.AddComponent<TextTranslator>();
+        statementObject.AddComponent<SoundTranslator>();
+        Set(motor, "_statementTextComponent", statementObject.AddComponent<UIStatementTextComponent>());
+        var dependencies = Make<Contents.Motors.Motor1.DependenciesM1>("dependencies");
+        var resources = Make<Contents.Motors.Motor1.ResourcesManagerM1>("resources");
+        Set(dependencies, "_resources", resources);
+        Set(dependencies, "_motorController", motor);
+        Set(resources, "_additionalStatementText", Make<TextMeshProUGUI>("additional text"));
+        var options = new GameObject("options");
+        var boxes = Enumerable.Range(0, 4).Select(i =>
+        {
+            var box = Make<Contents.Motors.Motor1.Motor1ButtonComponents>("box " + i, options.transform);
+            Set(box, "_paper", Make<Image>("paper", box.transform));
+            Set(box, "_text", Make<TextMeshProUGUI>("text", box.transform));
+            return box;
+        }).ToArray();
+        Set(resources, "_motor1ButtonComponents", boxes);
+        Set(motor, "_dependencies", dependencies);
+        Set(motor, "_opcionsPare", options);
+        Set(motor, "_buttonPostions", Enumerable.Range(0, 9).Select(i => new GameObject("slot " + i).transform).ToArray());
+        var roulette = Make<Contents.Motors.Probability.ProbabilityMeasurerRoulette>("roulette");
+        var spinner = new GameObject("spinner");
+        spinner.SetActive(false);
+        var fills = new[] { Make<Image>("blue"), Make<Image>("yellow") };
+        Set(roulette, "_roulette", spinner);
+        Set(roulette, "_rouletteColors", fills);
+        Set(dependencies, "_probabilityMeasurerRoulette", roulette);
+        var balls = Make<Contents.Motors.Probability.BallQuantityProbabilityMeasurer>("ball box");
+        var ball = new GameObject("ball");
+        Make<Image>("ball image", ball.transform);
+        var grid = Make<GridLayoutGroup>("balls");
+        Set(balls, "_ballPrefab", ball);
+        Set(balls, "_gridLayout", grid);
+        Set(balls, "_colors", new Color32[] { new Color32(255, 0, 0, 255) });
+        Set(balls, "_eventText", Make<TextMeshProUGUI>("event"));
+        Set(dependencies, "_ballQuantityProbabilityMeasurer", balls);
+        var manager = new Contents.Motors.Motor1.VariationsManagerM1(dependencies);
+
+        bool Grade(Motor1Controller.Statement statement, int box)
+        {
+            Set(motor, "_targetStatement", statement);
+            Set(motor, "_selectedResult", box);
+            return (bool)Call(motor, "IsInputOk");
+        }
+
+        // Variation 233: blue, yellow and green shares of a spinner; the most likely one is asked.
+        var spin = manager.GenerateVariation("233");
+        Assert.True(spinner.activeSelf);
+        Assert.Equal("S922", translator.Id);
+        Assert.False(boxes[3].gameObject.activeSelf);
+        var blue = fills[0].fillAmount;
+        var yellow = fills[1].fillAmount;
+        var shares = new[] { blue, 1f - blue - yellow, yellow };
+        var likely = System.Array.IndexOf(shares, shares.Max());
+        Assert.Equal(3, shares.Distinct().Count());
+        Assert.True(Grade(spin, likely));
+        Assert.Equal(Color.green, boxes[likely].Paper.color);
+        Assert.False(Grade(spin, (likely + 1) % 3));
+        Assert.Equal(Color.red, boxes[(likely + 1) % 3].Paper.color);
+
+        // Variation 230: four balls, some white; a sure draw is the first box, a possible one the second.
+        var draw = manager.GenerateVariation("230");
+        Assert.Equal("S921", translator.Id);
+        var colours = grid.GetComponentsInChildren<Image>().Select(i => i.color).ToList();
+        Assert.Equal(4, colours.Count);
+        var white = colours.Count(c => c == Color.white);
+        Assert.True(Grade(draw, white == 4 ? 0 : 1));
+        Assert.False(Grade(draw, 2));
+    }
 }
