@@ -1,0 +1,613 @@
+using System.Linq;
+using System.Reflection;
+using Core.Contents;
+using Core.TranslationModule.Components;
+using Core.UI;
+using Core.UI.Components;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The activity controllers at the root of src/ played on an activity screen as their scenes hold them.
+public class Root2Tests
+{
+    public Root2Tests()
+    {
+        Runtime.Reset();
+        Core.Others.SessionController.RebootState();
+        LanguageManager.CurrentLanguage = SystemLanguage.English;
+        Core.TranslationModule.TranslationsAPIHandler.UpdateReleaseTextsFile(
+            new[] { "S12", "S13", "S59", "S103", "S106", "S324", "S801", "T1", "T2", "T3" }
+                .Select(id => new Core.TranslationModule.Entities.TextTranslatorEntity { id = id, engTraduction = "text " + id }).ToArray(), null);
+    }
+
+    private static FieldInfo Field(System.Type type, string name)
+    {
+        FieldInfo field = null;
+        for (; field == null && type != null; type = type.BaseType)
+            field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+        return field;
+    }
+
+    private static object Get(object target, string name) => Field(target.GetType(), name).GetValue(target);
+
+    private static void Set(object target, string name, object value) => Field(target.GetType(), name).SetValue(target, value);
+
+    private static T Make<T>(string name, Transform parent = null) where T : Component
+    {
+        var gameObject = new GameObject(name, typeof(RectTransform));
+        gameObject.transform.SetParent(parent);
+        return gameObject.AddComponent<T>();
+    }
+
+    /// <summary>An array of a controller's private serialized struct, each entry's fields set by name.</summary>
+    private static System.Array Structs(System.Type owner, string typeName, params object[][] fieldsAndValues)
+    {
+        var type = owner.GetNestedType(typeName, BindingFlags.NonPublic | BindingFlags.Public) ?? typeof(Applet).GetNestedType(typeName, BindingFlags.NonPublic);
+        var array = System.Array.CreateInstance(type, fieldsAndValues.Length);
+        for (int i = 0; i < fieldsAndValues.Length; i++)
+        {
+            object entry = System.Activator.CreateInstance(type);
+            for (int f = 0; f < fieldsAndValues[i].Length; f += 2)
+                Set(entry, (string)fieldsAndValues[i][f], fieldsAndValues[i][f + 1]);
+            array.SetValue(entry, i);
+        }
+        return array;
+    }
+
+    /// <summary>The pack the applet plays (its first and last statement) and the steps of each statement.</summary>
+    private static void Pack(Applet applet, int min, int max, int steps)
+    {
+        Set(applet, "_packs", Structs(typeof(Applet), "Pack", new object[] { "_minStatement", min, "_maxStatement", max }));
+        object parameters = Get(applet, "_nonHyperstepsAppletParameters");
+        Set(parameters, "_maxSteps", steps);
+        Set(applet, "_nonHyperstepsAppletParameters", parameters);
+    }
+
+    /// <summary>The activity screen of an applet's scene: buttons, input, bar, statement, character and helper.</summary>
+    private sealed class Screen
+    {
+        public ActivityUI UI;
+        public UIBarComponent Bar;
+        public UICharacterExpressionsComponent Expressions;
+        public UITutorialComponent Tutorial;
+
+        /// <summary>The character's expression animation plays: its start and end events fire.</summary>
+        public void EndExpression()
+        {
+            foreach (var character in Expressions.GetComponentsInChildren<UICharacterExpressionAnimationController>())
+            {
+                character.OnAnimationStart();
+                character.OnAnimationEnd();
+            }
+        }
+
+        public void Submit(string typed)
+        {
+            UI.InputField.Text = typed;
+            UI.SubmitButton.OnPointerClick(null);
+        }
+
+        public string Statement => Field(typeof(Applet), "_statementTextComponent").GetValue(Applet.Instance) is UIStatementTextComponent s ? s.Translator.Id : null;
+    }
+
+    private static Screen ActivityScreen()
+    {
+        new GameObject("camera").AddComponent<Camera>();
+        var audios = new GameObject("audios");
+        audios.SetActive(false);
+        Set(audios.AddComponent<AppletAudiosWrapper>(), "_correctClips", new[] { new AudioClip(), new AudioClip() });
+        Set(audios.GetComponent<AppletAudiosWrapper>(), "_errorClips", new[] { new AudioClip() });
+        audios.SetActive(true);
+
+        var screenObject = new GameObject("activity screen");
+        screenObject.SetActive(false);
+        var ui = screenObject.AddComponent<ActivityUI>();
+        ui.enabled = false;
+        foreach (var button in new[] { "_audioButton", "_tutorialButton", "_submitButton", "_pauseButton", "_manipulativeZoneButton" })
+            Set(ui, button, Make<UIComponent>(button, screenObject.transform));
+        Set(ui, "_pauseComponent", Make<UIPauseComponent>("pause", screenObject.transform));
+        Set(ui, "_offlineModePanel", new GameObject("offline"));
+        var input = new GameObject("input", typeof(RectTransform));
+        input.SetActive(false);
+        Set(ui, "_inputField", input.AddComponent<QuavezoInputField>());
+        Set(input.GetComponent<QuavezoInputField>(), "_attachedText", Make<TextMeshProUGUI>("input text", input.transform));
+        input.SetActive(true);
+
+        var bar = Make<UIBarComponent>("bar", screenObject.transform);
+        Set(bar, "_barImage", Make<Image>("bar image", bar.transform));
+        Set(bar, "_animator", bar.gameObject.AddComponent<Animator>());
+        Set(bar, "_coins", Enumerable.Range(0, 3).Select(i =>
+        {
+            var coin = Make<CoinUpgrader>("coin " + i, bar.transform);
+            Set(coin, "_animator", coin.gameObject.AddComponent<Animator>());
+            return coin;
+        }).ToArray());
+        Set(ui, "_progressBarComponent", bar);
+
+        // The tutorial, with one empty composition per tutorial the applets switch to.
+        var tutorialObject = new GameObject("tutorial", typeof(RectTransform));
+        tutorialObject.SetActive(false);
+        var tutorial = tutorialObject.AddComponent<UITutorialComponent>();
+        foreach (var part in new[] { "_tutorialPagesContainer", "_tutorialPageIndicatorContainer", "_nextPageArrowImage", "_tutorialDoneImage" })
+            Set(tutorial, part, new GameObject(part));
+        Set(tutorial, "_backButton", Make<UIComponent>("back"));
+        Set(tutorial, "_tutorialDoneButton", Make<UIComponent>("done"));
+        var compositions = new UITutorialComponent.TutorialCompositions[4];
+        for (int i = 0; i < 4; i++) compositions[i]._tutorialPages = new UITutorialComponent.TutorialPages[0];
+        Set(tutorial, "_tutorialInputs", new UITutorialComponent.TutorialInputs { _tutorialCompositions = compositions });
+        Set(ui, "_tutorialComponent", tutorial);
+
+        var textObject = new GameObject("statement", typeof(RectTransform));
+        textObject.SetActive(false);
+        textObject.AddComponent<TextMeshProUGUI>();
+        textObject.AddComponent<TextTranslator>();
+        textObject.AddComponent<SoundTranslator>();
+        var statementText = textObject.AddComponent<UIStatementTextComponent>();
+        Set(statementText, "_textToSize", textObject.GetComponent<TextMeshProUGUI>());
+        Set(statementText, "_rect", textObject.GetComponent<RectTransform>());
+        Set(statementText, "_animator", textObject.AddComponent<Animator>());
+        textObject.SetActive(true);
+        statementText.Inputs = new UIStatementTextComponent.TextInputs();
+        Set(ui, "_statementText", statementText);
+
+        // The character that plays the expressions after each answer.
+        var characterObject = new GameObject("character");
+        characterObject.SetActive(false);
+        var expressionCharacter = characterObject.AddComponent<Core.UI.Others.UIExpressionCharacter>();
+        var animated = new GameObject("animated");
+        animated.transform.SetParent(characterObject.transform);
+        animated.AddComponent<TextMeshProUGUI>();
+        animated.AddComponent<TextTranslator>();
+        animated.AddComponent<SoundTranslator>();
+        Set(expressionCharacter, "_targetCharacter", animated.AddComponent<UICharacterExpressionAnimationController>());
+        Set(expressionCharacter, "_animator", animated.AddComponent<Animator>());
+        Set(expressionCharacter, "_expressions", System.Enum.GetValues(typeof(Core.UI.Others.UIExpressionCharacter.Expression)).Cast<object>().Select(e =>
+        {
+            object entry = new Core.UI.Others.UIExpressionCharacter.CharacterExpression();
+            Set(entry, "_targetExpression", e);
+            return (Core.UI.Others.UIExpressionCharacter.CharacterExpression)entry;
+        }).ToArray());
+        characterObject.SetActive(true);
+        var expressions = Make<UICharacterExpressionsComponent>("expressions", screenObject.transform);
+        Set(expressions, "_characterExpressions", new[] { expressionCharacter });
+        Set(expressions, "_charactersParent", expressions.transform);
+        object expressionInputs = new UICharacterExpressionsComponent.ExpressionsInputs();
+        Set(expressionInputs, "_positionsRange", new[] { new GameObject("from").transform, new GameObject("to").transform });
+        expressions.Inputs = expressionInputs;
+        Set(ui, "_characterExpressionsComponent", expressions);
+
+        // The help character and its speech baffles.
+        var helpObject = new GameObject("help", typeof(RectTransform));
+        helpObject.transform.SetParent(screenObject.transform);
+        helpObject.SetActive(false);
+        var help = helpObject.AddComponent<UIHelpComponentPro>();
+        var baffle = Make<Core.UI.Others.UIBaffle>("baffle", helpObject.transform);
+        baffle.gameObject.SetActive(false);
+        foreach (var side in new[] { "_horizontalBaffle", "_verticalBaffle" })
+        {
+            var sideObject = new GameObject(side, typeof(RectTransform));
+            sideObject.AddComponent<TextMeshProUGUI>();
+            sideObject.AddComponent<TextTranslator>();
+            sideObject.AddComponent<SoundTranslator>();
+            var autosize = sideObject.AddComponent<UIAutosizeComponent>();
+            Set(autosize, "_thisGameObject", sideObject);
+            Set(baffle, side, autosize);
+        }
+        baffle.gameObject.SetActive(true);
+        var helpCharacter = new GameObject("help character");
+        helpCharacter.AddComponent<Animator>();
+        helpCharacter.AddComponent<Core.UI.Others.HelpCharacterAnimationController>();
+        helpCharacter.SetActive(false);
+        Set(help, "_baffle", baffle);
+        Set(help, "_characterAnimators", new[] { helpCharacter.GetComponent<Animator>() });
+        Set(help, "_charactersParent", helpObject.transform);
+        helpObject.SetActive(true);
+        help.Inputs = new UIHelpComponentPro.HelpInputs();
+        Set(ui, "_helpComponentPro", help);
+
+        screenObject.SetActive(true);
+        return new Screen { UI = ui, Bar = bar, Expressions = expressions, Tutorial = tutorial };
+    }
+
+    /// <summary>An applet of type T on an inactive object, wired to the screen; Start runs when it is activated.</summary>
+    private static T OnScreen<T>(Screen screen) where T : Applet
+    {
+        var owner = new GameObject(typeof(T).Name);
+        owner.SetActive(false);
+        var applet = owner.AddComponent<T>();
+        Set(applet, "_activityUI", screen.UI);
+        return applet;
+    }
+
+    /// <summary>A tile as the tomato activities have them: a picture under a holder, with its label and button.</summary>
+    private static GameObject Tile(string name)
+    {
+        var holder = new GameObject(name + " holder", typeof(RectTransform));
+        var tile = Make<Image>(name, holder.transform).gameObject;
+        tile.AddComponent<Animator>();
+        Make<TextMeshProUGUI>("label", tile.transform);
+        Make<Button>("button", tile.transform);
+        return tile;
+    }
+
+    private static string[] Labels(GameObject[] tiles) =>
+        tiles.Where(t => t.activeSelf).Select(t => t.GetComponentInChildren<TextMeshProUGUI>().text).OrderBy(s => s).ToArray();
+
+    private static TextTranslator Translator(string name)
+    {
+        var label = new GameObject(name, typeof(RectTransform));
+        label.AddComponent<TextMeshProUGUI>();
+        return label.AddComponent<TextTranslator>();
+    }
+
+    private static QuavezoInputField Input(string name)
+    {
+        var input = new GameObject(name, typeof(RectTransform));
+        input.SetActive(false);
+        var field = input.AddComponent<QuavezoInputField>();
+        Set(field, "_attachedText", Make<TextMeshProUGUI>(name + " text", input.transform));
+        input.SetActive(true);
+        return field;
+    }
+
+    [Fact]
+    public void A10_asks_the_two_questions_of_a_problem_in_turn_and_checks_each_typed_number()
+    {
+        var screen = ActivityScreen();
+        var a10 = OnScreen<A10Controller>(screen);
+        Pack(a10, 0, 0, 0);
+        Set(a10, "_hyperstepsAppletParameters", Structs(typeof(Applet), "HyperstepsAppletParameters",
+            new object[] { "_maxSteps", new[] { 0, 0 }, "_maxHelps", new[] { 0, 0 } }).GetValue(0));
+        var question = Translator("question");
+        var picture = Make<Image>("picture");
+        var questionSpace = new GameObject("questions");
+        var input = Input("answer");
+        var background = Make<Image>("answer background");
+        var voice = Translator("voice").gameObject;
+        voice.AddComponent<SoundTranslator>();
+        voice.AddComponent<SoundTextTranslator>();
+        Set(a10, "_enunciatTextBoxPreguntes", question);
+        Set(a10, "_imatgeEnunciatEspai", picture);
+        Set(a10, "_preguntesRespostesTextEspai", questionSpace);
+        Set(a10, "_preguntesRespostesImatgeEspai", Make<Image>("question picture"));
+        Set(a10, "_inputResult", input);
+        Set(a10, "_enunciatGeneral", "T1");
+        Set(a10, "_soundTextTranslator", voice.GetComponent<SoundTextTranslator>());
+        Set(a10, "_inputBackground", background);
+        Set(a10, "_statements", Structs(typeof(A10Controller), "statement",
+            new object[] { "_enunciatPrimerStatement", "T2", "_enunciatSegonStatement", "T3", "_numeroPrimerStatement", 4, "_numeroSegonStatement", 9 }));
+        a10.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        // The problem is told over its picture, then the first question replaces it.
+        Assert.Equal("T1", screen.Statement);
+        Assert.True(picture.gameObject.activeSelf);
+        Assert.True(Runtime.RunUntil(() => questionSpace.activeSelf && !screen.UI.IsLocked, 7f));
+        Assert.False(picture.gameObject.activeSelf);
+        Assert.Equal("Text T2", question.AttachedText.text);
+
+        // A wrong number on the last try turns red, then the right one is shown in green.
+        input.AttachedText.text = "5";
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(Color.red, background.color);
+        Assert.True(Runtime.RunUntil(() => background.color == Color.green, 3f));
+        Assert.Equal("4", input.AttachedText.text);
+        Assert.True(Runtime.RunUntil(() => background.color == Color.white, 3f));
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+
+        // The second question follows and its right answer fills the bar.
+        screen.EndExpression();
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 1f));
+        Assert.Equal("Text T3", question.AttachedText.text);
+        input.AttachedText.text = "9";
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(Color.green, background.color);
+        Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 3f));
+    }
+
+    [Fact]
+    public void A11_counts_the_tapped_tomatoes_checks_the_typed_result_and_helps_in_the_order_of_the_statement()
+    {
+        var screen = ActivityScreen();
+        var a11 = OnScreen<A11Controller>(screen);
+        Pack(a11, 0, 0, 1);
+        var tiles = Enumerable.Range(0, 4).Select(i => Tile("tomato " + i)).ToArray();
+        foreach (var tile in tiles) tile.SetActive(false);
+        var quotes = Enumerable.Range(0, 3).Select(i =>
+        {
+            var quote = new GameObject("quote " + i, typeof(RectTransform));
+            for (int c = 0; c < 3; c++) Make<TextMeshProUGUI>("part " + c, quote.transform).gameObject.AddComponent<Animator>();
+            quote.SetActive(false);
+            return quote;
+        }).ToArray();
+        var feedback = Make<Image>("feedback", screen.UI.InputField.transform);
+        feedback.transform.SetAsFirstSibling();
+        var arrow = new GameObject("arrow");
+        var green = new Sprite();
+        Set(a11, "_tomatoes", tiles);
+        Set(a11, "_helpQuotes", quotes);
+        Set(a11, "_arrowAnimation", arrow);
+        Set(a11, "_inputFieldImage", feedback);
+        Set(a11, "_tomatoeRed", new Sprite());
+        Set(a11, "_tomatoeGreen", green);
+        Set(a11, "_statement", Structs(typeof(A11Controller), "statement",
+            new object[] { "_statementText", "T1", "_numText", new[] { "2", "2", "3" }, "_result", "7" }));
+        a11.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        Assert.Equal("T1", screen.Statement);
+        Assert.Equal(new[] { "2", "2", "3" }, Labels(tiles));
+        Assert.False(tiles[3].activeSelf);
+
+        // The side box counts each tapped number; a second tap on a tomato takes it back.
+        int two = System.Array.FindIndex(tiles, t => t.GetComponentInChildren<TextMeshProUGUI>().text == "2");
+        a11.SelectNumber(two);
+        a11.SelectNumber(tiles.Select((t, i) => i).First(i => i != two && tiles[i].GetComponentInChildren<TextMeshProUGUI>().text == "2"));
+        Assert.Equal("2", quotes[0].transform.GetChild(2).GetComponent<TextMeshProUGUI>().text);
+        a11.SelectNumber(two);
+        Assert.Equal("1", quotes[0].transform.GetChild(2).GetComponent<TextMeshProUGUI>().text);
+        Assert.False(quotes[1].activeSelf);
+
+        // A wrong sum turns the box red and lets go of the tomatoes.
+        screen.Submit("6");
+        Assert.Equal(Color.red, feedback.color);
+        Assert.All(tiles.Take(3), t => Assert.Equal(Color.white, t.GetComponent<Image>().color));
+        Assert.True(Runtime.RunUntil(() => feedback.color == Color.white, 2f));
+
+        // The help step marks the first tomato of the statement's order and points the arrow at it.
+        screen.EndExpression();
+        Assert.Equal(1, a11.CurrentStep);
+        Assert.True(arrow.activeSelf);
+        Assert.Same(green, tiles[two].GetComponent<Image>().sprite);
+
+        screen.Submit("7");
+        Assert.Equal(Color.green, feedback.color);
+        Assert.True(screen.Bar.TotalProgress > 0f);
+    }
+
+    [Fact]
+    public void A17_checks_the_typed_difference_and_its_help_breaks_the_subtracted_eggs()
+    {
+        var screen = ActivityScreen();
+        var a17 = OnScreen<A17Controller>(screen);
+        Pack(a17, 0, 0, 1);
+        var eggs = Enumerable.Range(1, 20).Select(n =>
+        {
+            var row = new GameObject(n + " eggs", typeof(RectTransform));
+            for (int i = 0; i < n; i++) Make<Image>("egg " + i, row.transform);
+            return row;
+        }).ToArray();
+        var result = Make<TextMeshProUGUI>("result");
+        var count = Make<TextMeshProUGUI>("count");
+        var box = Make<Image>("result box");
+        var broken = new[] { new Sprite(), new Sprite(), new Sprite() };
+        var right = new Sprite();
+        var wrong = new Sprite();
+        var helpEggs = new GameObject("help eggs");
+        Set(a17, "_statements", Structs(typeof(A17Controller), "statement", new object[] { "_Num1", 7, "_Num2", 3 }));
+        Set(a17, "_eggHelps", eggs);
+        Set(a17, "_helpEggsParent", helpEggs);
+        Set(a17, "_helpGameObject", new GameObject("help"));
+        Set(a17, "_textNum1", Make<TextMeshProUGUI>("first"));
+        Set(a17, "_textNum2", Make<TextMeshProUGUI>("second"));
+        Set(a17, "_textResult", result);
+        Set(a17, "_textResultInput", Input("result input"));
+        Set(a17, "_statementObject", new GameObject("statement object"));
+        Set(a17, "_imageBoxResult", box);
+        Set(a17, "_helpText", count);
+        Set(a17, "_ouTrencat1", broken[0]);
+        Set(a17, "_ouTrencat2", broken[1]);
+        Set(a17, "_ouTrencat3", broken[2]);
+        Set(a17, "_requadre", new Sprite());
+        Set(a17, "_requadreCorrecte", right);
+        Set(a17, "_requadreIncorrecte", wrong);
+        a17._handClickAnimation = new GameObject("hand");
+        a17.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        Assert.Equal("S324", screen.Statement);
+        Assert.Equal("3", count.text);
+        Assert.Equal(new[] { 6 }, Enumerable.Range(0, 20).Where(i => eggs[i].activeSelf));
+
+        result.text = "5";
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Same(wrong, box.sprite);
+
+        // The help shows the seven eggs; each tap breaks one and counts down from the three to take away.
+        screen.EndExpression();
+        Assert.True(Runtime.RunUntil(() => helpEggs.activeSelf && !screen.UI.IsLocked, 3f));
+        Assert.Equal("S59", screen.Statement);
+        a17.OnEggSelected(0);
+        a17.OnEggSelected(0);
+        a17.OnEggSelected(4);
+        Assert.Equal("1", count.text);
+        Assert.Contains(eggs[6].transform.GetChild(4).GetComponent<Image>().sprite, broken);
+
+        result.text = "4";
+        Runtime.RunUntil(() => false, 3.1f);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Same(right, box.sprite);
+        Assert.True(screen.Bar.TotalProgress > 0f);
+    }
+
+    [Fact]
+    public void A23_hides_apples_under_spots_after_the_tutorial_and_helps_with_the_missing_addend()
+    {
+        var screen = ActivityScreen();
+        var a23 = OnScreen<A23Controller>(screen);
+        Pack(a23, 0, 0, 1);
+        var apples = Enumerable.Range(0, 5).Select(i => new GameObject("apple " + i)).ToArray();
+        var spots = new GameObject("spots");
+        spots.AddComponent<Animation>();
+        GameObject Spot(string name)
+        {
+            var spot = Make<Image>(name, spots.transform).gameObject;
+            Make<TextMeshProUGUI>("badge", spot.transform);
+            return spot;
+        }
+        var first = Spot("spot 1");
+        var second = Spot("spot 2");
+        var background = Make<Image>("input background");
+        var operationHelp = new GameObject("operation help");
+        var total = Make<TextMeshProUGUI>("total");
+        var addend = Make<TextMeshProUGUI>("first operand");
+        var post = Make<TextMeshProUGUI>("post");
+        Set(a23, "_applesGameObject", apples);
+        Set(a23, "_spots", spots);
+        Set(a23, "_postText", post);
+        Set(a23, "_postContainer", new GameObject("post container"));
+        Set(a23, "_soCauNeu", new AudioClip());
+        Set(a23, "_inputFieldBackground", background);
+        Set(a23, "_operationHelpContainer", operationHelp);
+        Set(a23, "_totalSumText", total);
+        Set(a23, "_firstOperandText", addend);
+        Set(a23, "_statements", Structs(typeof(A23Controller), "statement", new object[]
+        {
+            "_taca1", first, "_taca2", second, "_pomesActives", "1,0,1,1,0", "_numTotalPomes", 7, "_respostaPomes", 3,
+            "_demanaTotal", false, "_enunciatText", "quantes pomes hi ha sota la taca?"
+        }));
+        a23.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        // The statement comes once the tutorial closes.
+        screen.Tutorial.gameObject.SetActive(true);
+        screen.Tutorial.gameObject.SetActive(false);
+        Assert.Equal("S103", screen.Statement);
+        Assert.Equal(new[] { true, false, true, true, false }, apples.Select(a => a.activeSelf));
+        Assert.Equal("7", post.text);
+        Assert.True(first.activeSelf && second.activeSelf);
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 3f));
+
+        // A wrong count turns red and is cleared after two seconds.
+        screen.Submit("4");
+        Assert.Equal(Color.red, background.color);
+        Assert.True(Runtime.RunUntil(() => screen.UI.InputField.Text == "" && background.color == Color.white, 3f));
+
+        // The help writes the sum with the apples in sight: 7 = 4 + ?.
+        screen.EndExpression();
+        Assert.True(operationHelp.activeSelf);
+        Assert.Equal("7", total.text);
+        Assert.Equal("4", addend.text);
+
+        screen.Submit("3");
+        Assert.Equal(Color.green, background.color);
+        Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 3f));
+    }
+
+    [Fact]
+    public void A25_walks_to_the_product_in_the_grid_writes_a_right_cell_and_ignores_a_filled_one()
+    {
+        var screen = ActivityScreen();
+        var a25 = OnScreen<A25Controller>(screen);
+        Pack(a25, 0, 1, 1);
+        TextMeshProUGUI[] Labels3(string name) => Enumerable.Range(0, 3).Select(i => Make<TextMeshProUGUI>(name + i)).ToArray();
+        var selectors = Enumerable.Range(0, 6).Select(i => Make<Image>("selector " + i)).ToArray();
+        var cells = new Transform[3, 3];
+        var rows = Structs(typeof(A25Controller), "RowCells", Enumerable.Range(0, 3).Select(r => new object[]
+        {
+            "_columns", Enumerable.Range(0, 3).Select(c =>
+            {
+                var cell = Make<Image>($"cell {r},{c}").transform;
+                cell.position = new Vector3(100 * c, -100 * r, 0);
+                Make<TextMeshProUGUI>("value", cell);
+                return cells[r, c] = cell;
+            }).ToArray()
+        }).ToArray());
+        var statement = Make<TextMeshProUGUI>("statement");
+        var hand = new GameObject("hand");
+        Set(a25, "_packParameters", Structs(typeof(A25Controller), "PackParameters", new object[]
+        {
+            "_topLegends", new[] { 1, 2, 3 }, "_lefLegends", new[] { 1, 2, 3 }, "_operationType", '*', "_statementsLength", 2
+        }));
+        Set(a25, "_selectors", selectors);
+        Set(a25, "_cells", rows);
+        Set(a25, "_statementField", statement);
+        Set(a25, "_operationLegend", Make<TextMeshProUGUI>("operation"));
+        Set(a25, "_resultField", Make<TextMeshProUGUI>("result"));
+        Set(a25, "_statements", new[] { 6, 4 });
+        Set(a25, "_topLegends", Labels3("top "));
+        Set(a25, "_leftLegends", Labels3("left "));
+        Set(a25, "_handTutorial", hand);
+        a25.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+        string Cell(int r, int c) => cells[r, c].GetChild(0).GetComponent<TextMeshProUGUI>().text;
+
+        // The first statement shows the way: along the row of 2 and down the column of 3, to 2 x 3.
+        Assert.Equal("6", statement.text);
+        Assert.True(Runtime.RunUntil(() => hand.activeSelf, 5f));
+        Assert.Equal(cells[1, 2].position, hand.transform.position);
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 3f));
+
+        // 1 x 1 is wrong; after the help step, 3 x 2 is right and is written in its cell.
+        a25.SelectCell("0,0");
+        Assert.Equal(new Color(255f, 0f, 0f, 0.5f), selectors[0].color);
+        Assert.Equal("", Cell(0, 0));
+        screen.EndExpression();
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 10f));
+        a25.SelectCell("2,1");
+        Assert.Equal("6", Cell(2, 1));
+        Assert.True(screen.Bar.TotalProgress > 0f);
+
+        // The next statement keeps the written cell, which takes no more answers.
+        screen.EndExpression();
+        Assert.Equal("4", statement.text);
+        Runtime.RunUntil(() => false, 2.5f);
+        a25.SelectCell("2,1");
+        Assert.Equal("6", Cell(2, 1));
+        a25.SelectCell("1,1");
+        Assert.Equal("4", Cell(1, 1));
+    }
+
+    [Fact]
+    public void X1_shows_the_picture_for_its_countdown_then_asks_about_it_and_shows_it_again_for_the_next_question()
+    {
+        var screen = ActivityScreen();
+        var x1 = OnScreen<X1Controller>(screen);
+        Pack(x1, 0, 1, 0);
+        var picture = new GameObject("picture");
+        picture.SetActive(false);
+        var container = new GameObject("questions");
+        var questions = new[] { new GameObject("question 0"), new GameObject("question 1") };
+        var fill = Make<Image>("fill");
+        Set(x1, "_questionBlocks", Structs(typeof(X1Controller), "Questions",
+            new object[] { "_questionsContainer", container, "_questions", questions },
+            new object[] { "_questionsContainer", new GameObject("other questions"), "_questions", new GameObject[0] }));
+        Set(x1, "_statements", Structs(typeof(X1Controller), "Statements",
+            new object[] { "_statement", picture, "_questionBlock", X1Controller.QuestionBlock.FirstBlock, "_numQuestion", 0 },
+            new object[] { "_statement", picture, "_questionBlock", X1Controller.QuestionBlock.FirstBlock, "_numQuestion", 1 }));
+        var explanation = new GameObject("explanation");
+        Set(x1, "_explanation", explanation);
+        Set(x1, "_explanationText", Make<TextMeshProUGUI>("explanation text"));
+        Set(x1, "_counterStart", new GameObject("counter start"));
+        Set(x1, "_counterTextStart", Make<TextMeshProUGUI>("counter start text"));
+        Set(x1, "_counterStatement", new GameObject("counter"));
+        Set(x1, "_counterTextStatement", Make<TextMeshProUGUI>("counter text"));
+        Set(x1, "_lupa", new GameObject("magnifier"));
+        Set(x1, "_counterFilled", fill);
+        x1.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+        Assert.Equal("S801", screen.Statement);
+        Assert.False(container.activeSelf || questions[0].activeSelf);
+
+        // After 3-2-1 the picture is shown for thirty seconds, then hidden for the first question.
+        x1.StartCountdown();
+        Assert.True(Runtime.RunUntil(() => picture.activeSelf, 4f));
+        Assert.False(explanation.activeSelf);
+        Runtime.RunUntil(() => false, 25f);
+        Assert.True(picture.activeSelf);
+        Assert.True(Runtime.RunUntil(() => questions[0].activeSelf, 10f));
+        Assert.False(picture.activeSelf);
+
+        // A wrong answer ends the statement; the next question's picture shows for four seconds only.
+        x1.SubmitResult(false);
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+        screen.EndExpression();
+        Assert.True(picture.activeSelf);
+        Assert.False(questions[0].activeSelf);
+        Assert.True(Runtime.RunUntil(() => questions[1].activeSelf, 5f));
+        x1.SubmitResult(true);
+        Assert.True(screen.Bar.TotalProgress > 0f);
+    }
+}
