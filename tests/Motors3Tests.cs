@@ -34,7 +34,8 @@ public class Motors3Tests
     }
 
     private static object Call(object target, string method, params object[] arguments) =>
-        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, arguments);
+        target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+            .First(m => m.Name == method && m.GetParameters().Length == arguments.Length).Invoke(target, arguments);
 
     private static T Inactive<T>(string name, Transform parent = null) where T : Component
     {
@@ -297,5 +298,95 @@ public class Motors3Tests
         var white = colours.Count(c => c == Color.white);
         Assert.True(Grade(draw, white == 4 ? 0 : 1));
         Assert.False(Grade(draw, 2));
+    }
+
+    private static Contents.Motors.PAES.RangeValue Range(float min, float max)
+    {
+        var range = new Contents.Motors.PAES.RangeValue();
+        Set(range, "_minRange", min);
+        Set(range, "_maxRange", max);
+        return range;
+    }
+
+    [Fact]
+    public void VerticalOperationsScreenAsksSubtractionsAndMultiplicationsAndChecksTheTypedResult()
+    {
+        // The screen's statements of pack 0: a subtraction of whole numbers, a multiplication with a reminder.
+        Contents.Motors.PAES.SerializedStatement Statement(Contents.Motors.PAES.ScriptableOperation operation, float min, float max)
+        {
+            Set(operation, "_firstRange", Range(min, max));
+            Set(operation, "_defineTwoParameters", true);
+            Set(operation, "_secondRange", Range(min, max));
+            var statement = ScriptableObject.CreateInstance<Contents.Motors.PAES.SerializedStatement>();
+            Set(statement, "_operation", operation);
+            Set(statement, "_questionId", "C900");
+            Set(statement, "_valueAsking", Contents.Motors.PAES.Types.Answer.C);
+            return statement;
+        }
+        var multiplication = ScriptableObject.CreateInstance<Contents.Motors.PAES.ScriptableMultiplication>();
+        Set(multiplication, "_addReminder", true);
+        var statements = new[]
+        {
+            Statement(ScriptableObject.CreateInstance<Contents.Motors.PAES.ScriptableSubtraction>(), 10, 99),
+            Statement(multiplication, 2, 9),
+        };
+
+        var screen = Inactive<Contents.Motors.PAES.StatementBuilder>("paes");
+        var question = new GameObject("question");
+        question.AddComponent<TextMeshProUGUI>();
+        var translator = question.AddComponent<TextTranslator>();
+        var sound = question.AddComponent<SoundTranslator>();
+        Set(screen, "_questionField", sound);
+        ((Dictionary<int, Contents.Motors.PAES.SerializedStatement[]>)GetFieldValue(screen, "_statements")).Add(0, statements);
+        Call(screen, "InitOperations");
+        var selector = Make<Contents.Motors.PAES.OptionSelector>("options");
+        var input = Inactive<QuavezoInputField>("input");
+        Set(input, "_attachedText", input.gameObject.AddComponent<TextMeshProUGUI>());
+        input.gameObject.SetActive(true);
+        Set(selector, "_inputField", input);
+
+        // As the screen loads each statement: the operation of its type generated, the question shown.
+        Contents.Motors.PAES.Operation Load()
+        {
+            Call(screen, "IncrementCounter");
+            var operation = (Contents.Motors.PAES.Operation)typeof(Contents.Motors.PAES.StatementBuilder)
+                .GetProperty("ActualOperation", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
+            operation.GenerateNewOperation((Contents.Motors.PAES.SerializedStatement)typeof(Contents.Motors.PAES.StatementBuilder)
+                .GetProperty("CurrentStatementData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen));
+            Call(screen, "SetStatementText");
+            return operation;
+        }
+        Contents.Motors.PAES.Operation current = null;
+        bool Typed(float value)
+        {
+            input.Text = Utils.UtilFunctions.NumberToString(value);
+            return selector.CheckCorrectAnswer(current.Result);
+        }
+        Set(screen, "_statementCounter", -1);
+
+        // The subtraction: the bigger number on top, the difference asked.
+        current = Load();
+        Assert.IsType<Contents.Motors.PAES.Subtraction>(current);
+        var a = current.Values[Contents.Motors.PAES.Types.Answer.A];
+        var b = current.Values[Contents.Motors.PAES.Types.Answer.B];
+        Assert.True(a >= b);
+        Assert.Equal(a - b, current.Result);
+        Assert.Equal("C900", translator.Id);
+        Assert.Equal(new[] { TextTranslator.ValueToId((int)a), TextTranslator.ValueToId((int)b) }, translator.Parameters);
+        Assert.True(Typed(a - b));
+        Assert.False(Typed(b - a - 1));
+
+        // The multiplication: the product plus a reminder smaller than the first factor.
+        current = Load();
+        Assert.IsType<Contents.Motors.PAES.Multiplication>(current);
+        a = current.Values[Contents.Motors.PAES.Types.Answer.A];
+        b = current.Values[Contents.Motors.PAES.Types.Answer.B];
+        var reminder = current.Values[Contents.Motors.PAES.Types.Answer.R];
+        Assert.InRange(reminder, 0, a - 1);
+        Assert.Equal(a * b + reminder, current.Result);
+        Assert.True(Typed(a * b + reminder));
+        Assert.False(Typed(a * b + reminder + 1));
+        input.Text = "";
+        Assert.False(selector.CheckCorrectAnswer(current.Result));
     }
 }
