@@ -1,0 +1,95 @@
+using System.Reflection;
+using Core.IAP;
+using Core.IAP.Components.UI;
+using Core.TranslationModule.Dictionaries;
+using Core.TranslationModule.Entities;
+using Core.UI.NotificationModule;
+using Core.UI.NotificationModule.NotificationTypes;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Purchases the store stand-in is told to pay, and what the game does with their receipts.</summary>
+public class StoreTests
+{
+    private const string PRODUCT = "Jallevia_subscription";
+
+    public StoreTests()
+    {
+        Runtime.Reset();
+        Application.platform = RuntimePlatform.Android;
+        LanguageManager.CurrentLanguage = SystemLanguage.Spanish;
+        TextTranslationDictionary.TextTranslations["S_PRODUCT"] = new TextTranslatorEntity { id = "S_PRODUCT", castTraduction = PRODUCT };
+    }
+
+    private static void Set(object target, string field, object value)
+    {
+        var type = target.GetType();
+        while (type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public) == null) type = type.BaseType;
+        type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+
+    /// <summary>The notifications the unlock shows (a builder for plain notifications), as the first scene holds them.</summary>
+    private static void CreateNotificationsSystem()
+    {
+        new GameObject("sound").AddComponent<SoundManager>();
+        var builder = new GameObject("builder", typeof(RectTransform));
+        builder.SetActive(false);
+        var component = builder.AddComponent<BasicNotificationComponent>();
+        var message = new GameObject("message").AddComponent<TextMeshProUGUI>();
+        var panel = new GameObject("panel").AddComponent<Image>();
+        message.transform.SetParent(builder.transform);
+        panel.transform.SetParent(builder.transform);
+        Set(component, "_messageField", message);
+        Set(component, "_panelImage", panel);
+        var systemObject = new GameObject("notifications");
+        systemObject.SetActive(false);
+        var system = systemObject.AddComponent<NotificationsSystem>();
+        Set(systemObject.GetComponent<NotificationComponentFactory>(), "_notificationBuilders", new NotificationComponent[] { component });
+        Set(system, "_targetCanvas", new GameObject("canvas").AddComponent<Canvas>());
+        Set(system, "_initialNotificationPosition", new GameObject("start").transform);
+        NotificationsSystem.Instance = null;
+        systemObject.SetActive(true);
+    }
+
+    private static Button CreateBuyButton()
+    {
+        var go = new GameObject("Buy");
+        go.SetActive(false);
+        var button = go.AddComponent<Button>();
+        var iapButton = go.AddComponent<JalleviaIAPButton>();
+        Set(iapButton, "_productId", PRODUCT);
+        Set(iapButton, "_button", button);
+        Set(iapButton, "_textTranslationId", "S_PRODUCT");
+        go.SetActive(true);
+        Runtime.RunFrames(1);
+        return button;
+    }
+
+    [Fact]
+    public void A_purchase_the_store_pays_is_validated_unlocks_premium_and_is_confirmed_to_the_store()
+    {
+        CreateNotificationsSystem();
+        var button = CreateBuyButton();
+        var product = JalleviaStoreManager.Instance.JALLEVIA_PRODUCTS.GetProduct(PRODUCT);
+        try
+        {
+            FakeStore.Current.Approve(PRODUCT);
+            button.onClick.Invoke();
+
+            Assert.True(product.IsUnlocked);
+            Assert.Equal(new[] { PRODUCT }, FakeStore.Current.ConfirmedPurchases);
+            var owned = Assert.Single(JalleviaStoreManager.Instance.OWINING_PRODUCTS.Products);
+            Assert.True(owned.hasReceipt);
+            Assert.Equal("AppStartLoadingAllera", SceneManager.GetActiveScene().name);
+        }
+        finally
+        {
+            product.Lock();
+            Application.platform = RuntimePlatform.LinuxPlayer;
+        }
+    }
+}
