@@ -92,4 +92,29 @@ public class StoreTests
             Application.platform = RuntimePlatform.LinuxPlayer;
         }
     }
+
+    [Fact]
+    public void A_parental_zone_link_opens_its_page_of_the_settings_once_the_transition_ends_and_is_then_spent()
+    {
+        Core.DeepLink.DeepLinkListener.ActiveDeepLink = new Core.DeepLink.DeepLinkFactory().Create("{\"deepLinkID\":\"ParentalZone\",\"reaction\":\"Reports\"}");
+        var transition = new GameObject("transition").AddComponent<Contents.UI.Others.TransitionPanelController>();
+        var menus = new GameObject[5];
+        for (var i = 0; i < menus.Length; i++) menus[i] = new GameObject("menu" + i);
+        var settings = new GameObject("settings").AddComponent<Contents.AppletSelector.AccountSettingsMenuController>();
+        Set(settings, "_menus", menus);
+        var reactiveObject = new GameObject("reactive");
+        reactiveObject.SetActive(false);
+        var reactive = reactiveObject.AddComponent<Core.DeepLink.Component.ParentalZone.ParentalZoneReactive>();
+        Set(reactive, "_deepLinkType", Core.DeepLink.DeepLinkType.ParentalZone);
+        Set(reactive, "_transitionController", transition);
+        Set(reactive, "_settingsController", settings);
+        reactiveObject.SetActive(true);
+        Runtime.RunFrames(1);
+        Assert.True(menus[0].activeSelf);
+
+        transition.OnAnimationEnd();
+
+        Assert.Equal(new[] { false, false, false, true, false }, System.Array.ConvertAll(menus, m => m.activeSelf));
+        Assert.Equal(Core.DeepLink.DeepLinkType.None, Core.DeepLink.DeepLinkListener.ActiveDeepLink.DeepLinkType);
+    }
 }
