@@ -389,4 +389,50 @@ public class Motors3Tests
         input.Text = "";
         Assert.False(selector.CheckCorrectAnswer(current.Result));
     }
+
+    [Fact]
+    public void RomanNumeralsMotorPairsHalvesAndWritesSumsThatAddUpToTheirRow()
+    {
+        var controller = Inactive<Contents.Motors.Motor4.Motor4Controller>("motor 4");
+        var statementObject = new GameObject("statement");
+        statementObject.AddComponent<TextMeshProUGUI>();
+        var translator = statementObject.AddComponent<TextTranslator>();
+        statementObject.AddComponent<SoundTranslator>();
+        Set(controller, "_statementTextComponent", statementObject.AddComponent<UIStatementTextComponent>());
+        var dependencies = Make<Contents.Motors.Motor4.M4Dependencies>("dependencies");
+        Set(dependencies, "_motorController", controller);
+        var manager = new Contents.Motors.Motor4.M4VariationsManager(dependencies);
+        int Roman(string text) => Utils.UtilFunctions.RomanToDecimal(text);
+
+        // Variation 475: four even numbers and their halves; each relation joins a number to its half.
+        var halves = manager.GenerateVariation("475");
+        Assert.Equal("S3282", translator.Id);
+        Assert.Equal(4, halves._relations.Length);
+        foreach (var relation in halves._relations)
+        {
+            var pair = relation.Relation.Select(i => Roman(halves._burrows[i]._text)).OrderBy(n => n).ToArray();
+            Assert.Equal(2 * pair[0], pair[1]);
+            Assert.InRange(pair[1], 2, 100);
+        }
+
+        // Variation 477: rows of a sum, its result and another sum with the same result.
+        var sums = manager.GenerateVariation("477");
+        Assert.Equal("S3404", translator.Id);
+        var positions = controller.BurrowPositions;
+        var results = new List<int>();
+        for (var row = 0; row < 12; row += 3)
+        {
+            int[] Terms(string text) => text.Split('+').Select(t => Roman(t.Replace("\n", ""))).ToArray();
+            var first = Terms(sums._burrows[positions[row]]._text);
+            var result = Roman(sums._burrows[positions[row + 1]]._text);
+            var second = Terms(sums._burrows[positions[row + 2]]._text);
+            Assert.InRange(result, 4, 49);
+            Assert.Equal(result, first.Sum());
+            Assert.Equal(result, second.Sum());
+            Assert.All(first.Concat(second), t => Assert.True(t >= 1));
+            Assert.NotEqual(first[0], second[0]);
+            results.Add(result);
+        }
+        Assert.Equal(4, results.Distinct().Count());
+    }
 }
