@@ -2,6 +2,9 @@ using System.Linq;
 using System.Reflection;
 using Contents.AppletControllers.A1;
 using Contents.AppletControllers.A3;
+using Contents.AppletControllers.A5;
+using Contents.AppletControllers.A6;
+using Contents.Tools;
 using Core.Contents;
 using Core.TranslationModule.Components;
 using Core.UI;
@@ -130,6 +133,191 @@ public class Applets1Tests
         applet.OnBoxSelected(right + 1);
         Assert.Equal(Color.green, buttons[right].ButtonImage.color);
         Assert.True(ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f);
+    }
+
+    [Fact]
+    public void A5BallsInTheirGoalsLightGreenAndAMixedOrderLightsRed()
+    {
+        var ui = Screen("S19", "S20");
+        var o = Inactive("A5");
+        var applet = o.AddComponent<A5Controller>();
+        var numbers = new[] { "2", "4", "5", "8", "11", "13" };
+        object statement = System.Activator.CreateInstance(typeof(A5Controller).GetNestedType("Statement", BindingFlags.NonPublic));
+        Set(statement, "_statementNumbers", numbers.ToList());
+        Set(statement, "_colocats", new bool[6]);
+        var statements = System.Array.CreateInstance(statement.GetType(), 10);
+        for (int i = 0; i < 10; i++)
+            statements.SetValue(statement, i);
+        Set(applet, "_statements", statements);
+        var balls = Enumerable.Range(0, 6).Select(i =>
+        {
+            var ball = Make<DraggCaseText>("ball " + i);
+            ball.gameObject.AddComponent<Image>();
+            Set(ball, "_text", Make<TextMeshProUGUI>("number", ball.transform));
+            ball.transform.position = new Vector3(i * 2, 0, 0);
+            return ball;
+        }).ToArray();
+        var goals = Enumerable.Range(0, 6).Select(i => Make<GoalCase>("goal " + i)).ToArray();
+        for (int i = 0; i < 6; i++)
+            goals[i].transform.position = new Vector3(i * 2, 4, 0);
+        Set(applet, "_numberBalls", balls);
+        Set(applet, "_goals", goals);
+        Set(applet, "_ballSprites", new[] { new Sprite(), new Sprite(), new Sprite() });
+        var lights = new[] { "_semaforRed", "_semaforGreen", "_semaforStandard" }.Select(n => new Sprite { name = n }).ToArray();
+        Set(applet, "_semaforRed", lights[0]);
+        Set(applet, "_semaforGreen", lights[1]);
+        Set(applet, "_semaforStandard", lights[2]);
+        Set(applet, "_semafor", Make<Image>("lights"));
+        var tray = new GameObject("tray");
+        tray.AddComponent<Animator>();
+        Set(applet, "_safata", tray);
+        var machine = o.AddComponent<AudioSource>();
+        machine.clip = new AudioClip();
+        Set(applet, "_machineSound", machine);
+        Set(applet, "_rodes", Make<Animator>("rods"));
+        Set(applet, "_clacSound", new AudioClip());
+        var tutorial = Inactive("hand tutorial").AddComponent<SmartDraggAnimationController>();
+        Set(tutorial, "_hand", Make<Image>("hand", tutorial.transform));
+        Set(tutorial, "_handCanvas", tutorial.gameObject.AddComponent<CanvasGroup>());
+        tutorial.GetComponent<CanvasGroup>().alpha = 0f;
+        tutorial.transform.GetChild(0).position = new Vector3(0, -3, 0);
+        tutorial.gameObject.SetActive(true);
+        Set(applet, "_tutorial", tutorial);
+        Start(applet, ui, 1);
+
+        // "From small to big": the six numbers on the balls, the hand shows the first one to its goal.
+        Assert.Equal("S19", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        Assert.Equal(numbers, balls.Select(b => b.Text.text).OrderBy(int.Parse));
+        Assert.True(Runtime.RunUntil(() => !tutorial.IsAnimationPlaying, 30f));
+        Assert.Same(balls[0].PredefinedGoalCase, balls[0].CurrentGoalCase);
+
+        // Two balls swapped: red light, the step moves on and they go back.
+        var left = balls.Where(b => b.CurrentGoalCase == null).ToArray();
+        Drop(left[0], left[1].PredefinedGoalCase);
+        Drop(left[1], left[0].PredefinedGoalCase);
+        foreach (var ball in left.Skip(2))
+            Drop(ball, ball.PredefinedGoalCase);
+        Assert.True(ui.SubmitButton.gameObject.activeSelf);
+        ui.SubmitButton.OnPointerClick(null);
+        Assert.Same(lights[0], ((Image)Get(applet, "_semafor")).sprite);
+        EndExpression(ui);
+        Assert.Equal(1, applet.CurrentStep);
+        Assert.True(Runtime.RunUntil(() => !tutorial.IsAnimationPlaying && !ui.IsLocked && !balls.Any(b => b.CurrentGoalCase != null && b.CurrentGoalCase != b.PredefinedGoalCase), 30f));
+
+        // Every ball in its own goal: green light and the bar moves.
+        foreach (var ball in balls.Where(b => b.CurrentGoalCase == null))
+            Drop(ball, ball.PredefinedGoalCase);
+        ui.SubmitButton.OnPointerClick(null);
+        Assert.Same(lights[1], ((Image)Get(applet, "_semafor")).sprite);
+        Assert.True(ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f);
+    }
+
+    [Fact]
+    public void A6CardsPairedByTheirNumberAreRightAndACrossedPairIsRed()
+    {
+        var ui = Screen("S23");
+        var o = Inactive("A6");
+        var applet = o.AddComponent<A6Controller>();
+        var numbers = new[] { 2, 2, 3, 3, 5, 5 };
+        object statement = System.Activator.CreateInstance(typeof(A6Controller).GetNestedType("A6Statement", BindingFlags.NonPublic));
+        Set(statement, "_imageBoxes", numbers.Select(n => new ImageBox(n, Contents.Motors.Commons.NumberRepresentation.RepresentationType.Text)).ToList());
+        Set(statement, "_range", new Contents.Motors.Commons.Range(1, 9));
+        var statements = System.Array.CreateInstance(statement.GetType(), 1);
+        statements.SetValue(statement, 0);
+        Set(applet, "_a6Statements", statements);
+        var board = new GameObject("board", typeof(RectTransform));
+        var cards = Enumerable.Range(0, 6).Select(i =>
+        {
+            var card = new Card();
+            var container = Make<RectTransform>("container " + i, board.transform);
+            container.position = new Vector3(i * 3, -4, 0);
+            var cardObject = new GameObject("card " + i, typeof(RectTransform));
+            cardObject.transform.SetParent(container);
+            Set(card, "_cardGameObject", cardObject);
+            Set(card, "_cardTransform", cardObject.transform);
+            Set(card, "_cardContainer", container);
+            Set(card, "_cardImage", Make<Image>("image", cardObject.transform));
+            Set(card, "_cardText", Make<TextMeshProUGUI>("text", cardObject.transform));
+            return card;
+        }).ToList();
+        Set(applet, "_cardsList", cards);
+        var holders = Enumerable.Range(0, 6).Select(i =>
+        {
+            var holder = new SolutionHolder();
+            Set(holder, "_cardHolder", Make<RectTransform>("holder " + i, board.transform));
+            holder.CardHolder.position = new Vector3(i * 3, 4, 0);
+            Set(holder, "_validationImage", Make<Image>("validation", holder.CardHolder));
+            return holder;
+        }).ToArray();
+        Set(applet, "_solutionHolders", holders);
+        var camera = new GameObject("camera").AddComponent<Camera>();
+        Set(applet, "_sceneCamera", camera);
+        var sprites = o.AddComponent<Contents.Motors.Commons.NumberAsSprites>();
+        var text = Inactive("number as text");
+        Set(text.AddComponent<Contents.Motors.Commons.NumberAsText>(), "_text", text.AddComponent<TextMeshProUGUI>());
+        Set(sprites, "_numberAsText", text);
+        Set(applet, "_numberAsSprites", sprites);
+        var hands = Make<Core.UI.TutorialHand.TutorialHandController>("hands");
+        var dragHand = Inactive("drag hand");
+        Set(dragHand.AddComponent<Core.UI.TutorialHand.TutorialHandAnimation>(), "_handImages", new Image[0]);
+        Set(dragHand.GetComponent<Core.UI.TutorialHand.TutorialHandAnimation>(), "_armImage", Make<Image>("arm", dragHand.transform));
+        Set(dragHand.GetComponent<Core.UI.TutorialHand.TutorialHandAnimation>(), "_handAnimator", dragHand.AddComponent<Animator>());
+        dragHand.SetActive(true);
+        Set(hands, "_dragHandPrefab", dragHand);
+        Set(hands, "_skinColors", new[] { Color.white });
+        Set(hands, "_armColors", new[] { Color.white });
+        Set(applet, "_tutorialHandController", hands);
+        var references = new Contents.Motors.Shared.InterfaceReferences();
+        foreach (var part in new[] { "_widgetButtons", "_pauseButton", "_helpCharactersHolder" })
+            Set(references, part, new GameObject(part));
+        Set(applet, "_interfaceReferences", references);
+        Start(applet, ui, 1);
+
+        // "Pair the cards that show the same number": each card shows its number; the hand drags the first card to the first holder.
+        Assert.Equal("S23", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        Assert.Equal(numbers.Select(n => n.ToString()), cards.Select(c => c.CardImage.GetComponentInChildren<TextMeshProUGUI>().text));
+        Assert.True(ui.IsLocked);
+        var hand = hands.GetComponentInChildren<Core.UI.TutorialHand.TutorialHandAnimation>();
+        hand.StartDrag();
+        Assert.True(Runtime.RunUntil(() => !ui.IsLocked, 5f));
+        hand.CheckDragLoop();
+        Assert.Same(cards[0], holders[0].CurrentCard);
+
+        // A crossed pair (a 2 with a 3): the holders turn red and the step moves on.
+        void Place(int card, int holder)
+        {
+            applet.OnObjectSelected(card + 1);
+            Input.mousePosition = camera.WorldToScreenPoint(holders[holder].CardHolder.position);
+            applet.OnObjectDeselected();
+        }
+        Place(1, 2);
+        Place(2, 1);
+        for (int i = 3; i < 6; i++)
+            Place(i, i);
+        Assert.True(ui.SubmitButton.gameObject.activeSelf);
+        ui.SubmitButton.OnPointerClick(null);
+        Assert.Equal(Color.red, holders[1].ValidationImage.color);
+        Assert.Equal(Color.green, holders[4].ValidationImage.color);
+        Assert.True(Runtime.RunUntil(() => !holders[1].ValidationImage.gameObject.activeSelf, 5f));
+        EndExpression(ui);
+        Assert.Equal(1, applet.CurrentStep);
+
+        // Every card beside its twin: green and the bar moves.
+        Assert.True(Runtime.RunUntil(() => !ui.IsLocked, 20f));
+        Place(1, 1);
+        Place(2, 2);
+        ui.SubmitButton.OnPointerClick(null);
+        Assert.Equal(Color.green, holders[1].ValidationImage.color);
+        Assert.True(Runtime.RunUntil(() => ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f, 5f));
+    }
+
+    /// <summary>The player drags a piece onto a place and lets it go.</summary>
+    private static void Drop(DraggCase piece, Component place)
+    {
+        var at = new UnityEngine.EventSystems.PointerEventData(null) { position = place.transform.position };
+        piece.OnBeginDrag(at);
+        piece.OnDrag(at);
+        piece.OnEndDrag(at);
     }
 
     // ---- the activity screen of an applet scene ----

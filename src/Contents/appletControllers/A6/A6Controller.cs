@@ -537,7 +537,7 @@ namespace Contents.AppletControllers.A6
             _cardsList[index].CardContainer.SetAsLastSibling();
             var endValue = _tutorialHandController.transform.InverseTransformPoint(_solutionHolders[0].CardHolder.position);
             var handAnimation = _tutorialHandController.DragAnimation(_cardsList[index].CardGameObject, endValue, false);
-            _solutionHolders[0].CurrentImageBox = _statementImageBoxes[0];
+            _solutionHolders[0].CurrentImageBox = _statementImageBoxes[index];
             _solutionHolders[0].Occupied = true;
             _solutionHolders[0].CurrentCard = _cardsList[index];
             handAnimation.OnDragAnimationEnd += UnLockUI;
