@@ -4,6 +4,7 @@ using Contents.AppletControllers.A1;
 using Contents.AppletControllers.A3;
 using Contents.AppletControllers.A5;
 using Contents.AppletControllers.A6;
+using Contents.AppletControllers.A7;
 using Contents.Tools;
 using Core.Contents;
 using Core.TranslationModule.Components;
@@ -311,6 +312,69 @@ public class Applets1Tests
         Assert.True(Runtime.RunUntil(() => ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f, 5f));
     }
 
+    [Fact]
+    public void A7AsManyAntsAsChairsSitAndOneTooManyStaysStanding()
+    {
+        var ui = Screen("S26", "S28");
+        var o = Inactive("A7");
+        var applet = o.AddComponent<A7Controller>();
+        object statement = System.Activator.CreateInstance(typeof(A7Controller).GetNestedType("Statement", BindingFlags.NonPublic));
+        Set(statement, "_numCadires", 3);
+        Set(statement, "_numComensals", 5);
+        var statements = System.Array.CreateInstance(statement.GetType(), 10);
+        for (int i = 0; i < 10; i++)
+            statements.SetValue(statement, i);
+        Set(applet, "_statement", statements);
+        GameObject[] Objects(string name, int count) => Enumerable.Range(0, count).Select(i => Inactive(name + " " + i)).ToArray();
+        var antsOut = Objects("ant out", 6);
+        foreach (var ant in antsOut)
+            ant.AddComponent<Image>();
+        var seated = Objects("ant seated", 6);
+        var standing = Objects("ant standing", 6);
+        var chairs = Objects("chair", 6);
+        Set(applet, "_antsOut", antsOut);
+        Set(applet, "_antsInSit", seated);
+        Set(applet, "_antsInStand", standing);
+        Set(applet, "_chairs", chairs);
+        Set(applet, "_gots", new GameObject[0]);
+        Set(applet, "_gotsProDraggable", new ProDraggable[0]);
+        foreach (var part in new[] { "_inside", "_outside", "_arrowAnimation", "_helpPanel", "_continueButton", "_continueButtonP3", "_button1_2outside", "_button3outside", "_help1_2_btn" })
+            Set(applet, part, new GameObject(part));
+        var table = new GameObject("table", typeof(RectTransform));
+        for (int i = 0; i < 3; i++)
+            new GameObject("part " + i, typeof(RectTransform)).transform.SetParent(table.transform);
+        Set(applet, "_tableScene", table);
+        Start(applet, ui, 1);
+
+        // The first statement comes when the tutorial is closed: three chairs inside, five ants outside.
+        var tutorial = ui.GetUIComponent<UITutorialComponent>();
+        tutorial.gameObject.SetActive(true);
+        tutorial.gameObject.SetActive(false);
+        Assert.Equal("S26", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        Assert.Equal(3, chairs.Count(c => c.activeSelf));
+        Assert.Equal(5, antsOut.Count(a => a.activeSelf));
+
+        // Four ants picked outside: three sit, one stands, and the step moves on.
+        applet.ShowOutside();
+        Assert.Equal("S28", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        for (int i = 0; i < 4; i++)
+            applet.SelectAnt(i);
+        applet.OnSubmitButtonClick();
+        Assert.True(Runtime.RunUntil(() => standing[0].activeSelf, 10f));
+        Assert.Equal(3, seated.Count(a => a.activeSelf));
+        EndExpression(ui);
+        Assert.Equal(1, applet.CurrentStep);
+
+        // Back outside with the ants unpicked; three picked sit on the three chairs and fill the bar.
+        Assert.True(Runtime.RunUntil(() => !ui.IsLocked, 10f));
+        Assert.All(antsOut, a => Assert.Equal(Vector3.one, a.transform.localScale));
+        for (int i = 0; i < 3; i++)
+            applet.SelectAnt(i);
+        applet.OnSubmitButtonClick();
+        Assert.True(Runtime.RunUntil(() => ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f, 10f));
+        Assert.False(standing[0].activeSelf);
+    }
+
     /// <summary>The player drags a piece onto a place and lets it go.</summary>
     private static void Drop(DraggCase piece, Component place)
     {
@@ -352,7 +416,15 @@ public class Applets1Tests
         Set(bar, "_animator", bar.gameObject.AddComponent<Animator>());
         Set(bar, "_coins", new CoinUpgrader[0]);
         Set(ui, "_progressBarComponent", bar);
-        Set(ui, "_tutorialComponent", Inactive("tutorial").AddComponent<UITutorialComponent>());
+        // The tutorial panel, closed, with two compositions of no pages.
+        var tutorial = Inactive("tutorial").AddComponent<UITutorialComponent>();
+        foreach (var part in new[] { "_tutorialPagesContainer", "_tutorialPageIndicatorContainer", "_nextPageArrowImage", "_tutorialDoneImage" })
+            Set(tutorial, part, new GameObject(part));
+        Set(tutorial, "_tutorialDoneButton", Make<UIComponent>("done"));
+        Set(tutorial, "_backButton", Make<UIComponent>("back"));
+        var noPages = new UITutorialComponent.TutorialCompositions { _tutorialPages = new UITutorialComponent.TutorialPages[0] };
+        tutorial.Inputs = new UITutorialComponent.TutorialInputs { _tutorialCompositions = new[] { noPages, noPages } };
+        Set(ui, "_tutorialComponent", tutorial);
 
         var text = Inactive("statement");
         text.AddComponent<TextMeshProUGUI>();
