@@ -117,4 +117,38 @@ public class StoreTests
         Assert.Equal(new[] { false, false, false, true, false }, System.Array.ConvertAll(menus, m => m.activeSelf));
         Assert.Equal(Core.DeepLink.DeepLinkType.None, Core.DeepLink.DeepLinkListener.ActiveDeepLink.DeepLinkType);
     }
+
+    [Fact]
+    public void Without_chosen_reminders_the_follow_ups_are_scheduled_and_a_tapped_one_is_reported_to_the_back_end()
+    {
+        Backend.Server.EnsureStarted();
+        Backend.Server.ResetData();
+        RequestsController.Token = Backend.Server.Data.NewToken(Backend.Server.Data.Accounts[0]);
+        Core.Game.Data.AccountData.UserId = 11;
+        PlayerPrefs.DeleteAll();
+        UTNotifications.Manager.Instance.CancelAllNotifications();
+        Backend.PremiumRoutes.NotificationReports.Clear();
+        try
+        {
+            Core.Push.Service.PushNotificationService.Instance.InitializeNotificationsOnLogin();
+
+            var scheduled = UTNotifications.Manager.Instance.Notifications;
+            Assert.Equal(new[] { 1, 3, 8, 14 }, scheduled.ConvertAll(n => (int)System.Math.Round((n.FireTime - System.DateTime.Now).TotalDays)));
+            Assert.Equal(new[] { 200, 201, 202, 203 }, scheduled.ConvertAll(n => n.Notification.id));
+
+            UTNotifications.Manager.Instance.Click(scheduled[1].Notification);
+
+            Assert.True(Runtime.RunUntil(() => Backend.PremiumRoutes.NotificationReports.Count > 0, 10));
+            var report = Assert.Single(Backend.PremiumRoutes.NotificationReports);
+            Assert.Equal("PUT", report.method);
+            Assert.Equal(11, (int)report.body["userId"]);
+            Assert.Equal("ThirdDay", (string)report.body["type"]);
+            Assert.Equal(scheduled[1].Notification.userData["notifiction GUID"], (string)report.body["guid"]);
+        }
+        finally
+        {
+            RequestsController.Token = string.Empty;
+            Core.Game.Data.AccountData.UserId = 0;
+        }
+    }
 }
