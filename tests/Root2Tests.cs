@@ -18,7 +18,7 @@ public class Root2Tests
         Core.Others.SessionController.RebootState();
         LanguageManager.CurrentLanguage = SystemLanguage.English;
         Core.TranslationModule.TranslationsAPIHandler.UpdateReleaseTextsFile(
-            new[] { "S12", "S13", "S59", "S103", "S106", "S324", "S801", "T1", "T2", "T3" }
+            new[] { "S12", "S13", "S59", "S103", "S106", "S324", "S801", "S673", "T1", "T2", "T3" }
                 .Select(id => new Core.TranslationModule.Entities.TextTranslatorEntity { id = id, engTraduction = "text " + id }).ToArray(), null);
     }
 
@@ -609,5 +609,66 @@ public class Root2Tests
         Assert.True(Runtime.RunUntil(() => questions[1].activeSelf, 5f));
         x1.SubmitResult(true);
         Assert.True(screen.Bar.TotalProgress > 0f);
+    }
+
+    [Fact]
+    public void B2_marks_the_chosen_shadow_its_help_hides_two_wrong_choices_and_the_next_figure_follows()
+    {
+        var screen = ActivityScreen();
+        var b2 = OnScreen<B2Controller>(screen);
+        Pack(b2, 0, 1, 1);
+        var buttons = Enumerable.Range(0, 4).Select(i => Make<Button>("button " + i)).ToArray();
+        var buttonImages = buttons.Select(b => b.gameObject.AddComponent<Image>()).ToArray();
+        var figures = new[] { new GameObject("figure 0"), new GameObject("figure 1") };
+        foreach (var figure in figures) figure.SetActive(false);
+        var choices = Enumerable.Range(0, 2).Select(s => Enumerable.Range(0, 4).Select(i =>
+        {
+            var image = Make<Image>($"choice {s}.{i}");
+            image.sprite = new Sprite();
+            return image;
+        }).ToArray()).ToArray();
+        var shadow = Make<Image>("shadow");
+        Sprite grey = new Sprite(), right = new Sprite(), wrong = new Sprite(), standard = new Sprite();
+        Set(b2, "_statements", Structs(typeof(B2Controller), "Statement", Enumerable.Range(0, 2).Select(s => new object[]
+        {
+            "_statementAnswer", 2, "_shadowBall", shadow.gameObject, "_shadowBallImage", shadow, "_choiceImages", choices[s],
+            "_figure", figures[s], "_choices", new GameObject("choices " + s)
+        }).ToArray()));
+        Set(b2, "_greyBg", grey);
+        Set(b2, "_buttonsObjects", buttons.Select(b => b.gameObject).ToArray());
+        Set(b2, "_choiceButtons", buttons);
+        Set(b2, "_buttonImages", buttonImages);
+        Set(b2, "_buttonCorrect", right);
+        Set(b2, "_buttonIncorrect", wrong);
+        Set(b2, "_buttonStandard", standard);
+        b2.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        Assert.Equal("S673", screen.Statement);
+        Assert.True(figures[0].activeSelf);
+        Assert.Same(grey, shadow.sprite);
+
+        // A wrong choice shows red for a moment; the help then hides two of the other wrong ones.
+        b2.ManageResult(0);
+        Assert.Same(wrong, buttonImages[0].sprite);
+        Assert.False(buttons[1].interactable);
+        Assert.True(Runtime.RunUntil(() => buttonImages[0].sprite == standard, 2f));
+        screen.EndExpression();
+        Assert.True(buttons[2].gameObject.activeSelf);
+        Assert.Equal(2, buttons.Count(b => !b.gameObject.activeSelf));
+        Assert.Equal(2, choices[0].Count(c => !c.enabled));
+
+        // The right one draws the shadow with the chosen picture.
+        b2.ManageResult(2);
+        Assert.Same(right, buttonImages[2].sprite);
+        Assert.Same(choices[0][2].sprite, shadow.sprite);
+        Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 3f));
+
+        // The next figure comes with every choice back.
+        screen.EndExpression();
+        Assert.False(figures[0].activeSelf);
+        Assert.True(figures[1].activeSelf);
+        Assert.All(buttons, b => Assert.True(b.gameObject.activeSelf));
+        Assert.Same(grey, shadow.sprite);
     }
 }
