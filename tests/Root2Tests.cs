@@ -671,4 +671,126 @@ public class Root2Tests
         Assert.All(buttons, b => Assert.True(b.gameObject.activeSelf));
         Assert.Same(grey, shadow.sprite);
     }
+
+    /// <summary>A button of the vertical operations keyboard: its picture and the mark shown while it is enabled.</summary>
+    private static Button Key(string name, Transform parent)
+    {
+        var key = Make<Button>(name, parent);
+        key.gameObject.AddComponent<Image>();
+        new GameObject("mark").transform.SetParent(key.transform);
+        return key;
+    }
+
+    /// <summary>A typing box of the vertical operations: its digits, layout and button.</summary>
+    private static OperacionsVerticals.SquareKeyboardInput Box(string name, Transform parent)
+    {
+        var box = Make<OperacionsVerticals.SquareKeyboardInput>(name, parent);
+        Set(box, "_tmp", Make<TextMeshProUGUI>("digits", box.transform));
+        Set(box, "_layoutElement", box.gameObject.AddComponent<LayoutElement>());
+        Set(box, "_rt", box.GetComponent<RectTransform>());
+        Set(box, "_button", box.gameObject.AddComponent<Button>());
+        return box;
+    }
+
+    [Fact]
+    public void Vertical_sum_is_laid_out_with_a_box_per_digit_of_the_result_and_checks_the_typed_result()
+    {
+        new GameObject("SoundManager").AddComponent<SoundManager>();
+        var prefabs = new GameObject("prefabs").transform;
+        prefabs.gameObject.SetActive(false);
+
+        // An operand row: its typing box and the base-ten blocks of its thousands, hundreds, tens and units.
+        var unit = Make<OperacionsVerticals.B10Unit>("unit", prefabs);
+        Set(unit, "_mainImage", unit.gameObject.AddComponent<Image>());
+        Set(unit, "_crossedImage", new GameObject("crossed"));
+        Set(unit, "_moveController", unit.gameObject.AddComponent<Contents.Tools.SmartMoveAnimationController>());
+        unit.gameObject.SetActive(false);
+        var row = Make<OperacionsVerticals.AdjustableInput>("row", prefabs);
+        row.gameObject.AddComponent<Animator>();
+        var rowBox = Box("box", row.transform);
+        var blocks = new GameObject("b10", typeof(RectTransform));
+        blocks.transform.SetParent(row.transform);
+        Set(row, "_b10Blocs", Enumerable.Range(0, 4).Select(i =>
+        {
+            var block = Make<OperacionsVerticals.AdjustableinputBlock>("block " + i, blocks.transform);
+            Set(block, "_prefab", unit.gameObject);
+            Set(block, "_grid", block.gameObject.AddComponent<GridLayoutGroup>());
+            return block;
+        }).ToArray());
+        Set(row, "_inputField", rowBox);
+        Set(row, "_input", rowBox.Tmp);
+        Set(row, "_rt", row.GetComponent<RectTransform>());
+        Set(row, "_base10", blocks);
+        Set(row, "_nextStepBtn", new GameObject("next step"));
+        Set(row, "_nextStepBtnImage", Make<Image>("next step image", row.transform));
+
+        // The borrow boxes above the first operand.
+        var lines = Make<OperacionsVerticals.InputLines>("line", prefabs);
+        var cipher = Make<OperacionsVerticals.CrossedCipher>("cipher", lines.transform);
+        Set(cipher, "_crossed", new GameObject("crossed cipher"));
+        Set(lines, "_input", Box("line box", lines.transform));
+        Set(lines, "_cross", new GameObject("cross"));
+        Set(lines, "_background", lines.gameObject.AddComponent<Image>());
+        Set(lines, "_crossedCipherAttached", cipher);
+        var linesManager = Make<OperacionsVerticals.InputLinesManager>("lines", prefabs);
+        Set(linesManager, "_rt", linesManager.GetComponent<RectTransform>());
+        Set(linesManager, "_inputsFloor1Parent", new GameObject("floor 1").transform);
+        Set(linesManager, "_inputsFloor2Parent", new GameObject("floor 2").transform);
+        Set(linesManager, "_inputLinesPrefab", lines);
+        Set(linesManager, "_canvas", linesManager.gameObject.AddComponent<Canvas>());
+        Set(linesManager, "_decimalSeparatorFloor1", new GameObject("separator 1"));
+        Set(linesManager, "_decimalSeparatorFloor2", new GameObject("separator 2"));
+
+        var gadgetObject = new GameObject("vertical sum", typeof(RectTransform));
+        gadgetObject.SetActive(false);
+        var gadget = gadgetObject.AddComponent<OperacionsVerticals.SumaVertical_Controller>();
+        var keyboard = Make<OperacionsVerticals.SquaredKeyboard>("keyboard", gadgetObject.transform);
+        foreach (var key in new[] { "_sumaBtn", "_restaBtn", "_resultBtn", "_resetBtn", "_backBtn", "_b10Btn", "_commaBtn" })
+            Set(keyboard, key, Key(key, keyboard.transform));
+        Set(keyboard, "_rt", keyboard.GetComponent<RectTransform>());
+        Set(keyboard, "_caretBlink", Make<RectTransform>("caret", gadgetObject.transform));
+        Set(keyboard, "_arrow", Make<RectTransform>("arrow", gadgetObject.transform));
+        var resultButton = Make<OperacionsVerticals.ResultBtnController>("result button", keyboard.transform);
+        Set(keyboard, "_resultBtnController", resultButton);
+        var sign = Make<TextMeshProUGUI>("operator", gadgetObject.transform);
+        sign.gameObject.SetActive(false);
+        var whitePanel = Make<Canvas>("white panel", gadgetObject.transform);
+        Set(gadget, "_canvas", gadgetObject.AddComponent<Canvas>());
+        Set(gadget, "_rt", gadgetObject.GetComponent<RectTransform>());
+        Set(gadget, "_inputPrefab", row.gameObject);
+        Set(gadget, "_keyboard", keyboard);
+        Set(gadget, "_separatorPrefab", Make<Image>("separator", prefabs).gameObject);
+        Set(gadget, "_operator", sign.GetComponent<RectTransform>());
+        Set(gadget, "_whitePanel", whitePanel.GetComponent<RectTransform>());
+        Set(gadget, "_inputLinesManagerPrefab", linesManager);
+        var draggable = gadgetObject.AddComponent<DraggableGameObject>();
+        draggable.enabled = false;
+        Set(gadget, "_drggable", draggable);
+        gadget.FreeGadget = false;
+        gadgetObject.SetActive(true);
+        Assert.True(Runtime.RunUntil(() => gadget.IsStarted, 1f));
+
+        // 27 + 45 = 72: the operands are written and locked, with a box for each digit of the result.
+        gadget.InitializeOperation(0, new[] { 27, 45 }, true);
+        Assert.True(Runtime.RunUntil(() => gadget.InitializeCoroutine == null, 2f));
+        Assert.Equal(new[] { "27", "45" }, gadget.AInputsB1.Select(a => a.Text.text));
+        Assert.All(gadget.AInputsB1, a => Assert.True(a.InputField.Locked));
+        Assert.True(sign.gameObject.activeSelf);
+        Assert.Equal("+", sign.text);
+        Assert.Equal(2, ((System.Collections.IList)Get(gadget, "_inputsB2")).Count);
+        Assert.NotNull(gadget.Bloc3);
+
+        var results = new System.Collections.Generic.List<(bool, float)>();
+        gadget.OnResult += (result, value, checkSum) => results.Add((result, value));
+        void Type(string digits)
+        {
+            gadget.Bloc3.InputField.ActivateInputField();
+            while (gadget.Bloc3.Text.text != "") keyboard.EreaseLastNumberFromResult();
+            foreach (var digit in digits) keyboard.AddNumberToTextField(digit.ToString());
+            keyboard.Result();
+        }
+        Type("62");
+        Type("72");
+        Assert.Equal(new[] { (false, 62f), (true, 72f) }, results);
+    }
 }

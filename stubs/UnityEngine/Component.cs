@@ -187,7 +187,7 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach (var c in _coroutines.ToList())
+            foreach (var c in (endOfFrame ? _coroutines.OrderBy(c => c.yieldOrder) : (IEnumerable<Coroutine>)_coroutines).ToList())
             {
                 if (!IsRunningForCoroutines) break;
                 if (c.finished) { _coroutines.Remove(c); continue; }

@@ -12,6 +12,9 @@ namespace UnityEngine
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         private object _current;
         private int _yieldFrame;
+        // Unity resumes the coroutines waiting for the end of a frame in the order they yielded.
+        private static long s_yields;
+        internal long yieldOrder;
         internal bool finished;
         internal string methodName;
         internal IEnumerator Root { get; }
@@ -66,6 +69,7 @@ namespace UnityEngine
                 if (value is WaitForSecondsRealtime r) r.Begin();
                 _current = value;
                 _yieldFrame = Time.frameCount;
+                yieldOrder = ++s_yields;
                 return;
             }
             finished = true;
