@@ -435,4 +435,62 @@ public class Motors3Tests
         }
         Assert.Equal(4, results.Distinct().Count());
     }
+    [Fact]
+    public void RomanBallsMotorGivesEachBallTheGoalOfItsNumeralAndSendsBackTheMisplacedOnes()
+    {
+        var controller = Inactive<Contents.Motors.Motor8.Motor8Controller>("motor 8");
+        var ui = Inactive<ActivityUI>("activity ui");
+        Set(ui, "_submitButton", Make<UIComponent>("submit"));
+        Set(controller, "_activityUI", ui);
+        var statementObject = new GameObject("statement");
+        statementObject.AddComponent<TextMeshProUGUI>();
+        statementObject.AddComponent<TextTranslator>();
+        statementObject.AddComponent<SoundTranslator>();
+        Set(controller, "_statementTextComponent", statementObject.AddComponent<UIStatementTextComponent>());
+        Set(controller, "_hasTutorialBeenPlayed", true);
+        var dependencies = Make<Contents.Motors.Motor8.M8Dependencies>("dependencies");
+        var resources = Make<Contents.Motors.Motor8.M8ResourcesManager>("resources");
+        Set(dependencies, "_resources", resources);
+        Set(dependencies, "_motorController", controller);
+        Set(resources, "_tutorial", Inactive<Contents.Tools.SmartDraggAnimationController>("tutorial"));
+        var panel = Make<Contents.Motors.Motor8.A108Distribution>("A108");
+        var balls = Enumerable.Range(0, 4).Select(i =>
+        {
+            var ball = Make<Contents.Tools.DraggCaseText>("ball " + i);
+            Set(ball, "_text", ball.gameObject.AddComponent<TextMeshProUGUI>());
+            return ball;
+        }).ToList();
+        var goals = Enumerable.Range(0, 4).Select(i => Make<Contents.Tools.GoalCase>("goal " + i)).ToList();
+        var labels = goals.Select(g => Make<TextMeshProUGUI>("label", g.transform)).ToArray();
+        Set(panel, "_draggables", balls);
+        Set(panel, "_goals", goals);
+        Set(panel, "_labels", labels);
+        Set(resources, "_a108ActivityPanel", panel);
+
+        // Variation 534: numbers from 100 to 2999 on the balls, the same numbers in Roman numerals on the goals.
+        var block = new Contents.Motors.Motor8.A108VariationBlock();
+        block.InitVariation((int)Contents.Motors.Motor8.BlockId.A108_7, dependencies);
+        block.GenerateVariation();
+        var numbers = balls.Select(b => Utils.UtilFunctions.StringToInt(b.Text.text)).ToList();
+        Assert.Equal(4, numbers.Distinct().Count());
+        Assert.All(numbers, n => Assert.InRange(n, 100, 2999));
+        foreach (var ball in balls)
+            Assert.Equal(Utils.UtilFunctions.StringToInt(ball.Text.text), Utils.UtilFunctions.RomanToDecimal(labels[goals.IndexOf(ball.PredefinedGoalCase)].text));
+
+        // Two balls on each other's goals: wrong; the help sends them back and keeps the right ones.
+        balls[0].SendToGoal(balls[1].PredefinedGoalCase);
+        balls[1].SendToGoal(balls[0].PredefinedGoalCase);
+        balls[2].SendToGoal(balls[2].PredefinedGoalCase);
+        balls[3].SendToGoal(balls[3].PredefinedGoalCase);
+        Assert.False(block.IsResulOK());
+        block.Help(true);
+        Assert.Null(balls[0].CurrentGoalCase);
+        Assert.Null(balls[1].CurrentGoalCase);
+        Assert.True(balls[2].IsLocked && balls[2].PredefinedGoalCase.IsGoalLocked);
+
+        // Every ball on the goal of its numeral: right.
+        balls[0].SendToGoal(balls[0].PredefinedGoalCase);
+        balls[1].SendToGoal(balls[1].PredefinedGoalCase);
+        Assert.True(block.IsResulOK());
+    }
 }
