@@ -55,6 +55,15 @@ public class StoreTests
         systemObject.SetActive(true);
     }
 
+    /// <summary>The back end with its seeded data; requests an earlier test left queued would hold back this one's.</summary>
+    private static void StartBackend()
+    {
+        Backend.Server.EnsureStarted();
+        Backend.Server.ResetData();
+        var queue = typeof(RequestsController).GetField("_requestsQueue", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        queue.GetType().GetMethod("Clear").Invoke(queue, null);
+    }
+
     private static Button CreateBuyButton()
     {
         var go = new GameObject("Buy");
@@ -121,8 +130,7 @@ public class StoreTests
     [Fact]
     public void Without_chosen_reminders_the_follow_ups_are_scheduled_and_a_tapped_one_is_reported_to_the_back_end()
     {
-        Backend.Server.EnsureStarted();
-        Backend.Server.ResetData();
+        StartBackend();
         RequestsController.Token = Backend.Server.Data.NewToken(Backend.Server.Data.Accounts[0]);
         Core.Game.Data.AccountData.UserId = 11;
         PlayerPrefs.DeleteAll();
@@ -149,6 +157,49 @@ public class StoreTests
         {
             RequestsController.Token = string.Empty;
             Core.Game.Data.AccountData.UserId = 0;
+        }
+    }
+
+    [Fact]
+    public void On_a_desktop_the_buy_button_explains_purchases_are_unavailable_and_back_returns_to_the_payment_screen()
+    {
+        Application.platform = RuntimePlatform.WindowsPlayer;
+        Core.Others.SceneLoader.LoadScene("PremiumPayment");
+        var button = CreateBuyButton();
+        Assert.True(button.interactable);
+
+        button.onClick.Invoke();
+        Assert.Equal("UnableToPurchase", SceneManager.GetActiveScene().name);
+        new GameObject("unable").AddComponent<IAPUnableToPurchase>().Back();
+
+        Assert.Equal("PremiumPayment", SceneManager.GetActiveScene().name);
+        Assert.False(JalleviaStoreManager.Instance.JALLEVIA_PRODUCTS.GetProduct(PRODUCT).IsUnlocked);
+    }
+
+    [Fact]
+    public void An_expired_subscription_the_back_end_says_was_renewed_is_renewed_and_the_player_stays_in_the_city()
+    {
+        StartBackend();
+        var account = Backend.Server.Data.Accounts[0];
+        account.premium = true;
+        RequestsController.Token = Backend.Server.Data.NewToken(account);
+        Core.Game.Data.AccountData.HouseInformation = new Core.Game.Login.LoginHouseInformation();
+        var expired = new CleanProject.Scripts.Core.Game.Login.Subscription(true, System.DateTime.Now.AddDays(-1));
+        Core.Game.Data.AccountData.Subscription = expired;
+        try
+        {
+            Core.Others.SceneLoader.LoadScene("CityBuilder");
+
+            Assert.True(Runtime.RunUntil(() => Core.Game.Data.AccountData.Subscription != expired, 10));
+            Assert.True(Core.Game.Data.AccountData.Subscription.IsPremium);
+            Assert.Equal(new System.DateTime(1970, 1, 1), Core.Game.Data.AccountData.Subscription.ExpirationDate);
+            Assert.Equal("CityBuilder", SceneManager.GetActiveScene().name);
+        }
+        finally
+        {
+            Core.Game.Data.AccountData.HouseInformation = null;
+            Core.Game.Data.AccountData.Subscription = null;
+            RequestsController.Token = string.Empty;
         }
     }
 }
