@@ -178,7 +178,7 @@ namespace Core.Game.GameRequests
             {
                 RequestsController.SendPostRequest(RequestPaths.ClassManagementPaths.CREATE_CLASSROOM, classroom, true, response =>
                 {
-                    callback?.Invoke(ReadData<ClassroomResponseData>(response).classroom);
+                    if (Succeeded(response)) callback?.Invoke(ReadData<ClassroomResponseData>(response).classroom);
                 });
             }
 
@@ -194,7 +194,8 @@ namespace Core.Game.GameRequests
             {
                 RequestsController.SendPutRequest(string.Format(RequestPaths.ClassManagementPaths.UPDATE_CLASSROOM_STUDENTS, classroom.id), classroom, true, response =>
                 {
-                    callback?.Invoke(ReadData<UpdateClassroomStudentsResponseData>(response));
+                    // A refused update hands back no classrooms: the caller's would be replaced by none.
+                    if (Succeeded(response)) callback?.Invoke(ReadData<UpdateClassroomStudentsResponseData>(response));
                 });
             }
         }
