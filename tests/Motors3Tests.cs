@@ -221,6 +221,16 @@ public class Motors3Tests
         Assert.Equal(new[] { TextTranslator.ValueToId(next) }, translator.Parameters);
         Assert.Equal(3, controller.CurrentButtons.Count);
         Assert.Empty(controller.CurrentButtons.SelectMany(b => b.InstantiationParent.GetComponentsInChildren<DiceController>()));
+
+        // Answers written in different sizes end in the smallest one, fixed.
+        for (var i = 0; i < 3; i++)
+            controller.CurrentButtons[i].TextField.fontSize = 60 + 10 * i;
+        var sizing = (System.Collections.IEnumerator)Call(controller.HelpController, "SetMaxTextSizeForAllButtonsCoroutine");
+        while (sizing.MoveNext())
+        {
+        }
+        Assert.All(controller.CurrentButtons, b => Assert.Equal(60, b.TextField.fontSize));
+        Assert.All(controller.CurrentButtons, b => Assert.False(b.TextField.enableAutoSizing));
     }
 
     [Fact]

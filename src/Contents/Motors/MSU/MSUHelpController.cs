@@ -143,7 +143,7 @@ namespace Contents.Motors.MSU
         {
             for (int i = 0; i < totalButtons; i++)
             {
-                Buttons[i].TextField.enableAutoSizing = true;
+                Buttons[i].TextField.enableAutoSizing = false;
                 Buttons[i].TextField.fontSize = minFont;
             }
         }
