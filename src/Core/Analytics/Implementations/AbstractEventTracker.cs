@@ -9,17 +9,11 @@ namespace Core.Analytics.Implementations
     /// </summary>
     public abstract class AbstractEventTracker : ITrackingEvent
     {
-       /// <summary>
-       /// The body is empty, so calling this sends nothing through SendEvent.
-       /// </summary>
        public void Send(AnalyticsHelper.EventType eventType)
        {
            SendEvent(eventType);
        }
 
-       /// <summary>
-       /// The body is empty, so calling this stores nothing through SetEventProperties.
-       /// </summary>
        public void SetUserProperties(TrackEventsUserData trackEventsUserData)
        {
            SetEventProperties(trackEventsUserData.Data);
