@@ -1,0 +1,367 @@
+using System.Linq;
+using System.Reflection;
+using Core.Contents;
+using Core.TranslationModule;
+using Core.TranslationModule.Components;
+using Core.UI;
+using Core.UI.Components;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Applet controllers (group B): each applet started as its scene starts it, a statement from its
+// pack, then a wrong and a right answer.
+public class Applets2Tests
+{
+    public Applets2Tests()
+    {
+        Runtime.Reset();
+        Core.Others.SessionController.RebootState();
+    }
+
+    [Fact]
+    public void X2FindsEveryHiddenObjectOfTheStatementAndLoadsTheNextPicture()
+    {
+        var screen = new Screen("S798");
+        var controller = Inactive<Contents.appletControllers.X2.X2Controller>("X2");
+        screen.Join(controller, 0, 1, 1, 1);
+        var statementType = typeof(Contents.appletControllers.X2.X2Controller).GetNestedType("Statement", BindingFlags.NonPublic);
+        var statements = System.Array.CreateInstance(statementType, 2);
+        var pictures = new GameObject[2];
+        for (int i = 0; i < 2; i++)
+        {
+            pictures[i] = new GameObject("picture " + i);
+            pictures[i].SetActive(false);
+            object statement = System.Activator.CreateInstance(statementType);
+            Set(statement, "_mainImage", pictures[i]);
+            Set(statement, "_objectSprites", new[] { Sprite(), Sprite() });
+            Set(statement, "_solutions", new[] { new GameObject("solution").transform });
+            statements.SetValue(statement, i);
+        }
+        var panels = Enumerable.Range(0, 2).Select(i =>
+        {
+            var panel = Make<Image>("panel " + i);
+            Make<Image>("icon", panel.transform);
+            return panel;
+        }).ToArray();
+        var found = Sprite();
+        Set(controller, "_statements", statements);
+        Set(controller, "_objectPanels", panels);
+        Set(controller, "_correctSprite", found);
+        Set(controller, "_handImage", new GameObject("hand"));
+        controller.gameObject.SetActive(true);
+
+        // The first picture with its two objects to find; the hand shows the way first.
+        Runtime.RunFrames(1);
+        Assert.True(pictures[0].activeSelf);
+        Assert.Equal(((Sprite[])Get(statements.GetValue(0), "_objectSprites"))[1], panels[1].transform.GetChild(0).GetComponent<Image>().sprite);
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 10f));
+
+        // Submitting with one object still hidden is wrong.
+        controller.SelectObject(0);
+        Assert.Same(found, panels[0].sprite);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        screen.EndExpression();
+        Assert.Equal(1, controller.CurrentStep);
+
+        // Finding the last one submits by itself, rightly: the next picture follows.
+        controller.SelectObject(1);
+        Assert.True(screen.Bar.TotalProgress > 0f);
+        screen.EndExpression();
+        Assert.False(pictures[0].activeSelf);
+        Assert.True(pictures[1].activeSelf);
+        Assert.Equal(0, controller.CurrentStep);
+        Assert.True(panels[0].transform.GetChild(0).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void A145_2PowerIsCheckedAgainstTheTypedValueRedThenGreen()
+    {
+        var screen = new Screen("S4936", "C359");
+        var controller = Inactive<Contents.AppletControllers.A145_2.A145_2Controller>("A145_2");
+        screen.Join(controller, 0, 9, 2, 2);
+        var power = Make<TextMeshProUGUI>("power");
+        var input = Input("power input");
+        var background = Make<Image>("input background");
+        Set(controller, "_powerText", power);
+        Set(controller, "_inputField", input);
+        Set(controller, "_inputBackground", background);
+        Set(controller, "_calculator", Calculator());
+        controller.gameObject.SetActive(true);
+
+        // A base from 3 to 20 raised to 3..7, written with the exponent raised.
+        Runtime.RunFrames(1);
+        object current = Get(controller, "_currentPower");
+        int b = (int)(float)Get(current, "_baseNumber"), e = (int)(float)Get(current, "_elevatedNumber");
+        Assert.InRange(b, 3, 20);
+        Assert.InRange(e, 3, 7);
+        Assert.StartsWith(b.ToString(), power.text);
+        Assert.Equal("S4936", screen.Statement.Id);
+        long value = (long)System.Math.Pow(b, e);
+
+        // The base times the exponent is wrong: it flashes red, is wiped, and the help step follows.
+        input.Text = (b * e).ToString();
+        controller.OnSubmitButtonClick();
+        Runtime.RunSeconds(1f);
+        Assert.Equal(Color.red, background.color);
+        Runtime.RunSeconds(1.5f);
+        Assert.Equal("", input.Text);
+        screen.EndExpression();
+        Assert.Equal(1, controller.CurrentStep);
+
+        // The right value flashes green and fills the bar; a new power follows.
+        input.Text = value.ToString();
+        controller.OnSubmitButtonClick();
+        Runtime.RunSeconds(1f);
+        Assert.Equal(Color.green, background.color);
+        Runtime.RunSeconds(2.5f);
+        Assert.True(screen.Bar.TotalProgress > 0f);
+        screen.EndExpression();
+        Assert.Equal(0, controller.CurrentStep);
+        Assert.NotSame(current, Get(controller, "_currentPower"));
+        Assert.Equal("", input.Text);
+    }
+
+    [Fact]
+    public void A119DivisionAsksQuotientAndRemainderAndTakesOnlyBoth()
+    {
+        var screen = new Screen("S4559", "C295", "C294", "S4560");
+        var controller = Inactive<Contents.AppletControllers.A119.A119Controller>("A119");
+        screen.Join(controller, 0, 9, 2, 2);
+        var division = Make<TextMeshProUGUI>("division");
+        var quotient = Input("quotient");
+        var rest = Input("rest");
+        Set(controller, "_divisionText", division);
+        Set(controller, "_quotientInput", quotient);
+        Set(controller, "_restInput", rest);
+        Set(controller, "_quotientBackground", Make<Image>("quotient background"));
+        Set(controller, "_restBackground", Make<Image>("rest background"));
+        Set(controller, "_calculator", Calculator());
+        Set(controller, "_calculatorBackground", Make<Image>("calculator background"));
+        controller.gameObject.SetActive(true);
+
+        // Pack 0: "N : d" with d from 11 to 19, a quotient from 7 to 19 and a remainder below d.
+        Runtime.RunFrames(1);
+        var parts = division.text.Split(" : ").Select(int.Parse).ToArray();
+        Assert.InRange(parts[1], 11, 19);
+        int q = parts[0] / parts[1], r = parts[0] % parts[1];
+        Assert.InRange(q, 7, 19);
+        Assert.True(r >= 1);
+
+        // The right quotient with a wrong remainder is wrong.
+        quotient.Text = q.ToString();
+        rest.Text = (r + 1).ToString();
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+        screen.EndExpression();
+        Assert.Equal(1, controller.CurrentStep);
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 20f));
+
+        // Both right: the bar fills and a new division follows.
+        quotient.Text = q.ToString();
+        rest.Text = r.ToString();
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.True(screen.Bar.TotalProgress > 0f);
+        screen.EndExpression();
+        Assert.Equal(0, controller.CurrentStep);
+        Assert.Equal("", quotient.Text);
+    }
+
+    // ---- helpers ----
+
+    /// <summary>A typed field as the scenes hold it, with its text.</summary>
+    private static QuavezoInputField Input(string name)
+    {
+        var field = Inactive<QuavezoInputField>(name);
+        Set(field, "_attachedText", Make<TextMeshProUGUI>(name + " text", field.transform));
+        field.gameObject.SetActive(true);
+        return field;
+    }
+
+    /// <summary>The calculator widget with its two screens.</summary>
+    private static Contents.Widgets.Calculator.Calculator Calculator()
+    {
+        var calculator = Inactive<Contents.Widgets.Calculator.Calculator>("calculator");
+        calculator.resultText = Make<TextMeshProUGUI>("result", calculator.transform);
+        calculator.operationText = Make<TextMeshProUGUI>("operation", calculator.transform);
+        calculator.gameObject.SetActive(true);
+        return calculator;
+    }
+
+    private static Sprite Sprite() => UnityEngine.Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
+
+    private static T Inactive<T>(string name) where T : Component
+    {
+        var gameObject = new GameObject(name, typeof(RectTransform));
+        gameObject.SetActive(false);
+        return gameObject.AddComponent<T>();
+    }
+
+    private static T Make<T>(string name, Transform parent = null) where T : Component
+    {
+        var gameObject = new GameObject(name, typeof(RectTransform));
+        gameObject.transform.SetParent(parent);
+        return gameObject.AddComponent<T>();
+    }
+
+    private static FieldInfo Field(System.Type type, string name)
+    {
+        FieldInfo field = null;
+        for (; field == null && type != null; type = type.BaseType)
+            field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+        return field;
+    }
+
+    private static object Get(object target, string name) => Field(target.GetType(), name).GetValue(target);
+
+    private static void Set(object target, string name, object value) => Field(target.GetType(), name).SetValue(target, value);
+
+    private static object Call(object target, string method, params object[] args) =>
+        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+
+    /// <summary>The activity screen of an applet's scene: its buttons, bar, statement, character and help.</summary>
+    private sealed class Screen
+    {
+        public ActivityUI UI;
+        public UIBarComponent Bar;
+        public UICharacterExpressionsComponent Expressions;
+        public TextTranslator Statement;
+
+        public Screen(params string[] texts)
+        {
+            LanguageManager.CurrentLanguage = SystemLanguage.English;
+            TranslationsAPIHandler.UpdateReleaseTextsFile(texts.Select(id => new Core.TranslationModule.Entities.TextTranslatorEntity { id = id, engTraduction = id }).ToArray(), null);
+            var audios = new GameObject("audios");
+            audios.SetActive(false);
+            Set(audios.AddComponent<AppletAudiosWrapper>(), "_correctClips", new[] { new AudioClip(), new AudioClip() });
+            Set(audios.GetComponent<AppletAudiosWrapper>(), "_errorClips", new[] { new AudioClip() });
+            audios.SetActive(true);
+
+            new GameObject("camera").AddComponent<Camera>();
+            var screenObject = new GameObject("activity screen");
+            screenObject.SetActive(false);
+            UI = screenObject.AddComponent<ActivityUI>();
+            UI.enabled = false;
+            foreach (var button in new[] { "_audioButton", "_tutorialButton", "_submitButton", "_pauseButton", "_manipulativeZoneButton" })
+                Set(UI, button, Make<UIComponent>(button, screenObject.transform));
+            Set(UI, "_pauseComponent", Make<UIPauseComponent>("pause", screenObject.transform));
+            Set(UI, "_offlineModePanel", new GameObject("offline"));
+            var input = new GameObject("input", typeof(RectTransform));
+            input.SetActive(false);
+            Set(UI, "_inputField", input.AddComponent<QuavezoInputField>());
+            Set(input.GetComponent<QuavezoInputField>(), "_attachedText", Make<TextMeshProUGUI>("input text", input.transform));
+            input.SetActive(true);
+
+            Bar = Make<UIBarComponent>("bar", screenObject.transform);
+            Set(Bar, "_barImage", Make<Image>("bar image", Bar.transform));
+            Set(Bar, "_animator", Bar.gameObject.AddComponent<Animator>());
+            Set(Bar, "_coins", new CoinUpgrader[0]);
+            Set(UI, "_progressBarComponent", Bar);
+
+            var tutorialObject = new GameObject("tutorial", typeof(RectTransform));
+            tutorialObject.SetActive(false);
+            Set(UI, "_tutorialComponent", tutorialObject.AddComponent<UITutorialComponent>());
+
+            var textObject = new GameObject("statement", typeof(RectTransform));
+            textObject.SetActive(false);
+            textObject.AddComponent<TextMeshProUGUI>();
+            Statement = textObject.AddComponent<TextTranslator>();
+            textObject.AddComponent<SoundTranslator>();
+            var statementText = textObject.AddComponent<UIStatementTextComponent>();
+            Set(statementText, "_textToSize", textObject.GetComponent<TextMeshProUGUI>());
+            Set(statementText, "_rect", textObject.GetComponent<RectTransform>());
+            Set(statementText, "_animator", textObject.AddComponent<Animator>());
+            textObject.SetActive(true);
+            statementText.Inputs = new UIStatementTextComponent.TextInputs();
+            Set(UI, "_statementText", statementText);
+
+            // The character that plays the expressions after each answer.
+            var characterObject = new GameObject("character");
+            characterObject.SetActive(false);
+            var expressionCharacter = characterObject.AddComponent<Core.UI.Others.UIExpressionCharacter>();
+            var animated = new GameObject("animated");
+            animated.transform.SetParent(characterObject.transform);
+            animated.AddComponent<TextMeshProUGUI>();
+            animated.AddComponent<TextTranslator>();
+            animated.AddComponent<SoundTranslator>();
+            Set(expressionCharacter, "_targetCharacter", animated.AddComponent<UICharacterExpressionAnimationController>());
+            Set(expressionCharacter, "_animator", animated.AddComponent<Animator>());
+            Set(expressionCharacter, "_expressions", System.Enum.GetValues(typeof(Core.UI.Others.UIExpressionCharacter.Expression)).Cast<object>().Select(e =>
+            {
+                object entry = new Core.UI.Others.UIExpressionCharacter.CharacterExpression();
+                Set(entry, "_targetExpression", e);
+                return (Core.UI.Others.UIExpressionCharacter.CharacterExpression)entry;
+            }).ToArray());
+            characterObject.SetActive(true);
+            Expressions = Make<UICharacterExpressionsComponent>("expressions", screenObject.transform);
+            Set(Expressions, "_characterExpressions", new[] { expressionCharacter });
+            Set(Expressions, "_charactersParent", Expressions.transform);
+            object expressionInputs = new UICharacterExpressionsComponent.ExpressionsInputs();
+            Set(expressionInputs, "_positionsRange", new[] { new GameObject("from").transform, new GameObject("to").transform });
+            Expressions.Inputs = (UICharacterExpressionsComponent.ExpressionsInputs)expressionInputs;
+            Set(UI, "_characterExpressionsComponent", Expressions);
+
+            // The help character and its speech baffles.
+            var helpObject = new GameObject("help", typeof(RectTransform));
+            helpObject.transform.SetParent(screenObject.transform);
+            helpObject.SetActive(false);
+            var help = helpObject.AddComponent<UIHelpComponentPro>();
+            var baffle = Make<Core.UI.Others.UIBaffle>("baffle", helpObject.transform);
+            baffle.gameObject.SetActive(false);
+            foreach (var side in new[] { "_horizontalBaffle", "_verticalBaffle" })
+            {
+                var sideObject = new GameObject(side, typeof(RectTransform));
+                sideObject.AddComponent<TextMeshProUGUI>();
+                sideObject.AddComponent<TextTranslator>();
+                sideObject.AddComponent<SoundTranslator>();
+                var autosize = sideObject.AddComponent<UIAutosizeComponent>();
+                Set(autosize, "_thisGameObject", sideObject);
+                Set(baffle, side, autosize);
+            }
+            baffle.gameObject.SetActive(true);
+            var helpCharacter = new GameObject("help character");
+            helpCharacter.AddComponent<Animator>();
+            helpCharacter.AddComponent<Core.UI.Others.HelpCharacterAnimationController>();
+            helpCharacter.SetActive(false);
+            Set(help, "_baffle", baffle);
+            Set(help, "_characterAnimators", new[] { helpCharacter.GetComponent<Animator>() });
+            Set(help, "_charactersParent", helpObject.transform);
+            helpObject.SetActive(true);
+            help.Inputs = new UIHelpComponentPro.HelpInputs();
+            Set(UI, "_helpComponentPro", help);
+
+            screenObject.SetActive(true);
+        }
+
+        /// <summary>The applet's scene settings: its screen, the pack played and its statements, steps and helps.</summary>
+        public void Join(Applet applet, int pack, int lastStatement, int steps, int helps)
+        {
+            Set(applet, "_activityUI", UI);
+            var packType = typeof(Applet).GetNestedType("Pack", BindingFlags.NonPublic);
+            var packs = System.Array.CreateInstance(packType, pack + 1);
+            for (int i = 0; i <= pack; i++)
+            {
+                object entry = System.Activator.CreateInstance(packType);
+                Set(entry, "_maxStatement", lastStatement);
+                packs.SetValue(entry, i);
+            }
+            Set(applet, "_packs", packs);
+            Set(applet, "_currentPack", pack);
+            object parameters = Get(applet, "_nonHyperstepsAppletParameters");
+            Set(parameters, "_maxSteps", steps);
+            Set(parameters, "_maxHelps", helps);
+            Set(applet, "_nonHyperstepsAppletParameters", parameters);
+        }
+
+        /// <summary>The character's expression animation plays: its start and end events fire.</summary>
+        public void EndExpression()
+        {
+            foreach (var character in Expressions.GetComponentsInChildren<UICharacterExpressionAnimationController>())
+            {
+                character.OnAnimationStart();
+                character.OnAnimationEnd();
+            }
+        }
+    }
+}
