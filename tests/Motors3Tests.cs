@@ -1,0 +1,392 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Contents.AppletControllers.A3.Components;
+using Contents.Motors.Commons;
+using Contents.Motors.MSU;
+using Contents.Motors.Shared;
+using Core.TranslationModule.Components;
+using Core.UI;
+using Core.UI.Components;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Motors (second half, rest): the multiple-choice motor, probability and the vertical operations.
+public class Motors3Tests
+{
+    public Motors3Tests()
+    {
+        Runtime.Reset();
+    }
+
+    private static void Set(object target, string field, object value)
+    {
+        var type = target.GetType();
+        FieldInfo info = null;
+        while (info == null && type != null)
+        {
+            info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            type = type.BaseType;
+        }
+        info.SetValue(target, value);
+    }
+
+    private static object Call(object target, string method, params object[] arguments) =>
+        target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public)
+            .First(m => m.Name == method && m.GetParameters().Length == arguments.Length).Invoke(target, arguments);
+
+    private static T Inactive<T>(string name, Transform parent = null) where T : Component
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        go.SetActive(false);
+        if (parent != null)
+            go.transform.SetParent(parent);
+        return go.AddComponent<T>();
+    }
+
+    private static T Make<T>(string name, Transform parent = null) where T : Component
+    {
+        var go = new GameObject(name, typeof(RectTransform));
+        if (parent != null)
+            go.transform.SetParent(parent);
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>The answer button prefab of the multiple-choice motor.</summary>
+    private static GameObject MsuButtonPrefab()
+    {
+        var button = Inactive<MSUButton>("answer button");
+        var go = button.gameObject;
+        var animations = go.AddComponent<MSUButtonAnimations>();
+        object clips = GetFieldValue(animations, "_animationClips");
+        Set(clips, "_hideAnimationClip", new AnimationClip());
+        Set(clips, "_correctAnimationClip", new AnimationClip());
+        Set(animations, "_animationClips", clips);
+        var colors = ScriptableObject.CreateInstance<ButtonColorConfiguration>();
+        Set(button, "_instantiationParent", Make<RectTransform>("content", go.transform));
+        Set(button, "_textField", Make<TextMeshProUGUI>("text", go.transform));
+        Set(button, "_image", Make<Image>("image", go.transform));
+        Set(button, "_buttonAnimations", animations);
+        Set(button, "_button", go.AddComponent<Button>());
+        Set(button, "_animator", go.AddComponent<Animator>());
+        Set(button, "_buttonImage", go.AddComponent<Image>());
+        Set(button, "_colorConfiguration", colors);
+        go.SetActive(true);
+        return go;
+    }
+
+    private static object GetFieldValue(object target, string field)
+    {
+        var type = target.GetType();
+        FieldInfo info = null;
+        while (info == null && type != null)
+        {
+            info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            type = type.BaseType;
+        }
+        return info.GetValue(target);
+    }
+
+    /// <summary>Numbers drawn as dice (one die per face up to six) or as hands.</summary>
+    private static NumberAsSprites NumberSprites()
+    {
+        var sprites = Make<NumberAsSprites>("number as sprites");
+        var dice = Inactive<NumberAsDices>("dice");
+        var die = Inactive<DiceController>("die", dice.transform);
+        Set(die, "_dotsList", Enumerable.Range(0, 7).Select(i => Make<Image>("dot" + i, die.transform)).ToArray());
+        Set(die, "_parentImage", die.gameObject.AddComponent<Image>());
+        Set(die, "_diceRectTransform", die.GetComponent<RectTransform>());
+        Set(dice, "_referenceDice", die);
+        Set(dice, "_horizontalLayout", Make<HorizontalLayoutGroup>("row", dice.transform));
+        Set(dice, "_verticalLayout", Make<VerticalLayoutGroup>("column", dice.transform));
+        Set(dice, "parentTransform", dice.GetComponent<RectTransform>());
+        Set(sprites, "_numberAsDice", dice.gameObject);
+        var hands = Inactive<NumberAsHands>("hands");
+        Set(hands, "_horizontalLayout", Make<HorizontalLayoutGroup>("row", hands.transform));
+        var hand = Inactive<Image>("hand", hands.transform);
+        Set(hands, "_referenceImage", hand);
+        Set(hands, "_numberRepresentations", Enumerable.Range(0, 6).Select(n =>
+        {
+            var representation = new NumberRepresentation();
+            Set(representation, "_numberValue", n);
+            Set(representation, "_numberAsSprite", new List<Sprite> { Sprite.Create(null, new Rect(), Vector2.zero) });
+            return representation;
+        }).ToList());
+        Set(sprites, "_numberAsHands", hands.gameObject);
+        return sprites;
+    }
+
+    /// <summary>The activity screen pieces the motor locks while its buttons animate.</summary>
+    private static ActivityUI LockableUI()
+    {
+        var ui = Inactive<ActivityUI>("activity ui");
+        foreach (var button in new[] { "_audioButton", "_submitButton", "_manipulativeZoneButton", "_tutorialButton" })
+            Set(ui, button, Make<UIComponent>(button));
+        Set(ui, "_pauseComponent", Inactive<UIPauseComponent>("pause"));
+        Set(ui, "_helpComponentPro", Inactive<UIHelpComponentPro>("help"));
+        Set(ui, "_inputField", Inactive<QuavezoInputField>("input"));
+        Set(ui, "_uiTransitionPanelComponent", Inactive<UITransitionPanelComponent>("transition"));
+        return ui;
+    }
+
+    [Fact]
+    public void MultipleChoiceMotorAsksANumberShowsItAsDiceOnTheButtonsAndChecksTheTappedOne()
+    {
+        var controller = Inactive<MSUController>("msu");
+        typeof(MSUController).GetProperty("CurrentVariation").SetValue(controller, 735);
+        Set(controller, "_activityUI", LockableUI());
+        var statementObject = new GameObject("statement");
+        statementObject.AddComponent<TextMeshProUGUI>();
+        var translator = statementObject.AddComponent<TextTranslator>();
+        statementObject.AddComponent<SoundTranslator>();
+        Set(controller, "_statementTextComponent", statementObject.AddComponent<UIStatementTextComponent>());
+        var dependencies = Make<MSUDependencies>("dependencies");
+        var template = new GameObject("text template");
+        template.AddComponent<TextMeshProUGUI>();
+        var display = new GameObject("display").transform;
+        Set(dependencies, "_motorController", controller);
+        Set(dependencies, "_textTemplate", template);
+        Set(dependencies, "_displayZone", display);
+        Set(dependencies, "_numberAsSprites", NumberSprites());
+        var buttonsObject = new GameObject("buttons");
+        var templates = buttonsObject.AddComponent<MSUButtonTemplates>();
+        Set(templates, "_answerButtonTemplate01B", MsuButtonPrefab());
+        var buttons = buttonsObject.AddComponent<MSUButtonHandler>();
+        object squared = new MSUButtonHandler.LayoutParent();
+        var layout = new GameObject("squared layout");
+        Set(squared, "_gameObject", layout);
+        Set(squared, "_transform", layout.transform);
+        Set(buttons, "_squaredParent", squared);
+        Set(buttons, "_buttonTemplates", templates);
+        Set(controller, "_buttonsHandler", buttons);
+        Set(controller, "_backgroundHandler", Make<MSUBackgroundHandler>("background"));
+        Set(controller, "_dependencies", dependencies);
+        Set(controller, "_pauseButton", Make<Button>("pause button"));
+        Set(controller, "_widgetsButton", Make<Button>("widgets button"));
+        Call(controller, "InitializeScripts");
+        Call(controller, "AddListeners");
+        var manager = (MSUVariationsManager)GetFieldValue(controller, "_variationsManager");
+        var loaded = false;
+        manager.InitializeVariation(() => loaded = true);
+        Assert.True(loaded);
+
+        // Variation 735: a number from 1 to 3 written in the middle, three buttons of dice.
+        void NextStatement()
+        {
+            Call(controller, "ResetLastStatement");
+            Call(controller, "UpdateCurrentStatement");
+            Call(controller, "ApplyStepsConfiguration");
+            Call(controller, "GenerateVariation");
+            Call(controller, "ApplyStatementText");
+        }
+        NextStatement();
+        var shown = display.GetComponentInChildren<TextMeshProUGUI>().text;
+        var asked = int.Parse(shown);
+        Assert.InRange(asked, 1, 3);
+        Assert.Equal("C417", translator.Id);
+        Assert.Equal(new[] { TextTranslator.ValueToId(asked) }, translator.Parameters);
+        var current = controller.CurrentButtons;
+        Assert.Equal(3, current.Count);
+        int Dots(MSUButton button) => button.InstantiationParent.GetComponentsInChildren<DiceController>()
+            .Sum(d => GetFieldValue(d, "_dotsList") is Image[] dots ? dots.Count(i => i.enabled) : 0);
+        Assert.Equal(3, current.Select(Dots).Distinct().Count());
+        var right = current.Single(b => b.Id == controller.CorrectId);
+        Assert.Equal(asked, Dots(right));
+
+        // A wrong tap: the tapped button fails and leaves the game, the others stay.
+        var wrong = current.First(b => b != right);
+        wrong.GetComponent<Button>().onClick.Invoke();
+        Assert.False((bool)GetFieldValue(controller, "_lastResult"));
+        Assert.True(wrong.Animator.IsTriggerSet("FailHide"));
+        Assert.DoesNotContain(wrong, controller.CurrentButtons);
+        Assert.True(controller.UI.IsLocked);
+
+        // Taps while the buttons animate are not taken.
+        right.GetComponent<Button>().onClick.Invoke();
+        Assert.False((bool)GetFieldValue(controller, "_lastResult"));
+
+        // The right tap once the animation is over.
+        controller.UI.UnLock();
+        right.GetComponent<Button>().onClick.Invoke();
+        Assert.True((bool)GetFieldValue(controller, "_lastResult"));
+        Assert.True(right.Animator.IsTriggerSet("Correct"));
+
+        // The next statement asks another number, now shown with hands.
+        controller.UI.UnLock();
+        NextStatement();
+        var next = int.Parse(display.GetComponentInChildren<TextMeshProUGUI>().text);
+        Assert.NotEqual(asked, next);
+        Assert.Equal(new[] { TextTranslator.ValueToId(next) }, translator.Parameters);
+        Assert.Equal(3, controller.CurrentButtons.Count);
+        Assert.Empty(controller.CurrentButtons.SelectMany(b => b.InstantiationParent.GetComponentsInChildren<DiceController>()));
+    }
+
+    [Fact]
+    public void ProbabilityQuestionsDrawTheSpinnerAndTheBallsAndGradeTheLikelyColour()
+    {
+        // Motor 1 plays the probability blocks: its boxes, the spinner and the ball box.
+        var motor = Inactive<Motor1Controller>("motor 1");
+        var statementObject = new GameObject("statement");
+        statementObject.AddComponent<TextMeshProUGUI>();
+        var translator = statementObject.AddComponent<TextTranslator>();
+        statementObject.AddComponent<SoundTranslator>();
+        Set(motor, "_statementTextComponent", statementObject.AddComponent<UIStatementTextComponent>());
+        var dependencies = Make<Contents.Motors.Motor1.DependenciesM1>("dependencies");
+        var resources = Make<Contents.Motors.Motor1.ResourcesManagerM1>("resources");
+        Set(dependencies, "_resources", resources);
+        Set(dependencies, "_motorController", motor);
+        Set(resources, "_additionalStatementText", Make<TextMeshProUGUI>("additional text"));
+        var options = new GameObject("options");
+        var boxes = Enumerable.Range(0, 4).Select(i =>
+        {
+            var box = Make<Contents.Motors.Motor1.Motor1ButtonComponents>("box " + i, options.transform);
+            Set(box, "_paper", Make<Image>("paper", box.transform));
+            Set(box, "_text", Make<TextMeshProUGUI>("text", box.transform));
+            return box;
+        }).ToArray();
+        Set(resources, "_motor1ButtonComponents", boxes);
+        Set(motor, "_dependencies", dependencies);
+        Set(motor, "_opcionsPare", options);
+        Set(motor, "_buttonPostions", Enumerable.Range(0, 9).Select(i => new GameObject("slot " + i).transform).ToArray());
+        var roulette = Make<Contents.Motors.Probability.ProbabilityMeasurerRoulette>("roulette");
+        var spinner = new GameObject("spinner");
+        spinner.SetActive(false);
+        var fills = new[] { Make<Image>("blue"), Make<Image>("yellow") };
+        Set(roulette, "_roulette", spinner);
+        Set(roulette, "_rouletteColors", fills);
+        Set(dependencies, "_probabilityMeasurerRoulette", roulette);
+        var balls = Make<Contents.Motors.Probability.BallQuantityProbabilityMeasurer>("ball box");
+        var ball = new GameObject("ball");
+        Make<Image>("ball image", ball.transform);
+        var grid = Make<GridLayoutGroup>("balls");
+        Set(balls, "_ballPrefab", ball);
+        Set(balls, "_gridLayout", grid);
+        Set(balls, "_colors", new Color32[] { new Color32(255, 0, 0, 255) });
+        Set(balls, "_eventText", Make<TextMeshProUGUI>("event"));
+        Set(dependencies, "_ballQuantityProbabilityMeasurer", balls);
+        var manager = new Contents.Motors.Motor1.VariationsManagerM1(dependencies);
+
+        bool Grade(Motor1Controller.Statement statement, int box)
+        {
+            Set(motor, "_targetStatement", statement);
+            Set(motor, "_selectedResult", box);
+            return (bool)Call(motor, "IsInputOk");
+        }
+
+        // Variation 233: blue, yellow and green shares of a spinner; the most likely one is asked.
+        var spin = manager.GenerateVariation("233");
+        Assert.True(spinner.activeSelf);
+        Assert.Equal("S922", translator.Id);
+        Assert.False(boxes[3].gameObject.activeSelf);
+        var blue = fills[0].fillAmount;
+        var yellow = fills[1].fillAmount;
+        var shares = new[] { blue, 1f - blue - yellow, yellow };
+        var likely = System.Array.IndexOf(shares, shares.Max());
+        Assert.Equal(3, shares.Distinct().Count());
+        Assert.True(Grade(spin, likely));
+        Assert.Equal(Color.green, boxes[likely].Paper.color);
+        Assert.False(Grade(spin, (likely + 1) % 3));
+        Assert.Equal(Color.red, boxes[(likely + 1) % 3].Paper.color);
+
+        // Variation 230: four balls, some white; a sure draw is the first box, a possible one the second.
+        var draw = manager.GenerateVariation("230");
+        Assert.Equal("S921", translator.Id);
+        var colours = grid.GetComponentsInChildren<Image>().Select(i => i.color).ToList();
+        Assert.Equal(4, colours.Count);
+        var white = colours.Count(c => c == Color.white);
+        Assert.True(Grade(draw, white == 4 ? 0 : 1));
+        Assert.False(Grade(draw, 2));
+    }
+
+    private static Contents.Motors.PAES.RangeValue Range(float min, float max)
+    {
+        var range = new Contents.Motors.PAES.RangeValue();
+        Set(range, "_minRange", min);
+        Set(range, "_maxRange", max);
+        return range;
+    }
+
+    [Fact]
+    public void VerticalOperationsScreenAsksSubtractionsAndMultiplicationsAndChecksTheTypedResult()
+    {
+        // The screen's statements of pack 0: a subtraction of whole numbers, a multiplication with a reminder.
+        Contents.Motors.PAES.SerializedStatement Statement(Contents.Motors.PAES.ScriptableOperation operation, float min, float max)
+        {
+            Set(operation, "_firstRange", Range(min, max));
+            Set(operation, "_defineTwoParameters", true);
+            Set(operation, "_secondRange", Range(min, max));
+            var statement = ScriptableObject.CreateInstance<Contents.Motors.PAES.SerializedStatement>();
+            Set(statement, "_operation", operation);
+            Set(statement, "_questionId", "C900");
+            Set(statement, "_valueAsking", Contents.Motors.PAES.Types.Answer.C);
+            return statement;
+        }
+        var multiplication = ScriptableObject.CreateInstance<Contents.Motors.PAES.ScriptableMultiplication>();
+        Set(multiplication, "_addReminder", true);
+        var statements = new[]
+        {
+            Statement(ScriptableObject.CreateInstance<Contents.Motors.PAES.ScriptableSubtraction>(), 10, 99),
+            Statement(multiplication, 2, 9),
+        };
+
+        var screen = Inactive<Contents.Motors.PAES.StatementBuilder>("paes");
+        var question = new GameObject("question");
+        question.AddComponent<TextMeshProUGUI>();
+        var translator = question.AddComponent<TextTranslator>();
+        var sound = question.AddComponent<SoundTranslator>();
+        Set(screen, "_questionField", sound);
+        ((Dictionary<int, Contents.Motors.PAES.SerializedStatement[]>)GetFieldValue(screen, "_statements")).Add(0, statements);
+        Call(screen, "InitOperations");
+        var selector = Make<Contents.Motors.PAES.OptionSelector>("options");
+        var input = Inactive<QuavezoInputField>("input");
+        Set(input, "_attachedText", input.gameObject.AddComponent<TextMeshProUGUI>());
+        input.gameObject.SetActive(true);
+        Set(selector, "_inputField", input);
+
+        // As the screen loads each statement: the operation of its type generated, the question shown.
+        Contents.Motors.PAES.Operation Load()
+        {
+            Call(screen, "IncrementCounter");
+            var operation = (Contents.Motors.PAES.Operation)typeof(Contents.Motors.PAES.StatementBuilder)
+                .GetProperty("ActualOperation", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
+            operation.GenerateNewOperation((Contents.Motors.PAES.SerializedStatement)typeof(Contents.Motors.PAES.StatementBuilder)
+                .GetProperty("CurrentStatementData", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen));
+            Call(screen, "SetStatementText");
+            return operation;
+        }
+        Contents.Motors.PAES.Operation current = null;
+        bool Typed(float value)
+        {
+            input.Text = Utils.UtilFunctions.NumberToString(value);
+            return selector.CheckCorrectAnswer(current.Result);
+        }
+        Set(screen, "_statementCounter", -1);
+
+        // The subtraction: the bigger number on top, the difference asked.
+        current = Load();
+        Assert.IsType<Contents.Motors.PAES.Subtraction>(current);
+        var a = current.Values[Contents.Motors.PAES.Types.Answer.A];
+        var b = current.Values[Contents.Motors.PAES.Types.Answer.B];
+        Assert.True(a >= b);
+        Assert.Equal(a - b, current.Result);
+        Assert.Equal("C900", translator.Id);
+        Assert.Equal(new[] { TextTranslator.ValueToId((int)a), TextTranslator.ValueToId((int)b) }, translator.Parameters);
+        Assert.True(Typed(a - b));
+        Assert.False(Typed(b - a - 1));
+
+        // The multiplication: the product plus a reminder smaller than the first factor.
+        current = Load();
+        Assert.IsType<Contents.Motors.PAES.Multiplication>(current);
+        a = current.Values[Contents.Motors.PAES.Types.Answer.A];
+        b = current.Values[Contents.Motors.PAES.Types.Answer.B];
+        var reminder = current.Values[Contents.Motors.PAES.Types.Answer.R];
+        Assert.InRange(reminder, 0, a - 1);
+        Assert.Equal(a * b + reminder, current.Result);
+        Assert.True(Typed(a * b + reminder));
+        Assert.False(Typed(a * b + reminder + 1));
+        input.Text = "";
+        Assert.False(selector.CheckCorrectAnswer(current.Result));
+    }
+}
