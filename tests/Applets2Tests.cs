@@ -168,6 +168,164 @@ public class Applets2Tests
         Assert.Equal("", quotient.Text);
     }
 
+    [Fact]
+    public void A72NamesTheTableSquaredOnTheGridAndTakesOnlyItsButton()
+    {
+        var screen = new Screen("S4431", "S4430");
+        var controller = Inactive<Contents.AppletControllers.A72.A72_2Controller>("A72");
+        screen.Join(controller, 0, 9, 1, 1);
+        var grid = NumericGrid();
+        var buttons = Enumerable.Range(2, 8).Select(value =>
+        {
+            object button = new Contents.AppletControllers.A72.ButtonParameters();
+            Set(button, "_buttonScript", Make<Button>("button " + value));
+            Set(button, "_buttonImages", new[] { Make<Image>("button image " + value) });
+            Set(button, "_buttonValue", value);
+            return (Contents.AppletControllers.A72.ButtonParameters)button;
+        }).ToList();
+        Set(controller, "_multiplicationButtons", buttons);
+        controller.gameObject.SetActive(true);
+
+        // The multiples of one table from 2 to 9 are squared on the 1..100 grid; the buttons
+        // flash first.
+        Runtime.RunFrames(2);
+        Assert.Equal("S4431", screen.Statement.Id);
+        var squared = grid.GridCells.Where(c => c.AestheticState is Contents.Widgets.NumericGrid.SquareStateHandler).Select(c => c._targetValue).ToArray();
+        int table = squared[0];
+        Assert.InRange(table, 2, 9);
+        Assert.Equal(Enumerable.Range(1, 100 / table).Select(m => m * table), squared);
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 10f));
+
+        // Another table's button is wrong: it turns red and the help step follows.
+        var wrong = buttons.First(b => b.ButtonValue != table);
+        wrong.ButtonScript.onClick.Invoke();
+        Assert.True(screen.UI.SubmitButton.gameObject.activeSelf);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(Color.red, wrong.ButtonImage[0].color);
+        screen.EndExpression();
+        Assert.Equal(1, controller.CurrentStep);
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 10f));
+
+        // The table's own button is right: green, the bar fills, another table follows.
+        var right = buttons.First(b => b.ButtonValue == table);
+        right.ButtonScript.onClick.Invoke();
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(Color.green, right.ButtonImage[0].color);
+        Assert.True(screen.Bar.TotalProgress > 0f);
+        screen.EndExpression();
+        Assert.Equal(0, controller.CurrentStep);
+        var next = grid.GridCells.First(c => c.AestheticState is Contents.Widgets.NumericGrid.SquareStateHandler)._targetValue;
+        Assert.NotEqual(table, next);
+    }
+
+    [Fact]
+    public void A149LogsEachOperationReachingTheTargetAndIsRightOnlyWhenAllAreFound()
+    {
+        var screen = new Screen("C360", "S4944", "S4945");
+        var controller = Inactive<Contents.AppletControllers.CalculatorOperations.A149.A149Controller>("A149");
+        screen.Join(controller, 0, 9, 1, 1);
+        var calculator = Calculator();
+        var page = Inactive<Contents.AppletControllers.CalculatorOperations.PageResults>("page");
+        var preset = Make<TextMeshProUGUI>("entry");
+        preset.gameObject.AddComponent<Animator>();
+        preset.gameObject.SetActive(false);
+        Set(page, "_textPreset", preset);
+        Set(page, "_entriesParent", new GameObject("entries", typeof(RectTransform)).GetComponent<RectTransform>());
+        page.gameObject.SetActive(true);
+        Set(controller, "_calculator", calculator);
+        Set(controller, "_pageResults", page);
+        Set(controller, "_pageLogsCounter", Make<TextMeshProUGUI>("presses"));
+        Set(controller, "_calculatorKeysManager", Make<Contents.AppletControllers.CalculatorOperations.CalculatorKeysManager>("keys"));
+        Set(controller, "_pageLogsCounterAnimator", new GameObject("counter").AddComponent<Animator>());
+        Set(controller, "_handController", Hands());
+        controller.gameObject.SetActive(true);
+
+        // Pack 0: a page of targets, one blank line each, to reach in different ways.
+        Runtime.RunFrames(1);
+        Assert.Equal("C360", screen.Statement.Id);
+        var statement = Get(controller, "_currentStatement");
+        var results = (System.Collections.IList)Get(statement, "_operationsResults");
+        Assert.Equal(results.Count, page.InstantiatedEntries.Count);
+        void Type(string keys)
+        {
+            foreach (var key in keys)
+                calculator.GetButtonInput(key == 'x' ? "*" : key.ToString());
+            calculator.GetButtonInput("=");
+        }
+
+        // An operation giving another number is not logged; the time runs out and the page is
+        // handed in incomplete: wrong.
+        Type("9x9");
+        Assert.Empty((System.Collections.IList)Get(controller, "_usedResultIndex"));
+        Runtime.RunSeconds(151f);
+        Assert.True(screen.UI.SubmitButton.gameObject.activeSelf);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+        screen.EndExpression();
+
+        // The next page: every target reached by an operation of its own, then handed in: right.
+        statement = Get(controller, "_currentStatement");
+        results = (System.Collections.IList)Get(statement, "_operationsResults");
+        var used = (System.Collections.IList)Get(controller, "_usedResultIndex");
+        foreach (var operation in (System.Collections.IEnumerable)Get(statement, "_possibleOperations"))
+            if (used.Count < results.Count)
+                Type(((Contents.AppletControllers.CalculatorOperations.Operation)operation).OperationString);
+        Assert.Equal(results.Count, used.Count);
+        Assert.All(page.InstantiatedEntries, e => Assert.Contains("=", e.text));
+        Assert.True(screen.UI.SubmitButton.gameObject.activeSelf);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.True(screen.Bar.TotalProgress > 0f);
+    }
+
+    [Fact]
+    public void A40NumberIsBuiltWithBase10RodsAndRightOnlyWhenTheyAddUpToIt()
+    {
+        var screen = new Screen();
+        var controller = Inactive<A40_Controller>("A40");
+        screen.Join(controller, 0, 9, 2, 2);
+        controller._packInfo = new[] { new A40_Controller.PackInfo { _minRndNumber = 11, _maxRndNumber = 19 } };
+        var gadget = Inactive<Contents.Widgets.Base10.Base10Gadget>("base 10");
+        Set(gadget, "_instatiateRegletPos", Make<RectTransform>("spawn", gadget.transform));
+        Set(gadget, "_regletsParent", Make<RectTransform>("reglets", gadget.transform));
+        var leftBottom = Make<RectTransform>("left bottom", gadget.transform);
+        leftBottom.position = new Vector3(-1000, -1000, 0);
+        var rightTop = Make<RectTransform>("right top", gadget.transform);
+        rightTop.position = new Vector3(1000, 1000, 0);
+        Set(gadget, "_leftBottomLateralCreationPosition", leftBottom);
+        Set(gadget, "_rightTopLateralCreationPosition", rightTop);
+        Set(gadget, "_shortRegletPrefab", Rod(1));
+        Set(gadget, "_longRegletPrefab", Rod(10));
+        Set(gadget, "_numberOfDifferentReglets", 2);
+        Set(gadget, "_regletSpawnOffset", 1f);
+        Set(gadget, "_regletSpawnButtonImages", new Button[0]);
+        Set(gadget, "_creationButtons", new Button[0]);
+        Set(gadget, "_regletSnapValidator", Make<Contents.AppletControllers.A40.RegletSnapValidator>("snap", gadget.transform));
+        gadget.gameObject.SetActive(true);
+        Set(controller, "_base10", gadget);
+        controller.gameObject.SetActive(true);
+
+        // A number from the pack's 11..19 to build.
+        Runtime.RunFrames(1);
+        int number = controller.Result;
+        Assert.InRange(number, 11, 19);
+
+        // A ten alone is wrong.
+        gadget.CreateRegletByClick(1);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+        screen.EndExpression();
+        Assert.Equal(1, controller.CurrentStep);
+
+        // The ten and the units missing: right, and the next number follows.
+        for (int i = 10; i < number; i++)
+            gadget.CreateRegletByClick(0);
+        Assert.Equal(number, gadget.CountInstantiatedRegletsValues());
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.True(screen.Bar.TotalProgress > 0f);
+        screen.EndExpression();
+        Assert.Equal(0, controller.CurrentStep);
+    }
+
     // ---- helpers ----
 
     /// <summary>A typed field as the scenes hold it, with its text.</summary>
@@ -177,6 +335,48 @@ public class Applets2Tests
         Set(field, "_attachedText", Make<TextMeshProUGUI>(name + " text", field.transform));
         field.gameObject.SetActive(true);
         return field;
+    }
+
+    /// <summary>The 1..100 numeric grid widget, its cells made from a template as its prefab holds it.</summary>
+    private static Contents.Widgets.NumericGrid.NumericGridLayoutController NumericGrid()
+    {
+        var template = Inactive<Contents.Widgets.NumericGrid.NumericGridCell>("cell");
+        template._correctnessSquare = Make<Image>("correctness", template.transform);
+        template._ruleSetSquare = Make<Image>("square", template.transform);
+        template._paintedCircle = Make<Image>("circle", template.transform);
+        template._inputText = Input("cell input");
+        template._inputText.transform.SetParent(template.transform);
+        var grid = Inactive<Contents.Widgets.NumericGrid.NumericGridLayoutController>("grid");
+        Set(grid, "_cellPrefab", template);
+        grid.gameObject.SetActive(true);
+        return grid;
+    }
+
+    /// <summary>A base 10 rod prefab of this value.</summary>
+    private static Contents.Widgets.Base10.Reglet Rod(int value)
+    {
+        var rod = Inactive<Contents.Widgets.Base10.Reglet>("rod " + value);
+        ((RectTransform)rod.transform).sizeDelta = value == 1 ? new Vector2(10, 10) : new Vector2(10, 100);
+        rod.gameObject.AddComponent<DraggableGameObject>();
+        Set(rod, "_selectedImage", new GameObject("selected"));
+        Set(rod, "_regletsImage", rod.gameObject.AddComponent<Image>());
+        rod.Value = value;
+        return rod;
+    }
+
+    /// <summary>The tutorial hands with their click hand prefab and colours.</summary>
+    private static Core.UI.TutorialHand.TutorialHandController Hands()
+    {
+        var hand = Inactive<Core.UI.TutorialHand.TutorialHandAnimation>("click hand");
+        Set(hand, "_handImages", new[] { Make<Image>("hand image", hand.transform) });
+        Set(hand, "_armImage", Make<Image>("arm image", hand.transform));
+        Set(hand, "_handAnimator", hand.gameObject.AddComponent<Animator>());
+        var hands = Make<Core.UI.TutorialHand.TutorialHandController>("hands");
+        foreach (var prefab in new[] { "_clickHandPrefab", "_zoomHandPrefab", "_dragHandPrefab", "_pressHandPrefab" })
+            Set(hands, prefab, hand.gameObject);
+        Set(hands, "_skinColors", new[] { Color.white });
+        Set(hands, "_armColors", new[] { Color.blue });
+        return hands;
     }
 
     /// <summary>The calculator widget with its two screens.</summary>

@@ -21,6 +21,8 @@ public class A40_Controller : Applet
 
     public int Result { get; private set; }
 
+    [SerializeField] private Contents.Widgets.Base10.Base10Gadget _base10;
+
     private void Start()
     {
         OnInit();
@@ -33,5 +35,12 @@ public class A40_Controller : Applet
         var pack = _packInfo[CurrentPack];
         // Both ends are included.
         Result = Random.Range(pack._minRndNumber, pack._maxRndNumber + 1);
+    }
+
+    // The rods built on the base 10 board must add up to the number asked.
+    public override void OnSubmitButtonClick()
+    {
+        LastResult = _base10.CountInstantiatedRegletsValues() == Result;
+        base.OnSubmitButtonClick();
     }
 }

@@ -175,7 +175,7 @@ public class A70Controller : Core.Contents.Applet {
     }
 
     protected override UserAppletMetrics SetMetrics(UserAppletMetrics metric) {
-        return _metricsHandler.CreateMetricsDictionary(metric);
+        return MetricsHandler.CreateMetricsDictionary(metric);
     }
 
     public void TriggerLightAnimation() {
