@@ -222,6 +222,8 @@ public class Applets2Tests
     public void A149LogsEachOperationReachingTheTargetAndIsRightOnlyWhenAllAreFound()
     {
         var screen = new Screen("C360", "S4944", "S4945");
+        // The activity's time limit, as the back end gives it.
+        Core.Others.SessionController.CurrentActivity.max_duration = 20;
         var controller = Inactive<Contents.AppletControllers.CalculatorOperations.A149.A149Controller>("A149");
         screen.Join(controller, 0, 9, 1, 1);
         var calculator = Calculator();
@@ -257,7 +259,7 @@ public class Applets2Tests
         // handed in incomplete: wrong.
         Type("9x9");
         Assert.Empty((System.Collections.IList)Get(controller, "_usedResultIndex"));
-        Runtime.RunSeconds(151f);
+        Runtime.RunSeconds(21f);
         Assert.True(screen.UI.SubmitButton.gameObject.activeSelf);
         screen.UI.SubmitButton.OnPointerClick(null);
         Assert.Equal(0f, screen.Bar.TotalProgress);
@@ -324,6 +326,16 @@ public class Applets2Tests
         Assert.True(screen.Bar.TotalProgress > 0f);
         screen.EndExpression();
         Assert.Equal(0, controller.CurrentStep);
+    }
+
+    [Fact]
+    public void A70SendsTheMetricsItsStatesRecorded()
+    {
+        var controller = Inactive<Contents.AppletControllers.DistributionDivision.A70Controller>("A70");
+        // An operation solved without slips, the statement finished: the activity reports it.
+        controller.MetricsHandler.TriggerAction(Contents.AppletControllers.DistributionDivision.A70Metric.MetricAction.FinishedStatement);
+        var metrics = (Core.Game.Entities.SessionsModule.UserAppletMetrics)Call(controller, "SetMetrics", new Core.Game.Entities.SessionsModule.UserAppletMetrics());
+        Assert.StartsWith("1-", metrics.metric);
     }
 
     // ---- helpers ----
