@@ -166,6 +166,10 @@ public class Applets2Tests
         screen.EndExpression();
         Assert.Equal(0, controller.CurrentStep);
         Assert.Equal("", quotient.Text);
+        // The next division has another divisor and another dividend.
+        var next = division.text.Split(" : ").Select(int.Parse).ToArray();
+        Assert.NotEqual(parts[0], next[0]);
+        Assert.NotEqual(parts[1], next[1]);
     }
 
     [Fact]
@@ -338,6 +342,82 @@ public class Applets2Tests
         Assert.StartsWith("1-", metrics.metric);
     }
 
+    [Fact]
+    public void A65AsksForANumberOnTheLineAndTakesOnlyItsPlanet()
+    {
+        var screen = new Screen("C146", "C151");
+        var controller = Inactive<Contents.AppletControllers.A65.A65Controller>("A65");
+        screen.Join(controller, 0, 9, 0, 0);
+        // Whole numbers from 11 to 99 on a line from 0 to 100 in tens.
+        Set(controller, "_packInfos", new[] { new Contents.AppletControllers.A65.A65Controller.PackInfo
+            { minRange = 11, maxRange = 99, initialInterval = 10, isResultInteger = true, normalizerNumber = 100, dividingNumber = 1 } });
+        var movement = new GameObject("MovementController").AddComponent<Contents.Widgets.LNBLocation.Controllers.LNBMovementController>();
+        var pooling = new GameObject("Pooling").AddComponent<Contents.Widgets.LNBLocation.Controllers.LNBPoolingController>();
+        Set(movement, "_poolingController", pooling);
+        Set(pooling, "_movementController", movement);
+        Set(pooling, "_a65Controller", controller);
+        movement._lines.Add(NumberLine("top", controller, 14));
+        movement._lines.Add(NumberLine("bottom", controller, 14));
+        var zoom = Inactive<Contents.Widgets.LNBLocation.Controllers.LNBZoomController>("zoom");
+        Set(zoom, "_zoomZoneMark", new GameObject("zoom mark"));
+        Set(zoom, "_poolingController", pooling);
+        Set(zoom, "_movementController", movement);
+        Set(zoom, "_a65Controller", controller);
+        Set(zoom, "_zoomHandTutorial", new GameObject("zoom hand"));
+        Set(zoom, "_zoomButton", Make<Button>("zoom button"));
+        Set(zoom, "_backButton", Make<Button>("back button"));
+        Set(zoom, "_zoomButtonGroup", Make<CanvasGroup>("zoom group"));
+        Set(zoom, "_backButtonGroup", Make<CanvasGroup>("back group"));
+        Set(zoom, "_zoomButtonCanvas", Make<Canvas>("zoom canvas"));
+        zoom.gameObject.SetActive(true);
+        var planets = Inactive<Contents.Widgets.LNBLocation.Planets.PlanetController>("planets");
+        Set(planets, "_movementController", movement);
+        Set(planets, "_poolingController", pooling);
+        Set(planets, "_a65Controller", controller);
+        planets.gameObject.SetActive(true);
+        foreach (var animator in new[] { "_firstLineAnimator", "_sliderAnimator" })
+            Set(controller, animator, new GameObject(animator).AddComponent<Animator>());
+        Set(controller, "_movementController", movement);
+        Set(controller, "_poolingController", pooling);
+        Set(controller, "_zoomController", zoom);
+        Set(controller, "_planetController", planets);
+        foreach (var part in new[] { "_helpObject", "_helpHand", "_tutorialHand", "_submitButtonHand", "_tutorialMarkPrefab" })
+            Set(controller, part, new GameObject(part));
+        Set(controller, "_parentTutorialMark", new GameObject("marks").transform);
+        var zoomAnimation = new GameObject("zoom animation").AddComponent<LNBZoomAnimationController>();
+        foreach (var lerp in new[] { "_lerpZoomObject", "_lerpZoomObject2" })
+            Set(zoomAnimation, lerp, Inactive<LerpZoomObjectController>(lerp));
+        Set(controller, "_zoomAnimationController", zoomAnimation);
+        controller.gameObject.SetActive(true);
+
+        // The number asked is not a ten; the tutorial guides the first statement.
+        Runtime.RunFrames(1);
+        int number = (int)controller.Result;
+        Assert.InRange(number, 11, 99);
+        Assert.NotEqual(0, number % 10);
+        Assert.Equal("C146", screen.Statement.Id);
+        Assert.True(controller.InTutorial);
+
+        // The planet of that number picked and handed in: right.
+        var right = Planet(controller, zoom, planets, number);
+        right.IsResultPlanet = true;
+        right.SelectedPlanet(right.transform.GetChild(0).gameObject);
+        Assert.Same(right, controller.SelectedPlanet);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.True(screen.Bar.TotalProgress > 0f);
+        float progress = screen.Bar.TotalProgress;
+        screen.EndExpression();
+
+        // The next number, without the tutorial: a planet next to it is wrong.
+        Assert.False(controller.InTutorial);
+        number = (int)controller.Result;
+        var wrong = Planet(controller, zoom, planets, number + 1);
+        wrong.SelectedPlanet(wrong.transform.GetChild(0).gameObject);
+        Assert.Same(wrong, controller.SelectedPlanet);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(progress, screen.Bar.TotalProgress);
+    }
+
     // ---- helpers ----
 
     /// <summary>A typed field as the scenes hold it, with its text.</summary>
@@ -389,6 +469,53 @@ public class Applets2Tests
         Set(hands, "_skinColors", new[] { Color.white });
         Set(hands, "_armColors", new[] { Color.blue });
         return hands;
+    }
+
+    /// <summary>A planet on the number line with its outline, standing for this number.</summary>
+    private static Contents.Widgets.LNBLocation.Planets.PlanetObjectController Planet(Contents.AppletControllers.A65.A65Controller a65,
+        Contents.Widgets.LNBLocation.Controllers.LNBZoomController zoom, Contents.Widgets.LNBLocation.Planets.PlanetController planets, float number)
+    {
+        var planet = Inactive<Contents.Widgets.LNBLocation.Planets.PlanetObjectController>("planet " + number);
+        var outline = new GameObject("outline");
+        outline.transform.SetParent(planet.transform);
+        outline.SetActive(false);
+        var colours = Inactive<Contents.Widgets.LNBLocation.Planets.PlanetColorController>("colours");
+        foreach (var image in new[] { "_circleImage", "_patternImage", "_cloudsImage", "_shadowImage" })
+            Set(colours, image, Make<Image>(image, colours.transform));
+        Set(colours, "_patterns", new[] { Sprite() });
+        Set(planet, "_outline", outline);
+        Set(planet, "_a65Controller", a65);
+        Set(planet, "_zoomController", zoom);
+        Set(planet, "_planetController", planets);
+        Set(planet, "_planetColorController", colours);
+        Set(planet, "_handTutorialClcik", new GameObject("hand"));
+        planet.PlanetNumber = number;
+        planet.gameObject.SetActive(true);
+        return planet;
+    }
+
+    /// <summary>A number line with its image and posts, as the scene holds it.</summary>
+    private static Contents.Widgets.LNBLocation.Controllers.LNBSliderController NumberLine(string name, Contents.AppletControllers.A65.A65Controller a65, int posts)
+    {
+        var line = Inactive<Contents.Widgets.LNBLocation.Controllers.LNBSliderController>(name);
+        ((RectTransform)line.transform).sizeDelta = new Vector2(500, 50);
+        Set(line, "_lineImage", Make<RawImage>("image", line.transform));
+        var container = Make<RectTransform>("posts", line.transform);
+        line._lineTransform = Make<RectTransform>("line", line.transform);
+        for (int i = 0; i < posts; i++)
+        {
+            var post = Make<Contents.Widgets.LNBLocation.Controllers.LinePostController>("post " + i, container);
+            var rect = (RectTransform)post.transform;
+            rect.sizeDelta = new Vector2(10, 10);
+            post.transform.localPosition = new Vector3(-325 + 50 * i, 0, 0);
+            Set(post, "_text", Make<TextMeshProUGUI>("text", post.transform));
+            Set(post, "_rangeMark", new GameObject("mark"));
+            Set(post, "_rectTransform", rect);
+            post.A65Controller = a65;
+            line.LinePosts.Add(post);
+        }
+        line.gameObject.SetActive(true);
+        return line;
     }
 
     /// <summary>The calculator widget with its two screens.</summary>

@@ -107,7 +107,7 @@ namespace Contents.AppletControllers.A119
 
         private void ResetStatement()
         {
-            _previousDivision = new Division(0, 0, 0);
+            _previousDivision ??= new Division(0, 0, 0);
             _currentQuotientInput = 0;
             _currentRestInput = 0;
             _calculator.ResetScreen();
