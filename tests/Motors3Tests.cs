@@ -503,4 +503,47 @@ public class Motors3Tests
         balls[1].SendToGoal(balls[1].PredefinedGoalCase);
         Assert.True(block.IsResulOK());
     }
+
+    [Fact]
+    public void UnitsMotorJoinsEachMassAndCapacityWithItsEquivalentInAnotherUnit()
+    {
+        var controller = Inactive<Contents.Motors.Motor4.Motor4Controller>("motor 4");
+        var statementObject = new GameObject("statement");
+        statementObject.AddComponent<TextMeshProUGUI>();
+        statementObject.AddComponent<TextTranslator>();
+        statementObject.AddComponent<SoundTranslator>();
+        Set(controller, "_statementTextComponent", statementObject.AddComponent<UIStatementTextComponent>());
+        var dependencies = Make<Contents.Motors.Motor4.M4Dependencies>("dependencies");
+        Set(dependencies, "_motorController", controller);
+        var manager = new Contents.Motors.Motor4.M4VariationsManager(dependencies);
+        var units = new Dictionary<string, double>
+        {
+            ["t"] = 1e6, ["kg"] = 1e3, ["g"] = 1, ["dg"] = 0.1, ["cg"] = 0.01, ["mg"] = 0.001,
+            ["hl"] = 100, ["l"] = 1, ["dl"] = 0.1, ["cl"] = 0.01, ["ml"] = 0.001,
+        };
+        var fractions = new Dictionary<string, double> { ["¼"] = 0.25, ["½"] = 0.5, ["¾"] = 0.75 };
+        double Quantity(string text)
+        {
+            var cut = text.LastIndexOf(' ');
+            var number = text.Substring(0, cut).Trim();
+            var value = fractions.TryGetValue(number, out var fraction) ? fraction : Utils.UtilFunctions.StringToFloat(number);
+            return value * units[text.Substring(cut + 1)];
+        }
+
+        // Variation 276: masses from milligrams to kilograms; 296: capacities from centilitres to hectolitres.
+        foreach (var variation in new[] { "276", "276", "276", "296", "296", "296" })
+        {
+            var statement = manager.GenerateVariation(variation);
+            Assert.Equal(4, statement._relations.Length);
+            var quantities = new List<double>();
+            foreach (var relation in statement._relations)
+            {
+                var pair = relation.Relation.Select(i => statement._burrows[i]._text).ToArray();
+                Assert.NotEqual(pair[0].Split(' ').Last(), pair[1].Split(' ').Last());
+                Assert.Equal(Quantity(pair[0]), Quantity(pair[1]), 6);
+                quantities.Add(Quantity(pair[0]));
+            }
+            Assert.Equal(4, quantities.Distinct().Count());
+        }
+    }
 }
