@@ -1,0 +1,364 @@
+using System.Linq;
+using System.Reflection;
+using Core.TranslationModule;
+using Core.TranslationModule.Components;
+using Core.TranslationModule.Entities;
+using Core.UI.Components;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+// The language switch of the activity selector's screens and the activity screen's statement,
+// streak and character expressions.
+public class SelectorTests : System.IDisposable
+{
+    public SelectorTests()
+    {
+        Runtime.Reset();
+        LanguageManager.CurrentLanguage = SystemLanguage.English;
+        TranslationsAPIHandler.UpdateReleaseTextsFile(
+            new[]
+            {
+                new TextTranslatorEntity { id = "S1", engTraduction = "Hello", catTraduction = "Hola", microEngText = "Hi" },
+            },
+            new TextTranslatorComposedEntity[0]);
+    }
+
+    public void Dispose()
+    {
+        Core.Others.SessionController.RebootState();
+        foreach (var translator in Object.FindObjectsOfType<TextTranslator>(true))
+            Object.DestroyImmediate(translator);
+    }
+
+    private static void Set(object target, string field, object value)
+    {
+        var type = target.GetType();
+        FieldInfo info = null;
+        while (info == null && type != null)
+        {
+            info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+            type = type.BaseType;
+        }
+        info.SetValue(target, value);
+    }
+
+    private static T Make<T>(string name, Transform parent = null) where T : Component
+    {
+        var gameObject = new GameObject(name, typeof(RectTransform));
+        gameObject.transform.SetParent(parent);
+        return gameObject.AddComponent<T>();
+    }
+
+    private static TextTranslator Label(string id)
+    {
+        var label = Make<TextMeshProUGUI>("label");
+        var translator = label.gameObject.AddComponent<TextTranslator>();
+        translator.Id = id;
+        return translator;
+    }
+
+    [Fact]
+    public void ChoosingAnotherLanguageInTheDevToolsReloadsTheActivityWithItsTextsInThatLanguage()
+    {
+        SceneManager.LoadScene("A3");
+        var devToolObject = new GameObject("dev tool", typeof(RectTransform));
+        devToolObject.SetActive(false);
+        var devTool = devToolObject.AddComponent<UIDevToolComponent>();
+        var languages = Make<TMP_Dropdown>("languages", devToolObject.transform);
+        Set(devTool, "_languagesDropDown", languages);
+        var selectorButton = Make<Button>("activity selector", devToolObject.transform);
+        Set(devTool, "_activitySelectorButton", selectorButton);
+        foreach (var button in new[] { "_timeScalePlusButton", "_timeScaleMinusButton", "_nextPackButton", "_previousPackButton" })
+            Set(devTool, button, Make<Button>(button, devToolObject.transform));
+        Set(devTool, "_timeScaleText", Make<TextMeshProUGUI>("time scale", devToolObject.transform));
+        Set(devTool, "_sceneText", Make<TextMeshProUGUI>("scene", devToolObject.transform));
+        devToolObject.SetActive(true);
+        var label = Label("S1");
+        Runtime.Step();
+        Assert.Equal("Hello", label.GetComponent<TextMeshProUGUI>().text);
+
+        // The dropdown lists the game's languages and shows the current one.
+        Assert.Equal(new[] { "Catalan", "Spanish", "English", "Basque" }, languages.options.Select(o => o.text));
+        Assert.Equal(2, languages.value);
+
+        // Picking Catalan reloads the activity; its texts come back in Catalan.
+        int loads = SceneManager.LoadedSceneNames.Count;
+        languages.value = 0;
+        Assert.Equal(SystemLanguage.Catalan, LanguageManager.CurrentLanguage);
+        Assert.Equal(new[] { "A3" }, SceneManager.LoadedSceneNames.Skip(loads));
+        Assert.True(label == null);
+        var reloaded = Label("S1");
+        Runtime.Step();
+        Assert.Equal("Hola", reloaded.GetComponent<TextMeshProUGUI>().text);
+    }
+
+    [Fact]
+    public void TheStatementReopensWithItsTextTurnsShortAfterItsTimeAndTheAudioButtonBringsItBack()
+    {
+        var activity = StartActivity();
+        var label = activity.Statement.GetComponent<TextMeshProUGUI>();
+        var bubble = activity.Statement.GetComponent<Animator>();
+
+        activity.Applet.SetStatementText("S1");
+        Assert.False(bubble.GetBool("open"));
+        Runtime.RunSeconds(0.6f);
+        Assert.Equal("Hello", label.text);
+        Assert.True(bubble.GetBool("open"));
+
+        // After its five seconds, with no voice playing, the short statement takes its place.
+        Runtime.RunSeconds(6f);
+        Assert.Equal("Hi", label.text);
+
+        // The audio button brings back the whole statement.
+        activity.Statement.OnAudioButtonIsPressed();
+        Runtime.RunSeconds(0.6f);
+        Assert.Equal("Hello", label.text);
+    }
+
+    [Fact]
+    public void RightAnswersRaiseTheStreakToTheDoubleMultiplierAndARetryDropsIt()
+    {
+        var activity = StartActivity();
+        var multiplier = activity.Streak.transform.Find("multiplier").GetComponent<TextMeshProUGUI>();
+        var comboBar = activity.Streak.transform.Find("combo bar").GetComponent<Image>();
+        // A session's streak starts one step up.
+        Assert.Equal(("1", 0.25f), (multiplier.text, comboBar.fillAmount));
+
+        activity.Answer(true);
+        Runtime.RunSeconds(2f);
+        Assert.Equal(0.5f, comboBar.fillAmount);
+        activity.PlayExpression();
+        activity.Answer(true);
+        Runtime.RunSeconds(2f);
+        activity.PlayExpression();
+        activity.Answer(true);
+        Runtime.RunSeconds(2f);
+        Assert.Equal(StatementStreakHandler.ComboType.Double, activity.Streak.CurrentComboType);
+        Assert.Equal(("2", 0f), (multiplier.text, comboBar.fillAmount));
+        Assert.Equal(new Color(0.93f, 0.49f, 0.19f), comboBar.color);
+        activity.PlayExpression();
+
+        // A wrong answer: the retry costs the level.
+        activity.Answer(false);
+        activity.PlayExpression();
+        Runtime.RunSeconds(2f);
+        Assert.Equal(StatementStreakHandler.ComboType.Normal, activity.Streak.CurrentComboType);
+        Assert.Equal("1", multiplier.text);
+    }
+
+    [Fact]
+    public void TheCharacterIsHappyWithARightAnswerCheersAWrongOneAndIsHappierForTheRetry()
+    {
+        var activity = StartActivity();
+        var animator = activity.Character.CharacterAnimator;
+        int statement = activity.Applet.CurrentStatement;
+
+        activity.Answer(true);
+        Assert.Equal("happy", animator.runtimeAnimatorController.name);
+        Assert.True(animator.gameObject.activeSelf);
+        var position = activity.Character.TargetCharacter.transform.position;
+        Assert.InRange(position.x, 0, 100);
+        Assert.InRange(position.y, 0, 50);
+        // The screen stays locked while the expression plays; then the next statement comes.
+        activity.PlayExpression();
+        Assert.False(activity.UI.IsLocked);
+        Assert.False(animator.gameObject.activeSelf);
+        Assert.Equal(statement + 1, activity.Applet.CurrentStatement);
+
+        activity.Answer(false);
+        Assert.Equal("cheer", animator.runtimeAnimatorController.name);
+        activity.PlayExpression();
+        Assert.Equal(1, activity.Applet.CurrentStep);
+        activity.Answer(true);
+        Assert.Equal("veryHappy", animator.runtimeAnimatorController.name);
+    }
+
+    /// <summary>An applet as the activities are: it starts itself and answers through the submit button.</summary>
+    public class SelectorTestApplet : Core.Contents.Applet
+    {
+        public bool Right;
+        private void Start() => OnInit();
+        public override void OnSubmitButtonClick()
+        {
+            LastResult = Right;
+            base.OnSubmitButtonClick();
+        }
+        public new int CurrentStatement => base.CurrentStatement;
+    }
+
+    private sealed class Activity
+    {
+        public SelectorTestApplet Applet;
+        public Core.UI.ActivityUI UI;
+        public UIStatementTextComponent Statement;
+        public StatementStreakHandler Streak;
+        public Core.UI.Others.UIExpressionCharacter Character;
+
+        public void Answer(bool right)
+        {
+            Applet.Right = right;
+            UI.SubmitButton.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        }
+
+        /// <summary>The character's expression animation plays: its start and end events fire.</summary>
+        public void PlayExpression()
+        {
+            var character = Character.TargetCharacter;
+            character.OnAnimationStart();
+            Assert.True(UI.IsLocked);
+            character.OnAnimationEnd();
+        }
+    }
+
+    /// <summary>The activity screen that an activity's scene holds, with the activity in a session.</summary>
+    private static Activity StartActivity()
+    {
+        Core.Game.Data.AccountData.IsLogged = false;
+        Core.Others.SessionController.Set(new Core.CityBuilder.Entities.SessionEntity
+        {
+            session = 1,
+            activities = new[] { new Core.Game.Entities.SessionsModule.Activity { codename = "A3", scene_name = "A3", max_duration = 1000, min_duration = 1000 } },
+        });
+        new GameObject("sound").AddComponent<SoundManager>();
+        var audios = new GameObject("audios");
+        audios.SetActive(false);
+        Set(audios.AddComponent<Core.Contents.AppletAudiosWrapper>(), "_correctClips", new[] { new AudioClip(), new AudioClip() });
+        Set(audios.GetComponent<Core.Contents.AppletAudiosWrapper>(), "_errorClips", new[] { new AudioClip() });
+        audios.SetActive(true);
+
+        var screenObject = new GameObject("activity screen", typeof(RectTransform));
+        screenObject.SetActive(false);
+        var ui = screenObject.AddComponent<Core.UI.ActivityUI>();
+        ui.enabled = false;
+        foreach (var button in new[] { "_audioButton", "_tutorialButton", "_submitButton", "_pauseButton", "_manipulativeZoneButton" })
+            Set(ui, button, Make<Core.UI.UIComponent>(button, screenObject.transform));
+        Set(ui, "_pauseComponent", Make<UIPauseComponent>("pause", screenObject.transform));
+        Set(ui, "_offlineModePanel", new GameObject("offline"));
+        var input = new GameObject("input", typeof(RectTransform));
+        input.SetActive(false);
+        Set(ui, "_inputField", input.AddComponent<QuavezoInputField>());
+        Set(input.GetComponent<QuavezoInputField>(), "_attachedText", Make<TextMeshProUGUI>("input text", input.transform));
+        input.SetActive(true);
+        var tutorial = new GameObject("tutorial", typeof(RectTransform));
+        tutorial.SetActive(false);
+        Set(ui, "_tutorialComponent", tutorial.AddComponent<UITutorialComponent>());
+
+        // The progress bar and its statement streak.
+        var bar = Make<UIBarComponent>("bar", screenObject.transform);
+        Set(bar, "_barImage", Make<Image>("bar image", bar.transform));
+        Set(bar, "_animator", bar.gameObject.AddComponent<Animator>());
+        Set(bar, "_coins", new CoinUpgrader[0]);
+        var streak = Make<StatementStreakHandler>("streak", bar.transform);
+        Set(streak, "_comboBarImage", Make<Image>("combo bar", streak.transform));
+        Set(streak, "_parent", new GameObject("combo"));
+        Set(streak, "_normalEffectCompleted", new GameObject("level up").AddComponent<ParticleSystem>());
+        Set(streak, "_maxMultiplierEffect", new GameObject("max"));
+        Set(streak, "_multiplierText", Make<TextMeshProUGUI>("multiplier", streak.transform));
+        Set(streak, "_streakFxHandler", streak.gameObject.AddComponent<StatementStreakFxHandler>());
+        Set(bar, "_statementStreakHandler", streak);
+        bar.Inputs = new UIBarComponent.BarInputs();
+        Set(ui, "_progressBarComponent", bar);
+
+        // The statement bubble.
+        var textObject = new GameObject("statement", typeof(RectTransform));
+        textObject.SetActive(false);
+        textObject.AddComponent<TextMeshProUGUI>();
+        textObject.AddComponent<TextTranslator>();
+        textObject.AddComponent<SoundTranslator>();
+        var statement = textObject.AddComponent<UIStatementTextComponent>();
+        Set(statement, "_textToSize", textObject.GetComponent<TextMeshProUGUI>());
+        Set(statement, "_rect", textObject.GetComponent<RectTransform>());
+        Set(statement, "_animator", textObject.AddComponent<Animator>());
+        textObject.SetActive(true);
+        object textInputs = new UIStatementTextComponent.TextInputs();
+        Set(textInputs, "_timeToClose", 5);
+        statement.Inputs = textInputs;
+        Set(ui, "_statementText", statement);
+
+        // The character that shows an expression after each answer, one animation per expression.
+        var expressionsAnimations = System.Enum.GetValues(typeof(Core.UI.Others.UIExpressionCharacter.Expression)).Cast<Core.UI.Others.UIExpressionCharacter.Expression>()
+            .Select(e => new RuntimeAnimatorController { name = e.ToString() }).ToArray();
+        var characterObject = new GameObject("character");
+        characterObject.SetActive(false);
+        var character = characterObject.AddComponent<Core.UI.Others.UIExpressionCharacter>();
+        var animated = new GameObject("animated");
+        animated.transform.SetParent(characterObject.transform);
+        animated.AddComponent<TextMeshProUGUI>();
+        animated.AddComponent<TextTranslator>();
+        animated.AddComponent<SoundTranslator>();
+        Set(character, "_targetCharacter", animated.AddComponent<UICharacterExpressionAnimationController>());
+        Set(character, "_animator", animated.AddComponent<Animator>());
+        animated.SetActive(false);
+        Set(character, "_expressions", expressionsAnimations.Select((animation, i) =>
+        {
+            object entry = new Core.UI.Others.UIExpressionCharacter.CharacterExpression();
+            Set(entry, "_targetExpression", (Core.UI.Others.UIExpressionCharacter.Expression)i);
+            Set(entry, "_targetAnimatorController", animation);
+            return (Core.UI.Others.UIExpressionCharacter.CharacterExpression)entry;
+        }).ToArray());
+        characterObject.SetActive(true);
+        var expressions = Make<UICharacterExpressionsComponent>("expressions", screenObject.transform);
+        Set(expressions, "_characterExpressions", new[] { character });
+        Set(expressions, "_charactersParent", expressions.transform);
+        object expressionInputs = new UICharacterExpressionsComponent.ExpressionsInputs();
+        var from = new GameObject("from").transform;
+        var to = new GameObject("to").transform;
+        to.position = new Vector3(100, 50, 0);
+        Set(expressionInputs, "_positionsRange", new[] { from, to });
+        expressions.Inputs = expressionInputs;
+        character = expressions.GetComponentInChildren<Core.UI.Others.UIExpressionCharacter>(true);
+        Set(ui, "_characterExpressionsComponent", expressions);
+
+        // The help character and its speech baffles.
+        var helpObject = new GameObject("help", typeof(RectTransform));
+        helpObject.transform.SetParent(screenObject.transform);
+        helpObject.SetActive(false);
+        var help = helpObject.AddComponent<UIHelpComponentPro>();
+        var baffle = Make<Core.UI.Others.UIBaffle>("baffle", helpObject.transform);
+        baffle.gameObject.SetActive(false);
+        foreach (var side in new[] { "_horizontalBaffle", "_verticalBaffle" })
+        {
+            var sideObject = new GameObject(side, typeof(RectTransform));
+            sideObject.AddComponent<TextMeshProUGUI>();
+            sideObject.AddComponent<TextTranslator>();
+            sideObject.AddComponent<SoundTranslator>();
+            var autosize = sideObject.AddComponent<Core.UI.UIAutosizeComponent>();
+            Set(autosize, "_thisGameObject", sideObject);
+            Set(baffle, side, autosize);
+        }
+        baffle.gameObject.SetActive(true);
+        Set(help, "_baffle", baffle);
+        var helpCharacter = new GameObject("help character");
+        helpCharacter.AddComponent<Animator>();
+        helpCharacter.AddComponent<Core.UI.Others.HelpCharacterAnimationController>();
+        helpCharacter.SetActive(false);
+        Set(help, "_characterAnimators", new[] { helpCharacter.GetComponent<Animator>() });
+        Set(help, "_charactersParent", helpObject.transform);
+        helpObject.SetActive(true);
+        help.Inputs = new UIHelpComponentPro.HelpInputs();
+        Set(ui, "_helpComponentPro", help);
+        screenObject.SetActive(true);
+
+        // The activity: one pack of a hundred statements, one retry after a wrong answer, no helps.
+        var appletObject = new GameObject("A3");
+        appletObject.SetActive(false);
+        var applet = appletObject.AddComponent<SelectorTestApplet>();
+        Set(applet, "_activityUI", ui);
+        var packType = typeof(Core.Contents.Applet).GetNestedType("Pack", BindingFlags.NonPublic);
+        var packs = System.Array.CreateInstance(packType, 1);
+        object pack = System.Activator.CreateInstance(packType);
+        Set(pack, "_maxStatement", 99);
+        packs.SetValue(pack, 0);
+        Set(applet, "_packs", packs);
+        var parametersType = typeof(Core.Contents.Applet).GetNestedType("NonHyperstepsAppletParameters", BindingFlags.NonPublic);
+        object parameters = System.Activator.CreateInstance(parametersType);
+        Set(parameters, "_maxSteps", 1);
+        Set(applet, "_nonHyperstepsAppletParameters", parameters);
+        appletObject.SetActive(true);
+        Runtime.Step();
+        return new Activity { Applet = applet, UI = ui, Statement = statement, Streak = streak, Character = character };
+    }
+}
