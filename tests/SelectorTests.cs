@@ -176,6 +176,66 @@ public class SelectorTests : System.IDisposable
         Assert.Equal("veryHappy", animator.runtimeAnimatorController.name);
     }
 
+    private static T Builder<T>(string name) where T : Core.UI.NotificationModule.NotificationComponent
+    {
+        var builder = new GameObject(name, typeof(RectTransform));
+        builder.SetActive(false);
+        var component = builder.AddComponent<T>();
+        var message = Make<TextMeshProUGUI>("message", builder.transform);
+        Set(component, "_messageField", message);
+        Set(component, "_panelImage", Make<Image>("panel", builder.transform));
+        Set(builder.GetComponent<TextTranslator>(), "_attachedText", message);
+        return component;
+    }
+
+    [Fact]
+    public void NotificationsAreBuiltByTheirTypeStackBelowEachOtherAndAnUnknownTypeLeavesThemAlone()
+    {
+        new GameObject("sound").AddComponent<SoundManager>();
+        var systemObject = new GameObject("notifications");
+        systemObject.SetActive(false);
+        var system = systemObject.AddComponent<Core.UI.NotificationModule.NotificationsSystem>();
+        Set(systemObject.GetComponent<Core.UI.NotificationModule.NotificationComponentFactory>(), "_notificationBuilders", new Core.UI.NotificationModule.NotificationComponent[]
+        {
+            Builder<Core.UI.NotificationModule.NotificationTypes.TranslatableNotification.TranslatableNotificationComponent>("translatable"),
+            Builder<Core.UI.NotificationModule.NotificationTypes.BasicNotificationComponent>("basic"),
+        });
+        var canvas = new GameObject("canvas").AddComponent<Canvas>();
+        canvas.transform.localScale = Vector3.one * 0.01f;
+        Set(system, "_targetCanvas", canvas);
+        Set(system, "_initialNotificationPosition", new GameObject("start").transform);
+        Set(system, "_notificationsLerpMultiplier", 2f);
+        Core.UI.NotificationModule.NotificationsSystem.Instance = null;
+        systemObject.SetActive(true);
+
+        var queue = Core.UI.NotificationModule.NotificationsSystem.NotificationShowMethod.queue;
+        var first = system.ShowNotification(new Core.UI.NotificationModule.NotificationTypes.TranslatableNotification.TranslatableNotification("S1", null, Core.UI.NotificationModule.NotificationTypes.Notification.PriorityType.highest, 0f), queue);
+        var second = system.ShowNotification(new Core.UI.NotificationModule.NotificationTypes.Notification("second", Core.UI.NotificationModule.NotificationTypes.Notification.PriorityType.veryLow, 1f), queue);
+        Assert.IsType<Core.UI.NotificationModule.NotificationTypes.TranslatableNotification.TranslatableNotificationComponent>(first);
+        Assert.IsType<Core.UI.NotificationModule.NotificationTypes.BasicNotificationComponent>(second);
+        var firstMessage = first.transform.Find("message").GetComponent<TextMeshProUGUI>();
+        Assert.Equal("Hello", firstMessage.text);
+        Assert.Equal("second", second.transform.Find("message").GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal((Color)new Color32(230, 55, 55, 191), first.transform.Find("panel").GetComponent<Image>().color);
+
+        // They slide down into their slots, one under the other; the translated one follows the language.
+        Runtime.RunSeconds(0.5f);
+        Assert.Equal(0f, first.transform.position.y, 3);
+        Assert.Equal(-1.1f, second.transform.position.y, 3);
+        LanguageManager.CurrentLanguage = SystemLanguage.Catalan;
+        Assert.Equal("Hola", firstMessage.text);
+
+        // A type with no builder is refused and the shown ones stay as they are.
+        Assert.ThrowsAny<System.Exception>(() => system.ShowNotification(new Core.UI.NotificationModule.NotificationTypes.NetworkNotification.NetworkNotification(true)));
+        Assert.False(first.IsDestroying || second.IsDestroying);
+
+        // The second closes after its second and rises above the first, which keeps its slot.
+        Runtime.RunSeconds(2.5f);
+        Assert.True(second.IsDestroying);
+        Assert.Equal(1f, second.transform.position.y, 3);
+        Assert.Equal(0f, first.transform.position.y, 3);
+    }
+
     /// <summary>An applet as the activities are: it starts itself and answers through the submit button.</summary>
     public class SelectorTestApplet : Core.Contents.Applet
     {
