@@ -454,6 +454,35 @@ public class CityTests
     }
 
     [Fact]
+    public void A_premium_family_adding_a_user_passes_the_parents_gate_to_the_add_user_page_of_the_settings()
+    {
+        SignIn("family@example.com");
+        AccountData.Subscription = new Subscription(true, null);
+        var game = City();
+        Assert.True(Runtime.RunUntil(() => Loaded(game), 30));
+        var addUser = Get<AddUserButtonController>(game.MapUI, "_addUserButtonController");
+        Get<Button>(addUser, "_addUserButton").onClick.Invoke();
+        var gate = Get<MultipleTextController>(Get<StudentPasswordMediator>(addUser, "_studentPasswordMediator"), "_multipleTextController");
+        Set(gate, "_texts", Enumerable.Range(0, 4).Select(i => new GameObject("digit " + i).AddComponent<TextMeshProUGUI>()).ToArray());
+        foreach (var digit in "1980") gate.SetNumber(digit.ToString());
+        // The transition's animation ends with its event.
+        Get<Contents.UI.Others.TransitionPanelController>(gate, "_transitionPanel").OnAnimationEnd();
+        Assert.True(Runtime.RunUntil(() => SceneManager.GetActiveScene().name == "UI_AppletSelector_SettingsMenu", 30));
+
+        // The settings scene's menu.
+        var menus = Enumerable.Range(0, 5).Select(i => new GameObject("menu " + i)).ToArray();
+        var addUserPage = new GameObject("add user page");
+        addUserPage.SetActive(false);
+        var menu = new GameObject("menu").AddComponent<Contents.AppletSelector.AccountSettingsMenuController>();
+        Set(menu, "_menus", menus);
+        Set(menu, "_pageAddUser", addUserPage);
+        Runtime.RunFrames(1);
+
+        Assert.Equal(new[] { false, false, false, false, true }, menus.Select(m => m.activeSelf));
+        Assert.True(addUserPage.activeSelf);
+    }
+
+    [Fact]
     public void A_school_pupil_gets_the_school_add_user_flow_and_no_family_panel()
     {
         SignIn("school@example.com");

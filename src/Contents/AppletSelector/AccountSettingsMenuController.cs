@@ -15,6 +15,21 @@ namespace Contents.AppletSelector
 
         [SerializeField]
         private GameObject[] _menus;
+        [SerializeField]
+        private GameObject _pageAddUser;
+
+        /// <summary>
+        /// Opened to add a user, the settings page shows its add-user page.
+        /// </summary>
+        private void Start()
+        {
+            if (GoAddUser)
+            {
+                GoAddUser = false;
+                ActiveMenu(4);
+                _pageAddUser.SetActive(true);
+            }
+        }
 
         public void ActiveMenu(int index)
         {
