@@ -692,8 +692,8 @@ public class Root2Tests
         return box;
     }
 
-    [Fact]
-    public void Vertical_sum_is_laid_out_with_a_box_per_digit_of_the_result_and_checks_the_typed_result()
+    /// <summary>The vertical operations gadget as its scenes hold it, on an inactive object: keyboard, operand rows, borrow boxes.</summary>
+    private static OperacionsVerticals.SumaVertical_Controller VerticalOperations()
     {
         new GameObject("SoundManager").AddComponent<SoundManager>();
         var prefabs = new GameObject("prefabs").transform;
@@ -722,6 +722,8 @@ public class Root2Tests
         Set(row, "_rt", row.GetComponent<RectTransform>());
         Set(row, "_base10", blocks);
         Set(row, "_nextStepBtn", new GameObject("next step"));
+        Set(row, "_clakSound", new AudioClip { length = 0.2f });
+        Set(row, "_penSound", new AudioClip { length = 0.2f });
         Set(row, "_nextStepBtnImage", Make<Image>("next step image", row.transform));
 
         // The borrow boxes above the first operand.
@@ -751,6 +753,7 @@ public class Root2Tests
         Set(keyboard, "_caretBlink", Make<RectTransform>("caret", gadgetObject.transform));
         Set(keyboard, "_arrow", Make<RectTransform>("arrow", gadgetObject.transform));
         var resultButton = Make<OperacionsVerticals.ResultBtnController>("result button", keyboard.transform);
+        Set(resultButton, "_attachedButton", keyboard.Result_btn);
         Set(keyboard, "_resultBtnController", resultButton);
         var sign = Make<TextMeshProUGUI>("operator", gadgetObject.transform);
         sign.gameObject.SetActive(false);
@@ -766,6 +769,25 @@ public class Root2Tests
         var draggable = gadgetObject.AddComponent<DraggableGameObject>();
         draggable.enabled = false;
         Set(gadget, "_drggable", draggable);
+        return gadget;
+    }
+
+    /// <summary>The pupil selects the result row, types the digits on the keyboard and presses =.</summary>
+    private static void TypeResult(OperacionsVerticals.SumaVertical_Controller gadget, string digits)
+    {
+        gadget.Bloc3.InputField.ActivateInputField();
+        while (gadget.Bloc3.Text.text != "") gadget.Keyboard.EreaseLastNumberFromResult();
+        foreach (var digit in digits) gadget.Keyboard.AddNumberToTextField(digit.ToString());
+        gadget.Keyboard.Result();
+    }
+
+    [Fact]
+    public void Vertical_sum_is_laid_out_with_a_box_per_digit_of_the_result_and_checks_the_typed_result()
+    {
+        var gadget = VerticalOperations();
+        var gadgetObject = gadget.gameObject;
+        var keyboard = gadget.Keyboard;
+        var sign = gadget.Operator.GetComponent<TextMeshProUGUI>();
         gadget.FreeGadget = false;
         gadgetObject.SetActive(true);
         Assert.True(Runtime.RunUntil(() => gadget.IsStarted, 1f));
@@ -782,15 +804,42 @@ public class Root2Tests
 
         var results = new System.Collections.Generic.List<(bool, float)>();
         gadget.OnResult += (result, value, checkSum) => results.Add((result, value));
-        void Type(string digits)
-        {
-            gadget.Bloc3.InputField.ActivateInputField();
-            while (gadget.Bloc3.Text.text != "") keyboard.EreaseLastNumberFromResult();
-            foreach (var digit in digits) keyboard.AddNumberToTextField(digit.ToString());
-            keyboard.Result();
-        }
-        Type("62");
-        Type("72");
+        TypeResult(gadget, "62");
+        TypeResult(gadget, "72");
         Assert.Equal(new[] { (false, 62f), (true, 72f) }, results);
+    }
+
+    [Fact]
+    public void Act45_lays_out_its_sum_checks_the_typed_result_and_helps_with_the_base_ten_blocks()
+    {
+        var screen = ActivityScreen();
+        var gadget = VerticalOperations();
+        var act45 = OnScreen<Act45_Controller>(screen);
+        Pack(act45, 0, 1, 0);
+        Set(act45, "_packInfoA45", Structs(typeof(Act45_Controller), "PackInfoA45", new object[] { "_initializedOperation", true, "_isRndStatement", false }));
+        Set(act45, "_statements", Structs(typeof(Act45_Controller), "Statement",
+            new object[] { "_ops", new[] { 27, 41 }, "_operation", Act45_Controller.Operation.Suma },
+            new object[] { "_ops", new[] { 58, 31 }, "_operation", Act45_Controller.Operation.Resta }));
+        Set(act45, "_sumaVertical", gadget);
+        gadget.gameObject.SetActive(true);
+        act45.gameObject.SetActive(true);
+
+        // The first statement lays out 27 + 41 and opens the tutorial.
+        Assert.True(Runtime.RunUntil(() => gadget.Bloc3 != null && gadget.InitializeCoroutine == null, 3f));
+        Runtime.RunFrames(2);
+        Assert.Equal(new[] { "27", "41" }, gadget.AInputsB1.Select(a => a.Text.text));
+        Assert.True(screen.Tutorial.gameObject.activeSelf);
+        Assert.Equal(2, act45.MaxSteps);
+
+        // A wrong result leaves the bar empty; the first help lays the sum out again with its blocks.
+        TypeResult(gadget, "58");
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+        screen.EndExpression();
+        Assert.Equal(1, act45.CurrentStep);
+        Assert.True(Runtime.RunUntil(() => gadget.InitializeCoroutine == null && gadget.AInputsB1.Count == 2 && gadget.AInputsB1.All(a => a.B10.activeSelf), 5f));
+        Assert.Equal(new[] { "27", "41" }, gadget.AInputsB1.Select(a => a.Text.text));
+
+        TypeResult(gadget, "68");
+        Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 2f));
     }
 }

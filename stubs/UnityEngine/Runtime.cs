@@ -291,6 +291,9 @@ namespace UnityEngine
                     else if (value is UnityEngine.Events.UnityEventBase ev) f.SetValue(target, ev.CloneEvent());
                     else if (value is IList plainList && value.GetType().IsGenericType && !f.FieldType.IsValueType)
                         f.SetValue(target, Activator.CreateInstance(value.GetType(), plainList));
+                    // Unity does not serialize dictionaries: a copy starts with its own, empty one.
+                    else if (value is IDictionary && value.GetType().IsGenericType)
+                        f.SetValue(target, Activator.CreateInstance(value.GetType()));
                 }
             }
         }
