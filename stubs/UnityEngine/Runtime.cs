@@ -291,9 +291,9 @@ namespace UnityEngine
                     else if (value is UnityEngine.Events.UnityEventBase ev) f.SetValue(target, ev.CloneEvent());
                     else if (value is IList plainList && value.GetType().IsGenericType && !f.FieldType.IsValueType)
                         f.SetValue(target, Activator.CreateInstance(value.GetType(), plainList));
-                    // Unity does not serialize dictionaries: a copy starts with its own, empty one.
-                    else if (value is IDictionary && value.GetType().IsGenericType)
-                        f.SetValue(target, Activator.CreateInstance(value.GetType()));
+                    // Unity does not serialize dictionaries: a copy gets its own one, not the original's.
+                    else if (value is IDictionary && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(Dictionary<,>))
+                        f.SetValue(target, Activator.CreateInstance(value.GetType(), value));
                 }
             }
         }
