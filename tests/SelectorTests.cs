@@ -176,6 +176,22 @@ public class SelectorTests : System.IDisposable
         Assert.Equal("veryHappy", animator.runtimeAnimatorController.name);
     }
 
+    [Fact]
+    public void AComposedTextTranslatesAnIdGivenAsParameterAndLeavesTheMissingOnesEmpty()
+    {
+        TranslationsAPIHandler.UpdateReleaseTextsFile(
+            new[] { new TextTranslatorEntity { id = "S2", engTraduction = "apples", catTraduction = "pomes" } },
+            new[] { new TextTranslatorComposedEntity { id = "C2", engTraduction = "{fruit} for {who}", catTraduction = "{fruit} per a {who}" } });
+        var translator = Label("S2");
+        var text = translator.GetComponent<TextMeshProUGUI>();
+
+        translator.SetImmediate("C2", new[] { "#S2#" });
+        Assert.Equal("apples for ", text.text);
+        Assert.Equal(new[] { "S2" }, translator.DecodedTextKeys);
+        LanguageManager.CurrentLanguage = SystemLanguage.Catalan;
+        Assert.Equal("pomes per a ", text.text);
+    }
+
     private static T Builder<T>(string name) where T : Core.UI.NotificationModule.NotificationComponent
     {
         var builder = new GameObject(name, typeof(RectTransform));
