@@ -285,7 +285,19 @@ namespace Utils
             return attribute != null ? attribute.Description : value.ToString();
         }
 
-        public static string GetStringTimeUnit(TimeUnits unit, float value) => GetDescription(unit);
+        /// <summary>
+        /// The names from a day up are singular and take the plural for any other value than 1:
+        /// "día" gives "días", "mes" gives "meses".
+        /// </summary>
+        public static string GetStringTimeUnit(TimeUnits unit, float value)
+        {
+            var name = GetDescription(unit);
+            if (value == 1 || unit <= TimeUnits.h)
+            {
+                return name;
+            }
+            return name + (name.EndsWith("s") ? "es" : "s");
+        }
 
         public static string GetStringMassUnit(MassUnits unit, float value) => unit.ToString();
 
