@@ -18,7 +18,7 @@ public class Root2Tests
         Core.Others.SessionController.RebootState();
         LanguageManager.CurrentLanguage = SystemLanguage.English;
         Core.TranslationModule.TranslationsAPIHandler.UpdateReleaseTextsFile(
-            new[] { "S12", "S13", "S59", "S103", "S106", "S324", "S801", "S673", "T1", "T2", "T3" }
+            new[] { "S12", "S13", "S59", "S103", "S106", "S324", "S801", "S673", "S3980", "T1", "T2", "T3" }
                 .Select(id => new Core.TranslationModule.Entities.TextTranslatorEntity { id = id, engTraduction = "text " + id }).ToArray(), null);
     }
 
@@ -841,5 +841,50 @@ public class Root2Tests
 
         TypeResult(gadget, "68");
         Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 2f));
+    }
+
+    [Fact]
+    public void A69_asks_the_product_of_two_shown_factors_and_checks_the_typed_one()
+    {
+        var screen = ActivityScreen();
+        var a69 = OnScreen<A69Controller>(screen);
+        Pack(a69, 0, 0, 1);
+        var pack = new A69PackInfo();
+        foreach (var (field, value) in new (string, object)[]
+        {
+            ("_hiddenInputs", new[] { 0 }), ("_minFactor", 2), ("_maxFactor", 10), ("_firstFactorMultiplier", 1),
+            ("_secondFactorMultiplier", 1), ("_helpType", A69PackInfo.HelpType.Regular), ("_firstHelpId", "T1"), ("_secondHelpId", new[] { "T2" })
+        }) Set(pack, field, value);
+        var boxes = Enumerable.Range(0, 3).Select(i => Input("box " + i)).ToArray();
+        var backgrounds = boxes.Select(b => b.gameObject.AddComponent<Image>()).ToArray();
+        Set(a69, "_packsInfo", new[] { pack });
+        Set(a69, "_multiplicativeBoxInputs", Structs(typeof(A69Controller), "MultiplicativeBoxInput",
+            Enumerable.Range(0, 3).Select(i => new object[] { "_inputField", boxes[i], "_image", backgrounds[i] }).ToArray()));
+        Set(a69, "_ballsContainer", Make<GridLayoutGroup>("balls"));
+        Set(a69, "_ballPrefab", new GameObject("ball"));
+        a69.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        // The product box is empty and the only one to type in; the factors are shown, locked.
+        Assert.Equal("S3980", screen.Statement);
+        Assert.Equal("", boxes[0].Text);
+        Assert.True(boxes[0].interactable);
+        Assert.False(boxes[1].interactable || boxes[2].interactable);
+        int product = int.Parse(boxes[1].Text) * int.Parse(boxes[2].Text);
+        Assert.False(screen.UI.SubmitButton.gameObject.activeSelf);
+
+        void Answer(int value)
+        {
+            boxes[0].Text = value.ToString();
+            Runtime.RunFrames(1);
+            screen.UI.SubmitButton.OnPointerClick(null);
+        }
+        Answer(product + 1);
+        Assert.Equal(Color.red, backgrounds[0].color);
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 1f));
+        Answer(product);
+        Assert.Equal(Color.green, backgrounds[0].color);
+        Assert.True(screen.Bar.TotalProgress > 0f);
     }
 }
