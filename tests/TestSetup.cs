@@ -5,6 +5,11 @@ using Xunit;
 
 internal static class TestSetup
 {
+    // The texts of a test are its own: none asks the texts service for its sheets.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void TextsGivenByTheTests() => typeof(Core.TranslationModule.TranslationsAPIHandler)
+        .GetField("_isFetched", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, true);
+
     // Listeners of the game's static event bus belong to the objects of one test only.
     [System.Runtime.CompilerServices.ModuleInitializer]
     internal static void ClearEventBusOnReset() => UnityEngine.Runtime.OnReset += () =>

@@ -91,9 +91,12 @@ namespace UnityEngine
         {
             float end = Time.time + maxSeconds;
             var realEnd = DateTime.UtcNow.AddSeconds(30 + maxSeconds);
+            // Frames since the last web request was answered: its callers may take a few frames to go on.
+            int idle = 0;
             while (!condition())
             {
-                if (Time.time >= end && pendingWebRequests == 0) return false;
+                idle = pendingWebRequests > 0 ? 0 : idle + 1;
+                if (Time.time >= end && idle > 60) return false;
                 if (DateTime.UtcNow > realEnd) return false;
                 if (pendingWebRequests > 0) Thread.Sleep(1);
                 Step();
