@@ -5,6 +5,8 @@ using Contents.AppletControllers.A3;
 using Contents.AppletControllers.A5;
 using Contents.AppletControllers.A6;
 using Contents.AppletControllers.A7;
+using Contents.AppletControllers.A30;
+using Contents.AppletControllers.A32;
 using Contents.Tools;
 using Core.Contents;
 using Core.TranslationModule.Components;
@@ -375,6 +377,240 @@ public class Applets1Tests
         Assert.False(standing[0].activeSelf);
     }
 
+    [Fact]
+    public void A30ArrowsThroughTenAreRightOnlyFromTheirCellsAndThenTheSumIsTyped()
+    {
+        var ui = Screen("S121", "S120");
+        var o = Inactive("A30");
+        var applet = o.AddComponent<A30Controller>();
+        object statement = System.Activator.CreateInstance(typeof(A30Controller).GetNestedType("Statement", BindingFlags.NonPublic));
+        Set(statement, "_numero", 7);
+        Set(statement, "_salt", 5);
+        Set(statement, "_suma", true);
+        var statements = System.Array.CreateInstance(statement.GetType(), 10);
+        for (int i = 0; i < 10; i++)
+            statements.SetValue(statement, i);
+        Set(applet, "_statements", statements);
+        // The scroll of arrows (child k is k + 1 cells long) and the arrows of the train.
+        var scroll = Make<ScrollRect>("scroll");
+        var container = Make<RectTransform>("arrows", scroll.transform);
+        GameObject Arrows(string name, Transform parent)
+        {
+            var arrows = new GameObject(name, typeof(RectTransform));
+            arrows.transform.SetParent(parent);
+            for (int i = 0; i < 10; i++)
+                Make<RectTransform>(name + " " + (i + 1), arrows.transform).gameObject.SetActive(false);
+            return arrows;
+        }
+        var forward = Arrows("forward", container);
+        Set(applet, "_fletxesScrollEndavant", forward);
+        Set(applet, "_fletxesScrollEndarrere", Arrows("backward", container));
+        Set(applet, "_fletxesTrenEndavant", Arrows("train forward", null));
+        Set(applet, "_fletxesTrenEndarrere", Arrows("train backward", null));
+        Set(applet, "_scrollFletxes", scroll);
+        var train = new GameObject("train", typeof(RectTransform));
+        Set(applet, "_FletxesColocadesTren", train);
+        var left = Make<RectTransform>("help left");
+        var right = Make<RectTransform>("help right");
+        Set(applet, "_fletxaAjudaEsquerra", left);
+        Set(applet, "_fletxaAjudaDreta", right);
+        Set(applet, "_fletxesAjuda", new GameObject("help arrows"));
+        var operation = Make<TextMeshProUGUI>("operation");
+        Set(applet, "_operacioTextbox", operation);
+        foreach (var sign in new[] { "_cartellInici", "_cartellFinal" })
+        {
+            var board = new GameObject(sign, typeof(RectTransform));
+            Make<TextMeshProUGUI>("number", board.transform);
+            Set(applet, sign, board);
+        }
+        Set(applet, "_teclatNumeric", Keyboard());
+        Set(applet, "_inputField", ui.InputField);
+        var tutorial = Inactive("hand tutorial").AddComponent<SmartDraggAnimationController>();
+        Set(tutorial, "_hand", Make<Image>("hand", tutorial.transform));
+        Set(tutorial, "_handCanvas", tutorial.gameObject.AddComponent<CanvasGroup>());
+        tutorial.gameObject.SetActive(true);
+        Set(applet, "_smartDraggAnimation", tutorial);
+        object hypersteps = Get(applet, "_hyperstepsAppletParameters");
+        Set(hypersteps, "_maxSteps", new[] { 1, 0 });
+        Set(hypersteps, "_maxHelps", new[] { 1, 0 });
+        Set(applet, "_hyperstepsAppletParameters", hypersteps);
+        Start(applet, ui, 1);
+
+        // 7 + 5: the jump of five on the train, the operation written.
+        Assert.Equal("S121", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        Assert.Equal("7 + 5 = ?", operation.text);
+
+        // The player drags an arrow onto the train and lets it go at a cell.
+        void Place(GameObject arrow, int length, int cell)
+        {
+            applet.OnArrowSelectedGO(arrow, length);
+            train.transform.GetChild(train.transform.childCount - 1).localPosition = new Vector3(-520 + cell * 52, -85, 0);
+            applet.OnArrowDeselected();
+        }
+        void Submit()
+        {
+            Assert.True(Runtime.RunUntil(() => (bool)Get(applet, "_isReady"), 10f));
+            applet.OnSubmitButtonClick();
+            Runtime.RunFrames(1);
+            EndExpression(ui);
+        }
+
+        // 3 from 7 reaches ten, but the 2 laid from 11 misses it: wrong, and the help offers only the two right arrows.
+        Place(forward.transform.GetChild(2).gameObject, 3, 7);
+        Place(forward.transform.GetChild(1).gameObject, 2, 11);
+        Assert.True(ui.SubmitButton.gameObject.activeSelf);
+        Submit();
+        Assert.Equal(1, applet.CurrentStep);
+        Assert.Equal(0, train.transform.childCount);
+        Assert.Equal("forward 3", left.GetChild(0).name.Replace("(Clone)", ""));
+
+        // 3 from 7 and 2 from 10: right, and the typing step follows with both arrows on the train.
+        Place(left.GetChild(0).gameObject, 3, 7);
+        Place(right.GetChild(0).gameObject, 2, 10);
+        Submit();
+        Assert.Equal("S120", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        Assert.True(ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f);
+
+        // 13 typed is wrong: red, then the right sum shown in green.
+        ui.InputField.Text = "13";
+        Assert.True(Runtime.RunUntil(() => (bool)Get(applet, "_isReady"), 10f));
+        applet.OnSubmitButtonClick();
+        Assert.Equal(Color.red, ui.InputField.AttachedText.color);
+        Assert.True(Runtime.RunUntil(() => ui.InputField.AttachedText.color == Color.green, 5f));
+        Assert.Equal("12", ui.InputField.AttachedText.text);
+    }
+
+    [Fact]
+    public void A32ArrowsThroughTheTenOfAnyDecadeAreCheckedAndThenTheSumIsTyped()
+    {
+        var ui = Screen("S130", "S131");
+        var o = Inactive("A32");
+        var applet = o.AddComponent<A32Controller>();
+        object statement = System.Activator.CreateInstance(typeof(A32Controller).GetNestedType("statement", BindingFlags.NonPublic));
+        Set(statement, "_numero", 27);
+        Set(statement, "_salt", 8);
+        Set(statement, "_suma", true);
+        var statements = System.Array.CreateInstance(statement.GetType(), 10);
+        for (int i = 0; i < 10; i++)
+            statements.SetValue(statement, i);
+        Set(applet, "_statements", statements);
+        var texts = System.Array.CreateInstance(typeof(A32Controller).GetNestedType("HyperstepContent", BindingFlags.NonPublic), 2);
+        for (int i = 0; i < 2; i++)
+        {
+            object text = texts.GetValue(i);
+            Set(text, "_text", "S13" + i);
+            texts.SetValue(text, i);
+        }
+        Set(applet, "_hyperStepSum", texts);
+        Set(applet, "_hyperStepRest", texts);
+        var scroll = new GameObject("scroll", typeof(RectTransform));
+        var container = Make<RectTransform>("arrows", scroll.transform);
+        GameObject Arrows(string name, Transform parent)
+        {
+            var arrows = new GameObject(name, typeof(RectTransform));
+            arrows.transform.SetParent(parent);
+            for (int i = 0; i < 10; i++)
+                Make<RectTransform>(name + " " + (i + 1), arrows.transform).gameObject.SetActive(false);
+            return arrows;
+        }
+        var forward = Arrows("forward", container);
+        Set(applet, "_fletxesScrollEndavant", forward);
+        Set(applet, "_fletxesScrollEndarrere", Arrows("backward", container));
+        Set(applet, "_fletxesTrenEndavant", Arrows("train forward", null));
+        Set(applet, "_fletxesTrenEndarrere", Arrows("train backward", null));
+        var train = new GameObject("train", typeof(RectTransform));
+        Set(applet, "_fletxesColocadesTren", train);
+        var help = new GameObject("help arrows", typeof(RectTransform));
+        Make<RectTransform>("help left", help.transform);
+        Make<RectTransform>("help right", help.transform);
+        Set(applet, "_fletxesAjuda", help);
+        Set(applet, "_liniesReferencia", new GameObject("lines", typeof(RectTransform)));
+        Set(applet, "_referenceLine", Inactive("line"));
+        Set(applet, "_controlClick", new GameObject("control click"));
+        var operation = Make<TextMeshProUGUI>("operation");
+        Set(applet, "_operacioTextbox", operation);
+        var start = new GameObject("_cartellInici", typeof(RectTransform));
+        Make<TextMeshProUGUI>("number", start.transform);
+        Set(applet, "_cartellInici", start);
+        // The end sign holds the box the sum is typed in.
+        var end = new GameObject("_cartellFinal", typeof(RectTransform));
+        var input = Inactive("input");
+        input.transform.SetParent(end.transform);
+        var field = input.AddComponent<QuavezoInputField>();
+        Set(field, "_attachedText", Make<TextMeshProUGUI>("typed", input.transform));
+        input.SetActive(true);
+        Set(applet, "_cartellFinal", end);
+        Set(applet, "_inputField", field);
+        Keyboard();
+        object hypersteps = Get(applet, "_hyperstepsAppletParameters");
+        Set(hypersteps, "_maxSteps", new[] { 1, 0 });
+        Set(hypersteps, "_maxHelps", new[] { 1, 0 });
+        Set(applet, "_hyperstepsAppletParameters", hypersteps);
+        Start(applet, ui, 1);
+
+        // 27 + 8 is shown once the tutorial is closed; the line shows one decade.
+        var tutorial = ui.GetUIComponent<UITutorialComponent>();
+        tutorial.gameObject.SetActive(true);
+        tutorial.gameObject.SetActive(false);
+        Assert.Equal("S130", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        Assert.Equal("27 + 8 = ?", operation.text);
+
+        void Place(GameObject arrow, int length, int cell)
+        {
+            applet.OnArrowSelectedGO(arrow, length);
+            train.transform.GetChild(train.transform.childCount - 1).localPosition = new Vector3(-521.5f + cell * 52, -125, 0);
+            applet.OnArrowDeselected();
+        }
+        void Submit()
+        {
+            Assert.True(Runtime.RunUntil(() => (bool)Get(applet, "_isReady"), 10f));
+            applet.OnSubmitButtonClick();
+            Runtime.RunFrames(1);
+            EndExpression(ui);
+        }
+
+        // 3 from 7 and the 5 laid from 9: wrong; the help offers only the two right arrows.
+        Place(forward.transform.GetChild(2).gameObject, 3, 7);
+        Place(forward.transform.GetChild(4).gameObject, 5, 9);
+        Assert.True(ui.SubmitButton.gameObject.activeSelf);
+        Submit();
+        Assert.Equal(1, applet.CurrentStep);
+        Assert.Equal("forward 5", help.transform.GetChild(1).GetChild(0).name.Replace("(Clone)", ""));
+
+        // 3 from 7 and 5 from 10: right, and the sum is to be typed on the end sign.
+        Place(help.transform.GetChild(0).GetChild(0).gameObject, 3, 7);
+        Place(help.transform.GetChild(1).GetChild(0).gameObject, 5, 10);
+        Submit();
+        Assert.Equal("S131", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        Assert.True(ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f);
+
+        // 34 typed is wrong: red, then 35 shown in green.
+        field.Text = "34";
+        Assert.True(Runtime.RunUntil(() => (bool)Get(applet, "_isReady"), 10f));
+        applet.OnSubmitButtonClick();
+        Assert.Equal(Color.red, field.AttachedText.color);
+        Assert.True(Runtime.RunUntil(() => field.AttachedText.color == Color.green, 5f));
+        Assert.Equal("35", field.AttachedText.text);
+    }
+
+    /// <summary>The on-screen number keyboard.</summary>
+    private static NumericKeyBoard Keyboard()
+    {
+        var keyboardObject = Inactive("keyboard");
+        var keyboard = keyboardObject.AddComponent<NumericKeyBoard>();
+        var caret = Make<CaretController>("caret", keyboardObject.transform);
+        new GameObject("caret line", typeof(RectTransform)).transform.SetParent(caret.transform);
+        Set(keyboard, "_caretBlink", caret);
+        Set(keyboard, "_animator", keyboardObject.AddComponent<Animator>());
+        object decimals = System.Activator.CreateInstance(Field(typeof(NumericKeyBoard), "_keyboardDecimalComponents").FieldType, true);
+        Set(decimals, "_decimalTexts", new TextMeshProUGUI[0]);
+        foreach (var key in new[] { "_largeDelete", "_shortDelete", "_decimalButton" })
+            Set(decimals, key, new GameObject(key));
+        Set(keyboard, "_keyboardDecimalComponents", decimals);
+        keyboardObject.SetActive(true);
+        return keyboard;
+    }
+
     /// <summary>The player drags a piece onto a place and lets it go.</summary>
     private static void Drop(DraggCase piece, Component place)
     {
@@ -394,6 +630,7 @@ public class Applets1Tests
             texts.Where(id => id[0] != 'C').Select(id => new Core.TranslationModule.Entities.TextTranslatorEntity { id = id, engTraduction = id }).ToArray(),
             texts.Where(id => id[0] == 'C').Select(id => new Core.TranslationModule.Entities.TextTranslatorComposedEntity { id = id, engTraduction = id }).ToArray());
         new GameObject("queue").AddComponent<AnimationsQueueController>();
+        new GameObject("main camera").AddComponent<Camera>();
         var audios = Inactive("audios");
         Set(audios.AddComponent<AppletAudiosWrapper>(), "_correctClips", new[] { new AudioClip(), new AudioClip() });
         Set(audios.GetComponent<AppletAudiosWrapper>(), "_errorClips", new[] { new AudioClip() });

@@ -167,7 +167,7 @@ namespace Contents.AppletControllers.A32
                 }
 
                 _cartellInici.transform.GetChild(0).GetComponent<TextMeshProUGUI>().text = _statements[CurrentStatement]._numero.ToString();
-                _cartellFinal.transform.GetChild(0).GetComponentInChildren<TextMeshProUGUI>().text = "";
+                _cartellFinal.transform.GetChild(0).GetComponentInChildren<TextMeshProUGUI>(true).text = "";
 
                 HideAllLapArrows();
 
