@@ -7,6 +7,8 @@ using Contents.AppletControllers.A6;
 using Contents.AppletControllers.A7;
 using Contents.AppletControllers.A30;
 using Contents.AppletControllers.A32;
+using Contents.AppletControllers.A34;
+using Contents.AppletControllers.A36;
 using Contents.Tools;
 using Core.Contents;
 using Core.TranslationModule.Components;
@@ -593,6 +595,207 @@ public class Applets1Tests
         Assert.Equal("35", field.AttachedText.text);
     }
 
+    [Fact]
+    public void A34SignsHungOnTheirNumbersAreRightAndAMisplacedOneGoesBack()
+    {
+        var ui = Screen("S123");
+        var o = Inactive("A34");
+        var applet = o.AddComponent<A34Controller>();
+        object statement = System.Activator.CreateInstance(typeof(A34Controller).GetNestedType("statement", BindingFlags.NonPublic));
+        Set(statement, "_numerosCartells", new[] { 12, 35 });
+        Set(statement, "_fragmentVisible", 10);
+        Set(statement, "_numeroReferencia", 20);
+        var statements = System.Array.CreateInstance(statement.GetType(), 10);
+        for (int i = 0; i < 10; i++)
+            statements.SetValue(statement, i);
+        Set(applet, "_statements", statements);
+        Set(applet, "_packInfo", Pack(applet, "PackInfo"));
+        // The 0-50 track inside a canvas scaled to the world (61.8 units a number).
+        var canvas = new GameObject("canvas", typeof(RectTransform));
+        var track = Make<RectTransform>("track", canvas.transform);
+        canvas.transform.localScale = Vector3.one * 0.002f;
+        object train = System.Activator.CreateInstance(typeof(A34Controller).GetNestedType("TrainType", BindingFlags.NonPublic));
+        Set(train, "_trainComposition", new GameObject("composition"));
+        Set(train, "_train", Make<RectTransform>("train", track).gameObject);
+        Set(train, "_postReference", Make<RectTransform>("post", track).gameObject);
+        Set(train, "_postReferenceText", Make<TextMeshProUGUI>("post number"));
+        Set(train, "_scrollRect", Make<ScrollRect>("scroll"));
+        var engine = new GameObject("engine");
+        var animation = engine.AddComponent<Animation>();
+        animation.clip = new AnimationClip { length = 3f };
+        Set(train, "_trainAnimation", animation);
+        Set(train, "_trainAnimationController", engine.AddComponent<A34TrainAnimationController>());
+        Set(train, "_parent", new GameObject("markers", typeof(RectTransform)));
+        var trains = System.Array.CreateInstance(train.GetType(), 4);
+        for (int i = 0; i < 4; i++)
+            trains.SetValue(train, i);
+        Set(applet, "_trains", trains);
+        var outside = new GameObject("signs outside", typeof(RectTransform));
+        var signs = Enumerable.Range(0, 4).Select(i =>
+        {
+            object sign = new A34Controller.CartellObjects();
+            var board = Make<RectTransform>("sign " + i, outside.transform);
+            board.position = new Vector3(i - 2, -4, 0);
+            Set(sign, "_cartell", board.gameObject);
+            Set(sign, "_cartellTapar", new GameObject("cover"));
+            Set(sign, "_draggable", board.gameObject.AddComponent<DraggableGameObject>());
+            Set(sign, "_statementText", Make<TextMeshProUGUI>("number", board));
+            return (A34Controller.CartellObjects)sign;
+        }).ToArray();
+        Set(applet, "_cartells", signs);
+        Set(applet, "_parentCartellsFora", outside);
+        Set(applet, "_cartellBrillo", new GameObject("glow"));
+        var submit = new GameObject("submit");
+        Set(applet, "_entrega", submit);
+        var hand = Inactive("hand tutorial").AddComponent<SmartDraggAnimationController>();
+        Set(hand, "_hand", Make<Image>("hand", hand.transform));
+        Set(hand, "_handCanvas", hand.gameObject.AddComponent<CanvasGroup>());
+        hand.gameObject.SetActive(true);
+        Set(applet, "_smartDragAnimation", hand);
+        var ghost = Make<RectTransform>("ghost sign", track);
+        ghost.position = new Vector3(-2, -1, 0);
+        Set(applet, "_targetGameObjectToDrag", ghost.gameObject);
+        Set(applet, "_targetDragPosition", new GameObject("target", typeof(RectTransform)));
+        Set(applet, "_dragStartEvent", new A34Controller.DragEvent());
+        Set(applet, "_dragEndEvent", new A34Controller.DragEvent());
+        Start(applet, ui, 3);
+
+        // Two signs to hang, 12 and 35; the hand shows where the first goes while the train comes in.
+        Assert.Equal("S123", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        Assert.Equal(new[] { "12", "35" }, signs.Where(c => c.Cartell.activeSelf).Select(c => c.StatementText.text));
+        Assert.True(Runtime.RunUntil(() => !hand.IsAnimationPlaying && !ui.IsLocked, 30f));
+
+        // The player takes a sign and lets it go over a number of the track.
+        void Hang(int sign, int number)
+        {
+            applet.OnCartellSelected(sign + 1);
+            signs[sign].Cartell.transform.position = track.TransformPoint(new Vector3(-1530 + number * 61.8f, 15, 0));
+            applet.OnCartellDeselected();
+        }
+
+        // 35 hung on 36: wrong, it goes back outside and the tens are marked on the track.
+        Hang(0, 12);
+        Hang(1, 36);
+        Assert.True(submit.activeSelf);
+        applet.OnSubmitButtonClick();
+        Assert.Same(outside.transform, signs[1].Cartell.transform.parent);
+        Assert.NotSame(outside.transform, signs[0].Cartell.transform.parent);
+        EndExpression(ui);
+        Assert.Equal(1, applet.CurrentStep);
+        Assert.Equal(new[] { "10", "20", "30", "40" }, ((GameObject)Get(trains.GetValue(0), "_parent")).GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
+
+        // 35 on 35: right, and the bar moves.
+        Hang(1, 35);
+        applet.OnSubmitButtonClick();
+        Assert.True(ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f);
+    }
+
+    [Fact]
+    public void A36ThreeJumpsOfTwoHundredFromAThousandEndOnSixteenHundred()
+    {
+        var ui = Screen("C3");
+        var o = Inactive("A36");
+        var applet = o.AddComponent<A36Controller>();
+        Set(applet, "_packInfo", Pack(applet, "PackStatement", ("_jumpsType", "Summatory")));
+        object statement = System.Activator.CreateInstance(typeof(A36Controller).GetNestedType("Statement", BindingFlags.NonPublic));
+        Set(statement, "_startNumber", 1000);
+        Set(statement, "_jumpQuantity", 3);
+        Set(statement, "_jumpValue", 200);
+        Set(statement, "_isFisrtNumberPositioned", true);
+        var statements = System.Array.CreateInstance(statement.GetType(), 10);
+        for (int i = 0; i < 10; i++)
+            statements.SetValue(statement, i);
+        Set(applet, "_statements", statements);
+
+        // The line: its two ends six units apart and the node every number is drawn on.
+        var lineObject = Inactive("numeric line");
+        var line = lineObject.AddComponent<Contents.Widgets.NumericLine.NumericLineController>();
+        var ends = new[] { Make<RectTransform>("left end", lineObject.transform), Make<RectTransform>("right end", lineObject.transform) };
+        ends[0].position = new Vector3(-3, 0, 0);
+        ends[1].position = new Vector3(3, 0, 0);
+        Set(line, "_functionalExtremes", ends.Select(e => (Transform)e).ToArray());
+        Set(line, "_blockingPanel", new GameObject("blocking panel"));
+        Set(line, "_gesture", Make<GestureController>("gesture"));
+        Set(line, "_directionTutorials", new[] { new GameObject("left tutorial"), new GameObject("right tutorial") });
+        var nodeObject = Inactive("node");
+        var node = nodeObject.AddComponent<Contents.Widgets.NumericLine.NumberNodeController>();
+        QuavezoInputField Field(string name)
+        {
+            var input = Inactive(name);
+            input.transform.SetParent(nodeObject.transform);
+            var field = input.AddComponent<QuavezoInputField>();
+            Set(field, "_attachedText", Make<TextMeshProUGUI>("text", input.transform));
+            field.image = input.AddComponent<Image>();
+            input.SetActive(true);
+            return field;
+        }
+        Set(node, "_inputOperandField", Field("number"));
+        Set(node, "_plusArrowInput", Field("plus jump"));
+        Set(node, "_minusArrowInput", Field("minus jump"));
+        Set(node, "_stickImage", Make<Image>("stick", nodeObject.transform));
+        Set(node, "_nodeBackground", Make<Image>("background", nodeObject.transform));
+        Set(node, "_deleteNodeButton", Make<Button>("delete", nodeObject.transform));
+        var bounds = new[] { Make<RectTransform>("bound left", nodeObject.transform), Make<RectTransform>("bound right", nodeObject.transform) };
+        bounds[0].localPosition = new Vector3(-3, 0, 0);
+        bounds[1].localPosition = new Vector3(3, 0, 0);
+        Set(node, "_horizontalBounds", bounds.Select(b => (Transform)b).ToArray());
+        var top = Make<RectTransform>("bound top", nodeObject.transform);
+        top.localPosition = new Vector3(0, 1, 0);
+        Set(node, "_verticalBounds", new Transform[] { top });
+        Set(node, "_dragZone", new GameObject("drag zone"));
+        foreach (var side in new[] { "left arrow", "right arrow" })
+            Make<UnityEngine.UI.Extensions.UILineRenderer>(side, nodeObject.transform).gameObject.AddComponent<Bezier>();
+        Set(node, "_deleteArrowButtons", new[] { Make<Button>("delete left"), Make<Button>("delete right") });
+        Set(node, "_jumpBackgrounds", new[] { Make<Image>("jump left"), Make<Image>("jump right") });
+        Set(node, "_handTutorial", new GameObject("hand"));
+        Set(node, "_handTutorialTransform", Make<RectTransform>("hand transform"));
+        Set(node, "_nodeColors", System.Array.CreateInstance(typeof(Contents.Widgets.NumericLine.NumberNodeController).GetNestedType("NumberNodeColors", BindingFlags.NonPublic), 3));
+        Set(line, "_numberNodeTemplate", node);
+        lineObject.SetActive(true);
+        Set(applet, "_numericLine", line);
+        Start(applet, ui, 1);
+
+        // "Three jumps of 200 from 1000": the line starts with 1000 on its left end.
+        var nodes = Contents.Widgets.NumericLine.NumericLineController.NumberNodes;
+        Assert.Equal("C3", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        Assert.Single(nodes);
+        Assert.Equal("1000", nodes[0]._controller.InputOperandField.Text);
+
+        // The player jumps 200 from the last node and writes the number it lands on.
+        void Jump(string landing)
+        {
+            int count = nodes.Count;
+            Contents.Widgets.NumericLine.NumericLineController.LastNumberNode._controller.AddNodeAutomatically(new Contents.Widgets.NumericLine.NumberNodeController.AutoAddNodeOptions
+            {
+                _inputValue = 200, _operatorType = Contents.Widgets.NumericLine.NumericLineController.Operator.Summatory,
+                _jumpWidthMultiplier = Contents.Widgets.NumericLine.NumberNodeController.JumpWidth.Default, _maxJumps = 3
+            });
+            Assert.True(Runtime.RunUntil(() => nodes.Count == count + 1, 5f));
+            Contents.Widgets.NumericLine.NumericLineController.LastNumberNode._controller.InputOperandField.Text = landing;
+        }
+
+        // Landing on 1700 is wrong; the first help rebuilds the line with the first jump solved.
+        Jump("1200");
+        Jump("1400");
+        Jump("1700");
+        Runtime.RunFrames(1);
+        Assert.True(ui.SubmitButton.gameObject.activeSelf);
+        ui.SubmitButton.OnPointerClick(null);
+        Runtime.RunFrames(1);
+        EndExpression(ui);
+        Assert.Equal(1, applet.CurrentStep);
+        Assert.True(Runtime.RunUntil(() => !ui.IsLocked, 10f));
+        Assert.Equal(new[] { "1000", "1200" }, nodes.Select(n => n._controller.InputOperandField.Text));
+
+        // Two more jumps ending on 1600: right, and the bar moves.
+        Jump("1400");
+        Jump("1600");
+        Runtime.RunFrames(1);
+        ui.SubmitButton.OnPointerClick(null);
+        Runtime.RunFrames(1);
+        Assert.True(ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f);
+    }
+
     /// <summary>The on-screen number keyboard.</summary>
     private static NumericKeyBoard Keyboard()
     {
@@ -826,7 +1029,7 @@ public class Applets1Tests
     {
         var gameObject = new GameObject(name, typeof(RectTransform));
         gameObject.transform.SetParent(parent);
-        return gameObject.AddComponent<T>();
+        return gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
     }
 
     private static FieldInfo Field(System.Type type, string name)
