@@ -12,13 +12,19 @@ using Xunit;
 
 // Applet controllers (group B): each applet started as its scene starts it, a statement from its
 // pack, then a wrong and a right answer.
-public class Applets2Tests
+public class Applets2Tests : System.IDisposable
 {
+    private readonly int _maxDuration;
+
     public Applets2Tests()
     {
         Runtime.Reset();
         Core.Others.SessionController.RebootState();
+        _maxDuration = Core.Others.SessionController.CurrentActivity.max_duration;
     }
+
+    // The time limit a test gave the activity is not left to the tests after it.
+    public void Dispose() => Core.Others.SessionController.CurrentActivity.max_duration = _maxDuration;
 
     [Fact]
     public void X2FindsEveryHiddenObjectOfTheStatementAndLoadsTheNextPicture()
