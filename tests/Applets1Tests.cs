@@ -5,6 +5,10 @@ using Contents.AppletControllers.A3;
 using Contents.AppletControllers.A5;
 using Contents.AppletControllers.A6;
 using Contents.AppletControllers.A7;
+using Contents.AppletControllers.A30;
+using Contents.AppletControllers.A32;
+using Contents.AppletControllers.A34;
+using Contents.AppletControllers.A36;
 using Contents.Tools;
 using Core.Contents;
 using Core.TranslationModule.Components;
@@ -375,6 +379,441 @@ public class Applets1Tests
         Assert.False(standing[0].activeSelf);
     }
 
+    [Fact]
+    public void A30ArrowsThroughTenAreRightOnlyFromTheirCellsAndThenTheSumIsTyped()
+    {
+        var ui = Screen("S121", "S120");
+        var o = Inactive("A30");
+        var applet = o.AddComponent<A30Controller>();
+        object statement = System.Activator.CreateInstance(typeof(A30Controller).GetNestedType("Statement", BindingFlags.NonPublic));
+        Set(statement, "_numero", 7);
+        Set(statement, "_salt", 5);
+        Set(statement, "_suma", true);
+        var statements = System.Array.CreateInstance(statement.GetType(), 10);
+        for (int i = 0; i < 10; i++)
+            statements.SetValue(statement, i);
+        Set(applet, "_statements", statements);
+        // The scroll of arrows (child k is k + 1 cells long) and the arrows of the train.
+        var scroll = Make<ScrollRect>("scroll");
+        var container = Make<RectTransform>("arrows", scroll.transform);
+        GameObject Arrows(string name, Transform parent)
+        {
+            var arrows = new GameObject(name, typeof(RectTransform));
+            arrows.transform.SetParent(parent);
+            for (int i = 0; i < 10; i++)
+                Make<RectTransform>(name + " " + (i + 1), arrows.transform).gameObject.SetActive(false);
+            return arrows;
+        }
+        var forward = Arrows("forward", container);
+        Set(applet, "_fletxesScrollEndavant", forward);
+        Set(applet, "_fletxesScrollEndarrere", Arrows("backward", container));
+        Set(applet, "_fletxesTrenEndavant", Arrows("train forward", null));
+        Set(applet, "_fletxesTrenEndarrere", Arrows("train backward", null));
+        Set(applet, "_scrollFletxes", scroll);
+        var train = new GameObject("train", typeof(RectTransform));
+        Set(applet, "_FletxesColocadesTren", train);
+        var left = Make<RectTransform>("help left");
+        var right = Make<RectTransform>("help right");
+        Set(applet, "_fletxaAjudaEsquerra", left);
+        Set(applet, "_fletxaAjudaDreta", right);
+        Set(applet, "_fletxesAjuda", new GameObject("help arrows"));
+        var operation = Make<TextMeshProUGUI>("operation");
+        Set(applet, "_operacioTextbox", operation);
+        foreach (var sign in new[] { "_cartellInici", "_cartellFinal" })
+        {
+            var board = new GameObject(sign, typeof(RectTransform));
+            Make<TextMeshProUGUI>("number", board.transform);
+            Set(applet, sign, board);
+        }
+        Set(applet, "_teclatNumeric", Keyboard());
+        Set(applet, "_inputField", ui.InputField);
+        var tutorial = Inactive("hand tutorial").AddComponent<SmartDraggAnimationController>();
+        Set(tutorial, "_hand", Make<Image>("hand", tutorial.transform));
+        Set(tutorial, "_handCanvas", tutorial.gameObject.AddComponent<CanvasGroup>());
+        tutorial.gameObject.SetActive(true);
+        Set(applet, "_smartDraggAnimation", tutorial);
+        object hypersteps = Get(applet, "_hyperstepsAppletParameters");
+        Set(hypersteps, "_maxSteps", new[] { 1, 0 });
+        Set(hypersteps, "_maxHelps", new[] { 1, 0 });
+        Set(applet, "_hyperstepsAppletParameters", hypersteps);
+        Start(applet, ui, 1);
+
+        // 7 + 5: the jump of five on the train, the operation written.
+        Assert.Equal("S121", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        Assert.Equal("7 + 5 = ?", operation.text);
+
+        // The player drags an arrow onto the train and lets it go at a cell.
+        void Place(GameObject arrow, int length, int cell)
+        {
+            applet.OnArrowSelectedGO(arrow, length);
+            train.transform.GetChild(train.transform.childCount - 1).localPosition = new Vector3(-520 + cell * 52, -85, 0);
+            applet.OnArrowDeselected();
+        }
+        void Submit()
+        {
+            Assert.True(Runtime.RunUntil(() => (bool)Get(applet, "_isReady"), 10f));
+            applet.OnSubmitButtonClick();
+            Runtime.RunFrames(1);
+            EndExpression(ui);
+        }
+
+        // 3 from 7 reaches ten, but the 2 laid from 11 misses it: wrong, and the help offers only the two right arrows.
+        Place(forward.transform.GetChild(2).gameObject, 3, 7);
+        Place(forward.transform.GetChild(1).gameObject, 2, 11);
+        Assert.True(ui.SubmitButton.gameObject.activeSelf);
+        Submit();
+        Assert.Equal(1, applet.CurrentStep);
+        Assert.Equal(0, train.transform.childCount);
+        Assert.Equal("forward 3", left.GetChild(0).name.Replace("(Clone)", ""));
+
+        // 3 from 7 and 2 from 10: right, and the typing step follows with both arrows on the train.
+        Place(left.GetChild(0).gameObject, 3, 7);
+        Place(right.GetChild(0).gameObject, 2, 10);
+        Submit();
+        Assert.Equal("S120", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        Assert.True(ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f);
+
+        // 13 typed is wrong: red, then the right sum shown in green.
+        ui.InputField.Text = "13";
+        Assert.True(Runtime.RunUntil(() => (bool)Get(applet, "_isReady"), 10f));
+        applet.OnSubmitButtonClick();
+        Assert.Equal(Color.red, ui.InputField.AttachedText.color);
+        Assert.True(Runtime.RunUntil(() => ui.InputField.AttachedText.color == Color.green, 5f));
+        Assert.Equal("12", ui.InputField.AttachedText.text);
+    }
+
+    [Fact]
+    public void A32ArrowsThroughTheTenOfAnyDecadeAreCheckedAndThenTheSumIsTyped()
+    {
+        var ui = Screen("S130", "S131");
+        var o = Inactive("A32");
+        var applet = o.AddComponent<A32Controller>();
+        object statement = System.Activator.CreateInstance(typeof(A32Controller).GetNestedType("statement", BindingFlags.NonPublic));
+        Set(statement, "_numero", 27);
+        Set(statement, "_salt", 8);
+        Set(statement, "_suma", true);
+        var statements = System.Array.CreateInstance(statement.GetType(), 10);
+        for (int i = 0; i < 10; i++)
+            statements.SetValue(statement, i);
+        Set(applet, "_statements", statements);
+        var texts = System.Array.CreateInstance(typeof(A32Controller).GetNestedType("HyperstepContent", BindingFlags.NonPublic), 2);
+        for (int i = 0; i < 2; i++)
+        {
+            object text = texts.GetValue(i);
+            Set(text, "_text", "S13" + i);
+            texts.SetValue(text, i);
+        }
+        Set(applet, "_hyperStepSum", texts);
+        Set(applet, "_hyperStepRest", texts);
+        var scroll = new GameObject("scroll", typeof(RectTransform));
+        var container = Make<RectTransform>("arrows", scroll.transform);
+        GameObject Arrows(string name, Transform parent)
+        {
+            var arrows = new GameObject(name, typeof(RectTransform));
+            arrows.transform.SetParent(parent);
+            for (int i = 0; i < 10; i++)
+                Make<RectTransform>(name + " " + (i + 1), arrows.transform).gameObject.SetActive(false);
+            return arrows;
+        }
+        var forward = Arrows("forward", container);
+        Set(applet, "_fletxesScrollEndavant", forward);
+        Set(applet, "_fletxesScrollEndarrere", Arrows("backward", container));
+        Set(applet, "_fletxesTrenEndavant", Arrows("train forward", null));
+        Set(applet, "_fletxesTrenEndarrere", Arrows("train backward", null));
+        var train = new GameObject("train", typeof(RectTransform));
+        Set(applet, "_fletxesColocadesTren", train);
+        var help = new GameObject("help arrows", typeof(RectTransform));
+        Make<RectTransform>("help left", help.transform);
+        Make<RectTransform>("help right", help.transform);
+        Set(applet, "_fletxesAjuda", help);
+        Set(applet, "_liniesReferencia", new GameObject("lines", typeof(RectTransform)));
+        Set(applet, "_referenceLine", Inactive("line"));
+        Set(applet, "_controlClick", new GameObject("control click"));
+        var operation = Make<TextMeshProUGUI>("operation");
+        Set(applet, "_operacioTextbox", operation);
+        var start = new GameObject("_cartellInici", typeof(RectTransform));
+        Make<TextMeshProUGUI>("number", start.transform);
+        Set(applet, "_cartellInici", start);
+        // The end sign holds the box the sum is typed in.
+        var end = new GameObject("_cartellFinal", typeof(RectTransform));
+        var input = Inactive("input");
+        input.transform.SetParent(end.transform);
+        var field = input.AddComponent<QuavezoInputField>();
+        Set(field, "_attachedText", Make<TextMeshProUGUI>("typed", input.transform));
+        input.SetActive(true);
+        Set(applet, "_cartellFinal", end);
+        Set(applet, "_inputField", field);
+        Keyboard();
+        object hypersteps = Get(applet, "_hyperstepsAppletParameters");
+        Set(hypersteps, "_maxSteps", new[] { 1, 0 });
+        Set(hypersteps, "_maxHelps", new[] { 1, 0 });
+        Set(applet, "_hyperstepsAppletParameters", hypersteps);
+        Start(applet, ui, 1);
+
+        // 27 + 8 is shown once the tutorial is closed; the line shows one decade.
+        var tutorial = ui.GetUIComponent<UITutorialComponent>();
+        tutorial.gameObject.SetActive(true);
+        tutorial.gameObject.SetActive(false);
+        Assert.Equal("S130", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        Assert.Equal("27 + 8 = ?", operation.text);
+
+        void Place(GameObject arrow, int length, int cell)
+        {
+            applet.OnArrowSelectedGO(arrow, length);
+            train.transform.GetChild(train.transform.childCount - 1).localPosition = new Vector3(-521.5f + cell * 52, -125, 0);
+            applet.OnArrowDeselected();
+        }
+        void Submit()
+        {
+            Assert.True(Runtime.RunUntil(() => (bool)Get(applet, "_isReady"), 10f));
+            applet.OnSubmitButtonClick();
+            Runtime.RunFrames(1);
+            EndExpression(ui);
+        }
+
+        // 3 from 7 and the 5 laid from 9: wrong; the help offers only the two right arrows.
+        Place(forward.transform.GetChild(2).gameObject, 3, 7);
+        Place(forward.transform.GetChild(4).gameObject, 5, 9);
+        Assert.True(ui.SubmitButton.gameObject.activeSelf);
+        Submit();
+        Assert.Equal(1, applet.CurrentStep);
+        Assert.Equal("forward 5", help.transform.GetChild(1).GetChild(0).name.Replace("(Clone)", ""));
+
+        // 3 from 7 and 5 from 10: right, and the sum is to be typed on the end sign.
+        Place(help.transform.GetChild(0).GetChild(0).gameObject, 3, 7);
+        Place(help.transform.GetChild(1).GetChild(0).gameObject, 5, 10);
+        Submit();
+        Assert.Equal("S131", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        Assert.True(ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f);
+
+        // 34 typed is wrong: red, then 35 shown in green.
+        field.Text = "34";
+        Assert.True(Runtime.RunUntil(() => (bool)Get(applet, "_isReady"), 10f));
+        applet.OnSubmitButtonClick();
+        Assert.Equal(Color.red, field.AttachedText.color);
+        Assert.True(Runtime.RunUntil(() => field.AttachedText.color == Color.green, 5f));
+        Assert.Equal("35", field.AttachedText.text);
+    }
+
+    [Fact]
+    public void A34SignsHungOnTheirNumbersAreRightAndAMisplacedOneGoesBack()
+    {
+        var ui = Screen("S123");
+        var o = Inactive("A34");
+        var applet = o.AddComponent<A34Controller>();
+        object statement = System.Activator.CreateInstance(typeof(A34Controller).GetNestedType("statement", BindingFlags.NonPublic));
+        Set(statement, "_numerosCartells", new[] { 12, 35 });
+        Set(statement, "_fragmentVisible", 10);
+        Set(statement, "_numeroReferencia", 20);
+        var statements = System.Array.CreateInstance(statement.GetType(), 10);
+        for (int i = 0; i < 10; i++)
+            statements.SetValue(statement, i);
+        Set(applet, "_statements", statements);
+        Set(applet, "_packInfo", Pack(applet, "PackInfo"));
+        // The 0-50 track inside a canvas scaled to the world (61.8 units a number).
+        var canvas = new GameObject("canvas", typeof(RectTransform));
+        var track = Make<RectTransform>("track", canvas.transform);
+        canvas.transform.localScale = Vector3.one * 0.002f;
+        object train = System.Activator.CreateInstance(typeof(A34Controller).GetNestedType("TrainType", BindingFlags.NonPublic));
+        Set(train, "_trainComposition", new GameObject("composition"));
+        Set(train, "_train", Make<RectTransform>("train", track).gameObject);
+        Set(train, "_postReference", Make<RectTransform>("post", track).gameObject);
+        Set(train, "_postReferenceText", Make<TextMeshProUGUI>("post number"));
+        Set(train, "_scrollRect", Make<ScrollRect>("scroll"));
+        var engine = new GameObject("engine");
+        var animation = engine.AddComponent<Animation>();
+        animation.clip = new AnimationClip { length = 3f };
+        Set(train, "_trainAnimation", animation);
+        Set(train, "_trainAnimationController", engine.AddComponent<A34TrainAnimationController>());
+        Set(train, "_parent", new GameObject("markers", typeof(RectTransform)));
+        var trains = System.Array.CreateInstance(train.GetType(), 4);
+        for (int i = 0; i < 4; i++)
+            trains.SetValue(train, i);
+        Set(applet, "_trains", trains);
+        var outside = new GameObject("signs outside", typeof(RectTransform));
+        var signs = Enumerable.Range(0, 4).Select(i =>
+        {
+            object sign = new A34Controller.CartellObjects();
+            var board = Make<RectTransform>("sign " + i, outside.transform);
+            board.position = new Vector3(i - 2, -4, 0);
+            Set(sign, "_cartell", board.gameObject);
+            Set(sign, "_cartellTapar", new GameObject("cover"));
+            Set(sign, "_draggable", board.gameObject.AddComponent<DraggableGameObject>());
+            Set(sign, "_statementText", Make<TextMeshProUGUI>("number", board));
+            return (A34Controller.CartellObjects)sign;
+        }).ToArray();
+        Set(applet, "_cartells", signs);
+        Set(applet, "_parentCartellsFora", outside);
+        Set(applet, "_cartellBrillo", new GameObject("glow"));
+        var submit = new GameObject("submit");
+        Set(applet, "_entrega", submit);
+        var hand = Inactive("hand tutorial").AddComponent<SmartDraggAnimationController>();
+        Set(hand, "_hand", Make<Image>("hand", hand.transform));
+        Set(hand, "_handCanvas", hand.gameObject.AddComponent<CanvasGroup>());
+        hand.gameObject.SetActive(true);
+        Set(applet, "_smartDragAnimation", hand);
+        var ghost = Make<RectTransform>("ghost sign", track);
+        ghost.position = new Vector3(-2, -1, 0);
+        Set(applet, "_targetGameObjectToDrag", ghost.gameObject);
+        Set(applet, "_targetDragPosition", new GameObject("target", typeof(RectTransform)));
+        Set(applet, "_dragStartEvent", new A34Controller.DragEvent());
+        Set(applet, "_dragEndEvent", new A34Controller.DragEvent());
+        Start(applet, ui, 3);
+
+        // Two signs to hang, 12 and 35; the hand shows where the first goes while the train comes in.
+        Assert.Equal("S123", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        Assert.Equal(new[] { "12", "35" }, signs.Where(c => c.Cartell.activeSelf).Select(c => c.StatementText.text));
+        Assert.True(Runtime.RunUntil(() => !hand.IsAnimationPlaying && !ui.IsLocked, 30f));
+
+        // The player takes a sign and lets it go over a number of the track.
+        void Hang(int sign, int number)
+        {
+            applet.OnCartellSelected(sign + 1);
+            signs[sign].Cartell.transform.position = track.TransformPoint(new Vector3(-1530 + number * 61.8f, 15, 0));
+            applet.OnCartellDeselected();
+        }
+
+        // 35 hung on 36: wrong, it goes back outside and the tens are marked on the track.
+        Hang(0, 12);
+        Hang(1, 36);
+        Assert.True(submit.activeSelf);
+        applet.OnSubmitButtonClick();
+        Assert.Same(outside.transform, signs[1].Cartell.transform.parent);
+        Assert.NotSame(outside.transform, signs[0].Cartell.transform.parent);
+        EndExpression(ui);
+        Assert.Equal(1, applet.CurrentStep);
+        Assert.Equal(new[] { "10", "20", "30", "40" }, ((GameObject)Get(trains.GetValue(0), "_parent")).GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text));
+
+        // 35 on 35: right, and the bar moves.
+        Hang(1, 35);
+        applet.OnSubmitButtonClick();
+        Assert.True(ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f);
+    }
+
+    [Fact]
+    public void A36ThreeJumpsOfTwoHundredFromAThousandEndOnSixteenHundred()
+    {
+        var ui = Screen("C3");
+        var o = Inactive("A36");
+        var applet = o.AddComponent<A36Controller>();
+        Set(applet, "_packInfo", Pack(applet, "PackStatement", ("_jumpsType", "Summatory")));
+        object statement = System.Activator.CreateInstance(typeof(A36Controller).GetNestedType("Statement", BindingFlags.NonPublic));
+        Set(statement, "_startNumber", 1000);
+        Set(statement, "_jumpQuantity", 3);
+        Set(statement, "_jumpValue", 200);
+        Set(statement, "_isFisrtNumberPositioned", true);
+        var statements = System.Array.CreateInstance(statement.GetType(), 10);
+        for (int i = 0; i < 10; i++)
+            statements.SetValue(statement, i);
+        Set(applet, "_statements", statements);
+
+        // The line: its two ends six units apart and the node every number is drawn on.
+        var lineObject = Inactive("numeric line");
+        var line = lineObject.AddComponent<Contents.Widgets.NumericLine.NumericLineController>();
+        var ends = new[] { Make<RectTransform>("left end", lineObject.transform), Make<RectTransform>("right end", lineObject.transform) };
+        ends[0].position = new Vector3(-3, 0, 0);
+        ends[1].position = new Vector3(3, 0, 0);
+        Set(line, "_functionalExtremes", ends.Select(e => (Transform)e).ToArray());
+        Set(line, "_blockingPanel", new GameObject("blocking panel"));
+        Set(line, "_gesture", Make<GestureController>("gesture"));
+        Set(line, "_directionTutorials", new[] { new GameObject("left tutorial"), new GameObject("right tutorial") });
+        var nodeObject = Inactive("node");
+        var node = nodeObject.AddComponent<Contents.Widgets.NumericLine.NumberNodeController>();
+        QuavezoInputField Field(string name)
+        {
+            var input = Inactive(name);
+            input.transform.SetParent(nodeObject.transform);
+            var field = input.AddComponent<QuavezoInputField>();
+            Set(field, "_attachedText", Make<TextMeshProUGUI>("text", input.transform));
+            field.image = input.AddComponent<Image>();
+            input.SetActive(true);
+            return field;
+        }
+        Set(node, "_inputOperandField", Field("number"));
+        Set(node, "_plusArrowInput", Field("plus jump"));
+        Set(node, "_minusArrowInput", Field("minus jump"));
+        Set(node, "_stickImage", Make<Image>("stick", nodeObject.transform));
+        Set(node, "_nodeBackground", Make<Image>("background", nodeObject.transform));
+        Set(node, "_deleteNodeButton", Make<Button>("delete", nodeObject.transform));
+        var bounds = new[] { Make<RectTransform>("bound left", nodeObject.transform), Make<RectTransform>("bound right", nodeObject.transform) };
+        bounds[0].localPosition = new Vector3(-3, 0, 0);
+        bounds[1].localPosition = new Vector3(3, 0, 0);
+        Set(node, "_horizontalBounds", bounds.Select(b => (Transform)b).ToArray());
+        var top = Make<RectTransform>("bound top", nodeObject.transform);
+        top.localPosition = new Vector3(0, 1, 0);
+        Set(node, "_verticalBounds", new Transform[] { top });
+        Set(node, "_dragZone", new GameObject("drag zone"));
+        foreach (var side in new[] { "left arrow", "right arrow" })
+            Make<UnityEngine.UI.Extensions.UILineRenderer>(side, nodeObject.transform).gameObject.AddComponent<Bezier>();
+        Set(node, "_deleteArrowButtons", new[] { Make<Button>("delete left"), Make<Button>("delete right") });
+        Set(node, "_jumpBackgrounds", new[] { Make<Image>("jump left"), Make<Image>("jump right") });
+        Set(node, "_handTutorial", new GameObject("hand"));
+        Set(node, "_handTutorialTransform", Make<RectTransform>("hand transform"));
+        Set(node, "_nodeColors", System.Array.CreateInstance(typeof(Contents.Widgets.NumericLine.NumberNodeController).GetNestedType("NumberNodeColors", BindingFlags.NonPublic), 3));
+        Set(line, "_numberNodeTemplate", node);
+        lineObject.SetActive(true);
+        Set(applet, "_numericLine", line);
+        Start(applet, ui, 1);
+
+        // "Three jumps of 200 from 1000": the line starts with 1000 on its left end.
+        var nodes = Contents.Widgets.NumericLine.NumericLineController.NumberNodes;
+        Assert.Equal("C3", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
+        Assert.Single(nodes);
+        Assert.Equal("1000", nodes[0]._controller.InputOperandField.Text);
+
+        // The player jumps 200 from the last node and writes the number it lands on.
+        void Jump(string landing)
+        {
+            int count = nodes.Count;
+            Contents.Widgets.NumericLine.NumericLineController.LastNumberNode._controller.AddNodeAutomatically(new Contents.Widgets.NumericLine.NumberNodeController.AutoAddNodeOptions
+            {
+                _inputValue = 200, _operatorType = Contents.Widgets.NumericLine.NumericLineController.Operator.Summatory,
+                _jumpWidthMultiplier = Contents.Widgets.NumericLine.NumberNodeController.JumpWidth.Default, _maxJumps = 3
+            });
+            Assert.True(Runtime.RunUntil(() => nodes.Count == count + 1, 5f));
+            Contents.Widgets.NumericLine.NumericLineController.LastNumberNode._controller.InputOperandField.Text = landing;
+        }
+
+        // Landing on 1700 is wrong; the first help rebuilds the line with the first jump solved.
+        Jump("1200");
+        Jump("1400");
+        Jump("1700");
+        Runtime.RunFrames(1);
+        Assert.True(ui.SubmitButton.gameObject.activeSelf);
+        ui.SubmitButton.OnPointerClick(null);
+        Runtime.RunFrames(1);
+        EndExpression(ui);
+        Assert.Equal(1, applet.CurrentStep);
+        Assert.True(Runtime.RunUntil(() => !ui.IsLocked, 10f));
+        Assert.Equal(new[] { "1000", "1200" }, nodes.Select(n => n._controller.InputOperandField.Text));
+
+        // Two more jumps ending on 1600: right, and the bar moves.
+        Jump("1400");
+        Jump("1600");
+        Runtime.RunFrames(1);
+        ui.SubmitButton.OnPointerClick(null);
+        Runtime.RunFrames(1);
+        Assert.True(ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f);
+    }
+
+    /// <summary>The on-screen number keyboard.</summary>
+    private static NumericKeyBoard Keyboard()
+    {
+        var keyboardObject = Inactive("keyboard");
+        var keyboard = keyboardObject.AddComponent<NumericKeyBoard>();
+        var caret = Make<CaretController>("caret", keyboardObject.transform);
+        new GameObject("caret line", typeof(RectTransform)).transform.SetParent(caret.transform);
+        Set(keyboard, "_caretBlink", caret);
+        Set(keyboard, "_animator", keyboardObject.AddComponent<Animator>());
+        object decimals = System.Activator.CreateInstance(Field(typeof(NumericKeyBoard), "_keyboardDecimalComponents").FieldType, true);
+        Set(decimals, "_decimalTexts", new TextMeshProUGUI[0]);
+        foreach (var key in new[] { "_largeDelete", "_shortDelete", "_decimalButton" })
+            Set(decimals, key, new GameObject(key));
+        Set(keyboard, "_keyboardDecimalComponents", decimals);
+        keyboardObject.SetActive(true);
+        return keyboard;
+    }
+
     /// <summary>The player drags a piece onto a place and lets it go.</summary>
     private static void Drop(DraggCase piece, Component place)
     {
@@ -394,6 +833,7 @@ public class Applets1Tests
             texts.Where(id => id[0] != 'C').Select(id => new Core.TranslationModule.Entities.TextTranslatorEntity { id = id, engTraduction = id }).ToArray(),
             texts.Where(id => id[0] == 'C').Select(id => new Core.TranslationModule.Entities.TextTranslatorComposedEntity { id = id, engTraduction = id }).ToArray());
         new GameObject("queue").AddComponent<AnimationsQueueController>();
+        new GameObject("main camera").AddComponent<Camera>();
         var audios = Inactive("audios");
         Set(audios.AddComponent<AppletAudiosWrapper>(), "_correctClips", new[] { new AudioClip(), new AudioClip() });
         Set(audios.GetComponent<AppletAudiosWrapper>(), "_errorClips", new[] { new AudioClip() });
@@ -589,7 +1029,7 @@ public class Applets1Tests
     {
         var gameObject = new GameObject(name, typeof(RectTransform));
         gameObject.transform.SetParent(parent);
-        return gameObject.AddComponent<T>();
+        return gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
     }
 
     private static FieldInfo Field(System.Type type, string name)
