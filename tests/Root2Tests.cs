@@ -18,7 +18,7 @@ public class Root2Tests
         Core.Others.SessionController.RebootState();
         LanguageManager.CurrentLanguage = SystemLanguage.English;
         Core.TranslationModule.TranslationsAPIHandler.UpdateReleaseTextsFile(
-            new[] { "S12", "S13", "S59", "S103", "S106", "S324", "S801", "S673", "S3980", "T1", "T2", "T3" }
+            new[] { "S12", "S13", "S59", "S103", "S106", "S324", "S801", "S673", "S3980", "S56", "T1", "T2", "T3" }
                 .Select(id => new Core.TranslationModule.Entities.TextTranslatorEntity { id = id, engTraduction = "text " + id }).ToArray(), null);
     }
 
@@ -886,5 +886,45 @@ public class Root2Tests
         Answer(product);
         Assert.Equal(Color.green, backgrounds[0].color);
         Assert.True(screen.Bar.TotalProgress > 0f);
+    }
+
+    [Fact]
+    public void A14_leaves_the_asked_number_empty_and_checks_the_typed_one()
+    {
+        var screen = ActivityScreen();
+        var a14 = OnScreen<A14Controller>(screen);
+        Pack(a14, 0, 0, 1);
+        var cases = Enumerable.Range(0, 3).Select(i => Input("case " + i)).ToArray();
+        var backgrounds = cases.Select(c => c.GetComponent<Image>() ?? c.gameObject.AddComponent<Image>()).ToArray();
+        Set(a14, "_statements", Structs(typeof(A14Controller), "Statement", new object[] { "_num", new[] { 3, 5, 8 }, "_activeCase", 2 }));
+        Set(a14, "_caseInput", cases.Select(c => c.AttachedText).ToArray());
+        Set(a14, "_inputsView", new GameObject("inputs"));
+        Set(a14, "_helpView", new GameObject("help"));
+        Set(a14, "_bossa1", new GameObject[0]);
+        Set(a14, "_bossa2", new GameObject[0]);
+        Set(a14, "_totalHelp", new GameObject("total help").transform);
+        Set(a14, "_numberPanels", new Image[0]);
+        a14.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        Assert.Equal("S56", screen.Statement);
+        Assert.Equal(new[] { "3", "5", "" }, cases.Select(c => c.AttachedText.text));
+        Assert.True(cases[2].enabled);
+        Assert.False(cases[0].enabled || cases[1].enabled);
+
+        // A wrong number turns red and locks the box for a moment.
+        cases[2].AttachedText.text = "7";
+        Runtime.RunFrames(1);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(Color.red, backgrounds[2].color);
+        Assert.True(cases[2].IsLocked);
+        Assert.True(Runtime.RunUntil(() => !cases[2].IsLocked && !screen.UI.IsLocked, 2f));
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+
+        cases[2].AttachedText.text = "8";
+        Runtime.RunFrames(1);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(Color.green, backgrounds[2].color);
+        Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 1f));
     }
 }
