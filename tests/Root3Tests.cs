@@ -1,0 +1,295 @@
+using System.Linq;
+using System.Reflection;
+using Core.Contents;
+using Core.TranslationModule.Components;
+using Core.UI;
+using Core.UI.Components;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The activity controllers at the root of src/ played on an activity screen as their scenes hold them.
+public class Root3Tests
+{
+    public Root3Tests()
+    {
+        Runtime.Reset();
+        Core.Others.SessionController.RebootState();
+        LanguageManager.CurrentLanguage = SystemLanguage.English;
+        Core.TranslationModule.TranslationsAPIHandler.UpdateReleaseTextsFile(
+            new[] { "S12", "S13", "S59", "S103", "S106", "S324", "S801", "S673", "S3980", "S56", "T1", "T2", "T3" }
+                .Select(id => new Core.TranslationModule.Entities.TextTranslatorEntity { id = id, engTraduction = "text " + id }).ToArray(), null);
+    }
+
+    private static FieldInfo Field(System.Type type, string name)
+    {
+        FieldInfo field = null;
+        for (; field == null && type != null; type = type.BaseType)
+            field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+        return field;
+    }
+
+    private static object Get(object target, string name) => Field(target.GetType(), name).GetValue(target);
+
+    private static void Set(object target, string name, object value) => Field(target.GetType(), name).SetValue(target, value);
+
+    private static T Make<T>(string name, Transform parent = null) where T : Component
+    {
+        var gameObject = new GameObject(name, typeof(RectTransform));
+        gameObject.transform.SetParent(parent);
+        return gameObject.AddComponent<T>();
+    }
+
+    /// <summary>An array of a controller's private serialized struct, each entry's fields set by name.</summary>
+    private static System.Array Structs(System.Type owner, string typeName, params object[][] fieldsAndValues)
+    {
+        var type = owner.GetNestedType(typeName, BindingFlags.NonPublic | BindingFlags.Public) ?? typeof(Applet).GetNestedType(typeName, BindingFlags.NonPublic);
+        var array = System.Array.CreateInstance(type, fieldsAndValues.Length);
+        for (int i = 0; i < fieldsAndValues.Length; i++)
+        {
+            object entry = System.Activator.CreateInstance(type);
+            for (int f = 0; f < fieldsAndValues[i].Length; f += 2)
+                Set(entry, (string)fieldsAndValues[i][f], fieldsAndValues[i][f + 1]);
+            array.SetValue(entry, i);
+        }
+        return array;
+    }
+
+    /// <summary>The pack the applet plays (its first and last statement) and the steps of each statement.</summary>
+    private static void Pack(Applet applet, int min, int max, int steps)
+    {
+        Set(applet, "_packs", Structs(typeof(Applet), "Pack", new object[] { "_minStatement", min, "_maxStatement", max }));
+        object parameters = Get(applet, "_nonHyperstepsAppletParameters");
+        Set(parameters, "_maxSteps", steps);
+        Set(applet, "_nonHyperstepsAppletParameters", parameters);
+    }
+
+    /// <summary>The activity screen of an applet's scene: buttons, input, bar, statement, character and helper.</summary>
+    private sealed class Screen
+    {
+        public ActivityUI UI;
+        public UIBarComponent Bar;
+        public UICharacterExpressionsComponent Expressions;
+        public UITutorialComponent Tutorial;
+
+        /// <summary>The character's expression animation plays: its start and end events fire.</summary>
+        public void EndExpression()
+        {
+            foreach (var character in Expressions.GetComponentsInChildren<UICharacterExpressionAnimationController>())
+            {
+                character.OnAnimationStart();
+                character.OnAnimationEnd();
+            }
+        }
+
+        public void Submit(string typed)
+        {
+            UI.InputField.Text = typed;
+            UI.SubmitButton.OnPointerClick(null);
+        }
+
+        public string Statement => Field(typeof(Applet), "_statementTextComponent").GetValue(Applet.Instance) is UIStatementTextComponent s ? s.Translator.Id : null;
+    }
+
+    private static Screen ActivityScreen()
+    {
+        new GameObject("camera").AddComponent<Camera>();
+        var audios = new GameObject("audios");
+        audios.SetActive(false);
+        Set(audios.AddComponent<AppletAudiosWrapper>(), "_correctClips", new[] { new AudioClip(), new AudioClip() });
+        Set(audios.GetComponent<AppletAudiosWrapper>(), "_errorClips", new[] { new AudioClip() });
+        audios.SetActive(true);
+
+        var screenObject = new GameObject("activity screen");
+        screenObject.SetActive(false);
+        var ui = screenObject.AddComponent<ActivityUI>();
+        ui.enabled = false;
+        foreach (var button in new[] { "_audioButton", "_tutorialButton", "_submitButton", "_pauseButton", "_manipulativeZoneButton" })
+            Set(ui, button, Make<UIComponent>(button, screenObject.transform));
+        Set(ui, "_pauseComponent", Make<UIPauseComponent>("pause", screenObject.transform));
+        Set(ui, "_offlineModePanel", new GameObject("offline"));
+        var input = new GameObject("input", typeof(RectTransform));
+        input.SetActive(false);
+        Set(ui, "_inputField", input.AddComponent<QuavezoInputField>());
+        Set(input.GetComponent<QuavezoInputField>(), "_attachedText", Make<TextMeshProUGUI>("input text", input.transform));
+        input.SetActive(true);
+
+        var bar = Make<UIBarComponent>("bar", screenObject.transform);
+        Set(bar, "_barImage", Make<Image>("bar image", bar.transform));
+        Set(bar, "_animator", bar.gameObject.AddComponent<Animator>());
+        Set(bar, "_coins", Enumerable.Range(0, 3).Select(i =>
+        {
+            var coin = Make<CoinUpgrader>("coin " + i, bar.transform);
+            Set(coin, "_animator", coin.gameObject.AddComponent<Animator>());
+            return coin;
+        }).ToArray());
+        Set(ui, "_progressBarComponent", bar);
+
+        // The tutorial, with one empty composition per tutorial the applets switch to.
+        var tutorialObject = new GameObject("tutorial", typeof(RectTransform));
+        tutorialObject.SetActive(false);
+        var tutorial = tutorialObject.AddComponent<UITutorialComponent>();
+        foreach (var part in new[] { "_tutorialPagesContainer", "_tutorialPageIndicatorContainer", "_nextPageArrowImage", "_tutorialDoneImage" })
+            Set(tutorial, part, new GameObject(part));
+        Set(tutorial, "_backButton", Make<UIComponent>("back"));
+        Set(tutorial, "_tutorialDoneButton", Make<UIComponent>("done"));
+        var compositions = new UITutorialComponent.TutorialCompositions[4];
+        for (int i = 0; i < 4; i++) compositions[i]._tutorialPages = new UITutorialComponent.TutorialPages[0];
+        Set(tutorial, "_tutorialInputs", new UITutorialComponent.TutorialInputs { _tutorialCompositions = compositions });
+        Set(ui, "_tutorialComponent", tutorial);
+
+        var textObject = new GameObject("statement", typeof(RectTransform));
+        textObject.SetActive(false);
+        textObject.AddComponent<TextMeshProUGUI>();
+        textObject.AddComponent<TextTranslator>();
+        textObject.AddComponent<SoundTranslator>();
+        var statementText = textObject.AddComponent<UIStatementTextComponent>();
+        Set(statementText, "_textToSize", textObject.GetComponent<TextMeshProUGUI>());
+        Set(statementText, "_rect", textObject.GetComponent<RectTransform>());
+        Set(statementText, "_animator", textObject.AddComponent<Animator>());
+        textObject.SetActive(true);
+        statementText.Inputs = new UIStatementTextComponent.TextInputs();
+        Set(ui, "_statementText", statementText);
+
+        // The character that plays the expressions after each answer.
+        var characterObject = new GameObject("character");
+        characterObject.SetActive(false);
+        var expressionCharacter = characterObject.AddComponent<Core.UI.Others.UIExpressionCharacter>();
+        var animated = new GameObject("animated");
+        animated.transform.SetParent(characterObject.transform);
+        animated.AddComponent<TextMeshProUGUI>();
+        animated.AddComponent<TextTranslator>();
+        animated.AddComponent<SoundTranslator>();
+        Set(expressionCharacter, "_targetCharacter", animated.AddComponent<UICharacterExpressionAnimationController>());
+        Set(expressionCharacter, "_animator", animated.AddComponent<Animator>());
+        Set(expressionCharacter, "_expressions", System.Enum.GetValues(typeof(Core.UI.Others.UIExpressionCharacter.Expression)).Cast<object>().Select(e =>
+        {
+            object entry = new Core.UI.Others.UIExpressionCharacter.CharacterExpression();
+            Set(entry, "_targetExpression", e);
+            return (Core.UI.Others.UIExpressionCharacter.CharacterExpression)entry;
+        }).ToArray());
+        characterObject.SetActive(true);
+        var expressions = Make<UICharacterExpressionsComponent>("expressions", screenObject.transform);
+        Set(expressions, "_characterExpressions", new[] { expressionCharacter });
+        Set(expressions, "_charactersParent", expressions.transform);
+        object expressionInputs = new UICharacterExpressionsComponent.ExpressionsInputs();
+        Set(expressionInputs, "_positionsRange", new[] { new GameObject("from").transform, new GameObject("to").transform });
+        expressions.Inputs = expressionInputs;
+        Set(ui, "_characterExpressionsComponent", expressions);
+
+        // The help character and its speech baffles.
+        var helpObject = new GameObject("help", typeof(RectTransform));
+        helpObject.transform.SetParent(screenObject.transform);
+        helpObject.SetActive(false);
+        var help = helpObject.AddComponent<UIHelpComponentPro>();
+        var baffle = Make<Core.UI.Others.UIBaffle>("baffle", helpObject.transform);
+        baffle.gameObject.SetActive(false);
+        foreach (var side in new[] { "_horizontalBaffle", "_verticalBaffle" })
+        {
+            var sideObject = new GameObject(side, typeof(RectTransform));
+            sideObject.AddComponent<TextMeshProUGUI>();
+            sideObject.AddComponent<TextTranslator>();
+            sideObject.AddComponent<SoundTranslator>();
+            var autosize = sideObject.AddComponent<UIAutosizeComponent>();
+            Set(autosize, "_thisGameObject", sideObject);
+            Set(baffle, side, autosize);
+        }
+        baffle.gameObject.SetActive(true);
+        var helpCharacter = new GameObject("help character");
+        helpCharacter.AddComponent<Animator>();
+        helpCharacter.AddComponent<Core.UI.Others.HelpCharacterAnimationController>();
+        helpCharacter.SetActive(false);
+        Set(help, "_baffle", baffle);
+        Set(help, "_characterAnimators", new[] { helpCharacter.GetComponent<Animator>() });
+        Set(help, "_charactersParent", helpObject.transform);
+        helpObject.SetActive(true);
+        help.Inputs = new UIHelpComponentPro.HelpInputs();
+        Set(ui, "_helpComponentPro", help);
+
+        screenObject.SetActive(true);
+        return new Screen { UI = ui, Bar = bar, Expressions = expressions, Tutorial = tutorial };
+    }
+
+    /// <summary>An applet of type T on an inactive object, wired to the screen; Start runs when it is activated.</summary>
+    private static T OnScreen<T>(Screen screen) where T : Applet
+    {
+        var owner = new GameObject(typeof(T).Name);
+        owner.SetActive(false);
+        var applet = owner.AddComponent<T>();
+        Set(applet, "_activityUI", screen.UI);
+        return applet;
+    }
+
+    /// <summary>A tile as the tomato activities have them: a picture under a holder, with its label and button.</summary>
+    private static GameObject Tile(string name)
+    {
+        var holder = new GameObject(name + " holder", typeof(RectTransform));
+        var tile = Make<Image>(name, holder.transform).gameObject;
+        tile.AddComponent<Animator>();
+        Make<TextMeshProUGUI>("label", tile.transform);
+        Make<Button>("button", tile.transform);
+        return tile;
+    }
+
+    private static string[] Labels(GameObject[] tiles) =>
+        tiles.Where(t => t.activeSelf).Select(t => t.GetComponentInChildren<TextMeshProUGUI>().text).OrderBy(s => s).ToArray();
+
+    private static TextTranslator Translator(string name)
+    {
+        var label = new GameObject(name, typeof(RectTransform));
+        label.AddComponent<TextMeshProUGUI>();
+        return label.AddComponent<TextTranslator>();
+    }
+
+    private static QuavezoInputField Input(string name)
+    {
+        var input = new GameObject(name, typeof(RectTransform));
+        input.SetActive(false);
+        var field = input.AddComponent<QuavezoInputField>();
+        Set(field, "_attachedText", Make<TextMeshProUGUI>(name + " text", input.transform));
+        input.SetActive(true);
+        return field;
+    }
+
+
+    [Fact]
+    public void A15_places_a_question_panel_on_the_cloud_of_its_result()
+    {
+        var screen = ActivityScreen();
+        var a15 = OnScreen<A15Controller>(screen);
+        Pack(a15, 0, 0, 1);
+        var panel = new GameObject("panel", typeof(RectTransform));
+        Make<TextMeshProUGUI>("panel text", panel.transform);
+        panel.transform.position = new Vector3(0, -50, 0);
+        var goals = Enumerable.Range(0, 3).Select(i => { var goal = new GameObject("goal " + i).transform; goal.position = new Vector3(10 * i, 0, 0); return goal; }).ToArray();
+        Set(a15, "_statements", Structs(typeof(A15Controller), "Statement", new object[] { "_questions", new[] { "1+1" } }));
+        Set(a15, "_panels", new[] { panel });
+        Set(a15, "_pack1GoalPositions", goals);
+        Set(a15, "_pack2GoalPositions", goals);
+        Set(a15, "_packObjects", new GameObject[0]);
+        Set(a15, "_packsCartells", new[] { new GameObject("sign") });
+        a15.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        Assert.Equal("S124", screen.Statement);
+        Assert.Equal("1+1", panel.GetComponentInChildren<TextMeshProUGUI>().text);
+
+        void Drop(int goal)
+        {
+            a15.SelectPanel(0);
+            panel.transform.position = goals[goal].position + new Vector3(0.5f, 0, 0);
+            a15.UnSelectPanel();
+        }
+        // On a wrong cloud the panel stays but the answer is wrong; on the cloud of 2 it is right.
+        Drop(1);
+        Assert.Equal(goals[1].position, panel.transform.position);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 4f));
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+        Drop(2);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 2f));
+    }
+}
