@@ -1,0 +1,317 @@
+using System.Linq;
+using System.Reflection;
+using Contents.AppletControllers.TELDAFEN;
+using Core.Contents;
+using Core.TranslationModule;
+using Core.TranslationModule.Components;
+using Core.UI;
+using Core.UI.Components;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Applet controllers (group D): TELDAFEN (A35) started as its scene starts it, a statement from
+// its pack, then a wrong and a right answer.
+public class Applets4Tests : System.IDisposable
+{
+    private readonly int _maxDuration;
+
+    public Applets4Tests()
+    {
+        Runtime.Reset();
+        Core.Others.SessionController.RebootState();
+        _maxDuration = Core.Others.SessionController.CurrentActivity.max_duration;
+    }
+
+    public void Dispose() => Core.Others.SessionController.CurrentActivity.max_duration = _maxDuration;
+
+    [Fact]
+    public void A35AdditionPackDerivesTheNextSumAndTakesOnlyItsResult()
+    {
+        var screen = new Screen("S126", "S323");
+        var keyboard = Keyboard();
+        var controller = Inactive<A35Controller>("A35");
+        screen.Join(controller, 0, 9, 2, 2);
+        // Pack 0: one-digit sums with no fase 0; each derived sum adds 1 to both addends.
+        object info = new A35Controller.PackInfo();
+        Set(info, "_operationType", A35Controller.OperationType.Add);
+        Set(info, "_operandsMaxSize", new[] { 1, 1, 2 });
+        Set(info, "_operatorsOperation", A35Controller.OperationType.Add);
+        Set(info, "_operations", new[] { new Vector2(1, 1), new Vector2(2, 2) });
+        Set(info, "_fase0Attempts", 0);
+        Set(controller, "_packsInfo", new[] { (A35Controller.PackInfo)info });
+        Set(controller, "_blocs", new[] { new GameObject("bloc 0"), new GameObject("bloc 1") });
+        Set(controller, "_blueOperations", new[] { Operation<Operation>("blue 0"), Operation<Operation>("blue 1") });
+        Set(controller, "_bloc0Operation", Operation<Operation>("bloc 0 operation"));
+        var input = Operation<InputOperation>("input operation");
+        Set(controller, "_inputOperation", input);
+        foreach (var help in new[] { "_helpComponentBaffle", "_help2_0", "_help2_1", "_help2_2", "_reminder" })
+            Set(controller, help, new GameObject(help));
+        controller.gameObject.SetActive(true);
+
+        // The pack's random sum is taken as the start, then the first derived sum is asked.
+        Assert.True(Runtime.RunUntil(() => !controller.IsFase0, 10f));
+        Runtime.RunFrames(1);
+        var initial = (Operation)Get(controller, "_bloc0Operation");
+        Assert.InRange(initial.Operands[0], 2, 8);
+        Assert.Equal(new[] { initial.Operands[0] + 1, initial.Operands[1] + 1 }, input.Operands);
+        Assert.Equal("", input.Inputs[InputCase.InputId.result].Text);
+        Assert.Equal("S323", screen.Statement.Id);
+        int sum = (int)(input.Operands[0] + input.Operands[1]);
+
+        // A wrong sum typed on the keyboard is checked once the box is full: wrong.
+        Type(keyboard, ((sum + 1).ToString().Length == sum.ToString().Length ? sum + 1 : sum - 1).ToString());
+        Runtime.RunSeconds(2.5f);
+        Assert.Equal(InputOperation.States.IncorrectResult, input.State);
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+        screen.EndExpression();
+        Assert.Equal(1, controller.CurrentStep);
+        Assert.True(Runtime.RunUntil(() => controller.IsReady, 10f));
+
+        // The wrong sum is wiped and the box is open again: the right sum fills the bar.
+        Assert.Equal("", input.Inputs[InputCase.InputId.result].Text);
+        Type(keyboard, sum.ToString());
+        Runtime.RunSeconds(0.5f);
+        Assert.Equal(InputOperation.States.CorrectResult, input.State);
+        Assert.True(screen.Bar.TotalProgress > 0f);
+    }
+
+    // ---- helpers ----
+
+    private static void Type(NumericKeyBoard keyboard, string digits)
+    {
+        foreach (char digit in digits)
+            keyboard.AddNumberToTextField(digit.ToString());
+    }
+
+    /// <summary>An operation as the scene draws it; an input operation has a box for each of its values.</summary>
+    private static T Operation<T>(string name) where T : Operation
+    {
+        var operation = Inactive<T>(name);
+        var texts = Enumerable.Range(0, 4).Select(i => Make<TextMeshProUGUI>(name + " text " + i, operation.transform)).ToArray();
+        Set(operation, "_operandsFields", new[] { texts[0], texts[1] });
+        Set(operation, "_resultField", texts[2]);
+        Set(operation, "_reminderText", texts[3]);
+        Set(operation, "_operatorText", Make<TextMeshProUGUI>(name + " operator", operation.transform));
+        Set(operation, "_reminder", new GameObject(name + " reminder"));
+        if (operation is InputOperation)
+        {
+            var cases = texts.Select((text, i) =>
+            {
+                var field = Inactive<QuavezoInputField>(name + " field " + i);
+                Set(field, "_attachedText", text);
+                var placeholder = Make<Placeholder>("placeholder", field.transform);
+                Set(placeholder, "_attachedText", Make<TextMeshProUGUI>("placeholder text", placeholder.transform));
+                Set(field, "_placeholder", placeholder);
+                field.gameObject.SetActive(true);
+                var box = Inactive<InputCase>(name + " case " + i);
+                Set(box, "_inputField", field);
+                Set(box, "_subLines", Make<TextMeshProUGUI>("sub lines", box.transform));
+                Set(box, "_background", Make<Image>("background", box.transform));
+                box.gameObject.SetActive(true);
+                return box;
+            }).ToArray();
+            Set(operation, "_inputs", cases.Take(3).ToArray());
+            Set(operation, "_reminderInput", cases[3]);
+            Set(operation, "_correctionAnimation", operation.gameObject.AddComponent<Animator>());
+        }
+        operation.gameObject.SetActive(true);
+        return operation;
+    }
+
+
+    /// <summary>The on-screen number keyboard.</summary>
+    private static NumericKeyBoard Keyboard()
+    {
+        var keyboardObject = new GameObject("keyboard", typeof(RectTransform)); keyboardObject.SetActive(false);
+        var keyboard = keyboardObject.AddComponent<NumericKeyBoard>();
+        var caret = Make<CaretController>("caret", keyboardObject.transform);
+        new GameObject("caret line", typeof(RectTransform)).transform.SetParent(caret.transform);
+        Set(keyboard, "_caretBlink", caret);
+        Set(keyboard, "_animator", keyboardObject.AddComponent<Animator>());
+        object decimals = System.Activator.CreateInstance(Field(typeof(NumericKeyBoard), "_keyboardDecimalComponents").FieldType, true);
+        Set(decimals, "_decimalTexts", new TextMeshProUGUI[0]);
+        foreach (var key in new[] { "_largeDelete", "_shortDelete", "_decimalButton" })
+            Set(decimals, key, new GameObject(key));
+        Set(keyboard, "_keyboardDecimalComponents", decimals);
+        keyboardObject.SetActive(true);
+        return keyboard;
+    }
+
+    private static Sprite Sprite() => UnityEngine.Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
+
+    private static T Inactive<T>(string name) where T : Component
+    {
+        var gameObject = new GameObject(name, typeof(RectTransform));
+        gameObject.SetActive(false);
+        return gameObject.AddComponent<T>();
+    }
+
+    private static T Make<T>(string name, Transform parent = null) where T : Component
+    {
+        var gameObject = new GameObject(name, typeof(RectTransform));
+        gameObject.transform.SetParent(parent);
+        return gameObject.AddComponent<T>();
+    }
+
+    private static FieldInfo Field(System.Type type, string name)
+    {
+        FieldInfo field = null;
+        for (; field == null && type != null; type = type.BaseType)
+            field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+        return field;
+    }
+
+    private static object Get(object target, string name) => Field(target.GetType(), name).GetValue(target);
+
+    private static void Set(object target, string name, object value) => Field(target.GetType(), name).SetValue(target, value);
+
+    private static object Call(object target, string method, params object[] args) =>
+        target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+
+    /// <summary>The activity screen of an applet's scene: its buttons, bar, statement, character and help.</summary>
+    private sealed class Screen
+    {
+        public ActivityUI UI;
+        public UIBarComponent Bar;
+        public UICharacterExpressionsComponent Expressions;
+        public TextTranslator Statement;
+
+        public Screen(params string[] texts)
+        {
+            LanguageManager.CurrentLanguage = SystemLanguage.English;
+            TranslationsAPIHandler.UpdateReleaseTextsFile(texts.Select(id => new Core.TranslationModule.Entities.TextTranslatorEntity { id = id, engTraduction = id }).ToArray(), null);
+            var audios = new GameObject("audios");
+            audios.SetActive(false);
+            Set(audios.AddComponent<AppletAudiosWrapper>(), "_correctClips", new[] { new AudioClip(), new AudioClip() });
+            Set(audios.GetComponent<AppletAudiosWrapper>(), "_errorClips", new[] { new AudioClip() });
+            audios.SetActive(true);
+
+            new GameObject("camera").AddComponent<Camera>();
+            var screenObject = new GameObject("activity screen");
+            screenObject.SetActive(false);
+            UI = screenObject.AddComponent<ActivityUI>();
+            UI.enabled = false;
+            foreach (var button in new[] { "_audioButton", "_tutorialButton", "_submitButton", "_pauseButton", "_manipulativeZoneButton" })
+                Set(UI, button, Make<UIComponent>(button, screenObject.transform));
+            Set(UI, "_pauseComponent", Make<UIPauseComponent>("pause", screenObject.transform));
+            Set(UI, "_offlineModePanel", new GameObject("offline"));
+            var input = new GameObject("input", typeof(RectTransform));
+            input.SetActive(false);
+            Set(UI, "_inputField", input.AddComponent<QuavezoInputField>());
+            Set(input.GetComponent<QuavezoInputField>(), "_attachedText", Make<TextMeshProUGUI>("input text", input.transform));
+            input.SetActive(true);
+
+            Bar = Make<UIBarComponent>("bar", screenObject.transform);
+            Set(Bar, "_barImage", Make<Image>("bar image", Bar.transform));
+            Set(Bar, "_animator", Bar.gameObject.AddComponent<Animator>());
+            Set(Bar, "_coins", new CoinUpgrader[0]);
+            Set(UI, "_progressBarComponent", Bar);
+
+            var tutorialObject = new GameObject("tutorial", typeof(RectTransform));
+            tutorialObject.SetActive(false);
+            Set(UI, "_tutorialComponent", tutorialObject.AddComponent<UITutorialComponent>());
+
+            var textObject = new GameObject("statement", typeof(RectTransform));
+            textObject.SetActive(false);
+            textObject.AddComponent<TextMeshProUGUI>();
+            Statement = textObject.AddComponent<TextTranslator>();
+            textObject.AddComponent<SoundTranslator>();
+            var statementText = textObject.AddComponent<UIStatementTextComponent>();
+            Set(statementText, "_textToSize", textObject.GetComponent<TextMeshProUGUI>());
+            Set(statementText, "_rect", textObject.GetComponent<RectTransform>());
+            Set(statementText, "_animator", textObject.AddComponent<Animator>());
+            textObject.SetActive(true);
+            statementText.Inputs = new UIStatementTextComponent.TextInputs();
+            Set(UI, "_statementText", statementText);
+
+            // The character that plays the expressions after each answer.
+            var characterObject = new GameObject("character");
+            characterObject.SetActive(false);
+            var expressionCharacter = characterObject.AddComponent<Core.UI.Others.UIExpressionCharacter>();
+            var animated = new GameObject("animated");
+            animated.transform.SetParent(characterObject.transform);
+            animated.AddComponent<TextMeshProUGUI>();
+            animated.AddComponent<TextTranslator>();
+            animated.AddComponent<SoundTranslator>();
+            Set(expressionCharacter, "_targetCharacter", animated.AddComponent<UICharacterExpressionAnimationController>());
+            Set(expressionCharacter, "_animator", animated.AddComponent<Animator>());
+            Set(expressionCharacter, "_expressions", System.Enum.GetValues(typeof(Core.UI.Others.UIExpressionCharacter.Expression)).Cast<object>().Select(e =>
+            {
+                object entry = new Core.UI.Others.UIExpressionCharacter.CharacterExpression();
+                Set(entry, "_targetExpression", e);
+                return (Core.UI.Others.UIExpressionCharacter.CharacterExpression)entry;
+            }).ToArray());
+            characterObject.SetActive(true);
+            Expressions = Make<UICharacterExpressionsComponent>("expressions", screenObject.transform);
+            Set(Expressions, "_characterExpressions", new[] { expressionCharacter });
+            Set(Expressions, "_charactersParent", Expressions.transform);
+            object expressionInputs = new UICharacterExpressionsComponent.ExpressionsInputs();
+            Set(expressionInputs, "_positionsRange", new[] { new GameObject("from").transform, new GameObject("to").transform });
+            Expressions.Inputs = (UICharacterExpressionsComponent.ExpressionsInputs)expressionInputs;
+            Set(UI, "_characterExpressionsComponent", Expressions);
+
+            // The help character and its speech baffles.
+            var helpObject = new GameObject("help", typeof(RectTransform));
+            helpObject.transform.SetParent(screenObject.transform);
+            helpObject.SetActive(false);
+            var help = helpObject.AddComponent<UIHelpComponentPro>();
+            var baffle = Make<Core.UI.Others.UIBaffle>("baffle", helpObject.transform);
+            baffle.gameObject.SetActive(false);
+            foreach (var side in new[] { "_horizontalBaffle", "_verticalBaffle" })
+            {
+                var sideObject = new GameObject(side, typeof(RectTransform));
+                sideObject.AddComponent<TextMeshProUGUI>();
+                sideObject.AddComponent<TextTranslator>();
+                sideObject.AddComponent<SoundTranslator>();
+                var autosize = sideObject.AddComponent<UIAutosizeComponent>();
+                Set(autosize, "_thisGameObject", sideObject);
+                Set(baffle, side, autosize);
+            }
+            baffle.gameObject.SetActive(true);
+            var helpCharacter = new GameObject("help character");
+            helpCharacter.AddComponent<Animator>();
+            helpCharacter.AddComponent<Core.UI.Others.HelpCharacterAnimationController>();
+            helpCharacter.SetActive(false);
+            Set(help, "_baffle", baffle);
+            Set(help, "_characterAnimators", new[] { helpCharacter.GetComponent<Animator>() });
+            Set(help, "_charactersParent", helpObject.transform);
+            helpObject.SetActive(true);
+            help.Inputs = new UIHelpComponentPro.HelpInputs();
+            Set(UI, "_helpComponentPro", help);
+
+            screenObject.SetActive(true);
+        }
+
+        /// <summary>The applet's scene settings: its screen, the pack played and its statements, steps and helps.</summary>
+        public void Join(Applet applet, int pack, int lastStatement, int steps, int helps)
+        {
+            Set(applet, "_activityUI", UI);
+            var packType = typeof(Applet).GetNestedType("Pack", BindingFlags.NonPublic);
+            var packs = System.Array.CreateInstance(packType, pack + 1);
+            for (int i = 0; i <= pack; i++)
+            {
+                object entry = System.Activator.CreateInstance(packType);
+                Set(entry, "_maxStatement", lastStatement);
+                packs.SetValue(entry, i);
+            }
+            Set(applet, "_packs", packs);
+            Set(applet, "_currentPack", pack);
+            object parameters = Get(applet, "_nonHyperstepsAppletParameters");
+            Set(parameters, "_maxSteps", steps);
+            Set(parameters, "_maxHelps", helps);
+            Set(applet, "_nonHyperstepsAppletParameters", parameters);
+        }
+
+        /// <summary>The character's expression animation plays: its start and end events fire.</summary>
+        public void EndExpression()
+        {
+            foreach (var character in Expressions.GetComponentsInChildren<UICharacterExpressionAnimationController>())
+            {
+                character.OnAnimationStart();
+                character.OnAnimationEnd();
+            }
+        }
+    }
+}
