@@ -292,4 +292,66 @@ public class Root3Tests
         screen.UI.SubmitButton.OnPointerClick(null);
         Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 2f));
     }
+
+    /// <summary>The on-screen number keyboard.</summary>
+    private static NumericKeyBoard Keyboard()
+    {
+        var keyboardObject = new GameObject("keyboard", typeof(RectTransform));
+        keyboardObject.SetActive(false);
+        var keyboard = keyboardObject.AddComponent<NumericKeyBoard>();
+        var caret = Make<CaretController>("caret", keyboardObject.transform);
+        new GameObject("caret line", typeof(RectTransform)).transform.SetParent(caret.transform);
+        Set(keyboard, "_caretBlink", caret);
+        Set(keyboard, "_animator", keyboardObject.AddComponent<Animator>());
+        object decimals = System.Activator.CreateInstance(Field(typeof(NumericKeyBoard), "_keyboardDecimalComponents").FieldType, true);
+        Set(decimals, "_decimalTexts", new TextMeshProUGUI[0]);
+        foreach (var key in new[] { "_largeDelete", "_shortDelete", "_decimalButton" })
+            Set(decimals, key, new GameObject(key));
+        Set(keyboard, "_keyboardDecimalComponents", decimals);
+        keyboardObject.SetActive(true);
+        return keyboard;
+    }
+
+    [Fact]
+    public void A21_empties_the_asked_cells_of_the_hundred_grid_and_marks_a_wrong_one()
+    {
+        Keyboard();
+        var screen = ActivityScreen();
+        var a21 = OnScreen<A21Controller>(screen);
+        Pack(a21, 0, 0, 1);
+        object parameters = Get(a21, "_nonHyperstepsAppletParameters");
+        Set(parameters, "_maxHelps", 1);
+        Set(a21, "_nonHyperstepsAppletParameters", parameters);
+        var textGrid = new GameObject("text grid", typeof(RectTransform));
+        var redGrid = new GameObject("red grid", typeof(RectTransform));
+        var cells = Enumerable.Range(0, 100).Select(i => { var cell = Input("cell " + i); cell.transform.SetParent(textGrid.transform); return cell; }).ToArray();
+        var reds = Enumerable.Range(0, 100).Select(i => { var red = Make<Image>("red " + i, redGrid.transform); red.gameObject.AddComponent<Animator>(); return red; }).ToArray();
+        Set(a21, "_statements", Structs(typeof(A21Controller), "Statement",
+            new object[] { "_visibleNumbers", new int[0], "_askedNumbers", new[] { 15 }, "_startNumber", 3, "_interval", 2 }));
+        Set(a21, "_blueGrid", new GameObject("blue"));
+        Set(a21, "_blackGrid", new GameObject("black"));
+        Set(a21, "_redGrid", redGrid);
+        Set(a21, "_textGrid", textGrid);
+        a21.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        // The sequence 3, 5, 7... fills the grid; the cell of the asked number is empty and open.
+        Assert.Equal("C118", screen.Statement);
+        Assert.Equal("3", cells[0].AttachedText.text);
+        Assert.Equal("", cells[14].AttachedText.text);
+        Assert.True(cells[14].interactable && reds[14].gameObject.activeSelf);
+        Assert.False(cells[13].interactable);
+
+        cells[14].AttachedText.text = "16";
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Runtime.RunFrames(1);
+        Assert.Equal(new Color32(255, 175, 175, 255), (Color32)reds[14].color);
+        Assert.Equal("", cells[14].AttachedText.text);
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+        screen.EndExpression();
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 2f));
+        cells[14].AttachedText.text = "15";
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 2f));
+    }
 }
