@@ -354,4 +354,62 @@ public class Root3Tests
         screen.UI.SubmitButton.OnPointerClick(null);
         Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 2f));
     }
+
+    /// <summary>The 1..100 numeric grid widget, its cells made from a template as its prefab holds it.</summary>
+    private static Contents.Widgets.NumericGrid.NumericGridLayoutController NumericGrid()
+    {
+        var templateObject = new GameObject("cell", typeof(RectTransform));
+        templateObject.SetActive(false);
+        var template = templateObject.AddComponent<Contents.Widgets.NumericGrid.NumericGridCell>();
+        template._correctnessSquare = Make<Image>("correctness", template.transform);
+        template._ruleSetSquare = Make<Image>("square", template.transform);
+        template._paintedCircle = Make<Image>("circle", template.transform);
+        template._inputText = Input("cell input");
+        template._inputText.transform.SetParent(template.transform);
+        var gridObject = new GameObject("grid", typeof(RectTransform));
+        gridObject.SetActive(false);
+        var grid = gridObject.AddComponent<Contents.Widgets.NumericGrid.NumericGridLayoutController>();
+        Set(grid, "_cellPrefab", template);
+        gridObject.SetActive(true);
+        return grid;
+    }
+
+    [Fact]
+    public void A72_1_asks_the_multiples_of_a_table_up_to_ten_times_it_and_checks_the_marked_cells()
+    {
+        var screen = ActivityScreen();
+        var a72 = OnScreen<A72_1Controller>(screen);
+        Pack(a72, 0, 0, 0);
+        Set(a72, "_hyperstepsAppletParameters", Structs(typeof(Applet), "HyperstepsAppletParameters",
+            new object[] { "_maxSteps", new[] { 1, 1 }, "_maxHelps", new[] { 1, 1 } }).GetValue(0));
+        var grid = NumericGrid();
+        Set(a72, "_packsInfo", Structs(typeof(A72_1Controller), "PackInfo",
+            new object[] { "_tableMultiplier", 3, "_helpMaxMultiple", 0, "_tutorialNumbers", new[] { 3, 4 } }));
+        Set(a72, "_tutorialHand", new GameObject("hand").transform);
+        a72.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        // The tutorial marks 3 (and shows 4 being unmarked), then the grid is the player's.
+        Assert.Equal("C86", screen.Statement);
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 8f));
+
+        void Mark(int value)
+        {
+            grid.FirstCellSelected(grid.GridCells[value - 1]);
+            grid.LastCellSelected(grid.GridCells[value - 1]);
+        }
+        Mark(4);
+        Assert.True(screen.UI.SubmitButton.gameObject.activeSelf);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        screen.EndExpression();
+        Assert.Equal(1, a72.CurrentStep);
+        Assert.Equal("C86", screen.Statement);
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 8f));
+
+        // Up to 30, all multiples of 3 and nothing else: the second part asks for the rest of the grid.
+        foreach (int value in Enumerable.Range(2, 9).Select(m => 3 * m)) Mark(value);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        screen.EndExpression();
+        Assert.True(Runtime.RunUntil(() => screen.Statement == "S667", 2f));
+    }
 }
