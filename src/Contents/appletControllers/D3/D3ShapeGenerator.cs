@@ -48,6 +48,7 @@ namespace Contents.AppletControllers.D3
 
             switch (statement.statementType)
             {
+                case D3Controller.StatementType.TwoPolygons:
                 case D3Controller.StatementType.Multiple:
                     if (statement.variationType == D3Controller.VariationType.NoConvexe)
                     {
