@@ -1,6 +1,8 @@
 using System.Linq;
 using System.Reflection;
 using Contents.AppletControllers.TELDAFEN;
+using Contents.Tools;
+using Contents.Widgets.RectangularMultiplicationModel;
 using Core.Contents;
 using Core.TranslationModule;
 using Core.TranslationModule.Components;
@@ -75,6 +77,167 @@ public class Applets4Tests : System.IDisposable
         Runtime.RunSeconds(0.5f);
         Assert.Equal(InputOperation.States.CorrectResult, input.State);
         Assert.True(screen.Bar.TotalProgress > 0f);
+    }
+
+
+    [Fact]
+    public void A116DecompositionIsRightOnlyWhenItsPartsMakeUpTheStatementProduct()
+    {
+        var screen = new Screen("S5082");
+        var controller = Inactive<Contents.AppletControllers.A116.A116Controller>("A116");
+        screen.Join(controller, 0, 9, 1, 1);
+        object hypersteps = Get(controller, "_hyperstepsAppletParameters");
+        Set(hypersteps, "_maxSteps", new[] { 1, 1, 1 });
+        Set(hypersteps, "_maxHelps", new[] { 1, 1, 1 });
+        Set(controller, "_hyperstepsAppletParameters", hypersteps);
+        var zone = new GameObject("manipulative zone");
+        zone.SetActive(false);
+        Set(screen.UI, "<ManipulativeZoneController>k__BackingField", zone.AddComponent<Core.ManipulativeZone.ManipulativeZoneController>());
+
+        // The widget as its prefab holds it: the table of columns, its buttons and the written multiplication.
+        var scheme = Inactive<RectangularMultiplicationModelScheme>("scheme");
+        Set(scheme, "_initializeOnStart", false);
+        Set(scheme, "_rectTransformDraggable", scheme.GetComponent<RectTransform>());
+        Set(scheme, "_columnsParent", Make<RectTransform>("columns", scheme.transform));
+        var visual = Inactive<VisualMultiplication>("visual multiplication");
+        foreach (var text in new[] { "_textDecomposedRowSum", "_textDecomposedColumnSum", "_textPartialSum", "_textResult" })
+            Set(visual, text, Make<TextMeshProUGUI>(text, visual.transform));
+        foreach (var part in new[] { "_partialSumObject", "_partialEqualIcon", "_resultObject", "_resultEqualObject" })
+            Set(visual, part, new GameObject(part));
+        Set(visual, "_visualMultiplicationTransform", visual.GetComponent<RectTransform>());
+        visual.gameObject.SetActive(true);
+        var buttons = Inactive<ButtonsController>("buttons");
+        Set(buttons, "_rectTransformTable", buttons.GetComponent<RectTransform>());
+        Set(buttons, "_visualMultiplication", visual);
+        Set(buttons, "_horizontalLayoutGroupTables", Make<HorizontalLayoutGroup>("tables", buttons.transform));
+        foreach (var name in new[] { "_addColumnButton", "_removeColumnButton", "_addRowButton", "_removeRowButton" })
+        {
+            var button = Inactive<RectangularMultiplicationButton>(name);
+            Set(button, "_button", WithEvents(button.gameObject.AddComponent<Button>()));
+            Set(button, "_colorFeedbackEffect", Feedback(button.gameObject));
+            button.gameObject.SetActive(true);
+            Set(buttons, name, button);
+        }
+        buttons.gameObject.SetActive(true);
+        Set(scheme, "_buttonsController", buttons);
+        Set(scheme, "_visualMultiplication", visual);
+        Set(scheme, "_draggable", Make<DraggableGameObject>("draggable", scheme.transform));
+        var corner = new GameObject("Corner", typeof(RectTransform));
+        corner.SetActive(false);
+        corner.AddComponent<InvisibleCell>();
+        Set(scheme, "_emptyCell", corner);
+        Set(scheme, "_decompositionCell", CellTemplate<DecompositionCell>(Cell.Type.DECOMPOSITION));
+        Set(scheme, "_interiorCell", CellTemplate<InteriorCell>(Cell.Type.INTERIOR));
+        Set(scheme, "_partialCell", CellTemplate<PartialCell>(Cell.Type.PARTIAL));
+        Set(scheme, "_finalCell", CellTemplate<FinalCell>(Cell.Type.FINAL));
+        var column = new GameObject("Column", typeof(RectTransform));
+        column.SetActive(false);
+        column.AddComponent<Column>();
+        Set(scheme, "_column", column);
+        scheme.gameObject.SetActive(true);
+        var tutorial = Inactive<Contents.AppletControllers.A116.A116Tutorial>("tutorial");
+        Set(tutorial, "_controller", controller);
+        var tutorialVisual = Inactive<Contents.AppletControllers.A116.TutorialVisualMultiplication>("tutorial multiplication");
+        Set(tutorial, "_tutorialVisualMultiplication", tutorialVisual);
+        Set(controller, "_rectangularMultiplicationModelScheme", scheme);
+        Set(controller, "_tutorial", tutorial);
+        Set(controller, "_widgetsButtonColorFeedback", Feedback(new GameObject("widgets button")));
+        controller._spawnTutorial = false;
+        controller.gameObject.SetActive(true);
+
+        // Pack 0: a one-digit factor times a two-digit one, written over the empty table.
+        Runtime.RunFrames(2);
+        float rows = (float)Get(controller, "_rowNumber"), columns = (float)Get(controller, "_columnNumber");
+        Assert.InRange(rows, 2, 9);
+        Assert.InRange(columns, 11, 99);
+        Assert.Equal(rows.ToString(), ((TextMeshProUGUI)Get(visual, "_textDecomposedRowSum")).text);
+        Assert.Equal("S5082", screen.Statement.Id);
+        var cells = scheme.GetComponentsInChildren<DecompositionCell>(true);
+        Assert.Equal(3, cells.Length);
+
+        // Parts adding up to one more than the column factor: the check says wrong.
+        Enter(cells[0], rows);
+        Enter(cells[1], columns - 10);
+        Enter(cells[2], 11);
+        Assert.False(LastResult(controller));
+        Assert.False(screen.UI.SubmitButton.IsLocked);
+
+        // Parts making up both factors: right, and submitting it fills the bar.
+        Enter(cells[2], 10);
+        Assert.True(LastResult(controller));
+        controller.OnSubmitButtonClick();
+        Assert.True(screen.Bar.TotalProgress > 0f);
+    }
+
+    private static bool LastResult(Applet applet) =>
+        (bool)typeof(Applet).GetProperty("LastResult", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(applet);
+
+    private static void Enter(Cell cell, float number)
+    {
+        var field = (QuavezoInputField)Get(cell, "_inputField");
+        cell.SetNumber(number);
+        field.OnValueIsModifiedEvent.Invoke(field.Text);
+        field.OnDeselectEvent.Invoke(field.gameObject);
+    }
+
+    private static ColorFeedbackEffect Feedback(GameObject owner)
+    {
+        bool active = owner.activeSelf;
+        owner.SetActive(false);
+        var feedback = owner.AddComponent<ColorFeedbackEffect>();
+        Set(feedback, "_feedbackImages", new[] { Make<Image>("feedback", owner.transform) });
+        owner.SetActive(active);
+        return feedback;
+    }
+
+    private static T WithEvents<T>(T component) where T : Component
+    {
+        for (var type = component.GetType(); type != null; type = type.BaseType)
+            foreach (FieldInfo info in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(info.FieldType) && info.GetValue(component) == null)
+                    info.SetValue(component, System.Activator.CreateInstance(info.FieldType));
+        return component;
+    }
+
+    private static GameObject Child(GameObject parent, string name)
+    {
+        var child = new GameObject(name, typeof(RectTransform));
+        child.transform.SetParent(parent.transform);
+        return child;
+    }
+
+    private static GameObject CellTemplate<T>(Cell.Type type) where T : Cell
+    {
+        var template = new GameObject(typeof(T).Name, typeof(RectTransform));
+        template.SetActive(false);
+
+        var input = Child(template, "Input");
+        var text = Child(input, "Text").AddComponent<TextMeshProUGUI>();
+        var field = WithEvents(input.AddComponent<QuavezoInputField>());
+        Set(field, "_attachedText", text);
+        field.targetGraphic = input.AddComponent<Image>();
+
+        var boxObject = Child(template, "Box");
+        var box = boxObject.AddComponent<CellBox>();
+        foreach (var corner in new[] { "_outlineTopRightCorner", "_outlineTopLeftCorner", "_outlineBottomLeftCorner", "_outlineBottomRightCorner",
+                     "_backgroundTopRightCorner", "_backgroundTopLeftCorner", "_backgroundBottomLeftCorner", "_backgroundBottomRightCorner" })
+            Set(box, corner, Child(boxObject, corner));
+        var feedback = boxObject.AddComponent<ColorFeedbackEffect>();
+        Set(feedback, "_feedbackImages", new[] { Child(boxObject, "Background").AddComponent<Image>() });
+        Set(box, "_colorFeedbackEffect", feedback);
+
+        var cell = template.AddComponent<T>();
+        Set(cell, "_inputField", field);
+        Set(cell, "_type", type);
+        Set(cell, "_cellBox", box);
+        if (cell is DecompositionCell)
+        {
+            var lines = Child(template, "Lines").AddComponent<LinesControl>();
+            Set(lines, "_lineTop", Child(lines.gameObject, "Top"));
+            Set(lines, "_lineLeft", Child(lines.gameObject, "Left"));
+            Set(cell, "_linesControl", lines);
+        }
+        return template;
     }
 
     // ---- helpers ----
