@@ -412,4 +412,88 @@ public class Root3Tests
         screen.EndExpression();
         Assert.True(Runtime.RunUntil(() => screen.Statement == "S667", 2f));
     }
+    /// <summary>A sign of the number track: its label first, then its arrows (one per jump length) two levels down.</summary>
+    private static GameObject Sign(string name, Transform parent = null)
+    {
+        var sign = new GameObject(name, typeof(RectTransform));
+        sign.transform.SetParent(parent);
+        Make<TextMeshProUGUI>(name + " label", sign.transform);
+        var arrows = new GameObject(name + " arrows", typeof(RectTransform));
+        arrows.transform.SetParent(sign.transform);
+        var list = new GameObject(name + " arrow list", typeof(RectTransform));
+        list.transform.SetParent(arrows.transform);
+        for (int i = 0; i < 5; i++) new GameObject(name + " arrow " + i, typeof(RectTransform)).transform.SetParent(list.transform);
+        return sign;
+    }
+
+    /// <summary>The statement's arrows: the jumps forward and the jumps back.</summary>
+    private static GameObject StatementArrows()
+    {
+        var arrows = new GameObject("statement arrows", typeof(RectTransform));
+        var both = new GameObject("both", typeof(RectTransform));
+        both.transform.SetParent(arrows.transform);
+        foreach (var way in new[] { "forward", "back" })
+        {
+            var list = new GameObject(way, typeof(RectTransform));
+            list.transform.SetParent(both.transform);
+            for (int i = 0; i < 5; i++) new GameObject(way + " " + i, typeof(RectTransform)).transform.SetParent(list.transform);
+        }
+        return arrows;
+    }
+
+    [Fact]
+    public void A31_takes_the_jump_sign_dropped_on_the_right_slot_of_the_track_then_asks_the_result()
+    {
+        Keyboard();
+        var screen = ActivityScreen();
+        var a31 = OnScreen<A31Controller>(screen);
+        Pack(a31, 0, 0, 0);
+        Set(a31, "_hyperstepsAppletParameters", Structs(typeof(Applet), "HyperstepsAppletParameters",
+            new object[] { "_maxSteps", new[] { 1, 1 }, "_maxHelps", new[] { 1, 1 } }).GetValue(0));
+        var placed = new GameObject("placed", typeof(RectTransform));
+        var unplaced = new GameObject("unplaced", typeof(RectTransform));
+        var plus = Sign("plus", unplaced.transform);
+        var minus = Sign("minus", unplaced.transform);
+        var start = Sign("start");
+        var answer = Input("answer");
+        Set(a31, "_fletxesEnunciat", StatementArrows());
+        Set(a31, "_cartellInici", start);
+        Set(a31, "_cartellColocarSuma", plus);
+        Set(a31, "_cartellColocarResta", minus);
+        Set(a31, "_cartellHyperstep2", Sign("result"));
+        Set(a31, "_FletxesColocadesTren", placed);
+        Set(a31, "_FletxesNOColocadesTren", unplaced);
+        Set(a31, "_inputText", answer);
+        Set(a31, "_sumRectTransform", plus.GetComponent<RectTransform>());
+        Set(a31, "_substractionRectTransform", minus.GetComponent<RectTransform>());
+        Set(a31, "_controlClick", new GameObject("control click"));
+        Set(a31, "_statements", Structs(typeof(A31Controller), "statement", new object[] { "_numero", 23, "_salt", 2, "_suma", true }));
+        a31.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+        screen.Tutorial.gameObject.SetActive(false);
+
+        // 23 starts on slot 3 of the track; its jump of 2 ends on slot 5.
+        Assert.Equal("S117", screen.Statement);
+        Assert.Equal("23", start.GetComponentInChildren<TextMeshProUGUI>().text);
+        Assert.True(plus.activeSelf && !minus.activeSelf);
+
+        void Drop(int slot)
+        {
+            a31.OnArrowSelected();
+            plus.transform.localPosition = new Vector3(-521.5f + slot * 52, 25, 0);
+            a31.OnArrowDeselected();
+        }
+        Drop(4);
+        Assert.True(screen.UI.SubmitButton.gameObject.activeSelf);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        screen.EndExpression();
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 4f));
+        Assert.Equal(1, a31.CurrentStep);
+        Assert.Equal("S117", screen.Statement);
+
+        Drop(5);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        screen.EndExpression();
+        Assert.True(Runtime.RunUntil(() => screen.Statement == "S119", 2f));
+    }
 }
