@@ -496,4 +496,78 @@ public class Root3Tests
         screen.EndExpression();
         Assert.True(Runtime.RunUntil(() => screen.Statement == "S119", 2f));
     }
+
+    [Fact]
+    public void A8_takes_the_jump_arrow_dropped_on_the_right_square_then_asks_the_result()
+    {
+        Keyboard();
+        var screen = ActivityScreen();
+        new GameObject("sound").AddComponent<SoundManager>();
+        var a8 = OnScreen<A8Controller>(screen);
+        Pack(a8, 0, 0, 0);
+        Set(a8, "_hyperstepsAppletParameters", Structs(typeof(Applet), "HyperstepsAppletParameters",
+            new object[] { "_maxSteps", new[] { 1, 1 }, "_maxHelps", new[] { 1, 1 } }).GetValue(0));
+        var placed = new GameObject("placed", typeof(RectTransform));
+        var unplaced = new GameObject("unplaced", typeof(RectTransform));
+        var plus = Sign("plus", unplaced.transform);
+        var start = Sign("start");
+        var result = new GameObject("result", typeof(RectTransform));
+        var answer = Input("answer");
+        answer.transform.SetParent(result.transform);
+        var balls = new GameObject("balls");
+        // The hand and the balls near the arrow's resting place, as close as they are on the canvas.
+        balls.transform.position = new Vector3(0, -401, 0);
+        for (int i = 0; i <= 20; i++) new GameObject("ball " + i).transform.SetParent(balls.transform, false);
+        var handObject = new GameObject("hand tutorial", typeof(RectTransform));
+
+        handObject.SetActive(false);
+        var hand = handObject.AddComponent<Contents.Tools.SmartDraggAnimationController>();
+        Set(hand, "_hand", Make<Image>("hand", hand.transform));
+        Set(hand, "_handCanvas", hand.gameObject.AddComponent<CanvasGroup>());
+        hand.transform.GetChild(0).position = new Vector3(1, -400, 0);
+        handObject.SetActive(true);
+        var submit = new GameObject("submit");
+        Set(a8, "_fletxesEnunciat", StatementArrows());
+        Set(a8, "_cartellInici", start);
+        Set(a8, "_cartellColocarSuma", plus);
+        Set(a8, "_cartellColocarResta", Sign("minus", unplaced.transform));
+        Set(a8, "_cartellHyperstep2", result);
+        Set(a8, "_FletxesColocadesTren", placed);
+        Set(a8, "_FletxesNOColocadesTren", unplaced);
+        Set(a8, "_submitButton", submit);
+        Set(a8, "_smartDragAnimation", hand);
+        Set(a8, "_trainBalls", balls);
+        Set(a8, "_postBackground", new GameObject("post background"));
+        Set(a8, "_statements", Structs(typeof(A8Controller), "statement", new object[] { "_numero", 3, "_salt", 2, "_suma", true }));
+        a8.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        Assert.Equal("S30", screen.Statement);
+        Assert.Equal("3", start.GetComponentInChildren<TextMeshProUGUI>().text);
+        Assert.False(submit.activeSelf);
+        // The hand shows the move first; the arrow is the player's once its loop runs.
+        Assert.True(Runtime.RunUntil(() => !(bool)Get(a8, "_handAnimationActive"), 5f));
+
+        void Drop(int square)
+        {
+            a8.OnArrowSelected();
+            plus.transform.localPosition = new Vector3(-521.5f + square * 52, 25, 0);
+            a8.OnArrowDeselected();
+        }
+        Drop(4);
+        Assert.True(submit.activeSelf);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        screen.EndExpression();
+        Runtime.RunFrames(1);
+        Assert.Equal(1, a8.CurrentStep);
+        Assert.False(result.activeSelf);
+
+        // On 3 + 2 the result sign comes, with an empty box to type 5 in.
+        Assert.True(Runtime.RunUntil(() => !(bool)Get(a8, "_handAnimationActive"), 5f));
+        Drop(5);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        screen.EndExpression();
+        Assert.True(Runtime.RunUntil(() => result.activeSelf, 2f));
+        Assert.Equal("", answer.AttachedText.text);
+    }
 }
