@@ -12,7 +12,7 @@ using Xunit;
 
 // Applet controllers (group B): each applet started as its scene starts it, a statement from its
 // pack, then a wrong and a right answer.
-public class Applets2Tests : System.IDisposable
+public partial class Applets2Tests : System.IDisposable
 {
     private readonly int _maxDuration;
 
