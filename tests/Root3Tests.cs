@@ -292,4 +292,124 @@ public class Root3Tests
         screen.UI.SubmitButton.OnPointerClick(null);
         Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 2f));
     }
+
+    /// <summary>The on-screen number keyboard.</summary>
+    private static NumericKeyBoard Keyboard()
+    {
+        var keyboardObject = new GameObject("keyboard", typeof(RectTransform));
+        keyboardObject.SetActive(false);
+        var keyboard = keyboardObject.AddComponent<NumericKeyBoard>();
+        var caret = Make<CaretController>("caret", keyboardObject.transform);
+        new GameObject("caret line", typeof(RectTransform)).transform.SetParent(caret.transform);
+        Set(keyboard, "_caretBlink", caret);
+        Set(keyboard, "_animator", keyboardObject.AddComponent<Animator>());
+        object decimals = System.Activator.CreateInstance(Field(typeof(NumericKeyBoard), "_keyboardDecimalComponents").FieldType, true);
+        Set(decimals, "_decimalTexts", new TextMeshProUGUI[0]);
+        foreach (var key in new[] { "_largeDelete", "_shortDelete", "_decimalButton" })
+            Set(decimals, key, new GameObject(key));
+        Set(keyboard, "_keyboardDecimalComponents", decimals);
+        keyboardObject.SetActive(true);
+        return keyboard;
+    }
+
+    [Fact]
+    public void A21_empties_the_asked_cells_of_the_hundred_grid_and_marks_a_wrong_one()
+    {
+        Keyboard();
+        var screen = ActivityScreen();
+        var a21 = OnScreen<A21Controller>(screen);
+        Pack(a21, 0, 0, 1);
+        object parameters = Get(a21, "_nonHyperstepsAppletParameters");
+        Set(parameters, "_maxHelps", 1);
+        Set(a21, "_nonHyperstepsAppletParameters", parameters);
+        var textGrid = new GameObject("text grid", typeof(RectTransform));
+        var redGrid = new GameObject("red grid", typeof(RectTransform));
+        var cells = Enumerable.Range(0, 100).Select(i => { var cell = Input("cell " + i); cell.transform.SetParent(textGrid.transform); return cell; }).ToArray();
+        var reds = Enumerable.Range(0, 100).Select(i => { var red = Make<Image>("red " + i, redGrid.transform); red.gameObject.AddComponent<Animator>(); return red; }).ToArray();
+        Set(a21, "_statements", Structs(typeof(A21Controller), "Statement",
+            new object[] { "_visibleNumbers", new int[0], "_askedNumbers", new[] { 15 }, "_startNumber", 3, "_interval", 2 }));
+        Set(a21, "_blueGrid", new GameObject("blue"));
+        Set(a21, "_blackGrid", new GameObject("black"));
+        Set(a21, "_redGrid", redGrid);
+        Set(a21, "_textGrid", textGrid);
+        a21.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        // The sequence 3, 5, 7... fills the grid; the cell of the asked number is empty and open.
+        Assert.Equal("C118", screen.Statement);
+        Assert.Equal("3", cells[0].AttachedText.text);
+        Assert.Equal("", cells[14].AttachedText.text);
+        Assert.True(cells[14].interactable && reds[14].gameObject.activeSelf);
+        Assert.False(cells[13].interactable);
+
+        cells[14].AttachedText.text = "16";
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Runtime.RunFrames(1);
+        Assert.Equal(new Color32(255, 175, 175, 255), (Color32)reds[14].color);
+        Assert.Equal("", cells[14].AttachedText.text);
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+        screen.EndExpression();
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 2f));
+        cells[14].AttachedText.text = "15";
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 2f));
+    }
+
+    /// <summary>The 1..100 numeric grid widget, its cells made from a template as its prefab holds it.</summary>
+    private static Contents.Widgets.NumericGrid.NumericGridLayoutController NumericGrid()
+    {
+        var templateObject = new GameObject("cell", typeof(RectTransform));
+        templateObject.SetActive(false);
+        var template = templateObject.AddComponent<Contents.Widgets.NumericGrid.NumericGridCell>();
+        template._correctnessSquare = Make<Image>("correctness", template.transform);
+        template._ruleSetSquare = Make<Image>("square", template.transform);
+        template._paintedCircle = Make<Image>("circle", template.transform);
+        template._inputText = Input("cell input");
+        template._inputText.transform.SetParent(template.transform);
+        var gridObject = new GameObject("grid", typeof(RectTransform));
+        gridObject.SetActive(false);
+        var grid = gridObject.AddComponent<Contents.Widgets.NumericGrid.NumericGridLayoutController>();
+        Set(grid, "_cellPrefab", template);
+        gridObject.SetActive(true);
+        return grid;
+    }
+
+    [Fact]
+    public void A72_1_asks_the_multiples_of_a_table_up_to_ten_times_it_and_checks_the_marked_cells()
+    {
+        var screen = ActivityScreen();
+        var a72 = OnScreen<A72_1Controller>(screen);
+        Pack(a72, 0, 0, 0);
+        Set(a72, "_hyperstepsAppletParameters", Structs(typeof(Applet), "HyperstepsAppletParameters",
+            new object[] { "_maxSteps", new[] { 1, 1 }, "_maxHelps", new[] { 1, 1 } }).GetValue(0));
+        var grid = NumericGrid();
+        Set(a72, "_packsInfo", Structs(typeof(A72_1Controller), "PackInfo",
+            new object[] { "_tableMultiplier", 3, "_helpMaxMultiple", 0, "_tutorialNumbers", new[] { 3, 4 } }));
+        Set(a72, "_tutorialHand", new GameObject("hand").transform);
+        a72.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        // The tutorial marks 3 (and shows 4 being unmarked), then the grid is the player's.
+        Assert.Equal("C86", screen.Statement);
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 8f));
+
+        void Mark(int value)
+        {
+            grid.FirstCellSelected(grid.GridCells[value - 1]);
+            grid.LastCellSelected(grid.GridCells[value - 1]);
+        }
+        Mark(4);
+        Assert.True(screen.UI.SubmitButton.gameObject.activeSelf);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        screen.EndExpression();
+        Assert.Equal(1, a72.CurrentStep);
+        Assert.Equal("C86", screen.Statement);
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 8f));
+
+        // Up to 30, all multiples of 3 and nothing else: the second part asks for the rest of the grid.
+        foreach (int value in Enumerable.Range(2, 9).Select(m => 3 * m)) Mark(value);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        screen.EndExpression();
+        Assert.True(Runtime.RunUntil(() => screen.Statement == "S667", 2f));
+    }
 }
