@@ -570,4 +570,62 @@ public class Root3Tests
         Assert.True(Runtime.RunUntil(() => result.activeSelf, 2f));
         Assert.Equal("", answer.AttachedText.text);
     }
+    [Fact]
+    public void B3_checks_the_balls_dropped_in_the_boxes_and_its_help_puts_a_wrong_one_in_its_own_box()
+    {
+        var screen = ActivityScreen();
+        var b3 = OnScreen<B3Controller>(screen);
+        Pack(b3, 0, 0, 1);
+        Transform At(string name, float x, float y) { var t = new GameObject(name, typeof(RectTransform)).transform; t.position = new Vector3(x, y, 0); return t; }
+        var sprites = new[] { Sprite.Create(null, default, default), Sprite.Create(null, default, default) };
+        var balls = Enumerable.Range(0, 2).Select(i => { var ball = Make<Image>("ball " + i); ball.transform.position = new Vector3(i, -10, 0); return ball.gameObject; }).ToArray();
+        var boxes = new[] { At("box 1", -20, 0), At("box 2", 20, 0) };
+        Set(b3, "_statements", Structs(typeof(B3Controller), "Statement", new object[] {
+            "_statementSprites", sprites.ToList(), "_boxTitle1", new[] { sprites[0] }, "_boxTitle2", new[] { sprites[1] },
+            "_boxResult1", new[] { sprites[0], null }, "_boxResult2", new[] { null, sprites[1] } }));
+        Set(b3, "_numberBalls", balls);
+        Set(b3, "_goalPositions1", new[] { At("hole 1 a", -20, 1), At("hole 1 b", -20, 2) });
+        Set(b3, "_goalPositions2", new[] { At("hole 2 a", 20, 1), At("hole 2 b", 20, 2) });
+        Set(b3, "_goalSize", 4f);
+        Set(b3, "_originPositions", new[] { At("origin 0", 0, -10), At("origin 1", 1, -10) });
+        Set(b3, "_box1Title", new[] { Make<Image>("title 1 a"), Make<Image>("title 1 b") });
+        Set(b3, "_box2Title", new[] { Make<Image>("title 2 a"), Make<Image>("title 2 b") });
+        Set(b3, "_boxesGoals", boxes);
+        Set(b3, "_box1Balls", new Image[0]);
+        Set(b3, "_box2Balls", new Image[0]);
+        Set(b3, "_goalPositions1p3", At("p3 1", -20, 0));
+        Set(b3, "_goalPositions2p3", At("p3 2", 20, 0));
+        Set(b3, "_reset_btn1", new GameObject("reset 1"));
+        Set(b3, "_reset_btn2", new GameObject("reset 2"));
+        b3.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        Assert.Equal("S672", screen.Statement);
+        Assert.Same(sprites[1], balls[1].GetComponent<Image>().sprite);
+
+        void Drop(int ball, int box)
+        {
+            b3.OnBallSelected(ball);
+            balls[ball].transform.position = boxes[box].position;
+            b3.OnBallDeselected();
+        }
+        // Both balls in the second box: the first one is wrong and goes back to its place.
+        Drop(0, 1);
+        Drop(1, 1);
+        Assert.Equal(new Vector3(20, 1, 0), balls[0].transform.position);
+        b3.SubmitResult();
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+        screen.EndExpression();
+        // The help of the next step moves the wrong ball into its own box and locks it there.
+        Assert.Equal(1, b3.CurrentStep);
+        Assert.Equal(new Vector3(-20, 1, 0), balls[0].transform.position);
+        Assert.Equal(new Vector3(20, 2, 0), balls[1].transform.position);
+        Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 4f));
+
+        Runtime.RunFrames(200); // the first check takes its three seconds
+        b3.SubmitResult();
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 2f));
+    }
 }
