@@ -12,7 +12,7 @@ using Xunit;
 using Contents.AppletControllers.Fair;
 
 // Fair F1: the shapes puzzle; a pack's grid is filled by dragging its pieces onto free cells.
-public class Applets6Tests
+public class Applets6Tests : IDisposable
 {
     public Applets6Tests()
     {
@@ -21,6 +21,9 @@ public class Applets6Tests
         Core.Others.SessionController.RebootState();
         Core.TranslationModule.TranslationsAPIHandler.UpdateReleaseTextsFile(new Core.TranslationModule.Entities.TextTranslatorEntity[0], new Core.TranslationModule.Entities.TextTranslatorComposedEntity[0]);
     }
+
+    // An open fair session makes every later applet start on the fair's pack.
+    public void Dispose() => Core.Game.Fair.FairSession.IsFairSessionActive = false;
 
     // ---- helpers: a scene's objects as the scene file holds them (as in Applets3Tests) ----
 
