@@ -628,4 +628,57 @@ public class Root3Tests
         screen.UI.SubmitButton.OnPointerClick(null);
         Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 2f));
     }
+    [Fact]
+    public void A27_checks_the_box_the_falling_ball_lands_in_and_lets_a_swipe_change_it()
+    {
+        var screen = ActivityScreen();
+        new GameObject("sound").AddComponent<SoundManager>();
+        var a27 = OnScreen<A27Controller>(screen);
+        Pack(a27, 0, 0, 1);
+        var prefab = Make<Melon>("ball");
+        Set(prefab, "_value", Make<TextMeshProUGUI>("value", prefab.transform));
+        Set(prefab, "_animator", prefab.gameObject.AddComponent<Animator>());
+        Set(prefab, "_ballColorImage", prefab.gameObject.AddComponent<Image>());
+        Set(prefab, "_clips", new[] { new AudioClip(), new AudioClip(), new AudioClip() });
+        var boxes = Enumerable.Range(0, 3).Select(i => { var box = new GameObject("box " + i).transform; Translator("sign " + i).transform.SetParent(box); return box; }).ToArray();
+        var goals = Enumerable.Range(0, 3).Select(i => { var goal = new GameObject("goal " + i).transform; goal.position = new Vector3(2 * i - 2, -30, 0); return goal; }).ToArray();
+        var tutorial = new GameObject("tutorial");
+        tutorial.SetActive(false);
+        Set(tutorial.AddComponent<MelonTutorialController>(), "_draggButton", new GameObject("drag button"));
+        tutorial.AddComponent<Animator>();
+        Set(a27, "_packsData", Structs(typeof(A27Controller), "PackInformation", new object[] { "_boxValue", 10, "_taules", new int[0],
+            "_statements", Structs(typeof(A27Controller), "Statement", new object[] { "_value", "3+4", "_solution", 7 }) }));
+        Set(a27, "_boxes", boxes);
+        Set(a27, "_ballSprites", new[] { Sprite.Create(null, default, default) });
+        Set(a27, "_ballExplsion", new[] { Sprite.Create(null, default, default) });
+        Set(a27, "_ballPrefab", prefab.gameObject);
+        Set(a27, "_goalPositions", goals);
+        Set(a27, "_melonsCorrectContainer", new GameObject("correct").transform);
+        Set(a27, "_melonsIncorrectContainer", new GameObject("incorrect").transform);
+        Set(a27, "_melonsTutorial", tutorial);
+        a27.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        // After the tutorial the ball "3+4" falls over the middle box, "equal to 10".
+        Assert.Equal("S115", screen.Statement);
+        a27.StartActivity();
+        var ball = Object.FindObjectsOfType<Melon>().First(m => m != prefab);
+        Assert.Equal("3+4", ((TextMeshProUGUI)Get(ball, "_value")).text);
+
+        // Landing there is wrong; the ball goes up again for a second try.
+        Assert.True(Runtime.RunUntil(() => ball.transform.position.y <= -29f, 5f));
+        Runtime.RunFrames(1);
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+        screen.EndExpression();
+        Assert.Equal(1, a27.CurrentStep);
+        Assert.True(Runtime.RunUntil(() => ball.transform.position.y > 2f, 3f));
+
+        // A swipe to the left takes it over "less than 10", where it lands right.
+        UnityEngine.Input.mousePosition = new Vector3(500, 500, 0);
+        a27.DragStarts();
+        UnityEngine.Input.mousePosition = new Vector3(100, 500, 0);
+        a27.DragEnds();
+        Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 5f));
+        Assert.Equal(-2f, ball.transform.position.x);
+    }
 }
