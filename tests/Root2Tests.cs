@@ -10,7 +10,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // The activity controllers at the root of src/ played on an activity screen as their scenes hold them.
-public class Root2Tests
+public partial class Root2Tests
 {
     public Root2Tests()
     {
