@@ -19,5 +19,7 @@ internal static class TestSetup
             var field = typeof(Core.EventManager.EventManager).GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
             field.FieldType.GetMethod("Clear").Invoke(field.GetValue(null), null);
         }
+        // Nor does a session of one test go on in the next.
+        Core.Others.SessionController.RebootState();
     };
 }

@@ -116,6 +116,7 @@ namespace UnityEngine.Networking
         {
             var op = new UnityWebRequestAsyncOperation { webRequest = this };
             System.Threading.Interlocked.Increment(ref Runtime.pendingWebRequests);
+            System.Threading.Interlocked.Increment(ref Runtime.requestsInFlight);
             int generation = Runtime.generation;
             Task.Run(async () =>
             {
@@ -149,6 +150,7 @@ namespace UnityEngine.Networking
                     res = Result.ConnectionError;
                     err = e is TaskCanceledException ? "Request timeout" : "Cannot connect to destination host";
                 }
+                System.Threading.Interlocked.Decrement(ref Runtime.requestsInFlight);
                 Runtime.Post(() =>
                 {
                     if (generation != Runtime.generation) return;

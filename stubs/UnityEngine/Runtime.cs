@@ -18,6 +18,8 @@ namespace UnityEngine
         private static readonly Queue<Action> mainThread = new Queue<Action>();
         private static readonly object mainThreadLock = new object();
         internal static int pendingWebRequests;
+        /// <summary>Web requests still on their way to or from the server.</summary>
+        internal static int requestsInFlight;
         /// <summary>Counts the resets: a web request started before the last one is not answered after it.</summary>
         internal static int generation;
 
@@ -114,6 +116,9 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears the clock, scenes, prefs in memory and queues, and reseeds Random (for tests).</summary>
         public static void Reset()
         {
+            // Requests of the objects torn down reach the server before the next test sets its data.
+            var until = DateTime.UtcNow.AddSeconds(10);
+            while (requestsInFlight > 0 && DateTime.UtcNow < until) System.Threading.Thread.Sleep(1);
             // As when a scene unloads, each behaviour gets OnDisable and OnDestroy, so it lets go of static events.
             foreach (var go in gameObjects.ToList())
                 foreach (var c in go.components.ToList())
