@@ -19,7 +19,9 @@ internal static class TestSetup
             var field = typeof(Core.EventManager.EventManager).GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
             field.FieldType.GetMethod("Clear").Invoke(field.GetValue(null), null);
         }
-        // Nor does a session of one test go on in the next.
+        // Nor does a session of one test go on in the next, nor its requests queue the next one's.
         Core.Others.SessionController.RebootState();
+        var queue = typeof(RequestsController).GetField("_requestsQueue", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+        queue.GetType().GetMethod("Clear").Invoke(queue, null);
     };
 }
