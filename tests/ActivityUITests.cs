@@ -49,7 +49,7 @@ public class ZoneTestToggle : BaseToggleOption
 }
 
 // The activity UI, the translations, the selectors and the manipulative zone.
-public class ActivityUITests : System.IDisposable
+public class ActivityUITests : SceneTest, System.IDisposable
 {
     public ActivityUITests()
     {
@@ -75,18 +75,6 @@ public class ActivityUITests : System.IDisposable
     {
         foreach (var translator in Object.FindObjectsOfType<TextTranslator>(true))
             Object.DestroyImmediate(translator);
-    }
-
-    private static void Set(object target, string field, object value)
-    {
-        var type = target.GetType();
-        FieldInfo info = null;
-        while (info == null && type != null)
-        {
-            info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            type = type.BaseType;
-        }
-        info.SetValue(target, value);
     }
 
     [Fact]

@@ -22,7 +22,7 @@ using Xunit;
 
 // Applet controllers (group A): each applet started as its scene starts it, a statement generated
 // from its pack, a right and a wrong answer checked.
-public class Applets1Tests
+public class Applets1Tests : SceneTest
 {
     public Applets1Tests()
     {
@@ -826,113 +826,14 @@ public class Applets1Tests
     // ---- the activity screen of an applet scene ----
 
     /// <summary>The activity screen of an applet's scene: buttons, bar, statement, help, expressions and sounds.</summary>
-    private static ActivityUI Screen(params string[] texts)
+    private static new ActivityUI Screen(params string[] texts)
     {
         LanguageManager.CurrentLanguage = SystemLanguage.English;
         Core.TranslationModule.TranslationsAPIHandler.UpdateReleaseTextsFile(
             texts.Where(id => id[0] != 'C').Select(id => new Core.TranslationModule.Entities.TextTranslatorEntity { id = id, engTraduction = id }).ToArray(),
             texts.Where(id => id[0] == 'C').Select(id => new Core.TranslationModule.Entities.TextTranslatorComposedEntity { id = id, engTraduction = id }).ToArray());
         new GameObject("queue").AddComponent<AnimationsQueueController>();
-        new GameObject("main camera").AddComponent<Camera>();
-        var audios = Inactive("audios");
-        Set(audios.AddComponent<AppletAudiosWrapper>(), "_correctClips", new[] { new AudioClip(), new AudioClip() });
-        Set(audios.GetComponent<AppletAudiosWrapper>(), "_errorClips", new[] { new AudioClip() });
-        audios.SetActive(true);
-
-        var screen = Inactive("activity screen");
-        var ui = screen.AddComponent<ActivityUI>();
-        ui.enabled = false;
-        foreach (var button in new[] { "_audioButton", "_tutorialButton", "_submitButton", "_pauseButton", "_manipulativeZoneButton" })
-            Set(ui, button, Make<UIComponent>(button, screen.transform));
-        Set(ui, "_pauseComponent", Make<UIPauseComponent>("pause", screen.transform));
-        Set(ui, "_offlineModePanel", new GameObject("offline"));
-        var input = Inactive("input");
-        Set(ui, "_inputField", input.AddComponent<QuavezoInputField>());
-        Set(input.GetComponent<QuavezoInputField>(), "_attachedText", Make<TextMeshProUGUI>("input text", input.transform));
-        input.SetActive(true);
-
-        var bar = Make<UIBarComponent>("bar", screen.transform);
-        Set(bar, "_barImage", Make<Image>("bar image", bar.transform));
-        Set(bar, "_animator", bar.gameObject.AddComponent<Animator>());
-        Set(bar, "_coins", new CoinUpgrader[0]);
-        Set(ui, "_progressBarComponent", bar);
-        // The tutorial panel, closed, with two compositions of no pages.
-        var tutorial = Inactive("tutorial").AddComponent<UITutorialComponent>();
-        foreach (var part in new[] { "_tutorialPagesContainer", "_tutorialPageIndicatorContainer", "_nextPageArrowImage", "_tutorialDoneImage" })
-            Set(tutorial, part, new GameObject(part));
-        Set(tutorial, "_tutorialDoneButton", Make<UIComponent>("done"));
-        Set(tutorial, "_backButton", Make<UIComponent>("back"));
-        var noPages = new UITutorialComponent.TutorialCompositions { _tutorialPages = new UITutorialComponent.TutorialPages[0] };
-        tutorial.Inputs = new UITutorialComponent.TutorialInputs { _tutorialCompositions = new[] { noPages, noPages } };
-        Set(ui, "_tutorialComponent", tutorial);
-
-        var text = Inactive("statement");
-        text.AddComponent<TextMeshProUGUI>();
-        text.AddComponent<TextTranslator>();
-        text.AddComponent<SoundTranslator>();
-        var statement = text.AddComponent<UIStatementTextComponent>();
-        Set(statement, "_textToSize", text.GetComponent<TextMeshProUGUI>());
-        Set(statement, "_rect", text.GetComponent<RectTransform>());
-        Set(statement, "_animator", text.AddComponent<Animator>());
-        text.SetActive(true);
-        statement.Inputs = new UIStatementTextComponent.TextInputs();
-        Set(ui, "_statementText", statement);
-
-        // The character that plays an expression after each answer.
-        var character = Inactive("character");
-        var expression = character.AddComponent<UIExpressionCharacter>();
-        var animated = new GameObject("animated");
-        animated.transform.SetParent(character.transform);
-        animated.AddComponent<TextMeshProUGUI>();
-        animated.AddComponent<TextTranslator>();
-        animated.AddComponent<SoundTranslator>();
-        Set(expression, "_targetCharacter", animated.AddComponent<UICharacterExpressionAnimationController>());
-        Set(expression, "_animator", animated.AddComponent<Animator>());
-        Set(expression, "_expressions", System.Enum.GetValues(typeof(UIExpressionCharacter.Expression)).Cast<object>().Select(e =>
-        {
-            object entry = new UIExpressionCharacter.CharacterExpression();
-            Set(entry, "_targetExpression", e);
-            return (UIExpressionCharacter.CharacterExpression)entry;
-        }).ToArray());
-        character.SetActive(true);
-        var expressions = Make<UICharacterExpressionsComponent>("expressions", screen.transform);
-        Set(expressions, "_characterExpressions", new[] { expression });
-        Set(expressions, "_charactersParent", expressions.transform);
-        object expressionInputs = new UICharacterExpressionsComponent.ExpressionsInputs();
-        Set(expressionInputs, "_positionsRange", new[] { new GameObject("from").transform, new GameObject("to").transform });
-        expressions.Inputs = expressionInputs;
-        Set(ui, "_characterExpressionsComponent", expressions);
-
-        // The help character and its speech baffles.
-        var helpObject = Inactive("help");
-        helpObject.transform.SetParent(screen.transform);
-        var help = helpObject.AddComponent<UIHelpComponentPro>();
-        var baffle = Make<UIBaffle>("baffle", helpObject.transform);
-        baffle.gameObject.SetActive(false);
-        foreach (var side in new[] { "_horizontalBaffle", "_verticalBaffle" })
-        {
-            var sideObject = new GameObject(side, typeof(RectTransform));
-            sideObject.AddComponent<TextMeshProUGUI>();
-            sideObject.AddComponent<TextTranslator>();
-            sideObject.AddComponent<SoundTranslator>();
-            var autosize = sideObject.AddComponent<UIAutosizeComponent>();
-            Set(autosize, "_thisGameObject", sideObject);
-            Set(baffle, side, autosize);
-        }
-        baffle.gameObject.SetActive(true);
-        var helpCharacter = new GameObject("help character");
-        helpCharacter.AddComponent<Animator>();
-        helpCharacter.AddComponent<HelpCharacterAnimationController>();
-        helpCharacter.SetActive(false);
-        Set(help, "_baffle", baffle);
-        Set(help, "_characterAnimators", new[] { helpCharacter.GetComponent<Animator>() });
-        Set(help, "_charactersParent", helpObject.transform);
-        helpObject.SetActive(true);
-        help.Inputs = new UIHelpComponentPro.HelpInputs();
-        Set(ui, "_helpComponentPro", help);
-
-        screen.SetActive(true);
-        return ui;
+        return ActivityScreen().UI;
     }
 
     /// <summary>The applet's object comes alive with its screen, steps and helps as its scene sets them.</summary>
@@ -1024,23 +925,4 @@ public class Applets1Tests
         gameObject.SetActive(false);
         return gameObject;
     }
-
-    private static T Make<T>(string name, Transform parent = null) where T : Component
-    {
-        var gameObject = new GameObject(name, typeof(RectTransform));
-        gameObject.transform.SetParent(parent);
-        return gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
-    }
-
-    private static FieldInfo Field(System.Type type, string name)
-    {
-        FieldInfo field = null;
-        for (; field == null && type != null; type = type.BaseType)
-            field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-        return field;
-    }
-
-    private static object Get(object target, string name) => Field(target.GetType(), name).GetValue(target);
-
-    private static void Set(object target, string name, object value) => Field(target.GetType(), name).SetValue(target, value);
 }

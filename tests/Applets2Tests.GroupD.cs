@@ -48,7 +48,7 @@ public partial class Applets2Tests
         Assert.InRange(initial.Operands[0], 2, 8);
         Assert.Equal(new[] { initial.Operands[0] + 1, initial.Operands[1] + 1 }, input.Operands);
         Assert.Equal("", input.Inputs[InputCase.InputId.result].Text);
-        Assert.Equal("S323", screen.Statement.Id);
+        Assert.Equal("S323", screen.Statement);
         int sum = (int)(input.Operands[0] + input.Operands[1]);
 
         // A wrong sum typed on the keyboard is checked once the box is full: wrong.
@@ -140,7 +140,7 @@ public partial class Applets2Tests
         Assert.InRange(rows, 2, 9);
         Assert.InRange(columns, 11, 99);
         Assert.Equal(rows.ToString(), ((TextMeshProUGUI)Get(visual, "_textDecomposedRowSum")).text);
-        Assert.Equal("S5082", screen.Statement.Id);
+        Assert.Equal("S5082", screen.Statement);
         var cells = scheme.GetComponentsInChildren<DecompositionCell>(true);
         Assert.Equal(3, cells.Length);
 

@@ -12,7 +12,7 @@ using Xunit;
 
 // Applet controllers (group B): each applet started as its scene starts it, a statement from its
 // pack, then a wrong and a right answer.
-public partial class Applets2Tests : System.IDisposable
+public partial class Applets2Tests : SceneTest, System.IDisposable
 {
     private readonly int _maxDuration;
 
@@ -103,7 +103,7 @@ public partial class Applets2Tests : System.IDisposable
         Assert.InRange(b, 3, 20);
         Assert.InRange(e, 3, 7);
         Assert.StartsWith(b.ToString(), power.text);
-        Assert.Equal("S4936", screen.Statement.Id);
+        Assert.Equal("S4936", screen.Statement);
         long value = (long)System.Math.Pow(b, e);
 
         // The base times the exponent is wrong: it flashes red, is wiped, and the help step follows.
@@ -199,7 +199,7 @@ public partial class Applets2Tests : System.IDisposable
         // The multiples of one table from 2 to 9 are squared on the 1..100 grid; the buttons
         // flash first.
         Runtime.RunFrames(2);
-        Assert.Equal("S4431", screen.Statement.Id);
+        Assert.Equal("S4431", screen.Statement);
         var squared = grid.GridCells.Where(c => c.AestheticState is Contents.Widgets.NumericGrid.SquareStateHandler).Select(c => c._targetValue).ToArray();
         int table = squared[0];
         Assert.InRange(table, 2, 9);
@@ -254,7 +254,7 @@ public partial class Applets2Tests : System.IDisposable
 
         // Pack 0: a page of targets, one blank line each, to reach in different ways.
         Runtime.RunFrames(1);
-        Assert.Equal("C360", screen.Statement.Id);
+        Assert.Equal("C360", screen.Statement);
         var statement = Get(controller, "_currentStatement");
         var results = (System.Collections.IList)Get(statement, "_operationsResults");
         Assert.Equal(results.Count, page.InstantiatedEntries.Count);
@@ -401,7 +401,7 @@ public partial class Applets2Tests : System.IDisposable
         int number = (int)controller.Result;
         Assert.InRange(number, 11, 99);
         Assert.NotEqual(0, number % 10);
-        Assert.Equal("C146", screen.Statement.Id);
+        Assert.Equal("C146", screen.Statement);
         Assert.True(controller.InTutorial);
 
         // The planet of that number picked and handed in: right.
@@ -543,170 +543,6 @@ public partial class Applets2Tests : System.IDisposable
         return gameObject.AddComponent<T>();
     }
 
-    private static T Make<T>(string name, Transform parent = null) where T : Component
-    {
-        var gameObject = new GameObject(name, typeof(RectTransform));
-        gameObject.transform.SetParent(parent);
-        return gameObject.AddComponent<T>();
-    }
-
-    private static FieldInfo Field(System.Type type, string name)
-    {
-        FieldInfo field = null;
-        for (; field == null && type != null; type = type.BaseType)
-            field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-        return field;
-    }
-
-    private static object Get(object target, string name) => Field(target.GetType(), name).GetValue(target);
-
-    private static void Set(object target, string name, object value) => Field(target.GetType(), name).SetValue(target, value);
-
     private static object Call(object target, string method, params object[] args) =>
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
-
-    /// <summary>The activity screen of an applet's scene: its buttons, bar, statement, character and help.</summary>
-    private sealed class Screen
-    {
-        public ActivityUI UI;
-        public UIBarComponent Bar;
-        public UICharacterExpressionsComponent Expressions;
-        public TextTranslator Statement;
-
-        public Screen(params string[] texts)
-        {
-            LanguageManager.CurrentLanguage = SystemLanguage.English;
-            TranslationsAPIHandler.UpdateReleaseTextsFile(texts.Select(id => new Core.TranslationModule.Entities.TextTranslatorEntity { id = id, engTraduction = id }).ToArray(), null);
-            var audios = new GameObject("audios");
-            audios.SetActive(false);
-            Set(audios.AddComponent<AppletAudiosWrapper>(), "_correctClips", new[] { new AudioClip(), new AudioClip() });
-            Set(audios.GetComponent<AppletAudiosWrapper>(), "_errorClips", new[] { new AudioClip() });
-            audios.SetActive(true);
-
-            new GameObject("camera").AddComponent<Camera>();
-            var screenObject = new GameObject("activity screen");
-            screenObject.SetActive(false);
-            UI = screenObject.AddComponent<ActivityUI>();
-            UI.enabled = false;
-            foreach (var button in new[] { "_audioButton", "_tutorialButton", "_submitButton", "_pauseButton", "_manipulativeZoneButton" })
-                Set(UI, button, Make<UIComponent>(button, screenObject.transform));
-            Set(UI, "_pauseComponent", Make<UIPauseComponent>("pause", screenObject.transform));
-            Set(UI, "_offlineModePanel", new GameObject("offline"));
-            var input = new GameObject("input", typeof(RectTransform));
-            input.SetActive(false);
-            Set(UI, "_inputField", input.AddComponent<QuavezoInputField>());
-            Set(input.GetComponent<QuavezoInputField>(), "_attachedText", Make<TextMeshProUGUI>("input text", input.transform));
-            input.SetActive(true);
-
-            Bar = Make<UIBarComponent>("bar", screenObject.transform);
-            Set(Bar, "_barImage", Make<Image>("bar image", Bar.transform));
-            Set(Bar, "_animator", Bar.gameObject.AddComponent<Animator>());
-            Set(Bar, "_coins", new CoinUpgrader[0]);
-            Set(UI, "_progressBarComponent", Bar);
-
-            var tutorialObject = new GameObject("tutorial", typeof(RectTransform));
-            tutorialObject.SetActive(false);
-            Set(UI, "_tutorialComponent", tutorialObject.AddComponent<UITutorialComponent>());
-
-            var textObject = new GameObject("statement", typeof(RectTransform));
-            textObject.SetActive(false);
-            textObject.AddComponent<TextMeshProUGUI>();
-            Statement = textObject.AddComponent<TextTranslator>();
-            textObject.AddComponent<SoundTranslator>();
-            var statementText = textObject.AddComponent<UIStatementTextComponent>();
-            Set(statementText, "_textToSize", textObject.GetComponent<TextMeshProUGUI>());
-            Set(statementText, "_rect", textObject.GetComponent<RectTransform>());
-            Set(statementText, "_animator", textObject.AddComponent<Animator>());
-            textObject.SetActive(true);
-            statementText.Inputs = new UIStatementTextComponent.TextInputs();
-            Set(UI, "_statementText", statementText);
-
-            // The character that plays the expressions after each answer.
-            var characterObject = new GameObject("character");
-            characterObject.SetActive(false);
-            var expressionCharacter = characterObject.AddComponent<Core.UI.Others.UIExpressionCharacter>();
-            var animated = new GameObject("animated");
-            animated.transform.SetParent(characterObject.transform);
-            animated.AddComponent<TextMeshProUGUI>();
-            animated.AddComponent<TextTranslator>();
-            animated.AddComponent<SoundTranslator>();
-            Set(expressionCharacter, "_targetCharacter", animated.AddComponent<UICharacterExpressionAnimationController>());
-            Set(expressionCharacter, "_animator", animated.AddComponent<Animator>());
-            Set(expressionCharacter, "_expressions", System.Enum.GetValues(typeof(Core.UI.Others.UIExpressionCharacter.Expression)).Cast<object>().Select(e =>
-            {
-                object entry = new Core.UI.Others.UIExpressionCharacter.CharacterExpression();
-                Set(entry, "_targetExpression", e);
-                return (Core.UI.Others.UIExpressionCharacter.CharacterExpression)entry;
-            }).ToArray());
-            characterObject.SetActive(true);
-            Expressions = Make<UICharacterExpressionsComponent>("expressions", screenObject.transform);
-            Set(Expressions, "_characterExpressions", new[] { expressionCharacter });
-            Set(Expressions, "_charactersParent", Expressions.transform);
-            object expressionInputs = new UICharacterExpressionsComponent.ExpressionsInputs();
-            Set(expressionInputs, "_positionsRange", new[] { new GameObject("from").transform, new GameObject("to").transform });
-            Expressions.Inputs = (UICharacterExpressionsComponent.ExpressionsInputs)expressionInputs;
-            Set(UI, "_characterExpressionsComponent", Expressions);
-
-            // The help character and its speech baffles.
-            var helpObject = new GameObject("help", typeof(RectTransform));
-            helpObject.transform.SetParent(screenObject.transform);
-            helpObject.SetActive(false);
-            var help = helpObject.AddComponent<UIHelpComponentPro>();
-            var baffle = Make<Core.UI.Others.UIBaffle>("baffle", helpObject.transform);
-            baffle.gameObject.SetActive(false);
-            foreach (var side in new[] { "_horizontalBaffle", "_verticalBaffle" })
-            {
-                var sideObject = new GameObject(side, typeof(RectTransform));
-                sideObject.AddComponent<TextMeshProUGUI>();
-                sideObject.AddComponent<TextTranslator>();
-                sideObject.AddComponent<SoundTranslator>();
-                var autosize = sideObject.AddComponent<UIAutosizeComponent>();
-                Set(autosize, "_thisGameObject", sideObject);
-                Set(baffle, side, autosize);
-            }
-            baffle.gameObject.SetActive(true);
-            var helpCharacter = new GameObject("help character");
-            helpCharacter.AddComponent<Animator>();
-            helpCharacter.AddComponent<Core.UI.Others.HelpCharacterAnimationController>();
-            helpCharacter.SetActive(false);
-            Set(help, "_baffle", baffle);
-            Set(help, "_characterAnimators", new[] { helpCharacter.GetComponent<Animator>() });
-            Set(help, "_charactersParent", helpObject.transform);
-            helpObject.SetActive(true);
-            help.Inputs = new UIHelpComponentPro.HelpInputs();
-            Set(UI, "_helpComponentPro", help);
-
-            screenObject.SetActive(true);
-        }
-
-        /// <summary>The applet's scene settings: its screen, the pack played and its statements, steps and helps.</summary>
-        public void Join(Applet applet, int pack, int lastStatement, int steps, int helps)
-        {
-            Set(applet, "_activityUI", UI);
-            var packType = typeof(Applet).GetNestedType("Pack", BindingFlags.NonPublic);
-            var packs = System.Array.CreateInstance(packType, pack + 1);
-            for (int i = 0; i <= pack; i++)
-            {
-                object entry = System.Activator.CreateInstance(packType);
-                Set(entry, "_maxStatement", lastStatement);
-                packs.SetValue(entry, i);
-            }
-            Set(applet, "_packs", packs);
-            Set(applet, "_currentPack", pack);
-            object parameters = Get(applet, "_nonHyperstepsAppletParameters");
-            Set(parameters, "_maxSteps", steps);
-            Set(parameters, "_maxHelps", helps);
-            Set(applet, "_nonHyperstepsAppletParameters", parameters);
-        }
-
-        /// <summary>The character's expression animation plays: its start and end events fire.</summary>
-        public void EndExpression()
-        {
-            foreach (var character in Expressions.GetComponentsInChildren<UICharacterExpressionAnimationController>())
-            {
-                character.OnAnimationStart();
-                character.OnAnimationEnd();
-            }
-        }
-    }
 }

@@ -15,7 +15,7 @@ using UnityEngine;
 using Xunit;
 
 // Applet controllers: the statements each applet generates and how it checks the answers.
-public class AppletsTests
+public class AppletsTests : SceneTest
 {
     public AppletsTests()
     {
@@ -222,16 +222,4 @@ public class AppletsTests
         return question;
     }
 
-    private static void Set(object target, string field, object value)
-    {
-        var type = target.GetType();
-        FieldInfo info = null;
-        while (info == null && type != null)
-        {
-            info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            type = type.BaseType;
-        }
-
-        info.SetValue(target, value);
-    }
 }

@@ -23,7 +23,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The player's city: loading it, the shop and its buildings, locks, panels and tutorial, on the Unity and back-end stand-ins.</summary>
-public class CityTests
+public class CityTests : SceneTest
 {
     public CityTests()
     {
@@ -113,26 +113,6 @@ public class CityTests
                 }
             }
         }
-    }
-
-    private static void Set(object target, string name, object value)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null) { field.SetValue(target, value); return; }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
-
-    private static T Get<T>(object target, string name)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null) return (T)field.GetValue(target);
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
     }
 
     private const int MapSize = 12;

@@ -14,23 +14,11 @@ using UnityEngine.UI;
 using Xunit;
 
 // Motors (second half, rest): the multiple-choice motor, probability and the vertical operations.
-public class Motors3Tests
+public class Motors3Tests : SceneTest
 {
     public Motors3Tests()
     {
         Runtime.Reset();
-    }
-
-    private static void Set(object target, string field, object value)
-    {
-        var type = target.GetType();
-        FieldInfo info = null;
-        while (info == null && type != null)
-        {
-            info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            type = type.BaseType;
-        }
-        info.SetValue(target, value);
     }
 
     private static object Call(object target, string method, params object[] arguments) =>
@@ -41,14 +29,6 @@ public class Motors3Tests
     {
         var go = new GameObject(name, typeof(RectTransform));
         go.SetActive(false);
-        if (parent != null)
-            go.transform.SetParent(parent);
-        return go.AddComponent<T>();
-    }
-
-    private static T Make<T>(string name, Transform parent = null) where T : Component
-    {
-        var go = new GameObject(name, typeof(RectTransform));
         if (parent != null)
             go.transform.SetParent(parent);
         return go.AddComponent<T>();

@@ -15,7 +15,7 @@ using UnityEngine;
 using Xunit;
 
 // Motors (first half): the shared generators and one statement per motor.
-public class MotorsTests
+public class MotorsTests : SceneTest
 {
     public MotorsTests()
     {
@@ -143,9 +143,9 @@ public class MotorsTests
         GameObject circle = new GameObject("Circle", typeof(RectTransform));
         circle.AddComponent<Image>();
         SeriesGenerator generator = new GameObject().AddComponent<SeriesGenerator>();
-        SetField(generator, "_seriesPrefabs", new[] { square, circle });
-        SetField(generator, "_gridTransform", grid.transform);
-        SetField(generator, "_gridLayout", layout);
+        Set(generator, "_seriesPrefabs", new[] { square, circle });
+        Set(generator, "_gridTransform", grid.transform);
+        Set(generator, "_gridLayout", layout);
 
         Color32 red = new Color32(255, 0, 0, 255), blue = new Color32(0, 0, 255, 255), green = new Color32(0, 255, 0, 255);
         ColorShapeSeriesGenerator.ColorShape[] shapes =
@@ -176,20 +176,20 @@ public class MotorsTests
         CashConverter cash = holder.AddComponent<CashConverter>();
         float[] values = { 0.5f, 1f, 2f, 5f, 10f };
         Sprite[] sprites = values.Select(v => Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero)).ToArray();
-        SetField(cash, "_cash", values.Select((v, i) => new CashConverter.Cash { Value = v, Sprite = sprites[i] }).ToArray());
+        Set(cash, "_cash", values.Select((v, i) => new CashConverter.Cash { Value = v, Sprite = sprites[i] }).ToArray());
 
         GameObject parent = new GameObject("Rows", typeof(RectTransform));
         GameObject row = new GameObject("Row", typeof(RectTransform));
         row.transform.SetParent(holder.transform);
         AdaptableGridLayout grid = holder.AddComponent<AdaptableGridLayout>();
-        SetField(grid, "_parentGridLayout", parent.AddComponent<GridLayoutGroup>());
-        SetField(grid, "_defaultGridLayout", row.AddComponent<GridLayoutGroup>());
-        SetField(grid, "_parentRectTransform", parent.GetComponent<RectTransform>());
+        Set(grid, "_parentGridLayout", parent.AddComponent<GridLayoutGroup>());
+        Set(grid, "_defaultGridLayout", row.AddComponent<GridLayoutGroup>());
+        Set(grid, "_parentRectTransform", parent.GetComponent<RectTransform>());
         GameObject coin = new GameObject("Coin", typeof(RectTransform));
         NumberAsMoney money = holder.AddComponent<NumberAsMoney>();
-        SetField(money, "_cashConverter", cash);
-        SetField(money, "_adaptableGridLayout", grid);
-        SetField(money, "_imagePrefab", coin.AddComponent<Image>());
+        Set(money, "_cashConverter", cash);
+        Set(money, "_adaptableGridLayout", grid);
+        Set(money, "_imagePrefab", coin.AddComponent<Image>());
         holder.SetActive(true);
 
         money.GenerateEuros(17.5f);
@@ -205,9 +205,9 @@ public class MotorsTests
     public void RandomSpritesWithTheSamePartsAndPaletteDoNotFitTogether()
     {
         Palette blue = ScriptableObject.CreateInstance<Palette>();
-        SetField(blue, "_colors", new[] { Color.blue, Color.white, Color.black });
+        Set(blue, "_colors", new[] { Color.blue, Color.white, Color.black });
         Palette red = ScriptableObject.CreateInstance<Palette>();
-        SetField(red, "_colors", new[] { Color.red, Color.white, Color.black });
+        Set(red, "_colors", new[] { Color.red, Color.white, Color.black });
 
         GameObject conchObject = new GameObject("Conch", typeof(RectTransform));
         Image body = new GameObject("Body", typeof(RectTransform)).AddComponent<Image>();
@@ -216,11 +216,11 @@ public class MotorsTests
         foreach (Image part in new[] { body, mouth, decoration })
             part.transform.SetParent(conchObject.transform);
         ConchRandomSprite conch = conchObject.AddComponent<ConchRandomSprite>();
-        SetField(conch, "_body", body);
-        SetField(conch, "_mouth", mouth);
-        SetField(conch, "_bodyDecorations", new[] { decoration.gameObject });
-        SetField(conch, "_bodyDecorationImages", new[] { decoration });
-        SetField(conch, "_palettes", new[] { blue });
+        Set(conch, "_body", body);
+        Set(conch, "_mouth", mouth);
+        Set(conch, "_bodyDecorations", new[] { decoration.gameObject });
+        Set(conch, "_bodyDecorationImages", new[] { decoration });
+        Set(conch, "_palettes", new[] { blue });
         conch.Init();
         conch.Randomize();
 
@@ -230,7 +230,7 @@ public class MotorsTests
         Assert.False(conch.FitsRequirements(copy));
         Assert.False(conch.FitsRequirements(conch));
 
-        SetField(copy, "_palettes", new[] { red });
+        Set(copy, "_palettes", new[] { red });
         copy.RandomizePalette();
         Assert.True(conch.FitsRequirements(copy));
         Assert.Equal(Color.red, copy.GetComponentsInChildren<Image>().First(i => i.name.StartsWith("Body")).color);
@@ -240,13 +240,13 @@ public class MotorsTests
     public void ModeStatementsHaveTheMostFrequentNumberAsAnswer()
     {
         object statement = new StatisticTypes.StatementsOnAString();
-        SetField(statement, "_numbersToGenerate", 9);
-        SetField(statement, "_minRange", 1);
-        SetField(statement, "_maxRange", 10);
-        SetField(statement, "_exerciseTypeSerialized", StatisticTypes.ExerciseType.Mode);
-        SetField(statement, "_valuesToReplace", new string[0]);
+        Set(statement, "_numbersToGenerate", 9);
+        Set(statement, "_minRange", 1);
+        Set(statement, "_maxRange", 10);
+        Set(statement, "_exerciseTypeSerialized", StatisticTypes.ExerciseType.Mode);
+        Set(statement, "_valuesToReplace", new string[0]);
         StatisticGenerator generator = new GameObject().AddComponent<StatisticGenerator>();
-        SetField(generator, "_statementsOnAStrings", new[] { (StatisticTypes.StatementsOnAString)statement });
+        Set(generator, "_statementsOnAStrings", new[] { (StatisticTypes.StatementsOnAString)statement });
 
         for (int i = 0; i < 20; i++)
         {
@@ -269,22 +269,22 @@ public class MotorsTests
         var dependencies = motorObject.AddComponent<Contents.Motors.Motor1.DependenciesM1>();
         var resources = motorObject.AddComponent<Contents.Motors.Motor1.ResourcesManagerM1>();
         var images = Pictures(motorObject, ImageAttributes.Category.Aliments_Fruites);
-        SetField(dependencies, "_imageGenerator", images);
-        SetField(dependencies, "_numberGenerator", motorObject.AddComponent<NumberGenerator>());
-        SetField(dependencies, "_resources", resources);
-        SetField(dependencies, "_motorController", motor);
+        Set(dependencies, "_imageGenerator", images);
+        Set(dependencies, "_numberGenerator", motorObject.AddComponent<NumberGenerator>());
+        Set(dependencies, "_resources", resources);
+        Set(dependencies, "_motorController", motor);
         var grid = new GameObject("grid", typeof(RectTransform));
-        SetField(resources, "_gridLayout", grid.transform);
-        SetField(resources, "_gridLayoutGroup", grid.AddComponent<GridLayoutGroup>());
-        SetField(resources, "_centerImage", Make<Image>("center"));
-        SetField(resources, "_imageVariationContainer", Make<Image>("variation image"));
-        SetField(resources, "_imageContainerPrefab", Make<Image>("image prefab"));
-        SetField(resources, "_additionalStatementText", Make<TMPro.TextMeshProUGUI>("additional text"));
-        SetField(resources, "_prefabContainer", new GameObject("prefabs"));
-        SetField(resources, "_orientationGrid", Make<Contents.Motors.Commons.OrientationGrid>("orientation"));
+        Set(resources, "_gridLayout", grid.transform);
+        Set(resources, "_gridLayoutGroup", grid.AddComponent<GridLayoutGroup>());
+        Set(resources, "_centerImage", Make<Image>("center"));
+        Set(resources, "_imageVariationContainer", Make<Image>("variation image"));
+        Set(resources, "_imageContainerPrefab", Make<Image>("image prefab"));
+        Set(resources, "_additionalStatementText", Make<TMPro.TextMeshProUGUI>("additional text"));
+        Set(resources, "_prefabContainer", new GameObject("prefabs"));
+        Set(resources, "_orientationGrid", Make<Contents.Motors.Commons.OrientationGrid>("orientation"));
         object c27 = new Contents.Motors.Motor1.ResourcesManagerM1.C27VariationsObjects();
-        SetField(c27, "_point", new GameObject("point"));
-        SetField(resources, "_c27Objects", c27);
+        Set(c27, "_point", new GameObject("point"));
+        Set(resources, "_c27Objects", c27);
         var options = new GameObject("options");
         var boxes = new Contents.Motors.Motor1.Motor1ButtonComponents[4];
         for (int i = 0; i < 4; i++)
@@ -293,23 +293,23 @@ public class MotorsTests
             box.transform.SetParent(options.transform);
             boxes[i] = box.AddComponent<Contents.Motors.Motor1.Motor1ButtonComponents>();
             box.AddComponent<Animator>();
-            SetField(boxes[i], "_fallingObjectDirector", box.AddComponent<FallingObjectDirector>());
-            SetField(boxes[i], "_animator", box.GetComponent<Animator>());
-            SetField(boxes[i], "_paper", Make<Image>("paper", box.transform));
-            SetField(boxes[i], "_text", Make<TMPro.TextMeshProUGUI>("text", box.transform));
-            SetField(boxes[i], "_littleImage", Make<Image>("little", box.transform));
-            SetField(boxes[i], "_topImage", Make<Image>("top", box.transform));
-            SetField(boxes[i], "_bigImage", Make<Image>("big", box.transform));
+            Set(boxes[i], "_fallingObjectDirector", box.AddComponent<FallingObjectDirector>());
+            Set(boxes[i], "_animator", box.GetComponent<Animator>());
+            Set(boxes[i], "_paper", Make<Image>("paper", box.transform));
+            Set(boxes[i], "_text", Make<TMPro.TextMeshProUGUI>("text", box.transform));
+            Set(boxes[i], "_littleImage", Make<Image>("little", box.transform));
+            Set(boxes[i], "_topImage", Make<Image>("top", box.transform));
+            Set(boxes[i], "_bigImage", Make<Image>("big", box.transform));
         }
-        SetField(resources, "_motor1ButtonComponents", boxes);
+        Set(resources, "_motor1ButtonComponents", boxes);
         var truck = new GameObject("truck");
         truck.AddComponent<Animator>();
         truck.AddComponent<FallingObjectDirector>();
-        SetField(motor, "_dependencies", dependencies);
-        SetField(motor, "_opcionsPare", options);
-        SetField(motor, "_truck", truck);
-        SetField(motor, "_buttonPostions", Enumerable.Range(0, 9).Select(i => new GameObject("slot " + i).transform).ToArray());
-        SetField(motor, "_activityUI", screen.UI);
+        Set(motor, "_dependencies", dependencies);
+        Set(motor, "_opcionsPare", options);
+        Set(motor, "_truck", truck);
+        Set(motor, "_buttonPostions", Enumerable.Range(0, 9).Select(i => new GameObject("slot " + i).transform).ToArray());
+        Set(motor, "_activityUI", screen.UI);
         motorObject.SetActive(true);
 
         // The testing session's variation 1 is the fruit count of A48: four different numbers, one
@@ -359,9 +359,9 @@ public class MotorsTests
         motorObject.SetActive(false);
         var motor = motorObject.AddComponent<Contents.Motors.Motor3.Motor3_controller>();
         var dependencies = motorObject.AddComponent<Contents.Motors.Motor3.DependenciesM3>();
-        SetField(dependencies, "_imageGenerator", Pictures(motorObject, ImageAttributes.Category.Aliments_Fruites));
-        SetField(dependencies, "_numberGenerator", motorObject.AddComponent<NumberGenerator>());
-        SetField(dependencies, "_motor3", motor);
+        Set(dependencies, "_imageGenerator", Pictures(motorObject, ImageAttributes.Category.Aliments_Fruites));
+        Set(dependencies, "_numberGenerator", motorObject.AddComponent<NumberGenerator>());
+        Set(dependencies, "_motor3", motor);
         var ballsParent = new GameObject("balls", typeof(RectTransform)).transform;
         var balls = new BallController[4];
         for (int i = 0; i < balls.Length; i++)
@@ -373,36 +373,36 @@ public class MotorsTests
             ball.AddComponent<Image>();
             ball.AddComponent<DraggableGameObject>();
             balls[i] = ball.AddComponent<BallController>();
-            SetField(balls[i], "_ballImage", Make<Image>("inside", ball.transform));
-            SetField(balls[i], "_ballText", Make<TMPro.TextMeshProUGUI>("number", ball.transform));
-            SetField(balls[i], "_grid", Make<GridLayoutGroup>("grid", ball.transform));
+            Set(balls[i], "_ballImage", Make<Image>("inside", ball.transform));
+            Set(balls[i], "_ballText", Make<TMPro.TextMeshProUGUI>("number", ball.transform));
+            Set(balls[i], "_grid", Make<GridLayoutGroup>("grid", ball.transform));
             ball.SetActive(true);
         }
         var boxes = new[] { new GameObject("even box").transform, new GameObject("odd box").transform };
         boxes[0].position = new Vector3(5, 0, 0);
         boxes[1].position = new Vector3(-5, 0, 0);
-        SetField(motor, "_numberBallsParent", ballsParent);
-        SetField(motor, "_goalPositions", boxes);
-        SetField(motor, "_imagePrefab", Make<Image>("image prefab"));
-        SetField(motor, "_boxesTitles", boxes.Select(b => new Contents.Motors.Motor3.Motor3_controller.BoxTittleObjects
+        Set(motor, "_numberBallsParent", ballsParent);
+        Set(motor, "_goalPositions", boxes);
+        Set(motor, "_imagePrefab", Make<Image>("image prefab"));
+        Set(motor, "_boxesTitles", boxes.Select(b => new Contents.Motors.Motor3.Motor3_controller.BoxTittleObjects
         {
             _image1 = Make<Image>("title image 1"),
             _image2 = Make<Image>("title image 2"),
             _text = Label("title", null)
         }).ToArray());
-        SetField(motor, "_correctButton", (Color32)Color.green);
-        SetField(motor, "_errorButton", (Color32)Color.red);
-        SetField(motor, "_stdButton", (Color32)Color.white);
-        SetField(motor, "_lockedBAlls", new GameObject("locked balls"));
+        Set(motor, "_correctButton", (Color32)Color.green);
+        Set(motor, "_errorButton", (Color32)Color.red);
+        Set(motor, "_stdButton", (Color32)Color.white);
+        Set(motor, "_lockedBAlls", new GameObject("locked balls"));
         var handObject = new GameObject("hand", typeof(RectTransform));
         handObject.SetActive(false);
         var hand = handObject.AddComponent<Contents.Tools.SmartDraggAnimationController>();
-        SetField(hand, "_hand", Make<Image>("hand image", handObject.transform));
-        SetField(hand, "_handCanvas", handObject.AddComponent<CanvasGroup>());
+        Set(hand, "_hand", Make<Image>("hand image", handObject.transform));
+        Set(hand, "_handCanvas", handObject.AddComponent<CanvasGroup>());
         handObject.SetActive(true);
-        SetField(motor, "_smartAnimation", hand);
-        SetField(motor, "_dependencies", dependencies);
-        SetField(motor, "_activityUI", screen.UI);
+        Set(motor, "_smartAnimation", hand);
+        Set(motor, "_dependencies", dependencies);
+        Set(motor, "_activityUI", screen.UI);
         SetSteps(motor, 1, 1);
         motorObject.SetActive(true);
 
@@ -446,59 +446,59 @@ public class MotorsTests
         new GameObject("camera").AddComponent<Camera>();
         var truck = new GameObject("truck");
         truck.AddComponent<Animator>();
-        ((List<AnimationObjectBase>)GetField(AnimationsQueueController.Instance, "_animationsToTrigger")).Add(truck.AddComponent<FallingObjectDirector>());
+        ((List<AnimationObjectBase>)Get(AnimationsQueueController.Instance, "_animationsToTrigger")).Add(truck.AddComponent<FallingObjectDirector>());
         var keyboardObject = new GameObject("keyboard", typeof(RectTransform));
         keyboardObject.SetActive(false);
         var keyboard = keyboardObject.AddComponent<NumericKeyBoard>();
         var caret = Make<CaretController>("caret", keyboardObject.transform);
         new GameObject("caret line", typeof(RectTransform)).transform.SetParent(caret.transform);
-        SetField(keyboard, "_caretBlink", caret);
-        SetField(keyboard, "_animator", keyboardObject.AddComponent<Animator>());
+        Set(keyboard, "_caretBlink", caret);
+        Set(keyboard, "_animator", keyboardObject.AddComponent<Animator>());
         object decimals = System.Activator.CreateInstance(typeof(NumericKeyBoard).GetField("_keyboardDecimalComponents", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).FieldType, true);
-        SetField(decimals, "_decimalTexts", new TMPro.TextMeshProUGUI[0]);
+        Set(decimals, "_decimalTexts", new TMPro.TextMeshProUGUI[0]);
         foreach (var key in new[] { "_largeDelete", "_shortDelete", "_decimalButton" })
-            SetField(decimals, key, new GameObject(key));
-        SetField(keyboard, "_keyboardDecimalComponents", decimals);
+            Set(decimals, key, new GameObject(key));
+        Set(keyboard, "_keyboardDecimalComponents", decimals);
         keyboardObject.SetActive(true);
         var zone = new GameObject("zone");
         zone.SetActive(false);
-        SetField(screen.UI, "<ManipulativeZoneController>k__BackingField", zone.AddComponent<Core.ManipulativeZone.ManipulativeZoneController>());
+        Set(screen.UI, "<ManipulativeZoneController>k__BackingField", zone.AddComponent<Core.ManipulativeZone.ManipulativeZoneController>());
 
         var motorObject = new GameObject("Motor2");
         motorObject.SetActive(false);
         var motor = motorObject.AddComponent<Motor2Controller>();
         var dependencies = motorObject.AddComponent<Contents.Motors.Motor2.M2Dependencies>();
         var resources = motorObject.AddComponent<Contents.Motors.Motor2.M2ResourcesManager>();
-        SetField(dependencies, "_imageGenerator", Pictures(motorObject, ImageAttributes.Category.Euros, 2));
-        SetField(dependencies, "_numberGenerator", motorObject.AddComponent<NumberGenerator>());
-        SetField(dependencies, "_resources", resources);
-        SetField(dependencies, "_motorController", motor);
+        Set(dependencies, "_imageGenerator", Pictures(motorObject, ImageAttributes.Category.Euros, 2));
+        Set(dependencies, "_numberGenerator", motorObject.AddComponent<NumberGenerator>());
+        Set(dependencies, "_resources", resources);
+        Set(dependencies, "_motorController", motor);
         var grid = Make<GridLayoutGroup>("grid");
-        SetField(resources, "_gridLayout", grid);
+        Set(resources, "_gridLayout", grid);
         var imagePrefab = new GameObject("image prefab", typeof(RectTransform));
         imagePrefab.AddComponent<Image>();
-        SetField(motor, "_imagePrefab", imagePrefab);
-        SetField(motor, "_imageContainerPrefab", Make<Image>("image container"));
+        Set(motor, "_imagePrefab", imagePrefab);
+        Set(motor, "_imageContainerPrefab", Make<Image>("image container"));
         foreach (var image in new[] { "_centerImg", "_secondaryImage", "_secondaryImage_2", "_inputFieldBackground" })
-            SetField(motor, image, Make<Image>(image));
-        SetField(motor, "_whiteBackground", new GameObject("white background"));
+            Set(motor, image, Make<Image>(image));
+        Set(motor, "_whiteBackground", new GameObject("white background"));
         var resultPanel = new GameObject("result panel", typeof(RectTransform));
         var result = Make<TMPro.TextMeshProUGUI>("result", Make<Image>("result background", resultPanel.transform).transform);
-        SetField(motor, "_resultShowEnd", result);
+        Set(motor, "_resultShowEnd", result);
         var fraction = motorObject.AddComponent<Contents.Motors.Motor2.InteractiveFraction>();
         foreach (var part in new[] { "_numerator", "_denominator" })
         {
-            object properties = GetField(fraction, part);
-            SetField(properties, "_backgroundImage", Make<Image>(part));
-            SetField(fraction, part, properties);
+            object properties = Get(fraction, part);
+            Set(properties, "_backgroundImage", Make<Image>(part));
+            Set(fraction, part, properties);
         }
-        SetField(motor, "_interactiveFraction", fraction);
-        SetField(motor, "_multipleInputField", motorObject.AddComponent<Contents.Motors.Motor2.MultipleInputFields>());
+        Set(motor, "_interactiveFraction", fraction);
+        Set(motor, "_multipleInputField", motorObject.AddComponent<Contents.Motors.Motor2.MultipleInputFields>());
         var custom = motorObject.AddComponent<Contents.Motors.Motor2.CustomInputField>();
-        SetField(custom, "_inputBackground", Make<Image>("custom background"));
-        SetField(motor, "_customInputField", custom);
-        SetField(motor, "_dependencies", dependencies);
-        SetField(motor, "_activityUI", screen.UI);
+        Set(custom, "_inputBackground", Make<Image>("custom background"));
+        Set(motor, "_customInputField", custom);
+        Set(motor, "_dependencies", dependencies);
+        Set(motor, "_activityUI", screen.UI);
         SetSteps(motor, 1, 1);
         motorObject.SetActive(true);
 
@@ -517,7 +517,7 @@ public class MotorsTests
         Runtime.RunFrames(1);
         Assert.True(screen.UI.SubmitButton.gameObject.activeSelf);
         screen.UI.SubmitButton.OnPointerClick(null);
-        Assert.Equal(Color.red, ((Image)GetField(motor, "_inputFieldBackground")).color);
+        Assert.Equal(Color.red, ((Image)Get(motor, "_inputFieldBackground")).color);
         Assert.True(Runtime.RunUntil(() => input.Text == "", 5f));
         screen.EndExpression();
         Assert.Equal(1, motor.CurrentStep);
@@ -526,22 +526,24 @@ public class MotorsTests
         input.Text = (coins * 2).ToString();
         Runtime.RunFrames(1);
         screen.UI.SubmitButton.OnPointerClick(null);
-        Assert.Equal(Color.green, ((Image)GetField(motor, "_inputFieldBackground")).color);
+        Assert.Equal(Color.green, ((Image)Get(motor, "_inputFieldBackground")).color);
         Assert.True(screen.Bar.TotalProgress > 0f);
         screen.EndQueuedAnimations();
         screen.EndExpression();
         Runtime.RunFrames(2);
         Assert.Equal(0, motor.CurrentStep);
         Assert.Equal("", input.Text);
-        Assert.Equal(Color.white, ((Image)GetField(motor, "_inputFieldBackground")).color);
+        Assert.Equal(Color.white, ((Image)Get(motor, "_inputFieldBackground")).color);
     }
 
     /// <summary>The player drags a ball from where it is and lets it go at the given point.</summary>
     private static void Drag(BallController ball, Vector3 to)
     {
         var draggable = ball.GetComponent<DraggableGameObject>();
-        draggable.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null) { position = ball.transform.position });
-        draggable.OnBeginDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = ball.transform.position });
+        var from = Camera.main.WorldToScreenPoint(ball.transform.position);
+        to = Camera.main.WorldToScreenPoint(to);
+        draggable.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(null) { position = from });
+        draggable.OnBeginDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = from });
         draggable.OnDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = to });
         draggable.OnPointerUp(new UnityEngine.EventSystems.PointerEventData(null) { position = to });
         draggable.OnEndDrag(new UnityEngine.EventSystems.PointerEventData(null) { position = to });
@@ -550,10 +552,10 @@ public class MotorsTests
     /// <summary>The steps and helps the motor's scene gives each statement.</summary>
     private static void SetSteps(Applet applet, int steps, int helps)
     {
-        object parameters = GetField(applet, "_nonHyperstepsAppletParameters");
-        SetField(parameters, "_maxSteps", steps);
-        SetField(parameters, "_maxHelps", helps);
-        SetField(applet, "_nonHyperstepsAppletParameters", parameters);
+        object parameters = Get(applet, "_nonHyperstepsAppletParameters");
+        Set(parameters, "_maxSteps", steps);
+        Set(parameters, "_maxHelps", helps);
+        Set(applet, "_nonHyperstepsAppletParameters", parameters);
     }
 
     private static TextTranslator Label(string name, Transform parent)
@@ -562,34 +564,6 @@ public class MotorsTests
         label.transform.SetParent(parent);
         label.AddComponent<TMPro.TextMeshProUGUI>();
         return label.AddComponent<TextTranslator>();
-    }
-
-    /// <summary>The activity screen of a motor's scene, its testing session and the sounds.</summary>
-    private sealed class Screen
-    {
-        public ActivityUI UI;
-        public UIBarComponent Bar;
-        public UICharacterExpressionsComponent Expressions;
-
-        /// <summary>The character's expression animation plays: its start and end events fire.</summary>
-        public void EndExpression()
-        {
-            foreach (var character in Expressions.GetComponentsInChildren<UICharacterExpressionAnimationController>())
-            {
-                character.OnAnimationStart();
-                character.OnAnimationEnd();
-            }
-        }
-
-        /// <summary>Each queued animation reaches its end event once the queue has run.</summary>
-        public void EndQueuedAnimations()
-        {
-            var queue = AnimationsQueueController.Instance;
-            Runtime.RunUntil(() => GetField(queue, "_animationQueueCorroutine") == null, 20f);
-            foreach (var animation in ((List<AnimationObjectBase>)GetField(queue, "_animationsToTrigger")).Where(a => a.gameObject.activeSelf).ToList())
-                animation.AnimationEnded();
-            Runtime.RunFrames(1);
-        }
     }
 
     private static Screen ActivityScreen(string scene, int variation)
@@ -601,107 +575,14 @@ public class MotorsTests
         new GameObject("queue").AddComponent<AnimationsQueueController>();
         var audios = new GameObject("audios");
         audios.SetActive(false);
-        SetField(audios.AddComponent<AppletAudiosWrapper>(), "_correctClips", new[] { new AudioClip(), new AudioClip() });
-        SetField(audios.GetComponent<AppletAudiosWrapper>(), "_errorClips", new[] { new AudioClip() });
+        Set(audios.AddComponent<AppletAudiosWrapper>(), "_correctClips", new[] { new AudioClip(), new AudioClip() });
+        Set(audios.GetComponent<AppletAudiosWrapper>(), "_errorClips", new[] { new AudioClip() });
         audios.SetActive(true);
         var testing = new GameObject("TestingSession").AddComponent<TestingSession>();
         Runtime.Step();
         testing.StartActivity(scene, 1, variation);
 
-        var screenObject = new GameObject("activity screen");
-        screenObject.SetActive(false);
-        var ui = screenObject.AddComponent<ActivityUI>();
-        ui.enabled = false;
-        foreach (var button in new[] { "_audioButton", "_tutorialButton", "_submitButton", "_pauseButton", "_manipulativeZoneButton" })
-            SetField(ui, button, Make<UIComponent>(button, screenObject.transform));
-        SetField(ui, "_pauseComponent", Make<UIPauseComponent>("pause", screenObject.transform));
-        SetField(ui, "_offlineModePanel", new GameObject("offline"));
-        var input = new GameObject("input", typeof(RectTransform));
-        input.SetActive(false);
-        SetField(ui, "_inputField", input.AddComponent<QuavezoInputField>());
-        SetField(input.GetComponent<QuavezoInputField>(), "_attachedText", Make<TMPro.TextMeshProUGUI>("input text", input.transform));
-        input.SetActive(true);
-
-        var bar = Make<UIBarComponent>("bar", screenObject.transform);
-        SetField(bar, "_barImage", Make<Image>("bar image", bar.transform));
-        SetField(bar, "_animator", bar.gameObject.AddComponent<Animator>());
-        SetField(bar, "_coins", new CoinUpgrader[0]);
-        SetField(ui, "_progressBarComponent", bar);
-
-        var tutorialObject = new GameObject("tutorial", typeof(RectTransform));
-        tutorialObject.SetActive(false);
-        SetField(ui, "_tutorialComponent", tutorialObject.AddComponent<UITutorialComponent>());
-
-        var textObject = new GameObject("statement", typeof(RectTransform));
-        textObject.SetActive(false);
-        textObject.AddComponent<TMPro.TextMeshProUGUI>();
-        var translator = textObject.AddComponent<TextTranslator>();
-        textObject.AddComponent<SoundTranslator>();
-        var statementText = textObject.AddComponent<UIStatementTextComponent>();
-        SetField(statementText, "_textToSize", textObject.GetComponent<TMPro.TextMeshProUGUI>());
-        SetField(statementText, "_rect", textObject.GetComponent<RectTransform>());
-        SetField(statementText, "_animator", textObject.AddComponent<Animator>());
-        textObject.SetActive(true);
-        statementText.Inputs = new UIStatementTextComponent.TextInputs();
-        SetField(ui, "_statementText", statementText);
-
-        // The character that plays the expressions after each answer.
-        var characterObject = new GameObject("character");
-        characterObject.SetActive(false);
-        var expressionCharacter = characterObject.AddComponent<Core.UI.Others.UIExpressionCharacter>();
-        var animated = new GameObject("animated");
-        animated.transform.SetParent(characterObject.transform);
-        animated.AddComponent<TMPro.TextMeshProUGUI>();
-        animated.AddComponent<TextTranslator>();
-        animated.AddComponent<SoundTranslator>();
-        SetField(expressionCharacter, "_targetCharacter", animated.AddComponent<UICharacterExpressionAnimationController>());
-        SetField(expressionCharacter, "_animator", animated.AddComponent<Animator>());
-        SetField(expressionCharacter, "_expressions", System.Enum.GetValues(typeof(Core.UI.Others.UIExpressionCharacter.Expression)).Cast<object>().Select(e =>
-        {
-            object entry = new Core.UI.Others.UIExpressionCharacter.CharacterExpression();
-            SetField(entry, "_targetExpression", e);
-            return (Core.UI.Others.UIExpressionCharacter.CharacterExpression)entry;
-        }).ToArray());
-        characterObject.SetActive(true);
-        var expressions = Make<UICharacterExpressionsComponent>("expressions", screenObject.transform);
-        SetField(expressions, "_characterExpressions", new[] { expressionCharacter });
-        SetField(expressions, "_charactersParent", expressions.transform);
-        object expressionInputs = new UICharacterExpressionsComponent.ExpressionsInputs();
-        SetField(expressionInputs, "_positionsRange", new[] { new GameObject("from").transform, new GameObject("to").transform });
-        expressions.Inputs = expressionInputs;
-        SetField(ui, "_characterExpressionsComponent", expressions);
-
-        // The help character and its speech baffles.
-        var helpObject = new GameObject("help", typeof(RectTransform));
-        helpObject.transform.SetParent(screenObject.transform);
-        helpObject.SetActive(false);
-        var help = helpObject.AddComponent<UIHelpComponentPro>();
-        var baffle = Make<Core.UI.Others.UIBaffle>("baffle", helpObject.transform);
-        baffle.gameObject.SetActive(false);
-        foreach (var side in new[] { "_horizontalBaffle", "_verticalBaffle" })
-        {
-            var sideObject = new GameObject(side, typeof(RectTransform));
-            sideObject.AddComponent<TMPro.TextMeshProUGUI>();
-            sideObject.AddComponent<TextTranslator>();
-            sideObject.AddComponent<SoundTranslator>();
-            var autosize = sideObject.AddComponent<Core.UI.UIAutosizeComponent>();
-            SetField(autosize, "_thisGameObject", sideObject);
-            SetField(baffle, side, autosize);
-        }
-        baffle.gameObject.SetActive(true);
-        var helpCharacter = new GameObject("help character");
-        helpCharacter.AddComponent<Animator>();
-        helpCharacter.AddComponent<Core.UI.Others.HelpCharacterAnimationController>();
-        helpCharacter.SetActive(false);
-        SetField(help, "_baffle", baffle);
-        SetField(help, "_characterAnimators", new[] { helpCharacter.GetComponent<Animator>() });
-        SetField(help, "_charactersParent", helpObject.transform);
-        helpObject.SetActive(true);
-        help.Inputs = new UIHelpComponentPro.HelpInputs();
-        SetField(ui, "_helpComponentPro", help);
-
-        screenObject.SetActive(true);
-        return new Screen { UI = ui, Bar = bar, Expressions = expressions };
+        return ActivityScreen();
     }
 
     /// <summary>The motors' picture catalogue with one picture in the given category.</summary>
@@ -710,33 +591,8 @@ public class MotorsTests
         System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Application.streamingAssetsPath, "Linux", "motores"));
         var picture = new ImageAttributes.Picture { _imageName = "picture", _integer = integer, _tags = new[] { category } };
         var images = owner.AddComponent<ImageAttributes>();
-        SetField(images, "_pictures", new[] { picture });
-        SetField(images, "_defaultPicture", picture);
+        Set(images, "_pictures", new[] { picture });
+        Set(images, "_defaultPicture", picture);
         return images;
-    }
-
-    private static T Make<T>(string name, Transform parent = null) where T : Component
-    {
-        var gameObject = new GameObject(name, typeof(RectTransform));
-        gameObject.transform.SetParent(parent);
-        return gameObject.AddComponent<T>();
-    }
-
-    private static object GetField(object target, string name)
-    {
-        System.Type type = target.GetType();
-        System.Reflection.FieldInfo field = null;
-        for (; field == null && type != null; type = type.BaseType)
-            field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-        return field.GetValue(target);
-    }
-
-    private static void SetField(object target, string name, object value)
-    {
-        System.Type type = target.GetType();
-        System.Reflection.FieldInfo field = null;
-        for (; field == null && type != null; type = type.BaseType)
-            field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-        field.SetValue(target, value);
     }
 }

@@ -17,16 +17,13 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Purchases, analytics and reminders, run on the billing, analytics and notification stand-ins.</summary>
-public class PremiumTests
+public class PremiumTests : SceneTest
 {
     public PremiumTests()
     {
         Runtime.Reset();
         PlayerPrefs.DeleteAll();
     }
-
-    private static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
     [Fact]
     public void A_purchase_the_store_does_not_confirm_leaves_premium_locked()

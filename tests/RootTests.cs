@@ -12,28 +12,11 @@ using Utils.PolygonGenerators;
 using UnityEngine;
 using Xunit;
 
-public class RootTests
+public class RootTests : SceneTest
 {
     public RootTests()
     {
         Runtime.Reset();
-    }
-
-    private static void Set(object target, string field, object value)
-    {
-        var type = target.GetType();
-        FieldInfo info = null;
-        while (info == null && type != null)
-        {
-            info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            type = type.BaseType;
-        }
-        info.SetValue(target, value);
-    }
-
-    private static object Get(object target, string field)
-    {
-        return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
     }
 
     [Fact]

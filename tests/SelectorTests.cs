@@ -12,7 +12,7 @@ using Xunit;
 
 // The language switch of the activity selector's screens and the activity screen's statement,
 // streak and character expressions.
-public class SelectorTests : System.IDisposable
+public class SelectorTests : SceneTest, System.IDisposable
 {
     public SelectorTests()
     {
@@ -31,25 +31,6 @@ public class SelectorTests : System.IDisposable
         Core.Others.SessionController.RebootState();
         foreach (var translator in Object.FindObjectsOfType<TextTranslator>(true))
             Object.DestroyImmediate(translator);
-    }
-
-    private static void Set(object target, string field, object value)
-    {
-        var type = target.GetType();
-        FieldInfo info = null;
-        while (info == null && type != null)
-        {
-            info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            type = type.BaseType;
-        }
-        info.SetValue(target, value);
-    }
-
-    private static T Make<T>(string name, Transform parent = null) where T : Component
-    {
-        var gameObject = new GameObject(name, typeof(RectTransform));
-        gameObject.transform.SetParent(parent);
-        return gameObject.AddComponent<T>();
     }
 
     private static TextTranslator Label(string id)

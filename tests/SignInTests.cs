@@ -14,7 +14,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Sign-in, registration, users, home and the requests behind them, run on the Unity and back-end stand-ins.</summary>
-public partial class SignInTests
+public partial class SignInTests : SceneTest
 {
     public SignInTests()
     {
@@ -119,26 +119,6 @@ public partial class SignInTests
                 }
             }
         }
-    }
-
-    private static void Set(object target, string name, object value)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null) { field.SetValue(target, value); return; }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
-
-    private static T Get<T>(object target, string name)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            var field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null) return (T)field.GetValue(target);
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
     }
 
     /// <summary>The login scene: the controller with the given screens (the first is where it starts).</summary>

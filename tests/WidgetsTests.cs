@@ -10,23 +10,11 @@ using UnityEngine.UI;
 using Xunit;
 
 // Widgets (the manipulatives): one job per widget, run on the Unity stand-in.
-public class WidgetsTests
+public class WidgetsTests : SceneTest
 {
     public WidgetsTests()
     {
         Runtime.Reset();
-    }
-
-    private static void Set(object target, string field, object value)
-    {
-        for (var type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (info == null) continue;
-            info.SetValue(target, value);
-            return;
-        }
-        throw new System.MissingFieldException(target.GetType().Name, field);
     }
 
     /// <summary>
