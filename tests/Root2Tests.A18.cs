@@ -1,4 +1,5 @@
 using System.Linq;
+using Core.Contents;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -79,5 +80,88 @@ public partial class Root2Tests
         screen.EndExpression();
         Assert.Equal(0, a18.CurrentStep);
         Assert.True(whole.transform.parent.gameObject.activeSelf);
+    }
+    [Fact]
+    public void A22_counts_the_garlics_of_each_bag_then_checks_two_bags_joined_into_ten()
+    {
+        var screen = ActivityScreen();
+        var a22 = OnScreen<A22Controller>(screen);
+        Pack(a22, 0, 0, 0);
+        Set(a22, "_hyperstepsAppletParameters", Structs(typeof(Applet), "HyperstepsAppletParameters",
+            new object[] { "_maxSteps", new[] { 1, 1, 1 }, "_maxHelps", new[] { 1, 1, 1 } }).GetValue(0));
+        var garlics = Enumerable.Range(0, 10).Select(i => Make<Image>("garlic " + i)).ToArray();
+        var steps = Enumerable.Range(0, 3).Select(i => new GameObject("hyperstep " + i)).ToArray();
+        var open = new Sprite();
+        var staticBags = Enumerable.Range(0, 3).Select(i => { var bag = Make<Image>("bag " + i); bag.sprite = open; return bag; }).ToArray();
+        var staticTexts = staticBags.Select(b => Make<TextMeshProUGUI>("count", b.transform)).ToArray();
+        var bags = Enumerable.Range(0, 3).Select(i => { var bag = Make<Image>("big bag " + i); bag.transform.position = new Vector3(3 * i, 0, 0); return bag; }).ToArray();
+        var bagTexts = bags.Select(b => Make<TextMeshProUGUI>("value", b.transform)).ToArray();
+        var arrow = new GameObject("arrow");
+        arrow.SetActive(false);
+        var box = Make<Image>("input box");
+        Set(a22, "_statements", Structs(typeof(A22Controller), "Statement", new object[] { "_garlics", new[] { 6, 4, 3 }, "_selectedBag", 0 }));
+        Set(a22, "_hypersepsStatement", new[] { "T1", "T2", "T3" });
+        Set(a22, "_activityHyperSteps", steps);
+        Set(a22, "_arrowHelp", arrow);
+        Set(a22, "_closedBagSprite", new Sprite());
+        Set(a22, "_openBigBagSprite", new Sprite());
+        Set(a22, "_inputBoxImage", box);
+        Set(a22, "_staticBags", staticBags);
+        Set(a22, "_staticBagTexts", staticTexts);
+        Set(a22, "_garlicsList", Structs(typeof(A22Controller), "Garlic", garlics.Select(g => new object[]
+        {
+            "_garlic", g.gameObject, "_garlicTransform", g.transform, "_imageGarlic", g, "_textGarlic", Make<TextMeshProUGUI>("number", g.transform)
+        }).ToArray()));
+        Set(a22, "_bigBagList", Structs(typeof(A22Controller), "BigBag", Enumerable.Range(0, 3).Select(i => new object[]
+        {
+            "_bigBagTransform", bags[i].transform, "_draggableComponent", bags[i].gameObject.AddComponent<DraggableGameObject>(), "_bigBagImage", bags[i],
+            "_text", bagTexts[i], "_bagEffect", new GameObject("effect " + i), "_garlicContainer", new GameObject("garlics " + i),
+            "_garlicsOnBag", Structs(typeof(A22Controller), "Garlic"), "_bigBagAnimator", bags[i].gameObject.AddComponent<Animator>()
+        }).ToArray()));
+        a22.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        // The garlics of the first bag are shown, to be counted.
+        Assert.Equal("T1", screen.Statement);
+        Assert.Equal(6, garlics.Count(g => g.gameObject.activeSelf));
+        Assert.True(steps[0].activeSelf);
+
+        // A wrong count: the help arrow walks the garlics to be tapped in order.
+        screen.Submit("5");
+        Assert.Equal(Color.red, box.color);
+        Assert.True(Runtime.RunUntil(() => arrow.activeSelf, 2f));
+        Assert.False(screen.UI.InputField.gameObject.activeSelf);
+        for (int i = 0; i < 6; i++) a22.OnGarlicIsSelected(i);
+        Assert.False(arrow.activeSelf);
+        Assert.Equal("6", garlics[5].GetComponentInChildren<TextMeshProUGUI>().text);
+
+        // Right counts close each bag with its number; the last one ends the hyperstep.
+        void Count(string typed)
+        {
+            Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 2f));
+            Runtime.RunFrames(1);
+            screen.Submit(typed);
+        }
+        Count("6");
+        Assert.Equal(Color.green, box.color);
+        Count("4");
+        Assert.Equal("6", staticTexts[0].text);
+        Assert.Equal(4, garlics.Count(g => g.gameObject.activeSelf));
+        Count("3");
+        Assert.Equal("4", staticTexts[1].text);
+        Assert.True(screen.Bar.TotalProgress > 0f);
+        float progress = screen.Bar.TotalProgress;
+
+        // The big bags come next; the one of 4 dropped on the one of 6 makes ten.
+        screen.EndExpression();
+        Assert.Equal("T2", screen.Statement);
+        Assert.Equal(new[] { "6", "4", "3" }, bagTexts.Select(t => t.text));
+        a22.SelectBag(1);
+        bags[1].transform.position = bags[0].transform.position + new Vector3(0.5f, 0, 0);
+        Runtime.RunFrames(1);
+        bags[1].GetComponent<DraggableGameObject>().OnPointerUp(null);
+        Assert.True(Runtime.RunUntil(() => !bags[1].gameObject.activeSelf, 2f));
+        Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > progress, 3f));
+        Assert.Equal("10", bagTexts[0].text);
     }
 }
