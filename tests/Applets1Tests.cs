@@ -796,24 +796,6 @@ public class Applets1Tests : SceneTest
         Assert.True(ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f);
     }
 
-    /// <summary>The on-screen number keyboard.</summary>
-    private static NumericKeyBoard Keyboard()
-    {
-        var keyboardObject = Inactive("keyboard");
-        var keyboard = keyboardObject.AddComponent<NumericKeyBoard>();
-        var caret = Make<CaretController>("caret", keyboardObject.transform);
-        new GameObject("caret line", typeof(RectTransform)).transform.SetParent(caret.transform);
-        Set(keyboard, "_caretBlink", caret);
-        Set(keyboard, "_animator", keyboardObject.AddComponent<Animator>());
-        object decimals = System.Activator.CreateInstance(Field(typeof(NumericKeyBoard), "_keyboardDecimalComponents").FieldType, true);
-        Set(decimals, "_decimalTexts", new TextMeshProUGUI[0]);
-        foreach (var key in new[] { "_largeDelete", "_shortDelete", "_decimalButton" })
-            Set(decimals, key, new GameObject(key));
-        Set(keyboard, "_keyboardDecimalComponents", decimals);
-        keyboardObject.SetActive(true);
-        return keyboard;
-    }
-
     /// <summary>The player drags a piece onto a place and lets it go.</summary>
     private static void Drop(DraggCase piece, Component place)
     {

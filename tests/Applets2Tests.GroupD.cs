@@ -179,56 +179,6 @@ public partial class Applets2Tests
         return feedback;
     }
 
-    private static T WithEvents<T>(T component) where T : Component
-    {
-        for (var type = component.GetType(); type != null; type = type.BaseType)
-            foreach (FieldInfo info in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(info.FieldType) && info.GetValue(component) == null)
-                    info.SetValue(component, System.Activator.CreateInstance(info.FieldType));
-        return component;
-    }
-
-    private static GameObject Child(GameObject parent, string name)
-    {
-        var child = new GameObject(name, typeof(RectTransform));
-        child.transform.SetParent(parent.transform);
-        return child;
-    }
-
-    private static GameObject CellTemplate<T>(Cell.Type type) where T : Cell
-    {
-        var template = new GameObject(typeof(T).Name, typeof(RectTransform));
-        template.SetActive(false);
-
-        var input = Child(template, "Input");
-        var text = Child(input, "Text").AddComponent<TextMeshProUGUI>();
-        var field = WithEvents(input.AddComponent<QuavezoInputField>());
-        Set(field, "_attachedText", text);
-        field.targetGraphic = input.AddComponent<Image>();
-
-        var boxObject = Child(template, "Box");
-        var box = boxObject.AddComponent<CellBox>();
-        foreach (var corner in new[] { "_outlineTopRightCorner", "_outlineTopLeftCorner", "_outlineBottomLeftCorner", "_outlineBottomRightCorner",
-                     "_backgroundTopRightCorner", "_backgroundTopLeftCorner", "_backgroundBottomLeftCorner", "_backgroundBottomRightCorner" })
-            Set(box, corner, Child(boxObject, corner));
-        var feedback = boxObject.AddComponent<ColorFeedbackEffect>();
-        Set(feedback, "_feedbackImages", new[] { Child(boxObject, "Background").AddComponent<Image>() });
-        Set(box, "_colorFeedbackEffect", feedback);
-
-        var cell = template.AddComponent<T>();
-        Set(cell, "_inputField", field);
-        Set(cell, "_type", type);
-        Set(cell, "_cellBox", box);
-        if (cell is DecompositionCell)
-        {
-            var lines = Child(template, "Lines").AddComponent<LinesControl>();
-            Set(lines, "_lineTop", Child(lines.gameObject, "Top"));
-            Set(lines, "_lineLeft", Child(lines.gameObject, "Left"));
-            Set(cell, "_linesControl", lines);
-        }
-        return template;
-    }
-
     // ---- helpers ----
 
     private static void Type(NumericKeyBoard keyboard, string digits)
@@ -273,21 +223,4 @@ public partial class Applets2Tests
     }
 
 
-    /// <summary>The on-screen number keyboard.</summary>
-    private static NumericKeyBoard Keyboard()
-    {
-        var keyboardObject = new GameObject("keyboard", typeof(RectTransform)); keyboardObject.SetActive(false);
-        var keyboard = keyboardObject.AddComponent<NumericKeyBoard>();
-        var caret = Make<CaretController>("caret", keyboardObject.transform);
-        new GameObject("caret line", typeof(RectTransform)).transform.SetParent(caret.transform);
-        Set(keyboard, "_caretBlink", caret);
-        Set(keyboard, "_animator", keyboardObject.AddComponent<Animator>());
-        object decimals = System.Activator.CreateInstance(Field(typeof(NumericKeyBoard), "_keyboardDecimalComponents").FieldType, true);
-        Set(decimals, "_decimalTexts", new TextMeshProUGUI[0]);
-        foreach (var key in new[] { "_largeDelete", "_shortDelete", "_decimalButton" })
-            Set(decimals, key, new GameObject(key));
-        Set(keyboard, "_keyboardDecimalComponents", decimals);
-        keyboardObject.SetActive(true);
-        return keyboard;
-    }
 }

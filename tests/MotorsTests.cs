@@ -443,23 +443,10 @@ public class MotorsTests : SceneTest
     public void Motor2CountsCoinsInTwosChecksTheTypedNumberAndLoadsTheNextStatement()
     {
         Screen screen = ActivityScreen("Motor2", 20);
-        new GameObject("camera").AddComponent<Camera>();
         var truck = new GameObject("truck");
         truck.AddComponent<Animator>();
         ((List<AnimationObjectBase>)Get(AnimationsQueueController.Instance, "_animationsToTrigger")).Add(truck.AddComponent<FallingObjectDirector>());
-        var keyboardObject = new GameObject("keyboard", typeof(RectTransform));
-        keyboardObject.SetActive(false);
-        var keyboard = keyboardObject.AddComponent<NumericKeyBoard>();
-        var caret = Make<CaretController>("caret", keyboardObject.transform);
-        new GameObject("caret line", typeof(RectTransform)).transform.SetParent(caret.transform);
-        Set(keyboard, "_caretBlink", caret);
-        Set(keyboard, "_animator", keyboardObject.AddComponent<Animator>());
-        object decimals = System.Activator.CreateInstance(typeof(NumericKeyBoard).GetField("_keyboardDecimalComponents", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).FieldType, true);
-        Set(decimals, "_decimalTexts", new TMPro.TextMeshProUGUI[0]);
-        foreach (var key in new[] { "_largeDelete", "_shortDelete", "_decimalButton" })
-            Set(decimals, key, new GameObject(key));
-        Set(keyboard, "_keyboardDecimalComponents", decimals);
-        keyboardObject.SetActive(true);
+        var keyboard = Keyboard();
         var zone = new GameObject("zone");
         zone.SetActive(false);
         Set(screen.UI, "<ManipulativeZoneController>k__BackingField", zone.AddComponent<Core.ManipulativeZone.ManipulativeZoneController>());

@@ -52,25 +52,6 @@ public partial class Root2Tests
         Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 2f));
     }
 
-    /// <summary>The on-screen number keyboard.</summary>
-    private static NumericKeyBoard Keyboard()
-    {
-        var keyboardObject = new GameObject("keyboard", typeof(RectTransform));
-        keyboardObject.SetActive(false);
-        var keyboard = keyboardObject.AddComponent<NumericKeyBoard>();
-        var caret = Make<CaretController>("caret", keyboardObject.transform);
-        new GameObject("caret line", typeof(RectTransform)).transform.SetParent(caret.transform);
-        Set(keyboard, "_caretBlink", caret);
-        Set(keyboard, "_animator", keyboardObject.AddComponent<Animator>());
-        object decimals = System.Activator.CreateInstance(Field(typeof(NumericKeyBoard), "_keyboardDecimalComponents").FieldType, true);
-        Set(decimals, "_decimalTexts", new TextMeshProUGUI[0]);
-        foreach (var key in new[] { "_largeDelete", "_shortDelete", "_decimalButton" })
-            Set(decimals, key, new GameObject(key));
-        Set(keyboard, "_keyboardDecimalComponents", decimals);
-        keyboardObject.SetActive(true);
-        return keyboard;
-    }
-
     [Fact]
     public void A21_empties_the_asked_cells_of_the_hundred_grid_and_marks_a_wrong_one()
     {

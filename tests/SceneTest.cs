@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Contents.Tools;
+using Contents.Widgets.RectangularMultiplicationModel;
 using Core.Contents;
 using Core.TranslationModule.Components;
 using Core.UI;
@@ -32,6 +33,83 @@ public abstract class SceneTest
         var gameObject = new GameObject(name, typeof(RectTransform));
         gameObject.transform.SetParent(parent);
         return gameObject.GetComponent<T>() ?? gameObject.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// Unity's serializer gives every serialized event field an (empty) event; the stand-in's
+    /// AddComponent leaves them null, so they are created here.
+    /// </summary>
+    protected static T WithEvents<T>(T component) where T : Component
+    {
+        for (var type = component.GetType(); type != null; type = type.BaseType)
+            foreach (FieldInfo info in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(info.FieldType) && info.GetValue(component) == null)
+                    info.SetValue(component, System.Activator.CreateInstance(info.FieldType));
+        return component;
+    }
+
+    protected static GameObject Child(GameObject parent, string name)
+    {
+        var child = new GameObject(name, typeof(RectTransform));
+        child.transform.SetParent(parent.transform);
+        return child;
+    }
+
+    /// <summary>
+    /// A cell template as the widget's prefabs hold it: the cell, its input field with a text and
+    /// a background, and its box of corner pieces with their colour feedback.
+    /// </summary>
+    protected static GameObject CellTemplate<T>(Cell.Type type) where T : Cell
+    {
+        var template = new GameObject(typeof(T).Name, typeof(RectTransform));
+        template.SetActive(false);
+
+        var input = Child(template, "Input");
+        var text = Child(input, "Text").AddComponent<TextMeshProUGUI>();
+        var field = WithEvents(input.AddComponent<QuavezoInputField>());
+        Set(field, "_attachedText", text);
+        field.targetGraphic = input.AddComponent<Image>();
+
+        var boxObject = Child(template, "Box");
+        var box = boxObject.AddComponent<CellBox>();
+        foreach (var corner in new[] { "_outlineTopRightCorner", "_outlineTopLeftCorner", "_outlineBottomLeftCorner", "_outlineBottomRightCorner",
+                     "_backgroundTopRightCorner", "_backgroundTopLeftCorner", "_backgroundBottomLeftCorner", "_backgroundBottomRightCorner" })
+            Set(box, corner, Child(boxObject, corner));
+        var feedback = boxObject.AddComponent<ColorFeedbackEffect>();
+        Set(feedback, "_feedbackImages", new[] { Child(boxObject, "Background").AddComponent<Image>() });
+        Set(box, "_colorFeedbackEffect", feedback);
+
+        var cell = template.AddComponent<T>();
+        Set(cell, "_inputField", field);
+        Set(cell, "_type", type);
+        Set(cell, "_cellBox", box);
+        if (cell is DecompositionCell)
+        {
+            var lines = Child(template, "Lines").AddComponent<LinesControl>();
+            Set(lines, "_lineTop", Child(lines.gameObject, "Top"));
+            Set(lines, "_lineLeft", Child(lines.gameObject, "Left"));
+            Set(cell, "_linesControl", lines);
+        }
+        return template;
+    }
+
+    /// <summary>The on-screen number keyboard.</summary>
+    protected static NumericKeyBoard Keyboard()
+    {
+        var keyboardObject = new GameObject("keyboard", typeof(RectTransform));
+        keyboardObject.SetActive(false);
+        var keyboard = keyboardObject.AddComponent<NumericKeyBoard>();
+        var caret = Make<CaretController>("caret", keyboardObject.transform);
+        new GameObject("caret line", typeof(RectTransform)).transform.SetParent(caret.transform);
+        Set(keyboard, "_caretBlink", caret);
+        Set(keyboard, "_animator", keyboardObject.AddComponent<Animator>());
+        object decimals = System.Activator.CreateInstance(Field(typeof(NumericKeyBoard), "_keyboardDecimalComponents").FieldType, true);
+        Set(decimals, "_decimalTexts", new TextMeshProUGUI[0]);
+        foreach (var key in new[] { "_largeDelete", "_shortDelete", "_decimalButton" })
+            Set(decimals, key, new GameObject(key));
+        Set(keyboard, "_keyboardDecimalComponents", decimals);
+        keyboardObject.SetActive(true);
+        return keyboard;
     }
 
     /// <summary>The activity screen of an applet's scene: buttons, input, bar, tutorial, statement, character and helper.</summary>

@@ -17,64 +17,6 @@ public class WidgetsTests : SceneTest
         Runtime.Reset();
     }
 
-    /// <summary>
-    /// Unity's serializer gives every serialized event field an (empty) event; the stand-in's
-    /// AddComponent leaves them null, so they are created here.
-    /// </summary>
-    private static T WithEvents<T>(T component) where T : Component
-    {
-        for (var type = component.GetType(); type != null; type = type.BaseType)
-            foreach (FieldInfo info in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(info.FieldType) && info.GetValue(component) == null)
-                    info.SetValue(component, System.Activator.CreateInstance(info.FieldType));
-        return component;
-    }
-
-    private static GameObject Child(GameObject parent, string name)
-    {
-        var child = new GameObject(name, typeof(RectTransform));
-        child.transform.SetParent(parent.transform);
-        return child;
-    }
-
-    /// <summary>
-    /// A cell template as the widget's prefabs hold it: the cell, its input field with a text and
-    /// a background, and its box of corner pieces with their colour feedback.
-    /// </summary>
-    private static GameObject CellTemplate<T>(Cell.Type type) where T : Cell
-    {
-        var template = new GameObject(typeof(T).Name, typeof(RectTransform));
-        template.SetActive(false);
-
-        var input = Child(template, "Input");
-        var text = Child(input, "Text").AddComponent<TextMeshProUGUI>();
-        var field = WithEvents(input.AddComponent<QuavezoInputField>());
-        Set(field, "_attachedText", text);
-        field.targetGraphic = input.AddComponent<Image>();
-
-        var boxObject = Child(template, "Box");
-        var box = boxObject.AddComponent<CellBox>();
-        foreach (var corner in new[] { "_outlineTopRightCorner", "_outlineTopLeftCorner", "_outlineBottomLeftCorner", "_outlineBottomRightCorner",
-                     "_backgroundTopRightCorner", "_backgroundTopLeftCorner", "_backgroundBottomLeftCorner", "_backgroundBottomRightCorner" })
-            Set(box, corner, Child(boxObject, corner));
-        var feedback = boxObject.AddComponent<ColorFeedbackEffect>();
-        Set(feedback, "_feedbackImages", new[] { Child(boxObject, "Background").AddComponent<Image>() });
-        Set(box, "_colorFeedbackEffect", feedback);
-
-        var cell = template.AddComponent<T>();
-        Set(cell, "_inputField", field);
-        Set(cell, "_type", type);
-        Set(cell, "_cellBox", box);
-        if (cell is DecompositionCell)
-        {
-            var lines = Child(template, "Lines").AddComponent<LinesControl>();
-            Set(lines, "_lineTop", Child(lines.gameObject, "Top"));
-            Set(lines, "_lineLeft", Child(lines.gameObject, "Left"));
-            Set(cell, "_linesControl", lines);
-        }
-        return template;
-    }
-
     [Fact]
     public void RectangularModelChecksEachInteriorCellAgainstTheProductOfItsParts()
     {
