@@ -102,6 +102,92 @@ public class StoreTests
         }
     }
 
+    /// <summary>
+    /// The store as the game builds it with the production configuration (receipts validated by the
+    /// back end, products from the server's catalogue), once the catalogue of the platform is read.
+    /// </summary>
+    private static void UseProductionStore()
+    {
+        var read = false;
+        RequestsController.SendGetRequest(Core.Others.RequestPaths.IAPModulePaths.ANDROID_CATALOG_COMPLETE_ADDRESS, null, false,
+            response => { Core.IAP.Model.IAPCatalogModel.Instance.SetCatalog(response.downloadHandler.text); read = true; });
+        Assert.True(Runtime.RunUntil(() => read, 10));
+        var resources = System.IO.Directory.CreateTempSubdirectory().FullName;
+        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(resources, "IAP"));
+        System.IO.File.WriteAllText(System.IO.Path.Combine(resources, "IAP", "IAPConfiguration.asset"),
+            "{\"m_Script\":\"Core.IAP.Configuration.ScriptableIAPConfigurationObject\",\"_configuration\":{\"_validationEnvironment\":2,\"_catalogProviderEnvironment\":1,\"_owningProductsEnvironment\":0}}");
+        var shipped = System.Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
+        ForgetStore();
+        System.Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", resources);
+        try { Assert.NotNull(JalleviaStoreManager.Instance); }
+        finally { System.Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", shipped); }
+    }
+
+    /// <summary>The next use of the store builds it again from the shipped configuration.</summary>
+    private static void ForgetStore()
+    {
+        typeof(JalleviaStoreManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        typeof(Core.IAP.StoreListener.JalleviaStoreListener).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+    }
+
+    [Fact]
+    public void On_android_a_purchase_the_store_pays_is_validated_by_the_back_end_and_makes_the_account_premium()
+    {
+        StartBackend();
+        var account = Backend.Server.Data.Accounts[0];
+        RequestsController.Token = Backend.Server.Data.NewToken(account);
+        CreateNotificationsSystem();
+        try
+        {
+            UseProductionStore();
+            var button = CreateBuyButton();
+            var product = JalleviaStoreManager.Instance.JALLEVIA_PRODUCTS.GetProduct(PRODUCT);
+            FakeStore.Current.Approve(PRODUCT);
+            button.onClick.Invoke();
+
+            Assert.True(Runtime.RunUntil(() => product.IsUnlocked, 10));
+            Assert.True(account.premium);
+            Assert.Equal(new[] { PRODUCT }, FakeStore.Current.ConfirmedPurchases);
+        }
+        finally
+        {
+            ForgetStore();
+            RequestsController.Token = string.Empty;
+            Application.platform = RuntimePlatform.LinuxPlayer;
+        }
+    }
+
+    [Fact]
+    public void On_android_a_receipt_the_store_never_paid_is_refused_by_the_back_end_and_premium_stays_locked()
+    {
+        StartBackend();
+        var account = Backend.Server.Data.Accounts[0];
+        RequestsController.Token = Backend.Server.Data.NewToken(account);
+        try
+        {
+            UseProductionStore();
+            var storeProduct = FakeStore.Current.products.WithID(PRODUCT);
+            var purchase = new Newtonsoft.Json.Linq.JObject { ["productId"] = PRODUCT, ["purchaseToken"] = "made-up-token" }.ToString();
+            var payload = new Newtonsoft.Json.Linq.JObject { ["json"] = purchase, ["signature"] = "" }.ToString();
+            typeof(Product).GetProperty("receipt").SetValue(storeProduct, new Newtonsoft.Json.Linq.JObject { ["Store"] = "GooglePlay", ["TransactionID"] = "GPA.1", ["Payload"] = payload }.ToString());
+            var product = JalleviaStoreManager.Instance.JALLEVIA_PRODUCTS.GetProduct(PRODUCT);
+            bool? result = null;
+
+            product.Unlock(storeProduct, valid => result = valid);
+
+            Assert.True(Runtime.RunUntil(() => result.HasValue, 10));
+            Assert.False(result.Value);
+            Assert.False(product.IsUnlocked);
+            Assert.False(account.premium);
+        }
+        finally
+        {
+            ForgetStore();
+            RequestsController.Token = string.Empty;
+            Application.platform = RuntimePlatform.LinuxPlayer;
+        }
+    }
+
     [Fact]
     public void A_parental_zone_link_opens_its_page_of_the_settings_once_the_transition_ends_and_is_then_spent()
     {

@@ -72,6 +72,7 @@ namespace Backend
             SignInRoutes.Register();
             CityRoutes.Register();
             PremiumRoutes.Register();
+            ReceiptRoutes.Register();
         }
 
         private static readonly List<(string prefix, Func<Request, Response> handler)> _prefixRoutes = new List<(string, Func<Request, Response>)>();

@@ -4,6 +4,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine.Purchasing
 {
@@ -121,7 +125,7 @@ namespace UnityEngine.Purchasing
 
         public ProductCollection products => new ProductCollection(_products);
 
-        /// <summary>For tests only: the next purchase of this product is paid, with a receipt of the fake store.</summary>
+        /// <summary>For tests only: the next purchase of this product is paid, with a receipt of the running platform's store.</summary>
         public void Approve(string productId) => _approved.Add(productId);
 
         public void InitiatePurchase(string productId)
@@ -135,7 +139,7 @@ namespace UnityEngine.Purchasing
             if (_approved.Remove(productId))
             {
                 product.transactionID = Guid.NewGuid().ToString();
-                product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"" + product.transactionID + "\"}";
+                product.receipt = Receipt(product);
                 _listener.ProcessPurchase(new PurchaseEventArgs(product));
                 return;
             }
@@ -143,13 +147,60 @@ namespace UnityEngine.Purchasing
         }
 
         public void ConfirmPendingPurchase(Product product) => ConfirmedPurchases.Add(product.definition.id);
+
+        /// <summary>Purchase token -> product of every purchase a test had paid: what the store answers a server that validates a receipt.</summary>
+        private static readonly Dictionary<string, string> _paidTokens = new Dictionary<string, string>();
+
+        /// <summary>Whether the store recorded a paid purchase of the product under this purchase token.</summary>
+        public static bool IsPaid(string productId, string purchaseToken)
+        {
+            lock (_paidTokens) return purchaseToken != null && _paidTokens.TryGetValue(purchaseToken, out var paid) && paid == productId;
+        }
+
+        /// <summary>
+        /// The unified receipt (Store, TransactionID, Payload) of a paid purchase, as the running
+        /// platform's store gives it: on Android Google Play's purchase data (with its purchase token)
+        /// and signature, on iOS the App Store receipt (here the token itself), elsewhere a fake one.
+        /// </summary>
+        private static string Receipt(Product product)
+        {
+            var token = Guid.NewGuid().ToString("N");
+            lock (_paidTokens) _paidTokens[token] = product.definition.storeSpecificId;
+            string store = "fake", payload = product.transactionID;
+            if (Application.platform == RuntimePlatform.Android)
+            {
+                var json = new JObject { ["orderId"] = "GPA." + product.transactionID, ["packageName"] = Application.identifier, ["productId"] = product.definition.storeSpecificId,
+                    ["purchaseTime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), ["purchaseState"] = 0, ["purchaseToken"] = token }.ToString(Formatting.None);
+                store = "GooglePlay";
+                payload = new JObject { ["json"] = json, ["signature"] = Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(json))) }.ToString(Formatting.None);
+            }
+            else if (Application.platform == RuntimePlatform.IPhonePlayer)
+            {
+                store = "AppleAppStore";
+                payload = token;
+            }
+            return new JObject { ["Store"] = store, ["TransactionID"] = product.transactionID, ["Payload"] = payload }.ToString(Formatting.None);
+        }
     }
 }
 
 namespace UnityEngine.Purchasing.Security
 {
+    public enum GooglePurchaseState { Purchased, Cancelled, Refunded }
+
     public class GooglePlayReceipt
     {
+        public GooglePlayReceipt(string productID, string transactionID, string packageName, string purchaseToken, DateTime purchaseTime, GooglePurchaseState purchaseState)
+        {
+            this.productID = productID;
+            this.transactionID = transactionID;
+            this.packageName = packageName;
+            this.purchaseToken = purchaseToken;
+            purchaseDate = purchaseTime;
+            this.purchaseState = purchaseState;
+        }
+
+        public GooglePurchaseState purchaseState { get; set; }
         public string productID { get; set; }
         public string transactionID { get; set; }
         public string packageName { get; set; }

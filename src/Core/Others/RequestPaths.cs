@@ -540,13 +540,13 @@ namespace Core.Others
             private const string GET_IOS_VALIDATION_ENDPOINT = "/api/products/ios/{0}/receipt/validate";
             private const string GET_ANDROID_VALIDATION_ENDPOINT = "/api/products/android/{0}/receipt/validate";
             private const string GET_EXPIRATION_DATE_VALIDATION = "/api/products/subscription/check";
-            private static string IOS_CATALOG_COMPLETE_ADDRESS = HOST + GET_IOS_CATALOG_ENDPOINT;
-            private static string ANDROID_CATALOG_COMPLETE_ADDRESS = HOST + GET_ANDROID_CATALOG_ENDPOINT;
-            private static string IOS_VALIDATION_COMPLETE_ADDRESS = HOST + GET_IOS_VALIDATION_ENDPOINT;
-            private static string ANDROID_VALIDATION_COMPLETE_ADDRESS = HOST + GET_ANDROID_VALIDATION_ENDPOINT;
+            public static string IOS_CATALOG_COMPLETE_ADDRESS = HOST + GET_IOS_CATALOG_ENDPOINT;
+            public static string ANDROID_CATALOG_COMPLETE_ADDRESS = HOST + GET_ANDROID_CATALOG_ENDPOINT;
+            public static string IOS_VALIDATION_COMPLETE_ADDRESS = HOST + GET_IOS_VALIDATION_ENDPOINT;
+            public static string ANDROID_VALIDATION_COMPLETE_ADDRESS = HOST + GET_ANDROID_VALIDATION_ENDPOINT;
             #endregion
             /// <summary>
-            /// Field fixed at first use of this class, like the private addresses above it.
+            /// Field fixed at first use of this class, like the addresses above it.
             /// </summary>
             public static string EXPIRATION_DATE_VALIDATION = HOST + GET_EXPIRATION_DATE_VALIDATION;
         }

@@ -335,9 +335,7 @@ namespace Core.Game.AppLoader
             _isSendingRequest = false;
             if (!response.isHttpError && !response.isNetworkError)
             {
-                var appDataJson = response.downloadHandler.text;
-                var appDataReponse = JsonUtility.FromJson<AppDataReponse>(appDataJson);
-                CheckTexts(appDataReponse);
+                GetIAPCatalog(response);
             }
             else
             {
@@ -348,6 +346,10 @@ namespace Core.Game.AppLoader
 
         private void GetIAPCatalog(UnityEngine.Networking.UnityWebRequest response)
         {
+            var appDataJson = response.downloadHandler.text;
+            var appDataReponse = JsonUtility.FromJson<AppDataReponse>(appDataJson);
+            var catalogAddress = Application.platform == RuntimePlatform.IPhonePlayer ? RequestPaths.IAPModulePaths.IOS_CATALOG_COMPLETE_ADDRESS : RequestPaths.IAPModulePaths.ANDROID_CATALOG_COMPLETE_ADDRESS;
+            RequestsController.SendGetRequest(catalogAddress, null, false, (UnityEngine.Networking.UnityWebRequest catalogResponse) => CatalogCallback(catalogResponse, appDataReponse));
         }
 
         private void CatalogCallback(UnityEngine.Networking.UnityWebRequest response, AppDataReponse appData)

@@ -1,4 +1,5 @@
 using Core.Game.GameRequests.IAPModule;
+using UnityEngine;
 using Utils;
 
 namespace Core.IAP.ProductValidators
@@ -7,7 +8,15 @@ namespace Core.IAP.ProductValidators
     {
         public IReceiptMapper Create()
         {
-            return new EditorRequestMapper();
+            switch (Application.platform)
+            {
+                case RuntimePlatform.Android:
+                    return new AndroidRequestDataMapper();
+                case RuntimePlatform.IPhonePlayer:
+                    return new IOSReceiptDataMapper();
+                default:
+                    return new EditorRequestMapper();
+            }
         }
     }
 }
