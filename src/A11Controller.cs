@@ -216,8 +216,8 @@ public class A11Controller : Applet
             _tomatoes[i].GetComponent<Image>().color = colorNotHighlited;
             _tomatoes[i].GetComponent<Image>().sprite = _tomatoeRed;
             _tomatoes[i].GetComponent<RectTransform>().localScale = Vector3.one;
-            _tomatoes[i].GetComponentInChildren<Button>().interactable = true;
-            _tomatoes[i].GetComponentInChildren<TextMeshProUGUI>().color = colorNotHighlited;
+            _tomatoes[i].GetComponentInChildren<Button>(true).interactable = true;
+            _tomatoes[i].GetComponentInChildren<TextMeshProUGUI>(true).color = colorNotHighlited;
         }
 
         int indexHelp = 0;
@@ -227,7 +227,7 @@ public class A11Controller : Applet
         while (_helpQuotes[indexHelp].gameObject.activeSelf)
         {
             _helpQuotes[indexHelp].gameObject.SetActive(false);
-            _helpQuotes[indexHelp].transform.GetChild(1).GetComponentInChildren<TextMeshProUGUI>().text = "0";
+            _helpQuotes[indexHelp].transform.GetChild(1).GetComponentInChildren<TextMeshProUGUI>(true).text = "0";
             indexHelp++;
         }
     }
@@ -266,8 +266,8 @@ public class A11Controller : Applet
                 _tomatoes[i].GetComponent<Image>().color = colorNotHighlited;
                 _tomatoes[i].GetComponent<Image>().sprite = _tomatoeRed;
                 _tomatoes[i].GetComponent<RectTransform>().localScale = Vector3.one;
-                _tomatoes[i].GetComponentInChildren<Button>().interactable = true;
-                _tomatoes[i].GetComponentInChildren<TextMeshProUGUI>().color = colorNotHighlited;
+                _tomatoes[i].GetComponentInChildren<Button>(true).interactable = true;
+                _tomatoes[i].GetComponentInChildren<TextMeshProUGUI>(true).color = colorNotHighlited;
             }
 
             int indexHelp = 0;
@@ -275,7 +275,7 @@ public class A11Controller : Applet
             while(_helpQuotes[indexHelp].gameObject.activeSelf)
             {
                 _helpQuotes[indexHelp].gameObject.SetActive(false);
-                _helpQuotes[indexHelp].transform.GetChild(1).GetComponentInChildren<TextMeshProUGUI>().text = "0";
+                _helpQuotes[indexHelp].transform.GetChild(1).GetComponentInChildren<TextMeshProUGUI>(true).text = "0";
                 indexHelp++;
             }
         }

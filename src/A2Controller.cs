@@ -266,8 +266,8 @@ public class A2Controller : Core.Contents.Applet
             _tomatoes[i].GetComponent<Image>().sprite = _objectSprites[_rnd0];
 
             _tomatoes[i].GetComponent<RectTransform>().localScale = Vector3.one;
-            _tomatoes[i].GetComponentInChildren<Button>().interactable = true;
-            _tomatoes[i].GetComponentInChildren<TextMeshProUGUI>().color = _fullColor;
+            _tomatoes[i].GetComponentInChildren<Button>(true).interactable = true;
+            _tomatoes[i].GetComponentInChildren<TextMeshProUGUI>(true).color = _fullColor;
         }
 
         base.LoadStatement();
