@@ -1,5 +1,6 @@
 using System.Linq;
 using Core.Contents;
+using Core.TranslationModule.Components;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -163,5 +164,110 @@ public partial class Root2Tests
         Assert.True(Runtime.RunUntil(() => !bags[1].gameObject.activeSelf, 2f));
         Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > progress, 3f));
         Assert.Equal("10", bagTexts[0].text);
+    }
+
+    [Fact]
+    public void A19_takes_pairs_of_balls_adding_up_to_ten_lets_a_wrong_pair_go_and_ends_with_the_counter_full()
+    {
+        var screen = ActivityScreen();
+        var a19 = OnScreen<A19Controller>(screen);
+        Pack(a19, 0, 0, 0);
+        var prefab = new GameObject("ball", typeof(RectTransform));
+        var ballPrefab = prefab.AddComponent<A19.Ball>();
+        Set(ballPrefab, "_ballColorImage", prefab.AddComponent<Image>());
+        Set(ballPrefab, "_ballValue", Make<TextMeshProUGUI>("value", prefab.transform));
+        Make<Button>("button", prefab.transform);
+        Set(ballPrefab, "_animator", prefab.AddComponent<Animator>());
+        Set(ballPrefab, "_effectsClips", new[] { new AudioClip(), new AudioClip() });
+        var eggs = new GameObject("eggs");
+        for (int row = 0; row < 10; row++)
+        {
+            var eggRow = new GameObject("row " + row).transform;
+            eggRow.SetParent(eggs.transform);
+            for (int egg = 0; egg < 12; egg++) new GameObject("egg " + egg).transform.SetParent(eggRow);
+        }
+        SoundTextTranslator Voice(string name)
+        {
+            var voice = Translator(name).gameObject;
+            voice.AddComponent<SoundTranslator>();
+            return voice.AddComponent<SoundTextTranslator>();
+        }
+        var counter = Make<Image>("sum counter");
+        var wolf = new GameObject("wolf");
+        var hand = new GameObject("hand");
+        hand.SetActive(false);
+        a19._statement = new[] { new A19Controller.Statement { _numeros = new[] { 1, 2, 3, 7, 8, 9 }, _sumValue = 10 } };
+        a19._packData = new[] { new A19Controller.PackData { _gameMode = A19Controller.GAMEMODE.Add, _mStatements = new A19Controller.MStatement[0] } };
+        Set(a19, "_occupedPositions", Structs(typeof(A19Controller), "OccupedPositions", Enumerable.Range(0, 16).Select(i =>
+        {
+            var place = new GameObject("place " + i).transform;
+            place.position = new Vector3(i, 0, 0);
+            return new object[] { "_transform", place };
+        }).ToArray()));
+        Set(a19, "_ballSprites", new[] { new Sprite(), new Sprite() });
+        Set(a19, "_ballExplsion", new[] { new Sprite(), new Sprite() });
+        Set(a19, "_summCounter", counter);
+        Set(a19, "_handClick", hand);
+        Set(a19, "_ballPrefab", prefab);
+        Set(a19, "_wolfPanel", wolf);
+        Set(a19, "_helpMessage", Voice("help message"));
+        Set(a19, "_helpEggs", eggs);
+        Set(a19, "_statementText", Translator("statement text"));
+        Set(a19, "_wolfMsg", Voice("wolf message"));
+        Set(a19, "_ballsContainer", new GameObject("balls").transform);
+        Set(a19, "_targetBallCenter", new GameObject("center").transform);
+        a19.gameObject.SetActive(true);
+        Runtime.RunFrames(2);
+
+        // The statement's numbers fall as balls while the wolf tells the rule.
+        A19.Ball[] Balls() => ((System.Collections.IDictionary)Get(a19, "_ballsInMap")).Values.Cast<A19.Ball>().ToArray();
+        void Click(A19.Ball ball) => ball.transform.GetChild(1).GetComponent<Button>().onClick.Invoke();
+        bool Selected(A19.Ball ball) => ball.GetComponent<Animator>().GetBool("ActiveSelect");
+        Assert.Equal("C175", screen.Statement);
+        Assert.True(wolf.activeSelf);
+        Assert.Equal(new[] { 1, 2, 3, 7, 8, 9 }, Balls().Select(b => b.Value).OrderBy(v => v));
+        a19.CloseWolfMessage();
+        Assert.False(wolf.activeSelf);
+        Assert.True(hand.activeSelf);
+
+        // The tutorial: the first ball's partner is locked until the first ball is chosen.
+        var first = Balls().Single(b => b.Id == 0);
+        var partner = Balls().Single(b => b.Value == 10 - first.Value);
+        Click(partner);
+        Assert.False(Selected(partner));
+        Click(first);
+        Click(partner);
+        Assert.False(hand.activeSelf);
+        Assert.True(Runtime.RunUntil(() => counter.fillAmount > 0f, 3f));
+        Assert.Equal(4, Balls().Length);
+
+        // A wrong pair is let go and stays on the board.
+        var x = Balls()[0];
+        var y = Balls().First(b => b != x && b.Value + x.Value != 10);
+        Click(x);
+        Assert.True(Selected(x));
+        Click(y);
+        Assert.False(Selected(x) || Selected(y));
+        Assert.Equal(4, Balls().Count(b => !b.IsLocked));
+        Runtime.RunUntil(() => false, 2.6f);
+        Assert.Equal(1f / 6f, counter.fillAmount, 3);
+
+        // Right pairs among the falling balls fill the counter; the full counter is a right answer.
+        (A19.Ball, A19.Ball) Pair() => Balls().Where(b => !b.IsLocked).SelectMany(a => Balls().Where(b => !b.IsLocked && b != a && a.Value + b.Value == 10).Select(b => (a, b))).FirstOrDefault();
+        while (counter.fillAmount < 0.95f)
+        {
+            Assert.True(Runtime.RunUntil(() => Pair().Item1 != null, 30f));
+            float fill = counter.fillAmount;
+            var (a, b) = Pair();
+            Click(a);
+            Click(b);
+            Assert.True(Runtime.RunUntil(() => counter.fillAmount > fill, 3f));
+        }
+        Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 3f));
+
+        // The pack starts over with an empty counter and the numbers falling again.
+        screen.EndExpression();
+        Assert.Equal(0f, counter.fillAmount);
+        Assert.True(Runtime.RunUntil(() => Balls().Length == 6, 3f));
     }
 }
