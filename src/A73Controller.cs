@@ -330,6 +330,7 @@ public class A73Controller : Core.Contents.Applet
         OnInit();
         LoadStatement();
         NumericGridLayoutController.Instance.UseSquareOnClick = true;
+        Main();
     }
 
     private void Update()
