@@ -126,8 +126,8 @@ namespace Contents.AppletControllers.DistributionDivision
                 case TotalDistributedElementsHelpType.DivisorAndCoefficient:
                     HelpController.ActivityController.TriggerHelpText("C326", new []
                     {
-                        TextTranslator.ValueToId(HelpController.ActivityController.Operation.Divisor.Text),
-                        TextTranslator.ValueToId(HelpController.ActivityController.Operation.LastCoefficient.InputField.Text)
+                        TextTranslator.ValueToId(HelpController.ActivityController.Operation.Divisor.Text, true),
+                        TextTranslator.ValueToId(HelpController.ActivityController.Operation.LastCoefficient.InputField.Text, true)
                     });
                     HelpController.ActivityController.Operation.Divisor.TriggerFeedback();
                     HelpController.ActivityController.Operation.LastCoefficient.TriggerFeedback();
