@@ -38,7 +38,7 @@ public partial class Applets2Tests
         Assert.True(Runtime.RunUntil(() => controller.ActivityState == A70Controller.ActivityStates.SolvingOperation && !screen.UI.IsLocked, 30f));
         Assert.Equal(division.Dividend.ToString(), controller.Operation.Dividend.Text);
         Assert.Equal(d.ToString(), controller.Operation.Divisor.Text);
-        Assert.Equal("S4639", screen.Statement.Id);
+        Assert.Equal("S4639", screen.Statement);
 
         // Ten per robot first: a wrong count is turned red and wiped, the right one goes on.
         A70Round(controller, screen, scene, 10, d, 0, true);
@@ -104,7 +104,7 @@ public partial class Applets2Tests
         A70Submit(screen);
         // The painter colours one group per robot, and the count is asked.
         Assert.True(Runtime.RunUntil(() => controller.OperationState == A70Controller.SolvingOperationStates.ResolvingCoefficient && !screen.UI.IsLocked, 5f));
-        Assert.Equal("S4645", screen.Statement.Id);
+        Assert.Equal("S4645", screen.Statement);
         if (wrongFirst)
         {
             var field = controller.Operation.LastInteractiveOperand.InputField;
