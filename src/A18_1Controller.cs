@@ -505,11 +505,11 @@ public class A18_1Controller : Applet
 
     public void SurtTrigger(GameObject other)
     {
-        if (other.name == "A18/ColliderD")
+        if (other.tag == "A18/ColliderD")
         {
             _dinsColliderD = false;
         }
-        else if (other.name == "A18/ColliderU")
+        else if (other.tag == "A18/ColliderU")
         {
             _dinsColliderU = false;
         }

@@ -13,36 +13,7 @@ public partial class Root2Tests
     public void A18_1_shows_the_number_on_the_abacus_and_after_a_wrong_one_takes_it_as_tens_and_units()
     {
         var screen = ActivityScreen();
-        var a18 = OnScreen<A18_1Controller>(screen);
-        Pack(a18, 0, 0, 1);
-        var abacus = new GameObject("abacus", typeof(RectTransform));
-        var beads = Enumerable.Range(1, 9).SelectMany(i => new[] { i, i * 10 })
-            .ToDictionary(n => n, n => { var bead = new GameObject("bola" + n); bead.transform.SetParent(abacus.transform); return bead; });
-        // Each box: the typed text of an input field held in its container.
-        QuavezoInputField Box(string name)
-        {
-            var field = Input(name);
-            field.transform.SetParent(new GameObject(name + " container").transform);
-            return field;
-        }
-        var whole = Box("whole");
-        var units = Box("units");
-        var tens = Box("tens");
-        var backgrounds = new[] { whole, units, tens }.Select(b => b.gameObject.AddComponent<Image>()).ToArray();
-        Set(a18, "_statements", Structs(typeof(A18_1Controller), "statement", new object[] { "_potArrossegar", false, "_result", 46, "_enunciat", "T1" }));
-        Set(a18, "_abac", abacus);
-        Set(a18, "_abacTextbox", whole.AttachedText);
-        Set(a18, "_abacTextboxHelpU", units.AttachedText);
-        Set(a18, "_abacTextboxHelpD", tens.AttachedText);
-        Set(a18, "_abacResult", whole);
-        Set(a18, "_abacUnitsResult", units);
-        Set(a18, "_abacTensResult", tens);
-        Set(a18, "_textBackgrounds", backgrounds);
-        Set(a18, "_imageNumero", Make<Image>("number picture"));
-        foreach (var label in new[] { "_abacHelpD", "_abacHelpU", "_abacTextboxHelpBalls" })
-            Set(a18, label, Make<TextMeshProUGUI>(label));
-        foreach (var part in new[] { "_fonsAgafarBoles", "_tutorialHandMoveBall", "_tutorialHandTeclat", "_tutorialHandDesfer", "_background123", "_background4", "_bafaradaHelpBig", "_controlClick" })
-            Set(a18, part, new GameObject(part));
+        var (a18, beads, whole, units, tens, backgrounds) = Abacus(screen, false, 46);
         a18.gameObject.SetActive(true);
         Runtime.RunFrames(1);
 
@@ -82,6 +53,77 @@ public partial class Root2Tests
         Assert.Equal(0, a18.CurrentStep);
         Assert.True(whole.transform.parent.gameObject.activeSelf);
     }
+
+    /// <summary>The abacus activity as its scene holds it: the beads by name, the whole, units and tens boxes and their backgrounds.</summary>
+    private static (A18_1Controller, System.Collections.Generic.Dictionary<int, GameObject>, QuavezoInputField, QuavezoInputField, QuavezoInputField, Image[]) Abacus(Screen screen, bool drag, int result)
+    {
+        var a18 = OnScreen<A18_1Controller>(screen);
+        Pack(a18, 0, 0, 1);
+        var abacus = new GameObject("abacus", typeof(RectTransform));
+        var beads = Enumerable.Range(1, 9).SelectMany(i => new[] { i, i * 10 })
+            .ToDictionary(n => n, n => { var bead = new GameObject("bola" + n); bead.transform.SetParent(abacus.transform); return bead; });
+        // Each box: the typed text of an input field held in its container.
+        QuavezoInputField Box(string name)
+        {
+            var field = Input(name);
+            field.transform.SetParent(new GameObject(name + " container").transform);
+            return field;
+        }
+        var whole = Box("whole");
+        var units = Box("units");
+        var tens = Box("tens");
+        var backgrounds = new[] { whole, units, tens }.Select(b => b.gameObject.AddComponent<Image>()).ToArray();
+        Set(a18, "_statements", Structs(typeof(A18_1Controller), "statement", new object[] { "_potArrossegar", drag, "_result", result, "_enunciat", "T1" }));
+        Set(a18, "_abac", abacus);
+        Set(a18, "_abacTextbox", whole.AttachedText);
+        Set(a18, "_abacTextboxHelpU", units.AttachedText);
+        Set(a18, "_abacTextboxHelpD", tens.AttachedText);
+        Set(a18, "_abacResult", whole);
+        Set(a18, "_abacUnitsResult", units);
+        Set(a18, "_abacTensResult", tens);
+        Set(a18, "_textBackgrounds", backgrounds);
+        Set(a18, "_imageNumero", Make<Image>("number picture"));
+        foreach (var label in new[] { "_abacHelpD", "_abacHelpU", "_abacTextboxHelpBalls" })
+            Set(a18, label, Make<TextMeshProUGUI>(label));
+        var tray = new GameObject("bead tray");
+        for (int i = 0; i < 3; i++) new GameObject("tray " + i, typeof(RectTransform)).transform.SetParent(tray.transform);
+        Set(a18, "_fonsAgafarBoles", tray);
+        foreach (var part in new[] { "_tutorialHandMoveBall", "_tutorialHandTeclat", "_tutorialHandDesfer", "_background123", "_background4", "_bafaradaHelpBig", "_controlClick" })
+            Set(a18, part, new GameObject(part));
+        return (a18, beads, whole, units, tens, backgrounds);
+    }
+
+    [Fact]
+    public void A18_1_adds_a_bead_dropped_on_a_rod_but_not_one_taken_off_the_rod_before_the_drop()
+    {
+        var screen = ActivityScreen();
+        var (a18, beads, whole, _, _, backgrounds) = Abacus(screen, true, 12);
+        a18.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+        Assert.Equal("12", whole.Text);
+        Assert.DoesNotContain(beads.Values, b => b.activeSelf);
+
+        var unitsRod = new GameObject("units rod") { tag = "A18/ColliderU" };
+        var tensRod = new GameObject("tens rod") { tag = "A18/ColliderD" };
+        void Drag(GameObject rod, bool leaves)
+        {
+            a18.OnBallSelected();
+            a18.EntraTrigger(rod);
+            if (leaves) a18.SurtTrigger(rod);
+            a18.OnBallDeselected();
+            if (!leaves) a18.SurtTrigger(rod);
+        }
+        Drag(tensRod, true);
+        Assert.DoesNotContain(beads.Values, b => b.activeSelf);
+        Drag(tensRod, false);
+        Drag(unitsRod, false);
+        Assert.Equal(new[] { 1, 10 }, beads.Where(b => b.Value.activeSelf).Select(b => b.Key).OrderBy(n => n));
+
+        // 11 is not 12.
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(Color.red, backgrounds[0].color);
+    }
+
     [Fact]
     public void A22_counts_the_garlics_of_each_bag_then_checks_two_bags_joined_into_ten()
     {
