@@ -128,39 +128,7 @@ public partial class Root2Tests
     public void A22_counts_the_garlics_of_each_bag_then_checks_two_bags_joined_into_ten()
     {
         var screen = ActivityScreen();
-        var a22 = OnScreen<A22Controller>(screen);
-        Pack(a22, 0, 0, 0);
-        Set(a22, "_hyperstepsAppletParameters", Structs(typeof(Applet), "HyperstepsAppletParameters",
-            new object[] { "_maxSteps", new[] { 1, 1, 1 }, "_maxHelps", new[] { 1, 1, 1 } }).GetValue(0));
-        var garlics = Enumerable.Range(0, 10).Select(i => Make<Image>("garlic " + i)).ToArray();
-        var steps = Enumerable.Range(0, 3).Select(i => new GameObject("hyperstep " + i)).ToArray();
-        var open = new Sprite();
-        var staticBags = Enumerable.Range(0, 3).Select(i => { var bag = Make<Image>("bag " + i); bag.sprite = open; return bag; }).ToArray();
-        var staticTexts = staticBags.Select(b => Make<TextMeshProUGUI>("count", b.transform)).ToArray();
-        var bags = Enumerable.Range(0, 3).Select(i => { var bag = Make<Image>("big bag " + i); bag.transform.position = new Vector3(3 * i, 0, 0); return bag; }).ToArray();
-        var bagTexts = bags.Select(b => Make<TextMeshProUGUI>("value", b.transform)).ToArray();
-        var arrow = new GameObject("arrow");
-        arrow.SetActive(false);
-        var box = Make<Image>("input box");
-        Set(a22, "_statements", Structs(typeof(A22Controller), "Statement", new object[] { "_garlics", new[] { 6, 4, 3 }, "_selectedBag", 0 }));
-        Set(a22, "_hypersepsStatement", new[] { "T1", "T2", "T3" });
-        Set(a22, "_activityHyperSteps", steps);
-        Set(a22, "_arrowHelp", arrow);
-        Set(a22, "_closedBagSprite", new Sprite());
-        Set(a22, "_openBigBagSprite", new Sprite());
-        Set(a22, "_inputBoxImage", box);
-        Set(a22, "_staticBags", staticBags);
-        Set(a22, "_staticBagTexts", staticTexts);
-        Set(a22, "_garlicsList", Structs(typeof(A22Controller), "Garlic", garlics.Select(g => new object[]
-        {
-            "_garlic", g.gameObject, "_garlicTransform", g.transform, "_imageGarlic", g, "_textGarlic", Make<TextMeshProUGUI>("number", g.transform)
-        }).ToArray()));
-        Set(a22, "_bigBagList", Structs(typeof(A22Controller), "BigBag", Enumerable.Range(0, 3).Select(i => new object[]
-        {
-            "_bigBagTransform", bags[i].transform, "_draggableComponent", bags[i].gameObject.AddComponent<DraggableGameObject>(), "_bigBagImage", bags[i],
-            "_text", bagTexts[i], "_bagEffect", new GameObject("effect " + i), "_garlicContainer", new GameObject("garlics " + i),
-            "_garlicsOnBag", Structs(typeof(A22Controller), "Garlic"), "_bigBagAnimator", bags[i].gameObject.AddComponent<Animator>()
-        }).ToArray()));
+        var (a22, steps, garlics, staticTexts, bags, bagTexts, arrow, box) = GarlicBags(screen);
         a22.gameObject.SetActive(true);
         Runtime.RunFrames(1);
 
@@ -199,13 +167,99 @@ public partial class Root2Tests
         screen.EndExpression();
         Assert.Equal("T2", screen.Statement);
         Assert.Equal(new[] { "6", "4", "3" }, bagTexts.Select(t => t.text));
-        a22.SelectBag(1);
-        bags[1].transform.position = bags[0].transform.position + new Vector3(0.5f, 0, 0);
-        Runtime.RunFrames(1);
-        bags[1].GetComponent<DraggableGameObject>().OnPointerUp(null);
-        Assert.True(Runtime.RunUntil(() => !bags[1].gameObject.activeSelf, 2f));
+        Join(a22, bags, 1, 0);
         Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > progress, 3f));
         Assert.Equal("10", bagTexts[0].text);
+    }
+
+    /// <summary>The garlic bags activity as its scene holds it: 6, 4 and 3 garlics, the bag of 6 the one to make ten.</summary>
+    private static (A22Controller, GameObject[], Image[], TextMeshProUGUI[], Image[], TextMeshProUGUI[], GameObject, Image) GarlicBags(Screen screen)
+    {
+        var a22 = OnScreen<A22Controller>(screen);
+        Pack(a22, 0, 0, 0);
+        Set(a22, "_hyperstepsAppletParameters", Structs(typeof(Applet), "HyperstepsAppletParameters",
+            new object[] { "_maxSteps", new[] { 1, 1, 1 }, "_maxHelps", new[] { 1, 1, 1 } }).GetValue(0));
+        var garlics = Enumerable.Range(0, 10).Select(i => Make<Image>("garlic " + i)).ToArray();
+        var steps = Enumerable.Range(0, 3).Select(i => new GameObject("hyperstep " + i)).ToArray();
+        var open = new Sprite();
+        var staticBags = Enumerable.Range(0, 3).Select(i => { var bag = Make<Image>("bag " + i); bag.sprite = open; return bag; }).ToArray();
+        var staticTexts = staticBags.Select(b => Make<TextMeshProUGUI>("count", b.transform)).ToArray();
+        var bags = Enumerable.Range(0, 3).Select(i => { var bag = Make<Image>("big bag " + i); bag.transform.position = new Vector3(3 * i, 0, 0); return bag; }).ToArray();
+        var bagTexts = bags.Select(b => Make<TextMeshProUGUI>("value", b.transform)).ToArray();
+        var arrow = new GameObject("arrow");
+        arrow.SetActive(false);
+        var box = Make<Image>("input box");
+        Set(a22, "_statements", Structs(typeof(A22Controller), "Statement", new object[] { "_garlics", new[] { 6, 4, 3 }, "_selectedBag", 0 }));
+        Set(a22, "_hypersepsStatement", new[] { "T1", "T2", "T3" });
+        Set(a22, "_activityHyperSteps", steps);
+        Set(a22, "_arrowHelp", arrow);
+        Set(a22, "_closedBagSprite", new Sprite());
+        Set(a22, "_openBigBagSprite", new Sprite());
+        Set(a22, "_inputBoxImage", box);
+        Set(a22, "_staticBags", staticBags);
+        Set(a22, "_staticBagTexts", staticTexts);
+        Set(a22, "_garlicsList", Structs(typeof(A22Controller), "Garlic", garlics.Select(g => new object[]
+        {
+            "_garlic", g.gameObject, "_garlicTransform", g.transform, "_imageGarlic", g, "_textGarlic", Make<TextMeshProUGUI>("number", g.transform)
+        }).ToArray()));
+        Set(a22, "_bigBagList", Structs(typeof(A22Controller), "BigBag", Enumerable.Range(0, 3).Select(i => new object[]
+        {
+            "_bigBagTransform", bags[i].transform, "_draggableComponent", bags[i].gameObject.AddComponent<DraggableGameObject>(), "_bigBagImage", bags[i],
+            "_text", bagTexts[i], "_bagEffect", new GameObject("effect " + i), "_garlicContainer", new GameObject("garlics " + i),
+            "_garlicsOnBag", Structs(typeof(A22Controller), "Garlic"), "_bigBagAnimator", bags[i].gameObject.AddComponent<Animator>()
+        }).ToArray()));
+        return (a22, steps, garlics, staticTexts, bags, bagTexts, arrow, box);
+    }
+
+    /// <summary>A big bag dragged next to another one and let go: it joins it.</summary>
+    private static void Join(A22Controller a22, Image[] bags, int from, int to)
+    {
+        a22.SelectBag(from);
+        bags[from].transform.position = bags[to].transform.position + new Vector3(0.5f, 0, 0);
+        Runtime.RunFrames(1);
+        bags[from].GetComponent<DraggableGameObject>().OnPointerUp(null);
+        Assert.True(Runtime.RunUntil(() => !bags[from].gameObject.activeSelf, 2f));
+    }
+
+    [Fact]
+    public void A22_after_two_joins_short_of_ten_makes_the_ten_itself_and_asks_the_total()
+    {
+        var screen = ActivityScreen();
+        var (a22, _, _, _, bags, bagTexts, _, box) = GarlicBags(screen);
+        a22.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+        foreach (var count in new[] { "6", "4", "3" })
+        {
+            Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 2f));
+            Runtime.RunFrames(1);
+            screen.Submit(count);
+        }
+        screen.EndExpression();
+
+        // 3 joined to 4 makes 7; the help puts the bags back as they were.
+        Join(a22, bags, 2, 1);
+        Assert.True(Runtime.RunUntil(() => box.color == Color.red, 3f));
+        Assert.Equal("7", bagTexts[1].text);
+        screen.EndExpression();
+        Assert.Equal(new[] { "6", "4", "3" }, bagTexts.Select(t => t.text));
+        Assert.True(bags[2].gameObject.activeSelf);
+        Assert.True(Runtime.RunUntil(() => box.color == Color.white, 4f));
+
+        // Short of ten again: the bag of 6 takes the 4 itself, and the total is asked.
+        Join(a22, bags, 2, 1);
+        Assert.True(Runtime.RunUntil(() => box.color == Color.red, 3f));
+        float progress = screen.Bar.TotalProgress;
+        screen.EndExpression();
+        Assert.Equal("T3", screen.Statement);
+        Assert.Equal("10", bagTexts[0].text);
+        Assert.False(bags[1].gameObject.activeSelf);
+        Assert.True(bags[2].gameObject.activeSelf);
+        Assert.Equal("3", bagTexts[2].text);
+        Assert.True(Runtime.RunUntil(() => box.color == Color.white && !screen.UI.IsLocked, 4f));
+        Runtime.RunFrames(1);
+        screen.Submit("13");
+        Assert.Equal(Color.green, box.color);
+        Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > progress, 2f));
     }
 
     [Fact]
