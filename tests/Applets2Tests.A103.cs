@@ -1,3 +1,5 @@
+using System.Linq;
+using Contents.AppletControllers.A103;
 using Contents.AppletControllers.A146;
 using TMPro;
 using UnityEngine;
@@ -117,5 +119,142 @@ public partial class Applets2Tests
         Set(controller, "_florigoneController", flower);
         Set(controller, "_wateringCanController", can);
         return parts;
+    }
+
+    [Fact]
+    public void A103DivisionIsSolvedPartByPartOnTheMacsThenWholeOnTheMainScreen()
+    {
+        var screen = new Screen("S3405");
+        var controller = Inactive<A103Controller>("A103");
+        // Pack 1: divisions with a remainder, given split up; two hyper steps, one retry each.
+        screen.Join(controller, 1, 9, 1, 1);
+        controller.ChangeHyperStepsComposition(2, new[] { 1, 1 }, new[] { 1, 1 });
+        // The scene's tutorial switch off: the statement plays as every one after the first.
+        controller._tutorialMode = false;
+        var (main, macs) = A103Scene(controller);
+        controller.gameObject.SetActive(true);
+
+        // The division on the main screen, its dividend split into parts, one mac per part; the
+        // macs come in one a second.
+        Runtime.RunFrames(1);
+        var statement = controller.Statement;
+        Assert.Equal("S3405", screen.Statement);
+        Assert.Equal((statement.Dividend.ToString(), statement.Divisor.ToString()), (main.DividendField.text, main.DivisorField.text));
+        Assert.Equal(statement.Dividend, main.DecompositionValues.Sum());
+        var active = macs.Take(controller.ActiveMacs).ToList();
+        Runtime.RunSeconds(1f + active.Count);
+        Assert.All(active, m => Assert.Equal(main.DecompositionValues[macs.IndexOf(m)].ToString(), m.DividendField.text));
+        Assert.All(active, m => Assert.Equal(statement.Divisor, m.Divisor));
+        Assert.False(screen.UI.SubmitButton.gameObject.activeSelf);
+
+        // Each part's quotient one too many: wrong, the macs turn red; the retry keeps the wrong
+        // quotients as placeholders.
+        A103Fill(active, 1);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.All(active, m => Assert.Equal(ScreenDivision.State.Incorrect, m.CurrentState));
+        Assert.Equal(0f, screen.Bar.TotalProgress);
+        screen.EndExpression();
+        Assert.Equal(1, controller.CurrentStep);
+        Assert.Equal((active[0].Quotient + 1).ToString(), active[0].QuotientInput.InputField.Placeholder.AttachedText.text);
+        Assert.Equal("", active[0].QuotientInput.Text);
+
+        // The parts right: green, and the whole division is asked on the main screen.
+        A103Fill(active, 0);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.All(active, m => Assert.Equal(ScreenDivision.State.Correct, m.CurrentState));
+        Assert.True(screen.Bar.TotalProgress > 0f);
+        screen.EndExpression();
+        Assert.Equal(0, controller.CurrentStep);
+        A103Fill(new[] { (ScreenDivision)main }, 0);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(ScreenDivision.State.Correct, main.CurrentState);
+
+        // The next division follows on a cleared main screen.
+        screen.EndExpression();
+        Assert.NotSame(statement, controller.Statement);
+        Assert.Equal("", main.QuotientInput.Text);
+        Assert.Equal(controller.Statement.Dividend.ToString(), main.DividendField.text);
+    }
+
+    /// <summary>Writes each division's quotient (plus the slip given) and remainder, and lets a
+    /// frame show the submit button.</summary>
+    private static void A103Fill(System.Collections.Generic.IEnumerable<ScreenDivision> divisions, int slip)
+    {
+        foreach (var division in divisions)
+        {
+            division.QuotientInput.Text = (division.Quotient + slip).ToString();
+            if (division.Reminder != 0)
+                division.ReminderInput.Text = division.Reminder.ToString();
+        }
+        Runtime.RunFrames(1);
+        Assert.True(Core.Contents.Applet.Instance.SubmitButton.gameObject.activeSelf);
+    }
+
+    /// <summary>The scene objects of the activity that its code reads: the main screen, four macs
+    /// and their grid.</summary>
+    private static (MainScreen, System.Collections.Generic.List<Mac>) A103Scene(A103Controller controller)
+    {
+        var main = A103Division<MainScreen>("main screen");
+        var block = new GameObject("decomposition", typeof(RectTransform));
+        Set(main, "_decompositionBlock", block);
+        Set(main, "_decompositionParent", block.transform);
+        var term = Make<TextMeshProUGUI>("term");
+        term.gameObject.SetActive(false);
+        Set(main, "_decompositionPrefabText", term);
+        Set(main, "_decompositionCanvas", block.AddComponent<CanvasGroup>());
+        Set(main, "_decompositionBorder", block.AddComponent<Image>());
+        main.gameObject.SetActive(true);
+
+        var grid = Inactive<MacsGridController>("macs");
+        Set(grid, "_gridlayout", grid.gameObject.AddComponent<HorizontalLayoutGroup>());
+        var animation = Make<MacsParentAnimationController>("macs animation");
+        Set(animation, "_animator", animation.gameObject.AddComponent<Animator>());
+        Set(grid, "_animatorController", animation);
+        grid.gameObject.SetActive(true);
+        var macs = Enumerable.Range(0, 4).Select(i =>
+        {
+            var mac = A103Division<Mac>("mac " + i);
+            mac.transform.SetParent(grid.transform);
+            mac.gameObject.SetActive(true);
+            return mac;
+        }).ToList();
+
+        var tutorialButton = Make<Button>("tutorial button");
+        tutorialButton.gameObject.SetActive(false);
+        Set(controller, "_macs", macs);
+        Set(controller, "_mainScreen", main);
+        Set(controller, "_macsParent", grid);
+        Set(controller, "_tutorialBtn", tutorialButton.gameObject);
+        Set(controller, "_handClickAnimation", new GameObject("hand"));
+        Set(controller, "_tutorialHandClickAnimation", new GameObject("tutorial hand"));
+        return (main, macs);
+    }
+
+    /// <summary>A division screen (left inactive): its display, the dividend and divisor, the
+    /// quotient and remainder fields and the containers that show them.</summary>
+    private static T A103Division<T>(string name) where T : ScreenDivision
+    {
+        var division = Inactive<T>(name);
+        Set(division, "_display", Make<Image>("display", division.transform));
+        Set(division, "_screenContent", division.gameObject.AddComponent<CanvasGroup>());
+        foreach (var part in new[] { "_divisionContainer", "_reminderContainer", "_inputsContainer", "_divisionSign", "_equalSign1", "_equalSign2" })
+            Set(division, part, Child(division.gameObject, part));
+        Set(division, "_dividendField", Make<TextMeshProUGUI>("dividend", division.transform));
+        Set(division, "_divisorField", Make<TextMeshProUGUI>("divisor", division.transform));
+        foreach (var input in new[] { "_quotientField", "_reminderField" })
+        {
+            var field = Inactive<QuavezoInputField>(input + " input");
+            field.transform.SetParent(division.transform);
+            Set(field, "_attachedText", Make<TextMeshProUGUI>("text", field.transform));
+            var placeholder = Make<Placeholder>("placeholder", field.transform);
+            Set(placeholder, "_attachedText", placeholder.gameObject.AddComponent<TextMeshProUGUI>());
+            Set(field, "_placeholder", placeholder);
+            WithEvents(field).gameObject.SetActive(true);
+            var screenField = Make<ScreenInputField>(input, division.transform);
+            Set(screenField, "_inputField", field);
+            Set(screenField, "_bgFieldImg", Make<Image>("background", screenField.transform));
+            Set(division, input, screenField);
+        }
+        return division;
     }
 }
