@@ -188,6 +188,7 @@ public class MultiplicationProblemsMotor : Applet
                 // sufix stored in _sufixes.
                 _selectorMainText.text = GetStringFromId(_statements[CurrentStatement]._answers[option._index].Split('#')[0]);
             }
+            ChecIfSubmitButtonHasToBeInteractable();
         };
         //Add listener to inputfield to re evaluate the lead of a sustmit
         _inputField.OnValueIsModifiedEvent.AddListener(text => ChecIfSubmitButtonHasToBeInteractable());
