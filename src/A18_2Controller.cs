@@ -177,6 +177,7 @@ public class A18_2Controller : Applet
             _fonsAgafarBoles[i].gameObject.transform.GetChild(0).gameObject.SetActive(true);
             _fonsAgafarBoles[i].gameObject.transform.GetChild(1).gameObject.SetActive(true);
         }
+        _comptadorBoles.gameObject.SetActive(false);
 
         //carregem les backgrounds de boles, les taules amb inicialitzacio i activem el comptador i les caixetes per escriure resultats.
         //Tot depenent dels parametres que tinguem amb el JSON.
