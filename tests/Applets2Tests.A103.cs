@@ -57,6 +57,30 @@ public partial class Applets2Tests
         Assert.Equal(controller.NumericLineController.GetPositionFromNumericLineValue(controller.StatementNumber), controller.FlorigoneController.GetPosition(), 3);
     }
 
+    [Fact]
+    public void A146MarkerStartsOnTheHalfOfTheHundredsLineAwayFromTheNumber()
+    {
+        var screen = new Screen("S5114");
+        var controller = Inactive<A146Controller>("A146");
+        // Pack 6: a number inside a hundred on a line of two hundreds (300..500 for 3), dragged to.
+        screen.Join(controller, 6, 9, 1, 1);
+        A146Scene(controller);
+        Set(controller, "_statementNumberText", Make<TextMeshProUGUI>("number"));
+        controller.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        // Statement after statement, the marker starts on the far half of the line from the number.
+        var statement = (StatementBase)Get(controller, "_statement");
+        for (int i = 0; i < 20; i++)
+        {
+            statement.LoadStatement();
+            var range = (Vector2Int)Get(statement, "_lineRange");
+            float middle = (range.x + range.y) / 2f;
+            float start = controller.NumericLineController.GetPositionInRange(controller.FlorigoneController.GetPosition());
+            Assert.True(controller.StatementNumber > middle ? start < middle : start > middle, $"{controller.StatementNumber} on {range}: starts at {start}");
+        }
+    }
+
     private sealed class A146Parts
     {
         public TextMeshProUGUI Left, Right;

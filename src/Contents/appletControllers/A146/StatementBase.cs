@@ -96,7 +96,7 @@ namespace Contents.AppletControllers.A146
 			float florigonePosition;
 			// The marker starts on the half away from the answer, a quarter line width inside the
 			// far end, so it never starts on the answer.
-			if (_statementNumber > _lineRange.y / 2)
+			if (_statementNumber > (_lineRange.x + _lineRange.y) / 2)
 			{
 				florigonePosition = _controller.NumericLineController.GetPositionFromNumericLineValue(_lineRange.x);
 				florigonePosition += _controller.NumericLineController.GetRelativeWidth() / 2;
