@@ -200,6 +200,48 @@ public partial class Applets2Tests
         Assert.Equal(controller.Statement.Dividend.ToString(), main.DividendField.text);
     }
 
+    [Fact]
+    public void A103WholeDivisionWrongIsHelpedWithThePartsQuotientsThenSolvedForThePlayer()
+    {
+        var screen = new Screen("S3405", "S3444");
+        var controller = Inactive<A103Controller>("A103");
+        screen.Join(controller, 1, 9, 1, 1);
+        controller.ChangeHyperStepsComposition(2, new[] { 1, 1 }, new[] { 1, 1 });
+        controller._tutorialMode = false;
+        var (main, macs) = A103Scene(controller);
+        controller.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+        var statement = controller.Statement;
+        var active = macs.Take(controller.ActiveMacs).ToList();
+        Runtime.RunSeconds(1f + active.Count);
+        A103Fill(active, 0);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        screen.EndExpression();
+
+        // A wrong whole quotient: red, and the help writes the parts' quotients added up where
+        // the whole one goes.
+        A103Fill(new[] { (ScreenDivision)main }, 1);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.Equal(ScreenDivision.State.Incorrect, main.CurrentState);
+        screen.EndExpression();
+        Assert.Equal(1, controller.CurrentStep);
+        Runtime.RunSeconds(1f + 2.5f * active.Count);
+        Assert.Equal(string.Join(" + ", active.Select(m => m.Quotient)), main.QuotientInput.InputField.Placeholder.AttachedText.text);
+        Assert.Equal("", main.QuotientInput.Text);
+
+        // Wrong again: the division is solved for the player, and the next one follows unscored.
+        A103Fill(new[] { (ScreenDivision)main }, 1);
+        float progress = screen.Bar.TotalProgress;
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Runtime.RunSeconds(2.5f);
+        Assert.Equal(statement.Quotient.ToString(), main.QuotientInput.Text);
+        Assert.Equal(ScreenDivision.State.Correct, main.CurrentState);
+        Runtime.RunSeconds(2f);
+        screen.EndExpression();
+        Assert.NotSame(statement, controller.Statement);
+        Assert.Equal(progress, screen.Bar.TotalProgress);
+    }
+
     /// <summary>Writes each division's quotient (plus the slip given) and remainder, and lets a
     /// frame show the submit button.</summary>
     private static void A103Fill(System.Collections.Generic.IEnumerable<ScreenDivision> divisions, int slip)
@@ -251,6 +293,10 @@ public partial class Applets2Tests
         Set(controller, "_tutorialBtn", tutorialButton.gameObject);
         Set(controller, "_handClickAnimation", new GameObject("hand"));
         Set(controller, "_tutorialHandClickAnimation", new GameObject("tutorial hand"));
+        var helpSound = new GameObject("help baffle", typeof(RectTransform));
+        helpSound.AddComponent<TextMeshProUGUI>();
+        helpSound.AddComponent<Core.TranslationModule.Components.TextTranslator>();
+        Set(controller, "_helpBufferSoundTranslator", helpSound.AddComponent<Core.TranslationModule.Components.SoundTranslator>());
         return (main, macs);
     }
 
