@@ -161,6 +161,16 @@ namespace Backend
                     D.LicencesByCourse[course] = free - 1;
                     user["id"] = D.NextId++;
                 }
+                // A student whose classroom is another of the school's is moved there, its licence with it.
+                foreach (var user in (classroom["users"] as JArray ?? new JArray()).ToList())
+                {
+                    var to = user["classroom"] is JObject c ? D.Classrooms.FirstOrDefault(t => (string)t["id"] == (string)c["id"] && t != D.Classrooms[index]) : null;
+                    if (to == null) continue;
+                    user.Remove();
+                    ((JArray)(to["users"] as JArray ?? (to["users"] = new JArray()))).Add(user);
+                    D.LicencesByCourse[course] = D.LicencesByCourse.GetValueOrDefault(course) + 1;
+                    D.LicencesByCourse[(string)to["course"] ?? ""] = D.LicencesByCourse.GetValueOrDefault((string)to["course"] ?? "") - 1;
+                }
                 D.Classrooms[index] = classroom;
                 return Response.Json(200, new { licencesByCourse = D.LicencesByCourse, classrooms = D.Classrooms });
             }));

@@ -1,0 +1,118 @@
+using System.Linq;
+using Core.Game.Data;
+using Core.Game.Entities.UserManagement;
+using Core.Game.Login;
+using Core.Game.Login.Others;
+using Core.Game.Login.Screens;
+using Newtonsoft.Json.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The students page of a classroom: each student's info form, paged, edited and saved to the back end.</summary>
+public partial class SchoolTests
+{
+    /// <summary>The classroom tile's students button, and the page as the scene's event on showing it fills it.</summary>
+    private static StudentInfoForm StudentsPage(LoginController login, out StudentsPageController page)
+    {
+        Tile(login).GoToAddUser();
+        Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_add_user), 30));
+        page = Screen<StudentsPageController>(login);
+        page.UpdatePageInfo();
+        return Get<StudentInfoForm>(page, "_studentInfoForm");
+    }
+
+    private static ClassroomContainer Tile(LoginController login, string name) =>
+        Screen<LoginSchoolClassesScreen>(login).GetComponentsInChildren<ClassroomContainer>().Single(c => c.gameObject.activeSelf && c.AttachedClassroom.name == name);
+
+    private static void Click(Button button)
+    {
+        Assert.True(button.gameObject.activeSelf && button.interactable);
+        button.onClick.Invoke();
+    }
+
+    private static void Choose(TMP_Dropdown dropdown, string option) => dropdown.value = dropdown.options.FindIndex(o => o.text == option);
+
+    [Fact]
+    public void Students_are_paged_edited_and_saved_together()
+    {
+        SignedInSchool(FirstA(Pupil(30, "Pau"), Pupil(31, "Aina")));
+        var login = ClassesScene();
+        var form = StudentsPage(login, out var page);
+        Assert.Equal("Pau", Get<TMP_InputField>(form, "_nameInput").text);
+        Assert.Equal("1/10", Get<TMP_Text>(form, "_licenses").text);
+        Assert.Equal("CAT", form.LanguageDropdownSelectedValue);
+        Assert.False(Get<Button>(page, "_backButton").gameObject.activeSelf);
+
+        Get<TMP_InputField>(form, "_surnameInput").text = "Puig";
+        Click(Get<Button>(page, "_nextButton"));
+        Assert.Equal("Aina", Get<TMP_InputField>(form, "_nameInput").text);
+        Assert.Equal("2/10", Get<TMP_Text>(form, "_licenses").text);
+        Assert.False(Get<Button>(page, "_nextButton").gameObject.activeSelf);
+        Choose(Get<TMP_Dropdown>(form, "_languageDropdown"), "ENG");
+        Click(Get<Button>(page, "_saveButton"));
+
+        Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_classes), 30));
+        var stored = Backend.SignInData.Current.Classrooms.Single()["users"];
+        Assert.Equal(new[] { "Puig", "Gil" }, stored.Select(u => (string)u["surname"]));
+        Assert.Equal(new[] { "CAT", "ENG" }, stored.Select(u => (string)u["language"]["acronym"]));
+        Assert.Equal(3, (int)stored[1]["language"]["id"]);
+        Assert.Equal(25, Backend.SignInData.Current.LicencesByCourse["1EP"]);
+        Assert.Equal("Puig", AccountData.SchoolInformation.Classrooms.Single().users[0].surname);
+    }
+
+    [Fact]
+    public void A_student_added_with_the_form_takes_a_licence_when_saved()
+    {
+        SignedInSchool(FirstA(Pupil(30, "Pau")));
+        var login = ClassesScene();
+        var form = StudentsPage(login, out var page);
+
+        Click(Get<Button>(form, "_addStudentButton"));
+        Assert.Equal("", Get<TMP_InputField>(form, "_nameInput").text);
+        Assert.Equal("2/10", Get<TMP_Text>(form, "_licenses").text);
+        Assert.False(Get<TMP_Dropdown>(form, "_classDropdown").interactable); // a student not stored stays in this classroom
+        Assert.True(Get<Button>(page, "_backButton").gameObject.activeSelf);
+        Assert.False(Get<Button>(form, "_addStudentButton").interactable);
+        Get<TMP_InputField>(form, "_nameInput").text = "Aina";
+        Get<TMP_InputField>(form, "_surnameInput").text = "Roca";
+        Get<TMP_InputField>(form, "_password").text = "5678";
+        Click(Get<Button>(form, "_saveButton"));
+        Get<Button>(page, "_saveButton").onClick.Invoke(); // the same button in the scene
+
+        Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_classes), 30));
+        var stored = Backend.SignInData.Current.Classrooms.Single()["users"];
+        Assert.Equal(new[] { "Pau", "Aina" }, stored.Select(u => (string)u["name"]));
+        Assert.Equal("1EP", (string)stored[1]["educationalPlan"]["course"]["id"]);
+        Assert.Equal(24, Backend.SignInData.Current.LicencesByCourse["1EP"]);
+        Assert.Equal((int)stored[1]["id"], AccountData.SchoolInformation.Classrooms.Single().users[1].id);
+    }
+
+    [Fact]
+    public void A_student_moved_to_another_classroom_is_stored_there()
+    {
+        var firstB = new Classroom { id = 8, name = "1B", course = "1EP", icon = 1, max_users = 10, teachers = new[] { Rosa }, users = new User[0] };
+        SignedInSchool(FirstA(Pupil(30, "Pau"), Pupil(31, "Aina")), firstB);
+        LoginSchoolStudentsRegister.SelectedStudent = AccountData.SchoolInformation.Classrooms[0].users[1];
+        var login = ClassesScene();
+        Tile(login, "1A").GoToAddUser();
+        Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_add_user), 30));
+        var page = Screen<StudentsPageController>(login);
+        page.UpdatePageInfo();
+        var form = Get<StudentInfoForm>(page, "_studentInfoForm");
+        var classes = Get<TMP_Dropdown>(form, "_classDropdown");
+        Assert.Equal("Aina", Get<TMP_InputField>(form, "_nameInput").text);
+        Assert.True(classes.interactable);
+
+        Choose(classes, "1B");
+        Click(Get<Button>(page, "_saveButton"));
+
+        Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_classes), 30));
+        var stored = Backend.SignInData.Current.Classrooms;
+        Assert.Equal(new[] { "Pau" }, stored[0]["users"].Select(u => (string)u["name"]));
+        Assert.Equal(new[] { "Aina" }, stored[1]["users"].Select(u => (string)u["name"]));
+        Assert.Equal(25, Backend.SignInData.Current.LicencesByCourse["1EP"]);
+        Assert.Equal("Aina", AccountData.SchoolInformation.Classrooms[1].users.Single().name);
+    }
+}
