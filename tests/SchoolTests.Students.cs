@@ -115,4 +115,106 @@ public partial class SchoolTests
         Assert.Equal(25, Backend.SignInData.Current.LicencesByCourse["1EP"]);
         Assert.Equal("Aina", AccountData.SchoolInformation.Classrooms[1].users.Single().name);
     }
+
+    [Fact]
+    public void A_student_without_a_school_code_offers_what_the_code_is()
+    {
+        var coded = Pupil(31, "Aina");
+        coded.schoolCode = new SchoolCode { code = "QWE456" };
+        SignedInSchool(FirstA(Pupil(30, "Pau"), coded));
+        var login = ClassesScene();
+        var form = StudentsPage(login, out var page);
+        var info = Get<Button>(form, "_schoolCodeInfoButton");
+
+        Click(info);
+        Assert.True(login.MessagePanel.IsShown);
+        Click(Get<Button>(page, "_nextButton"));
+        Assert.False(info.gameObject.activeSelf);
+        Assert.Equal("QWE456", Get<TMP_Text>(form, "_schoolCode").text);
+    }
+
+    [Fact]
+    public void A_student_without_a_password_cannot_be_saved()
+    {
+        SignedInSchool(FirstA(Pupil(30, "Pau")));
+        var login = ClassesScene();
+        var form = StudentsPage(login, out _);
+        Assert.True(Get<Button>(form, "_saveButton").interactable);
+
+        Get<TMP_InputField>(form, "_password").text = "";
+
+        Assert.False(Get<Button>(form, "_saveButton").interactable);
+        Assert.False(Get<Button>(form, "_addStudentButton").interactable);
+    }
+
+    [Fact]
+    public void A_new_student_deleted_before_saving_goes_without_a_request()
+    {
+        SignedInSchool(FirstA(Pupil(30, "Pau")));
+        var login = ClassesScene();
+        var form = StudentsPage(login, out var page);
+        Click(Get<Button>(form, "_addStudentButton"));
+        Get<TMP_InputField>(form, "_nameInput").text = "Aina";
+
+        Click(Get<Button>(form, "_deleteStudentButton"));
+        form.ConfirmDeleteStudent();
+
+        Assert.False(Get<GameObject>(form, "_deleteConfirmationPopupObject").activeSelf);
+        Assert.Equal("Pau", Get<TMP_InputField>(form, "_nameInput").text);
+        Assert.Equal("1/10", Get<TMP_Text>(form, "_licenses").text);
+        Assert.False(Get<Button>(page, "_nextButton").gameObject.activeSelf);
+        Runtime.RunFrames(10);
+        Assert.Single(Backend.SignInData.Current.Classrooms.Single()["users"]);
+    }
+
+    [Fact]
+    public void Leaving_the_students_page_unsaved_keeps_the_edits_here_and_drops_new_students()
+    {
+        SignedInSchool(FirstA(Pupil(30, "Pau")));
+        var login = ClassesScene();
+        var form = StudentsPage(login, out _);
+        Get<TMP_InputField>(form, "_nameInput").text = "Pol";
+        Click(Get<Button>(form, "_addStudentButton"));
+
+        login.BackButton.onClick.Invoke();
+
+        Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_classes), 30));
+        Assert.Equal(new[] { "Pol" }, AccountData.SchoolInformation.Classrooms.Single().users.Select(u => u.name));
+        Assert.Equal("Pau", (string)Backend.SignInData.Current.Classrooms.Single()["users"][0]["name"]);
+    }
+
+    [Fact]
+    public void Students_edited_from_home_are_saved_and_home_comes_back()
+    {
+        SignedInSchool(FirstA(Pupil(30, "Pau")));
+        LoginSchoolStudentsRegister.FromHome = true;
+        var login = ClassesScene();
+        var form = StudentsPage(login, out var page);
+        Get<TMP_InputField>(form, "_nameInput").text = "Pol";
+
+        Click(Get<Button>(page, "_saveButton"));
+
+        Assert.True(Runtime.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Home", 30));
+        Assert.False(LoginSchoolStudentsRegister.FromHome);
+        Assert.Equal("Pol", (string)Backend.SignInData.Current.Classrooms.Single()["users"][0]["name"]);
+    }
+
+    [Fact]
+    public void A_students_menu_entry_shows_the_initials_and_whether_it_is_chosen()
+    {
+        var entry = (StudentsMenuElement)BuildOf(typeof(StudentsMenuElement), null, 1);
+        Set(entry, "_imageColorSelected", new Color32(255, 200, 0, 255));
+        Set(entry, "_textColorSeleced", new Color32(0, 0, 0, 255));
+        Set(entry, "_imageColorDeselected", new Color32(200, 200, 200, 255));
+        Set(entry, "_textColorDeselected", new Color32(90, 90, 90, 255));
+        var classroom = FirstA(Pupil(30, "Pau"));
+
+        entry.Init(new StudentInfo("Pau", "Gil", "", "1EP", "CAT", classroom, "1234", "1A", classroom.users[0]));
+        entry.ItemSelected();
+
+        Assert.Equal("PG", Get<TextMeshProUGUI>(entry, "_targetText").text);
+        Assert.Equal((Color)new Color32(255, 200, 0, 255), Get<Image>(entry, "_targetImage").color);
+        entry.ItemDeselected();
+        Assert.Equal((Color)new Color32(90, 90, 90, 255), Get<TextMeshProUGUI>(entry, "_targetText").color);
+    }
 }
