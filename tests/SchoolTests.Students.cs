@@ -184,19 +184,37 @@ public partial class SchoolTests
     }
 
     [Fact]
-    public void Students_edited_from_home_are_saved_and_home_comes_back()
+    public void The_student_chosen_at_home_is_opened_edited_and_home_comes_back()
     {
-        SignedInSchool(FirstA(Pupil(30, "Pau")));
+        SignedInSchool(FirstA(Pupil(30, "Pau"), Pupil(31, "Aina")));
+        // As the home's students button leaves it before loading the login scene on its students screen.
+        LoginSchoolStudentsRegister.SelectedClassroom = AccountData.SchoolInformation.Classrooms[0];
+        LoginSchoolStudentsRegister.SelectedStudent = AccountData.SchoolInformation.Classrooms[0].users[1];
         LoginSchoolStudentsRegister.FromHome = true;
-        var login = ClassesScene();
-        var form = StudentsPage(login, out var page);
-        Get<TMP_InputField>(form, "_nameInput").text = "Pol";
+        var login = LoginScene(screen =>
+            {
+                if (!(screen is LoginSchoolStudentsScreen)) return;
+                new GameObject("SoundManager").AddComponent<SoundManager>();
+                Set(screen, "_courseContainerTemplate", Prefab<StudentCourseContainer>(screen.transform,
+                    r => Set(r, "_classroomTemplate", Prefab<ClassroomContainer>(r.transform, c => c.gameObject.AddComponent<Button>()))));
+            },
+            (LoginController.LoginScreens.school_students, typeof(LoginSchoolStudentsScreen)),
+            (LoginController.LoginScreens.school_add_user, typeof(StudentsPageController)));
+        var tile = Screen<LoginSchoolStudentsScreen>(login).GetComponentsInChildren<ClassroomContainer>().Single(c => c.gameObject.activeSelf);
+        tile.GetComponent<Button>().onClick.AddListener(tile.GoToAddUser); // the tile's button in the scene
 
+        Get<Contents.UI.Others.TransitionPanelController>(Screen<LoginSchoolStudentsScreen>(login), "_transitionPanelController").OnAnimationEnd();
+        Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_add_user), 30));
+        var page = Screen<StudentsPageController>(login);
+        page.UpdatePageInfo();
+        var form = Get<StudentInfoForm>(page, "_studentInfoForm");
+        Assert.Equal("Aina", Get<TMP_InputField>(form, "_nameInput").text);
+        Get<TMP_InputField>(form, "_nameInput").text = "Ona";
         Click(Get<Button>(page, "_saveButton"));
 
         Assert.True(Runtime.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Home", 30));
         Assert.False(LoginSchoolStudentsRegister.FromHome);
-        Assert.Equal("Pol", (string)Backend.SignInData.Current.Classrooms.Single()["users"][0]["name"]);
+        Assert.Equal(new[] { "Pau", "Ona" }, Backend.SignInData.Current.Classrooms.Single()["users"].Select(u => (string)u["name"]));
     }
 
     [Fact]
