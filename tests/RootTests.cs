@@ -12,7 +12,7 @@ using Utils.PolygonGenerators;
 using UnityEngine;
 using Xunit;
 
-public class RootTests : SceneTest
+public partial class RootTests : SceneTest
 {
     public RootTests()
     {

@@ -83,6 +83,8 @@ namespace UnityEngine.SceneManagement
                 loaded.Add(scene);
                 Time.levelLoadTime = Time.time;
                 activeSceneChanged?.Invoke(previous, scene);
+                // Once awake, the active objects of the new scene and those kept across loads get OnLevelWasLoaded.
+                Runtime.Post(() => { foreach (var go in Runtime.AllGameObjects()) if (go.activeInHierarchy && (go.scene == scene || go.dontDestroy)) go.SendMessage("OnLevelWasLoaded", scene.buildIndex); });
             }
             else loaded.Add(scene);
             sceneLoaded?.Invoke(scene, mode);
