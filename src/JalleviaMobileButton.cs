@@ -62,12 +62,12 @@ public class JalleviaMobileButton : MonoBehaviour, IPurchasable
 
     private void Start()
     {
-        // Events are subscribed only while the store is still loading; if it is already
-        // initialised, purchase errors are never forwarded.
+        // The initialisation is awaited only while the store is still loading; purchase errors are
+        // forwarded either way.
+        JalleviaStoreManager.OnPurchaseError += PurchaseError;
         if (!JalleviaStoreManager.Instance.IsInitialized)
         {
             JalleviaStoreManager.OnInitialized += IAPInitialized;
-            JalleviaStoreManager.OnPurchaseError += PurchaseError;
         }
         else
         {

@@ -54,7 +54,7 @@ public class LoginHelpMessagePanel : Core.Game.Login.LoginScreenController
         switch (LoginInstance.SchoolInformation.CurrentInputs.currentHelpType)
         {
             case Core.Game.Login.LoginController.HelpTypes.generic:
-                _description = "S'ha demanat ajuda generica a la pàgina " + Core.Game.Login.LoginController.Instance.Navigation[Core.Game.Login.LoginController.Instance.Navigation.Count - 1];
+                _description = "S'ha demanat ajuda generica a la pàgina " + Core.Game.Login.LoginController.Instance.Navigation[Core.Game.Login.LoginController.Instance.Navigation.Count - 1].screenId;
                 break;
 
             case Core.Game.Login.LoginController.HelpTypes.wrongClassrooms:

@@ -23,5 +23,8 @@ internal static class TestSetup
         Core.Others.SessionController.RebootState();
         var queue = typeof(RequestsController).GetField("_requestsQueue", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
         queue.GetType().GetMethod("Clear").Invoke(queue, null);
+        // Buy buttons of an earlier test hear no purchase of this one.
+        foreach (var name in new[] { "OnPurchaseError", "OnInitialized" })
+            typeof(Core.IAP.JalleviaStoreManager).GetField(name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
     };
 }

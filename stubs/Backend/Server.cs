@@ -73,6 +73,7 @@ namespace Backend
             CityRoutes.Register();
             PremiumRoutes.Register();
             ReceiptRoutes.Register();
+            HelpRoutes.Register();
         }
 
         private static readonly List<(string prefix, Func<Request, Response> handler)> _prefixRoutes = new List<(string, Func<Request, Response>)>();

@@ -188,7 +188,7 @@ namespace Core.Game.Login
             {
                 // Needs LoginController.Instance already set, so the controller's Awake must run
                 // before any screen's Awake.
-                LoginController.Instance.SchoolInformation = Data.AccountData.SchoolInformation;
+                LoginController.Instance.SchoolInformation = Data.AccountData.SchoolInformation ??= LoginController.Instance.SchoolInformation;
                 _login = LoginController.Instance;
             }
         }
