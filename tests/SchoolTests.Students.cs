@@ -183,14 +183,9 @@ public partial class SchoolTests
         Assert.Equal("Pau", (string)Backend.SignInData.Current.Classrooms.Single()["users"][0]["name"]);
     }
 
-    [Fact]
-    public void The_student_chosen_at_home_is_opened_edited_and_home_comes_back()
+    /// <summary>The login scene as home loads it on its students screen, gone through to the chosen classroom's students page.</summary>
+    private static LoginController StudentsPageFromHome(out StudentsPageController page)
     {
-        SignedInSchool(FirstA(Pupil(30, "Pau"), Pupil(31, "Aina")));
-        // As the home's students button leaves it before loading the login scene on its students screen.
-        LoginSchoolStudentsRegister.SelectedClassroom = AccountData.SchoolInformation.Classrooms[0];
-        LoginSchoolStudentsRegister.SelectedStudent = AccountData.SchoolInformation.Classrooms[0].users[1];
-        LoginSchoolStudentsRegister.FromHome = true;
         var login = LoginScene(screen =>
             {
                 if (!(screen is LoginSchoolStudentsScreen)) return;
@@ -205,8 +200,20 @@ public partial class SchoolTests
 
         Get<Contents.UI.Others.TransitionPanelController>(Screen<LoginSchoolStudentsScreen>(login), "_transitionPanelController").OnAnimationEnd();
         Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_add_user), 30));
-        var page = Screen<StudentsPageController>(login);
-        page.UpdatePageInfo();
+        page = Screen<StudentsPageController>(login);
+        return login;
+    }
+
+    [Fact]
+    public void The_student_chosen_at_home_is_opened_edited_and_home_comes_back()
+    {
+        SignedInSchool(FirstA(Pupil(30, "Pau"), Pupil(31, "Aina")));
+        // As the home's students button leaves it before loading the login scene on its students screen.
+        LoginSchoolStudentsRegister.SelectedClassroom = AccountData.SchoolInformation.Classrooms[0];
+        LoginSchoolStudentsRegister.SelectedStudent = AccountData.SchoolInformation.Classrooms[0].users[1];
+        LoginSchoolStudentsRegister.FromHome = true;
+        var login = StudentsPageFromHome(out var page);
+        page.UpdatePageInfo(); // the scene's event on showing the page
         var form = Get<StudentInfoForm>(page, "_studentInfoForm");
         Assert.Equal("Aina", Get<TMP_InputField>(form, "_nameInput").text);
         Get<TMP_InputField>(form, "_nameInput").text = "Ona";
@@ -215,6 +222,30 @@ public partial class SchoolTests
         Assert.True(Runtime.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Home", 30));
         Assert.False(LoginSchoolStudentsRegister.FromHome);
         Assert.Equal(new[] { "Pau", "Ona" }, Backend.SignInData.Current.Classrooms.Single()["users"].Select(u => (string)u["name"]));
+    }
+
+    [Fact]
+    public void A_student_added_from_home_opens_on_a_blank_page_after_the_others()
+    {
+        SignedInSchool(FirstA(Pupil(30, "Pau")));
+        LoginSchoolStudentsRegister.SelectedClassroom = AccountData.SchoolInformation.Classrooms[0];
+        LoginSchoolStudentsRegister.NewStudent = true;
+        LoginSchoolStudentsRegister.FromHome = true;
+
+        var login = StudentsPageFromHome(out var page);
+
+        var form = Get<StudentInfoForm>(page, "_studentInfoForm");
+        Assert.Equal("", Get<TMP_InputField>(form, "_nameInput").text);
+        Assert.Equal("2/10", Get<TMP_Text>(form, "_licenses").text);
+        Assert.True(Get<Button>(page, "_backButton").gameObject.activeSelf);
+        Get<TMP_InputField>(form, "_nameInput").text = "Aina";
+        Get<TMP_InputField>(form, "_surnameInput").text = "Roca";
+        Get<TMP_InputField>(form, "_password").text = "5678";
+        Click(Get<Button>(page, "_saveButton"));
+
+        Assert.True(Runtime.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Home", 30));
+        Assert.Equal(new[] { "Pau", "Aina" }, Backend.SignInData.Current.Classrooms.Single()["users"].Select(u => (string)u["name"]));
+        Assert.Equal(24, Backend.SignInData.Current.LicencesByCourse["1EP"]);
     }
 
     [Fact]
