@@ -11,8 +11,8 @@ using Xunit;
 // The activity cards and pack buttons of the activity manager, and the loader to the game zone.
 public partial class RootTests
 {
-    [Fact]
-    public void Activity_manager_lists_the_activities_as_cards_and_a_pack_of_the_clicked_card_starts_its_scene()
+    /// <summary>The activity manager's scene, its sheet given, with a testing session; the manager has started.</summary>
+    private static (ActivityManagerController manager, GameObject[] skills, TransitionPanelController transition, TestingSession session) ActivityManager(string sheet)
     {
         LanguageManager.CurrentLanguage = SystemLanguage.English;
         Core.TranslationModule.TranslationsAPIHandler.UpdateReleaseTextsFile(new[] { "T3", "D3", "T12", "D12", "T7", "D7" }
@@ -24,8 +24,7 @@ public partial class RootTests
         var managerObject = new GameObject("activity manager", typeof(RectTransform));
         managerObject.SetActive(false);
         var manager = managerObject.AddComponent<ActivityManagerController>();
-        Set(manager, "_appletCSV", new TextAsset("id,scene,name,,description,category,indexes,motor,pack1,pack2,pack3\n" +
-            "A12_1,A12,T12,,D12,0,,,Easy,Medium,Hard~\nA3_1,A3,T3,,D3,0,,,Only\nA7_1,A7,T7,,D7,1,,,One"));
+        Set(manager, "_appletCSV", new TextAsset("id,scene,name,,description,category,indexes,motor,pack1,pack2,pack3\n" + sheet));
         var skills = new[] { Child(managerObject, "skill 0 list"), Child(managerObject, "skill 1 list") };
         Set(manager, "_skillActivities", skills);
         Set(manager, "_categoryPanels", new[] { Make<Image>("skill 0").gameObject, Make<Image>("skill 1").gameObject });
@@ -46,8 +45,10 @@ public partial class RootTests
         Set(manager, "_activityTitleField", Make<TextMeshProUGUI>("title"));
         Set(manager, "_activityDescriptionField", Make<TextMeshProUGUI>("description"));
         var grids = new GameObject("grids", typeof(RectTransform));
-        Set(manager, "_gridLayout", Child(grids, "grid").transform);
-        Set(manager, "_gridToogleLayout", Child(new GameObject("toggles", typeof(RectTransform)), "toggle template").transform.parent);
+        var grid = Child(grids, "grid");
+        Set(manager, "_gridLayout", grid.transform);
+        var toggles = new GameObject("toggles", typeof(RectTransform));
+        Set(manager, "_gridToogleLayout", toggles.transform);
 
         // The card template: its name, description and picture, and the second look of odd rows.
         var card = new GameObject("card", typeof(RectTransform));
@@ -59,8 +60,8 @@ public partial class RootTests
         Set(activityPanel, "_image", Child(card, "picture").transform);
         Set(manager, "_panelPrefab", card);
 
-        // The pack button template, whose click goes back to the manager.
-        var pack = new GameObject("pack", typeof(RectTransform));
+        // The pack button template in the grid, whose click goes back to the manager.
+        var pack = Child(grid, "pack");
         pack.SetActive(false);
         var packPanel = pack.AddComponent<ActivityPackPanel>();
         Set(packPanel, "_reference", manager);
@@ -74,8 +75,24 @@ public partial class RootTests
         Set(transition, "_upAnimator", new GameObject("up").AddComponent<Animator>());
         Set(transition, "_downAnimator", new GameObject("down").AddComponent<Animator>());
         Set(manager, "_transitionpanelcontroller", transition);
+
+        // The category tab template among the tabs, coloured and labelled by the manager.
+        var toggle = Child(toggles, "tab");
+        toggle.SetActive(false);
+        var tabPanel = toggle.AddComponent<ActivityPackPanel>();
+        Set(tabPanel, "_text", Make<TextMeshProUGUI>("text", toggle.transform));
+        Set(tabPanel, "_image", toggle.AddComponent<Image>());
+        toggle.AddComponent<Button>();
+        Set(manager, "_packTogglePrefab", toggle);
         managerObject.SetActive(true);
         Runtime.RunFrames(1);
+        return (manager, skills, transition, session);
+    }
+
+    [Fact]
+    public void Activity_manager_lists_the_activities_as_cards_and_a_pack_of_the_clicked_card_starts_its_scene()
+    {
+        var (manager, skills, transition, session) = ActivityManager("A12_1,A12,T12,,D12,0,,,Easy,Medium,Hard~\nA3_1,A3,T3,,D3,0,,,Only\nA7_1,A7,T7,,D7,1,,,One");
 
         // Each skill lists its activities by number, one card under the other.
         var cards = skills[0].GetComponentsInChildren<ActivityPanel>();
@@ -97,6 +114,32 @@ public partial class RootTests
         Assert.False(Get<Button>(packs[2], "_button").interactable);
 
         packs[1].OnClick();
+        Assert.Equal(1, session.ActivityPack);
+        transition.OnAnimationEnd();
+        Assert.Equal("A12", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void Activity_manager_sorts_the_packs_of_an_activity_into_tabs_by_category()
+    {
+        // The second row of the same activity adds its packs under another category.
+        var (manager, skills, transition, session) = ActivityManager("A12_1,A12,T12,,D12,0,Plus,,Easy\nA12_2,A12,T12,,D12,0,Minus,,Hard,Harder");
+        manager.SelectSkill(0);
+        manager.OnAnimationTransitionEnded();
+        skills[0].GetComponentInChildren<ActivityPanel>().OnPointerClick(null);
+        Runtime.RunFrames(2);
+
+        var grids = Get<Transform>(manager, "_gridLayout").parent;
+        var tabs = Get<Transform>(manager, "_gridToogleLayout").GetComponentsInChildren<ActivityPackPanel>();
+        Assert.Equal(new[] { "Plus", "Minus" }, tabs.Select(t => t.SuperText.text));
+        string[] Shown() => grids.GetComponentsInChildren<ActivityPackPanel>().Select(p => p.SuperText.text).ToArray();
+        Assert.Equal(new[] { "Easy" }, Shown());
+
+        tabs[1].GetComponent<Button>().OnPointerClick(null);
+        Assert.Equal(new[] { "Hard", "Harder" }, Shown());
+        Assert.Equal(Color.gray, tabs[0].ImagePack.color);
+
+        grids.GetComponentsInChildren<ActivityPackPanel>()[1].OnClick();
         Assert.Equal(1, session.ActivityPack);
         transition.OnAnimationEnd();
         Assert.Equal("A12", SceneManager.GetActiveScene().name);
