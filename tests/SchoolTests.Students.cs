@@ -249,6 +249,24 @@ public partial class SchoolTests
     }
 
     [Fact]
+    public void A_student_the_back_end_refuses_to_delete_stays_on_the_page()
+    {
+        SignedInSchool(FirstA(Pupil(30, "Pau"), Pupil(31, "Aina")));
+        var login = ClassesScene();
+        var form = StudentsPage(login, out var page);
+        RequestsController.Token = "expired"; // the session ended meanwhile
+
+        Click(Get<Button>(form, "_deleteStudentButton"));
+        form.ConfirmDeleteStudent();
+        Runtime.RunSeconds(2);
+
+        Assert.Equal("Pau", Get<TMP_InputField>(form, "_nameInput").text);
+        Assert.True(Get<Button>(page, "_nextButton").gameObject.activeSelf);
+        Assert.Equal(2, Backend.SignInData.Current.Classrooms.Single()["users"].Count());
+        Assert.Equal(25, Backend.SignInData.Current.LicencesByCourse["1EP"]);
+    }
+
+    [Fact]
     public void A_students_menu_entry_shows_the_initials_and_whether_it_is_chosen()
     {
         var entry = (StudentsMenuElement)BuildOf(typeof(StudentsMenuElement), null, 1);

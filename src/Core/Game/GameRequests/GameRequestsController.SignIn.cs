@@ -153,7 +153,8 @@ namespace Core.Game.GameRequests
             {
                 RequestsController.SendDeleteRequest(string.Format(RequestPaths.ClassManagementPaths.DELETE_STUDENT, student.id), null, true, response =>
                 {
-                    callback?.Invoke();
+                    // A refused delete keeps the student where it is.
+                    if (Succeeded(response)) callback?.Invoke();
                 });
             }
         }
