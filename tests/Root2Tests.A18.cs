@@ -266,52 +266,7 @@ public partial class Root2Tests
     public void A19_takes_pairs_of_balls_adding_up_to_ten_lets_a_wrong_pair_go_and_ends_with_the_counter_full()
     {
         var screen = ActivityScreen();
-        var a19 = OnScreen<A19Controller>(screen);
-        Pack(a19, 0, 0, 0);
-        var prefab = new GameObject("ball", typeof(RectTransform));
-        var ballPrefab = prefab.AddComponent<A19.Ball>();
-        Set(ballPrefab, "_ballColorImage", prefab.AddComponent<Image>());
-        Set(ballPrefab, "_ballValue", Make<TextMeshProUGUI>("value", prefab.transform));
-        Make<Button>("button", prefab.transform);
-        Set(ballPrefab, "_animator", prefab.AddComponent<Animator>());
-        Set(ballPrefab, "_effectsClips", new[] { new AudioClip(), new AudioClip() });
-        var eggs = new GameObject("eggs");
-        for (int row = 0; row < 10; row++)
-        {
-            var eggRow = new GameObject("row " + row).transform;
-            eggRow.SetParent(eggs.transform);
-            for (int egg = 0; egg < 12; egg++) new GameObject("egg " + egg).transform.SetParent(eggRow);
-        }
-        SoundTextTranslator Voice(string name)
-        {
-            var voice = Translator(name).gameObject;
-            voice.AddComponent<SoundTranslator>();
-            return voice.AddComponent<SoundTextTranslator>();
-        }
-        var counter = Make<Image>("sum counter");
-        var wolf = new GameObject("wolf");
-        var hand = new GameObject("hand");
-        hand.SetActive(false);
-        a19._statement = new[] { new A19Controller.Statement { _numeros = new[] { 1, 2, 3, 7, 8, 9 }, _sumValue = 10 } };
-        a19._packData = new[] { new A19Controller.PackData { _gameMode = A19Controller.GAMEMODE.Add, _mStatements = new A19Controller.MStatement[0] } };
-        Set(a19, "_occupedPositions", Structs(typeof(A19Controller), "OccupedPositions", Enumerable.Range(0, 16).Select(i =>
-        {
-            var place = new GameObject("place " + i).transform;
-            place.position = new Vector3(i, 0, 0);
-            return new object[] { "_transform", place };
-        }).ToArray()));
-        Set(a19, "_ballSprites", new[] { new Sprite(), new Sprite() });
-        Set(a19, "_ballExplsion", new[] { new Sprite(), new Sprite() });
-        Set(a19, "_summCounter", counter);
-        Set(a19, "_handClick", hand);
-        Set(a19, "_ballPrefab", prefab);
-        Set(a19, "_wolfPanel", wolf);
-        Set(a19, "_helpMessage", Voice("help message"));
-        Set(a19, "_helpEggs", eggs);
-        Set(a19, "_statementText", Translator("statement text"));
-        Set(a19, "_wolfMsg", Voice("wolf message"));
-        Set(a19, "_ballsContainer", new GameObject("balls").transform);
-        Set(a19, "_targetBallCenter", new GameObject("center").transform);
+        var (a19, counter, wolf, hand) = BallScene(screen);
         a19.gameObject.SetActive(true);
         Runtime.RunFrames(2);
 
@@ -365,5 +320,57 @@ public partial class Root2Tests
         screen.EndExpression();
         Assert.Equal(0f, counter.fillAmount);
         Assert.True(Runtime.RunUntil(() => Balls().Length == 6, 3f));
+    }
+
+    /// <summary>The ball activity as its scene holds it, playing the sum-to-10 pack: the counter, the wolf panel and the tutorial hand.</summary>
+    private static (A19Controller, Image, GameObject, GameObject) BallScene(Screen screen)
+    {
+        var a19 = OnScreen<A19Controller>(screen);
+        Pack(a19, 0, 0, 0);
+        var prefab = new GameObject("ball", typeof(RectTransform));
+        var ballPrefab = prefab.AddComponent<A19.Ball>();
+        Set(ballPrefab, "_ballColorImage", prefab.AddComponent<Image>());
+        Set(ballPrefab, "_ballValue", Make<TextMeshProUGUI>("value", prefab.transform));
+        Make<Button>("button", prefab.transform);
+        Set(ballPrefab, "_animator", prefab.AddComponent<Animator>());
+        Set(ballPrefab, "_effectsClips", new[] { new AudioClip(), new AudioClip() });
+        var eggs = new GameObject("eggs");
+        for (int row = 0; row < 10; row++)
+        {
+            var eggRow = new GameObject("row " + row).transform;
+            eggRow.SetParent(eggs.transform);
+            for (int egg = 0; egg < 12; egg++) new GameObject("egg " + egg).transform.SetParent(eggRow);
+        }
+        SoundTextTranslator Voice(string name)
+        {
+            var voice = Translator(name).gameObject;
+            voice.AddComponent<SoundTranslator>();
+            return voice.AddComponent<SoundTextTranslator>();
+        }
+        var counter = Make<Image>("sum counter");
+        var wolf = new GameObject("wolf");
+        var hand = new GameObject("hand");
+        hand.SetActive(false);
+        a19._statement = new[] { new A19Controller.Statement { _numeros = new[] { 1, 2, 3, 7, 8, 9 }, _sumValue = 10 } };
+        a19._packData = new[] { new A19Controller.PackData { _gameMode = A19Controller.GAMEMODE.Add, _mStatements = new A19Controller.MStatement[0] } };
+        Set(a19, "_occupedPositions", Structs(typeof(A19Controller), "OccupedPositions", Enumerable.Range(0, 16).Select(i =>
+        {
+            var place = new GameObject("place " + i).transform;
+            place.position = new Vector3(i, 0, 0);
+            return new object[] { "_transform", place };
+        }).ToArray()));
+        Set(a19, "_ballSprites", new[] { new Sprite(), new Sprite() });
+        Set(a19, "_ballExplsion", new[] { new Sprite(), new Sprite() });
+        Set(a19, "_summCounter", counter);
+        Set(a19, "_handClick", hand);
+        Set(a19, "_ballPrefab", prefab);
+        Set(a19, "_wolfPanel", wolf);
+        Set(a19, "_helpMessage", Voice("help message"));
+        Set(a19, "_helpEggs", eggs);
+        Set(a19, "_statementText", Translator("statement text"));
+        Set(a19, "_wolfMsg", Voice("wolf message"));
+        Set(a19, "_ballsContainer", new GameObject("balls").transform);
+        Set(a19, "_targetBallCenter", new GameObject("center").transform);
+        return (a19, counter, wolf, hand);
     }
 }
