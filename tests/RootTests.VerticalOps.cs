@@ -25,6 +25,7 @@ public partial class RootTests
     /// </summary>
     private static OperacionsVeticalsGlobal_Controller VerticalOpsWidget()
     {
+        // The zone, whose clicks outside the operations the widget listens to.
         var zone = new GameObject("zone");
         zone.SetActive(false);
         typeof(ManipulativeZoneController).GetProperty("Instance").SetValue(null, zone.AddComponent<ManipulativeZoneController>());
@@ -34,9 +35,35 @@ public partial class RootTests
         var operation = new GameObject("vertical operation", typeof(RectTransform));
         Set(operation.AddComponent<VerticalOpsManager>(), "_operationTemplate", gadget);
 
-        var division = new GameObject("division", typeof(RectTransform));
-        division.SetActive(false);
-        Set(division.AddComponent<DDWidget>(), "_draggableGameObject", division.AddComponent<DraggableGameObject>());
+        // The division as its prefab holds it: the written division (dividend, divisor and the
+        // template of its steps, as A70's scene has it) and the rows of its steps.
+        var prefabs = new GameObject("prefabs").transform;
+        prefabs.gameObject.SetActive(false);
+        var a70Operand = typeof(Applets2Tests).GetMethod("A70Operand", BindingFlags.NonPublic | BindingFlags.Static);
+        Component Operand<T>(string name) => (Component)a70Operand.MakeGenericMethod(typeof(T)).Invoke(null, new object[] { name });
+        var division = Make<DDWidget>("division", prefabs);
+        var written = Make<DDOperationController>("written division", division.transform);
+        var step = Operand<DDInteractiveOperand>("step");
+        step.gameObject.SetActive(false);
+        Set(written, "_operandTemplate", step.gameObject);
+        Set(written, "_separatorTemplate", new GameObject("separator"));
+        Set(written, "_remaindersColumn", Make<RectTransform>("remainders", written.transform));
+        Set(written, "_coefficientsColumn", Make<RectTransform>("coefficients", written.transform));
+        foreach (var name in new[] { "_dividend", "_divisor" })
+        {
+            var operand = Operand<DDOperand>(name);
+            operand.transform.SetParent(written.transform);
+            Set(written, name, operand);
+        }
+        var line = Make<Image>("remainder line", written.transform);
+        Set(written, "_remainderLine", line.transform);
+        Set(written, "_remainderLineImage", line);
+        Set(written, "_canvas", written.gameObject.AddComponent<Canvas>());
+        Set(division, "_operationController", written);
+        Set(division, "_remaindersLayoutElement", Make<LayoutElement>("remainders row", division.transform));
+        Set(division, "_coefficientsLayoutElement", Make<LayoutElement>("coefficients row", division.transform));
+        Set(division, "_draggableGameObject", division.gameObject.AddComponent<DraggableGameObject>());
+        // The rectangular multiplication's own table is set up in the A116 test; here its template only.
         var multiplication = new GameObject("multiplication", typeof(RectTransform));
         multiplication.SetActive(false);
         multiplication.AddComponent<RectangularMultiplicationModelScheme>();
@@ -46,7 +73,7 @@ public partial class RootTests
         var widget = widgetObject.AddComponent<OperacionsVeticalsGlobal_Controller>();
         Set(widget, "_widgetRootGameObject", widgetObject);
         Set(widget, "_verticalOpsPrefab", operation);
-        Set(widget, "_divisionsPrefab", division.GetComponent<DDWidget>());
+        Set(widget, "_divisionsPrefab", division);
         Set(widget, "_rectangularMultiplicationPrefab", multiplication.GetComponent<RectangularMultiplicationModelScheme>());
         foreach (var origin in new[] { "_originPosition", "_multiplicationsOriginPosition", "_divisionsOriginPosition", "_upRight_bounds", "_downLeft_bounds" })
             Set(widget, origin, Make<RectTransform>(origin, widgetObject.transform));
@@ -104,6 +131,8 @@ public partial class RootTests
     [Fact]
     public void Vertical_operations_tools_lay_out_an_addition_a_division_and_a_multiplication_once_each()
     {
+        new GameObject("camera").AddComponent<Camera>();
+        var keyboard = Keyboard();
         var widget = VerticalOpsWidget();
         var tools = new GameObject("tools").AddComponent<ToolController>();
         Set(tools, "_toolsLayoutParent", Make<VerticalLayoutGroup>("tool slots", tools.transform));
@@ -130,6 +159,17 @@ public partial class RootTests
         Assert.Equal(1, widget.DivisionsOriginPosition.childCount);
         Assert.Same(widget.DivisionInstance.transform, widget.DivisionsOriginPosition.GetChild(0));
         Assert.True(widget.DivisionInstance.DraggableGameObject.EnableDragTrash);
+        // 84 : 4 typed: the division is right, so its first step and its result are laid out.
+        Runtime.RunFrames(1);
+        var written = widget.DivisionInstance.OperationController;
+        foreach (var (operand, digits) in new[] { (written.Dividend, "84"), (written.Divisor, "4") })
+        {
+            operand.InputField.ManualSelect();
+            foreach (var digit in digits) keyboard.AddNumberToTextField(digit.ToString());
+            Runtime.RunFrames(1);
+        }
+        Assert.Equal(1, widget.DivisionInstance.TotalWidgetOperands);
+        Assert.False(widget.DivisionInstance.ResultOperand.IsOperandNull);
         DragOut(Tool<RectangularMultiplicationTool>(tools, widget));
         Assert.Same(widget.MultiplicationInstance.transform, widget.MultiplicationsOriginPosition.GetChild(0));
 
@@ -137,5 +177,58 @@ public partial class RootTests
         widget.Reset();
         Runtime.RunFrames(1);
         Assert.Equal(0, widget.OriginPosition.childCount + widget.DivisionsOriginPosition.childCount + widget.MultiplicationsOriginPosition.childCount);
+    }
+}
+
+public partial class RootTests
+{
+    [Fact]
+    public void Vertical_operations_new_operation_option_adds_one_until_the_empty_one_is_cleared_away()
+    {
+        var widget = VerticalOpsWidget();
+        var option = Option<NewOperationOption>(widget);
+        var button = (Button)Get(option, "_button");
+
+        // A press lays out an addition at the origin; with one there, the button goes off.
+        button.onClick.Invoke();
+        Assert.Equal(1, widget.OriginPosition.childCount);
+        Assert.False(button.interactable);
+        var first = Started(widget.OriginPosition.GetChild(0).GetComponent<VerticalOpsManager>());
+        Assert.True(first.Keyboard.gameObject.activeSelf);
+
+        // A tap outside it, while it is still empty, clears it away and turns the button back on.
+        ManipulativeZoneController.Instance.DeselectZoneClicked();
+        Runtime.RunFrames(1);
+        Assert.True(first == null);
+        Assert.True(button.interactable);
+
+        // The next press starts another.
+        button.onClick.Invoke();
+        Assert.Equal(1, widget.OriginPosition.childCount);
+        Assert.NotNull(Started(widget.OriginPosition.GetChild(0).GetComponent<VerticalOpsManager>()));
+    }
+
+    [Fact]
+    public void Vertical_operations_base_10_option_hides_and_shows_the_blocks_of_the_first_operand()
+    {
+        var widget = VerticalOpsWidget();
+        var button = (Button)Get(Option<ToggleBase10Option>(widget), "_button");
+        var operation = Started(widget.NewOperation(widget.OriginPosition));
+        var row = operation.AInputsB1[0];
+        int[] Blocks() => ((AdjustableinputBlock[])Get(row, "_b10Blocs")).Select(b => b.GetActiveUnits()).ToArray();
+
+        // 27 typed: 2 tens and 7 units are shown.
+        TypeDigits(operation, "27");
+        Assert.True(row.B10.activeSelf);
+        Assert.Equal(new[] { 0, 0, 2, 7 }, Blocks());
+
+        // Hidden, the blocks do not follow what is typed; shown again, they show 273.
+        button.onClick.Invoke();
+        Assert.False(row.B10.activeSelf);
+        TypeDigits(operation, "3");
+        Assert.False(row.B10.activeSelf);
+        button.onClick.Invoke();
+        Assert.True(row.B10.activeSelf);
+        Assert.Equal(new[] { 0, 2, 7, 3 }, Blocks());
     }
 }
