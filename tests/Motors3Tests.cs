@@ -14,7 +14,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // Motors (second half, rest): the multiple-choice motor, probability and the vertical operations.
-public class Motors3Tests : SceneTest
+public partial class Motors3Tests : SceneTest
 {
     public Motors3Tests()
     {

@@ -234,7 +234,7 @@ namespace Contents.Motors.Motor8
             for (int i = 0; i < decimalCases.Count; i++)
             {
                 for (int j = 0; j < _balls.Length; j++)
-                    if (_balls[j].PredefinedGoalCase == null)
+                    if (_balls[j].PredefinedGoalCase == null && _balls[j].gameObject.activeSelf)
                         if (_balls[j].Text.text == decimalCases[i].ToString())
                         {
                             _balls[j].PredefinedGoalCase = _goals[i];
