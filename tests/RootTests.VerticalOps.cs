@@ -232,3 +232,57 @@ public partial class RootTests
         Assert.Equal(new[] { 0, 2, 7, 3 }, Blocks());
     }
 }
+
+public partial class RootTests
+{
+    [Fact]
+    public void Vertical_operations_given_by_A70s_help_clear_the_previous_one_and_are_laid_out_with_their_numbers()
+    {
+        // The zone's factory makes the widget from its prefab on a single-widget canvas.
+        var prefab = VerticalOpsWidget();
+        var configuration = ScriptableObject.CreateInstance<WidgetConfiguration>();
+        Set(configuration, "_optionGroups", new WidgetConfiguration.ReorderableOptionGroup());
+        Set(prefab, "_widgetConfiguration", configuration);
+        var zone = ManipulativeZoneController.Instance;
+        var canvas = zone.gameObject.AddComponent<Core.ManipulativeZone.Canvas.CanvasController>();
+        Set(canvas, "_singleCanvasModel", new Core.ManipulativeZone.Canvas.CanvasModel(new GameObject("wood panel"), true, true));
+        var factory = zone.gameObject.AddComponent<Core.ManipulativeZone.Factory.WidgetFactory>();
+        var entryType = typeof(Core.ManipulativeZone.Factory.WidgetFactory).GetNestedType("WidgetTypeAndPrefab", BindingFlags.NonPublic);
+        var entries = (System.Collections.IList)System.Activator.CreateInstance(typeof(System.Collections.Generic.List<>).MakeGenericType(entryType));
+        var entry = System.Activator.CreateInstance(entryType, true);
+        Set(entry, "_widgetType", ManipulativeZoneController.WidgetTypes.VerticalOperations);
+        Set(entry, "_prefab", prefab.gameObject);
+        entries.Add(entry);
+        Set(factory, "_widgetPrefabs", entries);
+        Set(canvas, "_widgetFactory", factory);
+        factory.Initialize(canvas);
+        Set(zone, "_widgetFactory", factory);
+
+        var help = new A70VerticalOperationsController(zone, new GameObject("widgets button").AddComponent<Button>());
+        var widget = zone.GetWidget<OperacionsVeticalsGlobal_Controller>(ManipulativeZoneController.WidgetTypes.VerticalOperations);
+        SumaVertical_Controller Shown(VerticalOpsManager manager)
+        {
+            bool shown = false;
+            manager.OnOperationHasFadedIn += () => shown = true;
+            Assert.True(Runtime.RunUntil(() => shown, 2f));
+            return manager.VerticalOperation;
+        }
+
+        // 84 - 40: written and locked, with its sign, below the middle of the board.
+        help.InstantiateVerticalOperation(new[] { 84, 40 }, VerticalOpsManager.OperationType.Resta);
+        var first = widget.GetComponentInChildren<VerticalOpsManager>();
+        var operation = Shown(first);
+        Assert.Equal(new[] { "84", "40" }, operation.AInputsB1.Select(a => a.Text.text));
+        Assert.All(operation.AInputsB1, a => Assert.True(a.InputField.Locked));
+        Assert.Equal("-", operation.Operator.GetComponent<TMPro.TextMeshProUGUI>().text);
+        Assert.Equal(new Vector3(0, -550, 0), first.transform.localPosition);
+
+        // The next one clears it away: only 12 + 30 is left.
+        help.InstantiateVerticalOperation(new[] { 12, 30 }, VerticalOpsManager.OperationType.Suma);
+        Runtime.RunFrames(1);
+        Assert.True(first == null);
+        operation = Shown(widget.GetComponentsInChildren<VerticalOpsManager>().Single());
+        Assert.Equal(new[] { "12", "30" }, operation.AInputsB1.Select(a => a.Text.text));
+        Assert.Equal(42f, operation.CurrentOperationResult());
+    }
+}
