@@ -73,4 +73,58 @@ public partial class Root2Tests
         Assert.True(Runtime.RunUntil(() => BallsOn(a19).Length == 9, 3f));
         Assert.True(Paired(3) >= 8);
     }
+
+    [Fact]
+    public void A19_help_deals_the_board_again_and_shows_the_chosen_ball_as_eggs_out_of_the_ten()
+    {
+        var screen = ActivityScreen();
+        var (a19, _, _, _) = BallScene(screen);
+        Pack(a19, 0, 0, 1);
+        object parameters = Get(a19, "_nonHyperstepsAppletParameters");
+        Set(parameters, "_maxHelps", 1);
+        Set(a19, "_nonHyperstepsAppletParameters", parameters);
+        new GameObject("SoundManager").AddComponent<SoundManager>();
+        var eggs = Get<GameObject>(a19, "_helpEggs");
+        eggs.AddComponent<AudioSource>().clip = new AudioClip();
+        foreach (Transform row in eggs.transform)
+        {
+            Make<TextMeshProUGUI>("tens", row.GetChild(9));
+            row.GetChild(11).gameObject.AddComponent<TextMeshProUGUI>();
+        }
+        // The scene's multiplication help box, hidden after each pair once the help is used.
+        var box = new GameObject("multiplication help").AddComponent<A19.MultiplicationHelp>();
+        Set(box, "_helpObject", box.gameObject);
+        Set(a19, "_helpMultiplication", box);
+        var message = Get<SoundTextTranslator>(a19, "_helpMessage");
+        var help = screen.UI.GetUIComponent<UIHelpComponentPro>();
+        a19.gameObject.SetActive(true);
+        Runtime.RunFrames(2);
+        a19.CloseWolfMessage();
+        var partner = BallsOn(a19).Single(b => b.IsLocked);
+        Tap(BallsOn(a19).Single(b => b.Id == 0));
+        Tap(partner);
+
+        // The help clears the board and deals the statement's numbers again.
+        Assert.True(Runtime.RunUntil(() => !help.IsLocked && help.CurrentState == UIHelpComponentPro.State.idle, 5f));
+        help.OnCharacterClick(null);
+        Assert.Empty(BallsOn(a19));
+        Assert.True(message.gameObject.activeSelf);
+        Assert.True(Runtime.RunUntil(() => BallsOn(a19).Length >= 6, 3f));
+        Assert.Equal(new[] { 1, 2, 3, 7, 8, 9 }, BallsOn(a19).Where(b => b.Id < 6).Select(b => b.Value).OrderBy(v => v));
+
+        // The chosen 7 is counted out as seven eggs of the ten.
+        Tap(BallsOn(a19).First(b => b.Value == 7));
+        var row0 = eggs.transform.GetChild(0);
+        Assert.True(row0.gameObject.activeSelf);
+        Assert.False(eggs.transform.GetChild(1).gameObject.activeSelf);
+        Assert.Equal("10", row0.GetChild(11).GetComponent<TextMeshProUGUI>().text);
+        Assert.Equal("C180", message.TextTranslator.Id);
+        Runtime.RunUntil(() => false, 2f);
+        Assert.Equal(7, Enumerable.Range(0, 9).Count(i => row0.GetChild(i).gameObject.activeSelf));
+
+        // Its partner makes the ten; the eggs are put away.
+        Tap(BallsOn(a19).First(b => b.Value == 3));
+        Assert.False(row0.gameObject.activeSelf);
+        Assert.Equal(0, Enumerable.Range(0, 9).Count(i => row0.GetChild(i).gameObject.activeSelf));
+    }
 }
