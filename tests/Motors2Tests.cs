@@ -457,6 +457,13 @@ public class Motors2Tests : SceneTest
         foreach (var ball in used.Where(b => b != first && b != product))
             ball.SendToGoal(ball.PredefinedGoalCase);
         Assert.False(block.IsResulOK());
+
+        // A ball hidden for a one-digit product keeps the digit it showed before, and takes no goal.
+        for (int i = 0; i < 20; i++)
+        {
+            block.GenerateVariation();
+            Assert.All(balls, b => Assert.Equal(b.gameObject.activeSelf, b.PredefinedGoalCase != null));
+        }
     }
 
 

@@ -93,7 +93,7 @@ namespace Contents.Motors.Motor8
             {
                 for(int j = 0; j < Balls.Count; j++)
                 {
-                    if(Balls[j].PredefinedGoalCase == null)
+                    if(Balls[j].PredefinedGoalCase == null && Balls[j].gameObject.activeSelf)
                     {
                         if(Balls[j].Text.text == valuesInBalls[i].ToString())
                         {
