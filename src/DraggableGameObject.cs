@@ -128,6 +128,21 @@ public class DraggableGameObject : MonoBehaviour, IPointerDownHandler, IPointerU
         OnDraggAnimationEffectEndEvent?.Invoke(gameObject);
     }
 
+    /// <summary>
+    /// The bin for these older draggables (OldDraggableGameObjectTrash) marks a drop over it as a delete.
+    /// </summary>
+    private void OnTriggerEnter2D(Collider2D other)
+    {
+        if (other.GetComponent<Core.ManipulativeZone.Trash.OldDraggableGameObjectTrash>() == null) return;
+        _isOverTrash = true;
+        OnEnterTrashZone?.Invoke();
+    }
+
+    private void OnTriggerExit2D(Collider2D other)
+    {
+        if (other.GetComponent<Core.ManipulativeZone.Trash.OldDraggableGameObjectTrash>() != null) _isOverTrash = false;
+    }
+
     private void StopEffect()
     {
         if (_effectCoroutine != null) StopCoroutine(_effectCoroutine);

@@ -32,6 +32,7 @@ public partial class RootTests
 
         var gadget = (SumaVertical_Controller)typeof(Root2Tests).GetMethod("VerticalOperations", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
         gadget.gameObject.AddComponent<DraggableBounds>();
+        gadget.DraggableComponent.EnableDragTrash = true;
         var operation = new GameObject("vertical operation", typeof(RectTransform));
         Set(operation.AddComponent<VerticalOpsManager>(), "_operationTemplate", gadget);
 
@@ -284,5 +285,46 @@ public partial class RootTests
         operation = Shown(widget.GetComponentsInChildren<VerticalOpsManager>().Single());
         Assert.Equal(new[] { "12", "30" }, operation.AInputsB1.Select(a => a.Text.text));
         Assert.Equal(42f, operation.CurrentOperationResult());
+    }
+}
+
+public partial class RootTests
+{
+    [Fact]
+    public void Vertical_operations_one_is_active_at_a_time_a_tap_outside_keeps_a_written_one_and_the_bin_deletes_it()
+    {
+        var widget = VerticalOpsWidget();
+        var first = Started(widget.NewOperation(widget.OriginPosition));
+        var firstManager = first.GetComponentInParent<VerticalOpsManager>();
+        var second = Started(widget.NewOperation(widget.OriginPosition));
+        Assert.False(first.Keyboard.gameObject.activeSelf);
+        TypeDigits(second, "5");
+
+        // Choosing the first operand of the first operation hands it the keyboard and closes the other's.
+        first.AInputsB1[0].InputField.OnClick();
+        Assert.True(first.Keyboard.gameObject.activeSelf);
+        Assert.False(second.Keyboard.gameObject.activeSelf);
+        TypeDigits(first, "7");
+        Assert.Equal("7", first.AInputsB1[0].Text.text);
+        Assert.Equal("5", second.AInputsB1[0].Text.text);
+
+        // A tap outside only closes the keyboard of an operation with digits in it.
+        ManipulativeZoneController.Instance.DeselectZoneClicked();
+        Runtime.RunFrames(1);
+        Assert.False(first.Keyboard.gameObject.activeSelf);
+        Assert.True(first != null);
+
+        // Dragged onto the bin, it is deleted.
+        var bin = new GameObject("bin");
+        bin.AddComponent<Core.ManipulativeZone.Trash.OldDraggableGameObjectTrash>();
+        var draggable = first.DraggableComponent;
+        var pointer = new PointerEventData(null);
+        draggable.OnPointerDown(pointer);
+        draggable.OnBeginDrag(pointer);
+        typeof(DraggableGameObject).GetMethod("OnTriggerEnter2D", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(draggable, new object[] { bin.AddComponent<Collider2D>() });
+        draggable.OnEndDrag(pointer);
+        Runtime.RunFrames(1);
+        Assert.True(firstManager == null);
+        Assert.Single(widget.OriginPosition.GetComponentsInChildren<VerticalOpsManager>());
     }
 }
