@@ -328,3 +328,31 @@ public partial class RootTests
         Assert.Single(widget.OriginPosition.GetComponentsInChildren<VerticalOpsManager>());
     }
 }
+
+public partial class RootTests
+{
+    [Fact]
+    public void Vertical_operation_given_with_parameters_is_fixed_drawn_above_with_its_keyboard_hidden()
+    {
+        // As the area multiplication's addition help asks for it: 12 + 30 on a white panel, no keyboard, 250 above.
+        var gadget = (SumaVertical_Controller)typeof(Root2Tests).GetMethod("VerticalOperations", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        var manager = new GameObject("addition help", typeof(RectTransform)).AddComponent<VerticalOpsManager>();
+        Set(manager, "_operationTemplate", gadget);
+        VerticalOpsManager instantiated = null;
+        manager.OnOperationInstantiated += operation => instantiated = operation;
+        manager.NewOperation(false, false, new VerticalOpsManager.InitializeParameters
+        {
+            _operands = new[] { 12, 30 }, _opType = VerticalOpsManager.OperationType.Suma, _showWhitePanel = true,
+            _customAddedSortingOrder = 250, _showSquaredKeyboard = false
+        });
+        Assert.True(Runtime.RunUntil(() => instantiated == manager, 2f));
+
+        var operation = manager.VerticalOperation;
+        Assert.Equal(new[] { "12", "30" }, operation.AInputsB1.Select(a => a.Text.text));
+        Assert.False(operation.FreeGadget);
+        Assert.False(operation.DraggableComponent.enabled);
+        Assert.False(operation.Keyboard.gameObject.activeSelf);
+        Assert.Equal(250, operation.Canvas.sortingOrder);
+        Assert.True(((RectTransform)Get(operation, "_whitePanel")).gameObject.activeSelf);
+    }
+}
