@@ -356,3 +356,32 @@ public partial class RootTests
         Assert.True(((RectTransform)Get(operation, "_whitePanel")).gameObject.activeSelf);
     }
 }
+
+public partial class RootTests
+{
+    [Fact]
+    public void Vertical_subtraction_with_a_borrow_opens_the_borrow_boxes_and_a_lent_digit_suggests_the_borrowed_one()
+    {
+        var gadget = (SumaVertical_Controller)typeof(Root2Tests).GetMethod("VerticalOperations", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        gadget.gameObject.SetActive(true);
+        Assert.True(Runtime.RunUntil(() => gadget.IsStarted, 1f));
+        Runtime.RunFrames(1);
+
+        // 52 - 7 typed needs a borrow: a box over each digit of 52.
+        TypeDigits(gadget, "52");
+        gadget.Keyboard.Resta();
+        Assert.True(Runtime.RunUntil(() => gadget.AInputsB1.Count == 2 && gadget.Keyboard.ActiveText == gadget.AInputsB1[1].InputField, 1f));
+        TypeDigits(gadget, "7");
+        Runtime.RunFrames(1);
+        Assert.True(gadget.InputLinesManager.IsActive);
+        var boxes = ((System.Collections.Generic.Dictionary<int, System.Collections.Generic.List<InputLines>>)Get(gadget.InputLinesManager, "_inputsFloor"))[0];
+        Assert.Equal(2, boxes.Count(b => b.gameObject.activeSelf));
+
+        // 4 typed over the 5 (it lends ten): 12 is written over the 2 and both digits are crossed out.
+        boxes[0].InputField.OnClick();
+        gadget.Keyboard.AddNumberToTextField("4");
+        Assert.Equal("12", boxes[1].Text);
+        Assert.True(boxes[0].AttachedCipher.IsCrossed);
+        Assert.True(boxes[1].AttachedCipher.IsCrossed);
+    }
+}
