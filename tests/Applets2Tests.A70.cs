@@ -295,7 +295,7 @@ public partial class Applets2Tests
     }
 
     /// <summary>An operand of the division: its field, its frame image and layout.</summary>
-    private static T A70Operand<T>(string name) where T : DDOperand
+    internal static T A70Operand<T>(string name) where T : DDOperand
     {
         var operand = Inactive<T>(name);
         var field = Input(name + " field");

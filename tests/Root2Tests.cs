@@ -528,7 +528,7 @@ public partial class Root2Tests : SceneTest
     }
 
     /// <summary>The vertical operations gadget as its scenes hold it, on an inactive object: keyboard, operand rows, borrow boxes.</summary>
-    private static OperacionsVerticals.SumaVertical_Controller VerticalOperations()
+    internal static OperacionsVerticals.SumaVertical_Controller VerticalOperations()
     {
         new GameObject("SoundManager").AddComponent<SoundManager>();
         var prefabs = new GameObject("prefabs").transform;

@@ -30,7 +30,7 @@ public partial class RootTests
         zone.SetActive(false);
         typeof(ManipulativeZoneController).GetProperty("Instance").SetValue(null, zone.AddComponent<ManipulativeZoneController>());
 
-        var gadget = (SumaVertical_Controller)typeof(Root2Tests).GetMethod("VerticalOperations", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        var gadget = Root2Tests.VerticalOperations();
         gadget.gameObject.AddComponent<DraggableBounds>();
         gadget.DraggableComponent.EnableDragTrash = true;
         var operation = new GameObject("vertical operation", typeof(RectTransform));
@@ -40,8 +40,7 @@ public partial class RootTests
         // template of its steps, as A70's scene has it) and the rows of its steps.
         var prefabs = new GameObject("prefabs").transform;
         prefabs.gameObject.SetActive(false);
-        var a70Operand = typeof(Applets2Tests).GetMethod("A70Operand", BindingFlags.NonPublic | BindingFlags.Static);
-        Component Operand<T>(string name) => (Component)a70Operand.MakeGenericMethod(typeof(T)).Invoke(null, new object[] { name });
+        T Operand<T>(string name) where T : DDOperand => Applets2Tests.A70Operand<T>(name);
         var division = Make<DDWidget>("division", prefabs);
         var written = Make<DDOperationController>("written division", division.transform);
         var step = Operand<DDInteractiveOperand>("step");
@@ -335,7 +334,7 @@ public partial class RootTests
     public void Vertical_operation_given_with_parameters_is_fixed_drawn_above_with_its_keyboard_hidden()
     {
         // As the area multiplication's addition help asks for it: 12 + 30 on a white panel, no keyboard, 250 above.
-        var gadget = (SumaVertical_Controller)typeof(Root2Tests).GetMethod("VerticalOperations", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        var gadget = Root2Tests.VerticalOperations();
         var manager = new GameObject("addition help", typeof(RectTransform)).AddComponent<VerticalOpsManager>();
         Set(manager, "_operationTemplate", gadget);
         VerticalOpsManager instantiated = null;
@@ -362,7 +361,7 @@ public partial class RootTests
     [Fact]
     public void Vertical_subtraction_with_a_borrow_opens_the_borrow_boxes_and_a_lent_digit_suggests_the_borrowed_one()
     {
-        var gadget = (SumaVertical_Controller)typeof(Root2Tests).GetMethod("VerticalOperations", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+        var gadget = Root2Tests.VerticalOperations();
         gadget.gameObject.SetActive(true);
         Assert.True(Runtime.RunUntil(() => gadget.IsStarted, 1f));
         Runtime.RunFrames(1);
