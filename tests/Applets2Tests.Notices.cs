@@ -1,0 +1,61 @@
+using Contents.AppletControllers.TELDAFEN;
+using Core.TranslationModule.Components;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+// The notices of TELDAFEN (A35): its checks post them through the scene's notifications container.
+public partial class Applets2Tests
+{
+    [Fact]
+    public void A35WrongFase0SumIsToldByANoticeOnTopOfTheContainer()
+    {
+        var screen = new Screen("S126", "S323", "S1289");
+        Core.TranslationModule.Dictionaries.TextTranslationDictionary.TextTranslations["S1289"] =
+            new Core.TranslationModule.Entities.TextTranslatorEntity { id = "S1289", engTraduction = "Check the result" };
+        var keyboard = Keyboard();
+        var controller = Inactive<A35Controller>("A35");
+        screen.Join(controller, 0, 9, 2, 2);
+        // Pack 0 with one fase-0 attempt: the child writes a sum of their own first.
+        object info = new A35Controller.PackInfo();
+        Set(info, "_operationType", A35Controller.OperationType.Add);
+        Set(info, "_operandsMaxSize", new[] { 1, 1, 2 });
+        Set(info, "_operatorsOperation", A35Controller.OperationType.Add);
+        Set(info, "_operations", new[] { new Vector2(1, 1), new Vector2(2, 2) });
+        Set(info, "_fase0Attempts", 1);
+        Set(controller, "_packsInfo", new[] { (A35Controller.PackInfo)info });
+        Set(controller, "_blocs", new[] { new GameObject("bloc 0"), new GameObject("bloc 1") });
+        Set(controller, "_blueOperations", new[] { Operation<Operation>("blue 0"), Operation<Operation>("blue 1") });
+        Set(controller, "_bloc0Operation", Operation<Operation>("bloc 0 operation"));
+        Set(controller, "_inputOperation", Operation<InputOperation>("input operation"));
+        foreach (var help in new[] { "_helpComponentBaffle", "_help2_0", "_help2_1", "_help2_2", "_reminder" })
+            Set(controller, help, new GameObject(help));
+
+        // The container and its notice prefab: a translated text and the animator that drops it.
+        var container = Make<global::TELDAFEN.NotificationsContainerController>("notifications");
+        var prefab = new GameObject("notice", typeof(RectTransform));
+        prefab.SetActive(false);
+        prefab.AddComponent<TextMeshProUGUI>();
+        prefab.AddComponent<TextTranslator>();
+        prefab.AddComponent<SoundTranslator>();
+        var notice = prefab.AddComponent<NotificationMessageController>();
+        Set(notice, "_translator", prefab.AddComponent<SoundTextTranslator>());
+        Set(notice, "_animator", prefab.AddComponent<Animator>());
+        prefab.SetActive(true);
+        Set(container, "_notificationPrefab", prefab);
+        Make<TextMeshProUGUI>("older notice", container.transform);
+        controller.gameObject.SetActive(true);
+        Runtime.RunFrames(2);
+        Assert.True(Runtime.RunUntil(() => controller.IsReady, 10f));
+
+        // 3 + 4 = 8 written and submitted: the notice of a wrong result comes first in the container.
+        Type(keyboard, "348");
+        Assert.True(Runtime.RunUntil(() => !screen.UI.SubmitButton.IsLocked, 10f));
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Runtime.RunFrames(1);
+        Assert.Equal(2, container.transform.childCount);
+        var shown = container.transform.GetChild(0).GetComponent<TextMeshProUGUI>();
+        Assert.Equal("Check the result", shown.text);
+        Assert.True(controller.IsFase0);
+    }
+}
