@@ -22,23 +22,8 @@ public partial class Applets2Tests
     {
         var screen = new Screen("S126", "S323");
         var keyboard = Keyboard();
-        var controller = Inactive<A35Controller>("A35");
-        screen.Join(controller, 0, 9, 2, 2);
         // Pack 0: one-digit sums with no fase 0; each derived sum adds 1 to both addends.
-        object info = new A35Controller.PackInfo();
-        Set(info, "_operationType", A35Controller.OperationType.Add);
-        Set(info, "_operandsMaxSize", new[] { 1, 1, 2 });
-        Set(info, "_operatorsOperation", A35Controller.OperationType.Add);
-        Set(info, "_operations", new[] { new Vector2(1, 1), new Vector2(2, 2) });
-        Set(info, "_fase0Attempts", 0);
-        Set(controller, "_packsInfo", new[] { (A35Controller.PackInfo)info });
-        Set(controller, "_blocs", new[] { new GameObject("bloc 0"), new GameObject("bloc 1") });
-        Set(controller, "_blueOperations", new[] { Operation<Operation>("blue 0"), Operation<Operation>("blue 1") });
-        Set(controller, "_bloc0Operation", Operation<Operation>("bloc 0 operation"));
-        var input = Operation<InputOperation>("input operation");
-        Set(controller, "_inputOperation", input);
-        foreach (var help in new[] { "_helpComponentBaffle", "_help2_0", "_help2_1", "_help2_2", "_reminder" })
-            Set(controller, help, new GameObject(help));
+        var (controller, input) = A35(screen, 0);
         controller.gameObject.SetActive(true);
 
         // The pack's random sum is taken as the start, then the first derived sum is asked.
@@ -177,6 +162,28 @@ public partial class Applets2Tests
         Set(feedback, "_feedbackImages", new[] { Make<Image>("feedback", owner.transform) });
         owner.SetActive(active);
         return feedback;
+    }
+
+    /// <summary>A35 on the screen with pack 0 (one-digit sums, each derived sum adding 1 to both addends) and its fase-0 attempts.</summary>
+    private static (A35Controller, InputOperation) A35(Screen screen, int fase0Attempts)
+    {
+        var controller = Inactive<A35Controller>("A35");
+        screen.Join(controller, 0, 9, 2, 2);
+        object info = new A35Controller.PackInfo();
+        Set(info, "_operationType", A35Controller.OperationType.Add);
+        Set(info, "_operandsMaxSize", new[] { 1, 1, 2 });
+        Set(info, "_operatorsOperation", A35Controller.OperationType.Add);
+        Set(info, "_operations", new[] { new Vector2(1, 1), new Vector2(2, 2) });
+        Set(info, "_fase0Attempts", fase0Attempts);
+        Set(controller, "_packsInfo", new[] { (A35Controller.PackInfo)info });
+        Set(controller, "_blocs", new[] { new GameObject("bloc 0"), new GameObject("bloc 1") });
+        Set(controller, "_blueOperations", new[] { Operation<Operation>("blue 0"), Operation<Operation>("blue 1") });
+        Set(controller, "_bloc0Operation", Operation<Operation>("bloc 0 operation"));
+        var input = Operation<InputOperation>("input operation");
+        Set(controller, "_inputOperation", input);
+        foreach (var help in new[] { "_helpComponentBaffle", "_help2_0", "_help2_1", "_help2_2", "_reminder" })
+            Set(controller, help, new GameObject(help));
+        return (controller, input);
     }
 
     // ---- helpers ----

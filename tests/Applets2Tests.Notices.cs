@@ -14,22 +14,8 @@ public partial class Applets2Tests
         Core.TranslationModule.Dictionaries.TextTranslationDictionary.TextTranslations["S1289"] =
             new Core.TranslationModule.Entities.TextTranslatorEntity { id = "S1289", engTraduction = "Check the result" };
         var keyboard = Keyboard();
-        var controller = Inactive<A35Controller>("A35");
-        screen.Join(controller, 0, 9, 2, 2);
         // Pack 0 with one fase-0 attempt: the child writes a sum of their own first.
-        object info = new A35Controller.PackInfo();
-        Set(info, "_operationType", A35Controller.OperationType.Add);
-        Set(info, "_operandsMaxSize", new[] { 1, 1, 2 });
-        Set(info, "_operatorsOperation", A35Controller.OperationType.Add);
-        Set(info, "_operations", new[] { new Vector2(1, 1), new Vector2(2, 2) });
-        Set(info, "_fase0Attempts", 1);
-        Set(controller, "_packsInfo", new[] { (A35Controller.PackInfo)info });
-        Set(controller, "_blocs", new[] { new GameObject("bloc 0"), new GameObject("bloc 1") });
-        Set(controller, "_blueOperations", new[] { Operation<Operation>("blue 0"), Operation<Operation>("blue 1") });
-        Set(controller, "_bloc0Operation", Operation<Operation>("bloc 0 operation"));
-        Set(controller, "_inputOperation", Operation<InputOperation>("input operation"));
-        foreach (var help in new[] { "_helpComponentBaffle", "_help2_0", "_help2_1", "_help2_2", "_reminder" })
-            Set(controller, help, new GameObject(help));
+        var (controller, _) = A35(screen, 1);
 
         // The container and its notice prefab: a translated text and the animator that drops it.
         var container = Make<global::TELDAFEN.NotificationsContainerController>("notifications");
