@@ -117,6 +117,32 @@ public partial class SchoolTests
     }
 
     [Fact]
+    public void Students_are_saved_after_a_new_classroom_without_students()
+    {
+        SignedInSchool(FirstA(Pupil(30, "Pau")));
+        var login = ClassesScene();
+        var classes = Screen<LoginSchoolClassesScreen>(login);
+        classes.OnAddNewClassroomClick(classes.GetComponentsInChildren<EmptyClassroomContainer>().Single(c => c.gameObject.activeSelf));
+        Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_registerNewClass), 30));
+        var add = Screen<LoginSchoolAddNewClass>(login);
+        Get<TMP_InputField>(add, "_className").text = "1B";
+        AddRosa(add);
+        Get<Contents.UI.UtilsUI.JalleViaButton>(add, "_submitButton").AttachedButton.onClick.Invoke();
+        Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_classes), 30));
+
+        Tile(login, "1A").GoToAddUser();
+        Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_add_user), 30));
+        var page = Screen<StudentsPageController>(login);
+        page.UpdatePageInfo();
+        Get<TMP_InputField>(Get<StudentInfoForm>(page, "_studentInfoForm"), "_nameInput").text = "Pol";
+        Click(Get<Button>(page, "_saveButton"));
+
+        Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_classes), 30));
+        Assert.Equal("Pol", (string)Backend.SignInData.Current.Classrooms[0]["users"][0]["name"]);
+        Assert.Empty(ClassroomData.Instance.Classrooms[1].users);
+    }
+
+    [Fact]
     public void A_student_without_a_school_code_offers_what_the_code_is()
     {
         var coded = Pupil(31, "Aina");

@@ -1,9 +1,12 @@
 // Stand-in for UnityEngine.JsonUtility (Unity engine) on Newtonsoft.Json, with Unity's rules:
-// public fields and [SerializeField] fields only, no properties, missing keys keep their values.
+// public fields and [SerializeField] fields only, no properties, missing keys keep their values,
+// and nothing written as null: a null array or list as [], a null serializable class as an object
+// of its defaults (to Unity's depth limit of 10).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 
@@ -28,6 +31,9 @@ namespace UnityEngine
                 var p = base.CreateProperty(member, memberSerialization);
                 p.Readable = true;
                 p.Writable = true;
+                var type = p.PropertyType;
+                if (type.IsArray || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) || type.IsClass && !type.IsAbstract && type.IsDefined(typeof(SerializableAttribute), false) && !typeof(System.Collections.IEnumerable).IsAssignableFrom(type))
+                    p.ValueProvider = new NotNullValueProvider(p.ValueProvider, type);
                 return p;
             }
 
@@ -37,6 +43,31 @@ namespace UnityEngine
                 if (!objectType.IsValueType && objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
                     c.DefaultCreator = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
                 return c;
+            }
+        }
+
+        /// <summary>Reads a field as Unity writes it: null becomes an empty array or list, or an object of the class's defaults.</summary>
+        private class NotNullValueProvider : IValueProvider
+        {
+            /// <summary>How deep in objects of defaults each one made here stands.</summary>
+            private static readonly ConditionalWeakTable<object, object> Depths = new ConditionalWeakTable<object, object>();
+            private readonly IValueProvider _inner;
+            private readonly Type _type;
+
+            public NotNullValueProvider(IValueProvider inner, Type type) { _inner = inner; _type = type; }
+
+            public void SetValue(object target, object value) => _inner.SetValue(target, value);
+
+            public object GetValue(object target)
+            {
+                var value = _inner.GetValue(target);
+                int depth = Depths.TryGetValue(target, out var d) ? (int)d + 1 : 1;
+                if (value != null || depth > 10) return value;
+                value = _type.IsArray ? Array.CreateInstance(_type.GetElementType(), 0)
+                    : _type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(_type, true)
+                    : RuntimeHelpers.GetUninitializedObject(_type);
+                Depths.Add(value, depth);
+                return value;
             }
         }
 
