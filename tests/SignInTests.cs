@@ -272,6 +272,26 @@ public partial class SignInTests : SceneTest
     }
 
     [Fact]
+    public void A_social_account_unknown_to_the_server_is_registered_and_offered_the_free_try()
+    {
+        // As the sign-in screen hands it over (see above), the register screen then slides in after the loading one.
+        LoginHouseScreenRegister.AlreadyLoggedInMessage = new SocialNetworkAuthentication.SocialNetworkLoginResultMessage(true, "", "apple.user@example.com", "apple-token",
+            SocialNetworkAuthentication.SocialNetworkAuthenticationController.SocialNetworkProviderType.Apple);
+        var login = LoginScene((LoginController.LoginScreens.house_generatingLicence, typeof(LoginScreenLoading)),
+            (LoginController.LoginScreens.house_register, typeof(LoginHouseScreenRegister)),
+            (LoginController.LoginScreens.house_b2c_free_try, typeof(LoginScreenController)));
+
+        Assert.True(Runtime.RunUntil(() => login.Navigation.Last().screenId == LoginController.LoginScreens.house_register, 30));
+        // The back end answers while the register screen still slides in.
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => { lock (Backend.Server.Data) return Backend.Server.Data.FindAccount("apple.user@example.com") != null; }, 10000));
+        Assert.True(login.IsTransitioning);
+
+        Assert.True(Runtime.RunUntil(() => login.Navigation.Last().screenId == LoginController.LoginScreens.house_b2c_free_try, 30));
+        Assert.Equal("Apple", Backend.Server.Data.FindAccount("apple.user@example.com").loginOption);
+        Assert.Equal("Apple", Utils.EncryptedPlayerPrefs.GetString("loginOption"));
+    }
+
+    [Fact]
     public void Wrong_password_of_a_home_account_mails_a_recovery_and_asks_again()
     {
         var login = HouseLogin();

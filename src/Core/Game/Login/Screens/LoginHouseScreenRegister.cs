@@ -64,6 +64,7 @@ namespace Core.Game.Login.Screens
         private LoginData _loginData;
 
         private int _pendingRequests = 0;
+        private bool _freeTryAfterSlide;
 
         SocialNetworkAuthenticationController _socialNetworkAuthenticationController = new SocialNetworkAuthenticationController();
         string _inputEmail;
@@ -76,6 +77,7 @@ namespace Core.Game.Login.Screens
             {
                 LoginInstance.BackButton.gameObject.SetActive(false);
             }
+            if (_freeTryAfterSlide) ShowB2CPanel();
         }
 
         /// <summary>
@@ -337,7 +339,9 @@ namespace Core.Game.Login.Screens
             // The credentials are written before the screen changes, so the next screen can read
             // them from preferences.
             SetPreferences(_loginData);
-            GoToScreen(LoginController.LoginScreens.house_b2c_free_try);
+            // A reply that comes while this screen still slides in moves on when the slide ends.
+            _freeTryAfterSlide = LoginInstance.IsTransitioning;
+            if (!_freeTryAfterSlide) GoToScreen(LoginController.LoginScreens.house_b2c_free_try);
         }
 
         private void SetToken(AccountResponseData responseData)
