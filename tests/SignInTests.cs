@@ -37,6 +37,7 @@ public partial class SignInTests : SceneTest
         LoginHouseScreenLogin.EmailAutoLogin = false;
         LoginHouseScreenLogin.AlreadyLoggedInMessage = default;
         LoginHouseScreenRegister.AlreadyLoggedInMessage = default;
+        LoginHouseScreenSchoolCode.SelectedUser = -1;
         // As at the app's start, the texts are loaded before any screen shows.
         Core.TranslationModule.TranslationsAPIHandler.UpdateReleaseTextsFile(new Core.TranslationModule.Entities.TextTranslatorEntity[0], new Core.TranslationModule.Entities.TextTranslatorComposedEntity[0]);
     }
@@ -394,7 +395,7 @@ public partial class SignInTests : SceneTest
     /// <summary>The school-code screen with its six boxes.</summary>
     private static void SchoolCodeBoxes(Component screen)
     {
-        if (!(screen is SchoolCodeScreenController)) return;
+        if (!(screen is SchoolCodeScreenController || screen is LoginHouseScreenSchoolCode)) return;
         var boxes = new GameObject("Boxes");
         boxes.transform.SetParent(screen.transform, false);
         boxes.SetActive(false);
@@ -490,6 +491,52 @@ public partial class SignInTests : SceneTest
         {
             UnityEngine.Object.DestroyImmediate(login.gameObject);
         }
+    }
+
+    [Fact]
+    public void A_child_s_school_code_is_read_with_its_school_and_an_unknown_one_refused()
+    {
+        var login = LoginScene(SchoolCodeBoxes, (LoginController.LoginScreens.house_schoolCode, typeof(LoginHouseScreenSchoolCode)),
+            (LoginController.LoginScreens.birthday, typeof(LoginScreenController)));
+        var screen = Screen<LoginHouseScreenSchoolCode>(login);
+        var boxes = Get<MultipleInputsController>(screen, "_schoolCode");
+        var goOn = Get<Contents.UI.UtilsUI.JalleViaButton>(screen, "_continueButton");
+
+        Type(boxes, "NOPE00");
+        Assert.True(Runtime.RunUntil(() => !Get<bool>(screen, "_sendingRequest"), 30));
+        Runtime.RunSeconds(1);
+        Assert.True(Get<GameObject>(screen, "_invalidCodeText").activeSelf);
+        Assert.Equal("", boxes.InnerText);
+
+        Type(boxes, "ABC123");
+        Assert.True(Runtime.RunUntil(() => goOn.Interactable, 30));
+        Assert.Equal("Escola Nova", Get<TextMeshProUGUI>(screen, "_schoolField").text);
+        screen.Continue();
+        Assert.True(Runtime.RunUntil(() => login.Navigation.Last().screenId == LoginController.LoginScreens.birthday, 30));
+        Assert.Equal("ABC123", login.HouseInformation.CurrentInputs.schoolCode);
+    }
+
+    [Fact]
+    public void A_family_s_child_takes_a_school_code_that_is_no_other_family_s()
+    {
+        var family = Backend.Server.Data.FindAccount("family@example.com");
+        RequestsController.Token = Backend.Server.Data.NewToken(family);
+        LoginHouseScreenSchoolCode.SelectedUser = 11; // Ana, as her settings leave it
+        var login = LoginScene(SchoolCodeBoxes, (LoginController.LoginScreens.house_schoolCode, typeof(LoginHouseScreenSchoolCode)));
+        var screen = Screen<LoginHouseScreenSchoolCode>(login);
+        var boxes = Get<MultipleInputsController>(screen, "_schoolCode");
+
+        Type(boxes, "XYZ789"); // linked to another family's e-mail
+        Assert.True(Runtime.RunUntil(() => login.MessagePanel.CurrentType == Utils.MessagePanelScreen.MessageType.error, 30));
+        Assert.Equal("", boxes.InnerText);
+        Assert.False(family.users[0].schoolLinked);
+
+        Type(boxes, "ABC123");
+        Assert.True(Runtime.RunUntil(() => Get<bool>(screen, "_isValid"), 30));
+        Get<Contents.UI.Others.TransitionPanelController>(screen, "_transitionPanel").OnAnimationEnd();
+        Assert.True(SceneIs("AppStartLoadingAllera"));
+        Assert.True(family.users[0].schoolLinked);
+        Assert.Equal("family@example.com", (string)Backend.SignInData.Current.SchoolCodes[0]["email"]);
     }
 
     [Fact]

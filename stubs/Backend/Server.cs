@@ -74,6 +74,7 @@ namespace Backend
             PremiumRoutes.Register();
             ReceiptRoutes.Register();
             HelpRoutes.Register();
+            SchoolRoutes.Register();
         }
 
         private static readonly List<(string prefix, Func<Request, Response> handler)> _prefixRoutes = new List<(string, Func<Request, Response>)>();
