@@ -248,13 +248,9 @@ public partial class RootTests : SceneTest
     }
 
     [Fact]
-    public void Cinematic_director_plays_a_dialog_then_the_next_sequence_stops_while_paused_and_ends_on_its_scene()
+    public void Cinematic_director_reads_the_offline_texts_plays_a_dialog_then_the_next_sequence_stops_while_paused_and_ends_on_its_scene()
     {
         LanguageManager.CurrentLanguage = SystemLanguage.English;
-        Core.TranslationModule.TranslationsAPIHandler.UpdateReleaseTextsFile(new[]
-        {
-            new Core.TranslationModule.Entities.TextTranslatorEntity { id = "T1", audio = "hello", engTraduction = "Hello!" }
-        }, new Core.TranslationModule.Entities.TextTranslatorComposedEntity[0]);
         var sound = new GameObject("SoundManager").AddComponent<SoundManager>();
 
         CinematicPhase Phase(float postWait, string dialog)
@@ -280,22 +276,24 @@ public partial class RootTests : SceneTest
             return sequence;
         }
 
-        // A token refresh already under way keeps the director's fetch of the texts off line.
-        var tokenRequest = typeof(Core.TranslationModule.TranslationsAPIHandler).GetField("_tokenRequest", BindingFlags.Static | BindingFlags.NonPublic);
-        tokenRequest.SetValue(null, new UnityEngine.Networking.UnityWebRequest());
+        // Texts not fetched yet: the texts service can't be reached, so the director starts on
+        // their offline copies.
+        var isFetched = typeof(Core.TranslationModule.TranslationsAPIHandler).GetField("_isFetched", BindingFlags.Static | BindingFlags.NonPublic);
+        isFetched.SetValue(null, false);
         try
         {
             var director = new GameObject("Director").AddComponent<CinematicDirector>();
-            var first = Sequence(Phase(0f, "T1"));
+            string said = null;
+            director.GetComponent<Core.TranslationModule.Components.TextTranslator>().OnTextIsUpdated += text => said = text;
+            var first = Sequence(Phase(0f, "S4632"));
             var scenery = new GameObject("Scenery");
             var second = Sequence(Phase(1f, null), scenery);
             Set(director, "_sequences", new CinematicDirector.CinematicSequenceList { first, second });
             Set(director, "_sceneOnFinish", "Home");
             Set(director, "_showDebugSequenceAndPhaseText", false);
 
-            // The first sequence voices its dialog, then hands over to the second one.
-            var voice = sound.GetComponents<AudioSource>()[3];
-            Assert.True(Runtime.RunUntil(() => voice.clip != null && voice.clip.name == "ENG_hello", 2f));
+            // The first sequence says its dialog, then hands over to the second one.
+            Assert.True(Runtime.RunUntil(() => said == "Help", 2f));
             Assert.True(Runtime.RunUntil(() => scenery.activeSelf, 2f));
 
             director.Pause();
@@ -309,7 +307,7 @@ public partial class RootTests : SceneTest
         }
         finally
         {
-            tokenRequest.SetValue(null, null);
+            isFetched.SetValue(null, true);
             Time.timeScale = 1;
         }
     }

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Networking (Unity engine): UnityWebRequest on HttpClient. The response
-// is handed back on the frame loop's thread, when the operation's completed event fires.
+// Stand-in for UnityEngine.Networking (Unity engine): UnityWebRequest on HttpClient, to this machine
+// only. The response is handed back on the frame loop's thread, when the operation's completed
+// event fires.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -124,6 +125,8 @@ namespace UnityEngine.Networking
                 var headers = new Dictionary<string, string>();
                 try
                 {
+                    // Only this machine is reached: any other address answers as an unreachable host.
+                    if (!new Uri(url).IsLoopback) throw new HttpRequestException("Not this machine");
                     var message = new HttpRequestMessage(new HttpMethod(method), url);
                     if (uploadHandler?.data != null)
                     {
