@@ -28,6 +28,7 @@ public class PremiumTests : SceneTest
     [Fact]
     public void A_purchase_the_store_does_not_confirm_leaves_premium_locked()
     {
+        StoreTests.UseStore();
         Application.platform = RuntimePlatform.Android;
         LanguageManager.CurrentLanguage = SystemLanguage.Spanish;
         TextTranslationDictionary.TextTranslations["S_PRODUCT"] = new TextTranslatorEntity { id = "S_PRODUCT", castTraduction = "Jallevia_subscription" };

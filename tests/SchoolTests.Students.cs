@@ -58,12 +58,12 @@ public partial class SchoolTests
         Assert.Equal(new[] { "Puig", "Gil" }, stored.Select(u => (string)u["surname"]));
         Assert.Equal(new[] { "CAT", "ENG" }, stored.Select(u => (string)u["language"]["acronym"]));
         Assert.Equal(3, (int)stored[1]["language"]["id"]);
-        Assert.Equal(25, Backend.SignInData.Current.LicencesByCourse["1EP"]);
+        Assert.Empty(Backend.SignInData.Current.LicencesByCourse);
         Assert.Equal("Puig", AccountData.SchoolInformation.Classrooms.Single().users[0].surname);
     }
 
     [Fact]
-    public void A_student_added_with_the_form_takes_a_licence_when_saved()
+    public void A_student_added_with_the_form_is_refused_without_a_free_licence_and_takes_one_the_school_was_given()
     {
         SignedInSchool(FirstA(Pupil(30, "Pau")));
         var login = ClassesScene();
@@ -80,6 +80,12 @@ public partial class SchoolTests
         Get<TMP_InputField>(form, "_password").text = "5678";
         Click(Get<Button>(form, "_saveButton"));
         Get<Button>(page, "_saveButton").onClick.Invoke(); // the same button in the scene
+        Runtime.RunSeconds(2); // the back end refuses: the school has no licences
+        Assert.True(Shows(login, LoginController.LoginScreens.school_add_user));
+        Assert.Single(Backend.SignInData.Current.Classrooms.Single()["users"]);
+
+        Backend.SignInData.Current.LicencesByCourse["1EP"] = 25;
+        Get<Button>(page, "_saveButton").onClick.Invoke();
 
         Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_classes), 30));
         var stored = Backend.SignInData.Current.Classrooms.Single()["users"];
@@ -112,7 +118,7 @@ public partial class SchoolTests
         var stored = Backend.SignInData.Current.Classrooms;
         Assert.Equal(new[] { "Pau" }, stored[0]["users"].Select(u => (string)u["name"]));
         Assert.Equal(new[] { "Aina" }, stored[1]["users"].Select(u => (string)u["name"]));
-        Assert.Equal(25, Backend.SignInData.Current.LicencesByCourse["1EP"]);
+        Assert.Equal(0, Backend.SignInData.Current.LicencesByCourse["1EP"]);
         Assert.Equal("Aina", AccountData.SchoolInformation.Classrooms[1].users.Single().name);
     }
 
@@ -228,6 +234,7 @@ public partial class SchoolTests
     public void A_student_added_from_home_opens_on_a_blank_page_after_the_others()
     {
         SignedInSchool(FirstA(Pupil(30, "Pau")));
+        Backend.SignInData.Current.LicencesByCourse["1EP"] = 25;
         LoginSchoolStudentsRegister.SelectedClassroom = AccountData.SchoolInformation.Classrooms[0];
         LoginSchoolStudentsRegister.NewStudent = true;
         LoginSchoolStudentsRegister.FromHome = true;
@@ -263,7 +270,7 @@ public partial class SchoolTests
         Assert.Equal("Pau", Get<TMP_InputField>(form, "_nameInput").text);
         Assert.True(Get<Button>(page, "_nextButton").gameObject.activeSelf);
         Assert.Equal(2, Backend.SignInData.Current.Classrooms.Single()["users"].Count());
-        Assert.Equal(25, Backend.SignInData.Current.LicencesByCourse["1EP"]);
+        Assert.Empty(Backend.SignInData.Current.LicencesByCourse);
     }
 
     [Fact]

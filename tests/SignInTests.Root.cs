@@ -20,6 +20,7 @@ public partial class SignInTests
     [Fact]
     public void Free_try_a_declined_purchase_leads_to_the_payment_error_and_the_free_option_to_the_timers()
     {
+        StoreTests.UseStore();
         Application.platform = RuntimePlatform.Android;
         LanguageManager.CurrentLanguage = SystemLanguage.Spanish;
         TextTranslationDictionary.TextTranslations["S_PRODUCT"] = new TextTranslatorEntity { id = "S_PRODUCT", castTraduction = "Jallevia_subscription" };

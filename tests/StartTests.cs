@@ -71,6 +71,48 @@ public class StartTests
     }
 
     [Fact]
+    public void A_stored_school_account_signs_in_to_home_without_premium()
+    {
+        StoreAccount("school@example.com", "school1234");
+        Core.Game.Data.AlleraLoginData.SchoolCodeOption = false; // signed in by the school's own login, not a school code
+
+        Assert.Equal("Home", RunFirstScene());
+        Assert.False(Core.Game.Data.AccountData.Subscription.IsPremium);
+    }
+
+    [Fact]
+    public void A_purchase_the_store_pays_makes_the_account_premium_on_the_back_end_and_the_next_start_keeps_it()
+    {
+        StoreAccount("family@example.com", "home1234");
+        Application.platform = RuntimePlatform.Android;
+        StoreTests.ForgetStore();
+        try
+        {
+            Assert.Equal("CityBuilder", RunFirstScene());
+            Assert.False(Core.Game.Data.AccountData.Subscription.IsPremium);
+            Core.TranslationModule.Dictionaries.TextTranslationDictionary.TextTranslations["S_PRODUCT"] = new Core.TranslationModule.Entities.TextTranslatorEntity { id = "S_PRODUCT", castTraduction = "Jallevia_subscription" };
+            LanguageManager.CurrentLanguage = SystemLanguage.Spanish;
+            StoreTests.CreateNotificationsSystem();
+            var buy = StoreTests.CreateBuyButton();
+
+            UnityEngine.Purchasing.FakeStore.Current.Approve("Jallevia_subscription");
+            buy.onClick.Invoke();
+
+            Assert.True(Runtime.RunUntil(() => SceneManager.GetActiveScene().name == "AppStartLoadingAllera", 10)); // the unlock starts the game again
+            Assert.True(Backend.Server.Data.FindAccount("family@example.com").premium);
+            Assert.Equal(new[] { "Jallevia_subscription" }, UnityEngine.Purchasing.FakeStore.Current.ConfirmedPurchases);
+            Assert.True(Assert.Single(Core.IAP.JalleviaStoreManager.Instance.OWINING_PRODUCTS.Products).hasReceipt);
+            Assert.Equal("CityBuilder", RunFirstScene());
+            Assert.True(Core.Game.Data.AccountData.Subscription.IsPremium);
+        }
+        finally
+        {
+            StoreTests.ForgetStore();
+            Application.platform = RuntimePlatform.LinuxPlayer;
+        }
+    }
+
+    [Fact]
     public void An_app_version_the_server_no_longer_accepts_reports_updateVersion()
     {
         Backend.Server.Data.AppVersions.Remove(Application.version);

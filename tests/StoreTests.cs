@@ -33,7 +33,7 @@ public class StoreTests
     }
 
     /// <summary>The notifications the unlock shows (a builder for plain notifications), as the first scene holds them.</summary>
-    private static void CreateNotificationsSystem()
+    internal static void CreateNotificationsSystem()
     {
         new GameObject("sound").AddComponent<SoundManager>();
         var builder = new GameObject("builder", typeof(RectTransform));
@@ -64,7 +64,7 @@ public class StoreTests
         queue.GetType().GetMethod("Clear").Invoke(queue, null);
     }
 
-    private static Button CreateBuyButton()
+    internal static Button CreateBuyButton()
     {
         var go = new GameObject("Buy");
         go.SetActive(false);
@@ -78,83 +78,23 @@ public class StoreTests
         return button;
     }
 
-    [Fact]
-    public void A_purchase_the_store_pays_is_validated_unlocks_premium_and_is_confirmed_to_the_store()
+    /// <summary>The store as the game builds it from the shipped configuration once the start has read the platform's catalogue from the back end.</summary>
+    internal static void UseStore()
     {
-        CreateNotificationsSystem();
-        var button = CreateBuyButton();
-        var product = JalleviaStoreManager.Instance.JALLEVIA_PRODUCTS.GetProduct(PRODUCT);
-        try
-        {
-            FakeStore.Current.Approve(PRODUCT);
-            button.onClick.Invoke();
-
-            Assert.True(product.IsUnlocked);
-            Assert.Equal(new[] { PRODUCT }, FakeStore.Current.ConfirmedPurchases);
-            var owned = Assert.Single(JalleviaStoreManager.Instance.OWINING_PRODUCTS.Products);
-            Assert.True(owned.hasReceipt);
-            Assert.Equal("AppStartLoadingAllera", SceneManager.GetActiveScene().name);
-        }
-        finally
-        {
-            product.Lock();
-            Application.platform = RuntimePlatform.LinuxPlayer;
-        }
-    }
-
-    /// <summary>
-    /// The store as the game builds it with the production configuration (receipts validated by the
-    /// back end, products from the server's catalogue), once the catalogue of the platform is read.
-    /// </summary>
-    private static void UseProductionStore()
-    {
+        ForgetStore();
+        Backend.Server.EnsureStarted();
         var read = false;
         RequestsController.SendGetRequest(Core.Others.RequestPaths.IAPModulePaths.ANDROID_CATALOG_COMPLETE_ADDRESS, null, false,
             response => { Core.IAP.Model.IAPCatalogModel.Instance.SetCatalog(response.downloadHandler.text); read = true; });
         Assert.True(Runtime.RunUntil(() => read, 10));
-        var resources = System.IO.Directory.CreateTempSubdirectory().FullName;
-        System.IO.Directory.CreateDirectory(System.IO.Path.Combine(resources, "IAP"));
-        System.IO.File.WriteAllText(System.IO.Path.Combine(resources, "IAP", "IAPConfiguration.asset"),
-            "{\"m_Script\":\"Core.IAP.Configuration.ScriptableIAPConfigurationObject\",\"_configuration\":{\"_validationEnvironment\":2,\"_catalogProviderEnvironment\":1,\"_owningProductsEnvironment\":0}}");
-        var shipped = System.Environment.GetEnvironmentVariable("UNITY_RESOURCES_PATH");
-        ForgetStore();
-        System.Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", resources);
-        try { Assert.NotNull(JalleviaStoreManager.Instance); }
-        finally { System.Environment.SetEnvironmentVariable("UNITY_RESOURCES_PATH", shipped); }
     }
 
-    /// <summary>The next use of the store builds it again from the shipped configuration.</summary>
-    private static void ForgetStore()
+    /// <summary>As a new start of the game: no store built yet, no catalogue read.</summary>
+    internal static void ForgetStore()
     {
         typeof(JalleviaStoreManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         typeof(Core.IAP.StoreListener.JalleviaStoreListener).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-    }
-
-    [Fact]
-    public void On_android_a_purchase_the_store_pays_is_validated_by_the_back_end_and_makes_the_account_premium()
-    {
-        StartBackend();
-        var account = Backend.Server.Data.Accounts[0];
-        RequestsController.Token = Backend.Server.Data.NewToken(account);
-        CreateNotificationsSystem();
-        try
-        {
-            UseProductionStore();
-            var button = CreateBuyButton();
-            var product = JalleviaStoreManager.Instance.JALLEVIA_PRODUCTS.GetProduct(PRODUCT);
-            FakeStore.Current.Approve(PRODUCT);
-            button.onClick.Invoke();
-
-            Assert.True(Runtime.RunUntil(() => product.IsUnlocked, 10));
-            Assert.True(account.premium);
-            Assert.Equal(new[] { PRODUCT }, FakeStore.Current.ConfirmedPurchases);
-        }
-        finally
-        {
-            ForgetStore();
-            RequestsController.Token = string.Empty;
-            Application.platform = RuntimePlatform.LinuxPlayer;
-        }
+        Core.IAP.Model.IAPCatalogModel.Instance.ServerCatalog.Clear();
     }
 
     [Fact]
@@ -165,12 +105,12 @@ public class StoreTests
         RequestsController.Token = Backend.Server.Data.NewToken(account);
         try
         {
-            UseProductionStore();
+            UseStore();
+            var product = JalleviaStoreManager.Instance.JALLEVIA_PRODUCTS.GetProduct(PRODUCT);
             var storeProduct = FakeStore.Current.products.WithID(PRODUCT);
             var purchase = new Newtonsoft.Json.Linq.JObject { ["productId"] = PRODUCT, ["purchaseToken"] = "made-up-token" }.ToString();
             var payload = new Newtonsoft.Json.Linq.JObject { ["json"] = purchase, ["signature"] = "" }.ToString();
             typeof(Product).GetProperty("receipt").SetValue(storeProduct, new Newtonsoft.Json.Linq.JObject { ["Store"] = "GooglePlay", ["TransactionID"] = "GPA.1", ["Payload"] = payload }.ToString());
-            var product = JalleviaStoreManager.Instance.JALLEVIA_PRODUCTS.GetProduct(PRODUCT);
             bool? result = null;
 
             product.Unlock(storeProduct, valid => result = valid);
@@ -249,6 +189,7 @@ public class StoreTests
     [Fact]
     public void On_a_desktop_the_buy_button_explains_purchases_are_unavailable_and_back_returns_to_the_payment_screen()
     {
+        UseStore();
         Application.platform = RuntimePlatform.WindowsPlayer;
         Core.Others.SceneLoader.LoadScene("PremiumPayment");
         var button = CreateBuyButton();

@@ -24,7 +24,8 @@ namespace Backend
         public List<JObject> Classrooms = new List<JObject>();
         /// <summary>School id -> whether it gets the report e-mails.</summary>
         public Dictionary<int, bool> ReportsMails = new Dictionary<int, bool>();
-        public Dictionary<string, int> LicencesByCourse = new Dictionary<string, int> { ["1EP"] = 25, ["2EP"] = 25, ["3EP"] = 25 };
+        /// <summary>The school's free licences per course: none until a caller grants them.</summary>
+        public Dictionary<string, int> LicencesByCourse = new Dictionary<string, int>();
         public List<JObject> SchoolCodes = new List<JObject>
         {
             JObject.FromObject(new { id = 1, code = "ABC123", email = (string)null, user = new { id = 21, name = "Joan", username = "joan", surname = "Vidal", password = "", educationalPlan = EducationalPlan.Primary(3) }, account = new { id = 2, name = "Escola Nova" } }),

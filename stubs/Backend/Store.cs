@@ -38,7 +38,7 @@ namespace Backend
             {
                 id = 2, name = "Escola", surname = "Nova", email = "school@example.com", password = "school1234",
                 profile = new Profile { id = 1, name = "School" }, language = new LanguageEntity { id = 2, acronym = "ca" },
-                premium = true, isSet = true, users = new List<User>(),
+                premium = false, isSet = true, users = new List<User>(),
             },
         };
         /// <summary>Bearer tokens given at sign-in: token -> the account (and user) signed in.</summary>
