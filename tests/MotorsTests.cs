@@ -443,51 +443,10 @@ public class MotorsTests : SceneTest
     public void Motor2CountsCoinsInTwosChecksTheTypedNumberAndLoadsTheNextStatement()
     {
         Screen screen = ActivityScreen("Motor2", 20);
-        var truck = new GameObject("truck");
-        truck.AddComponent<Animator>();
-        ((List<AnimationObjectBase>)Get(AnimationsQueueController.Instance, "_animationsToTrigger")).Add(truck.AddComponent<FallingObjectDirector>());
-        var keyboard = Keyboard();
-        var zone = new GameObject("zone");
-        zone.SetActive(false);
-        Set(screen.UI, "<ManipulativeZoneController>k__BackingField", zone.AddComponent<Core.ManipulativeZone.ManipulativeZoneController>());
-
-        var motorObject = new GameObject("Motor2");
-        motorObject.SetActive(false);
-        var motor = motorObject.AddComponent<Motor2Controller>();
-        var dependencies = motorObject.AddComponent<Contents.Motors.Motor2.M2Dependencies>();
-        var resources = motorObject.AddComponent<Contents.Motors.Motor2.M2ResourcesManager>();
-        Set(dependencies, "_imageGenerator", Pictures(motorObject, ImageAttributes.Category.Euros, 2));
-        Set(dependencies, "_numberGenerator", motorObject.AddComponent<NumberGenerator>());
-        Set(dependencies, "_resources", resources);
-        Set(dependencies, "_motorController", motor);
-        var grid = Make<GridLayoutGroup>("grid");
-        Set(resources, "_gridLayout", grid);
-        var imagePrefab = new GameObject("image prefab", typeof(RectTransform));
-        imagePrefab.AddComponent<Image>();
-        Set(motor, "_imagePrefab", imagePrefab);
-        Set(motor, "_imageContainerPrefab", Make<Image>("image container"));
-        foreach (var image in new[] { "_centerImg", "_secondaryImage", "_secondaryImage_2", "_inputFieldBackground" })
-            Set(motor, image, Make<Image>(image));
-        Set(motor, "_whiteBackground", new GameObject("white background"));
-        var resultPanel = new GameObject("result panel", typeof(RectTransform));
-        var result = Make<TMPro.TextMeshProUGUI>("result", Make<Image>("result background", resultPanel.transform).transform);
-        Set(motor, "_resultShowEnd", result);
-        var fraction = motorObject.AddComponent<Contents.Motors.Motor2.InteractiveFraction>();
-        foreach (var part in new[] { "_numerator", "_denominator" })
-        {
-            object properties = Get(fraction, part);
-            Set(properties, "_backgroundImage", Make<Image>(part));
-            Set(fraction, part, properties);
-        }
-        Set(motor, "_interactiveFraction", fraction);
-        Set(motor, "_multipleInputField", motorObject.AddComponent<Contents.Motors.Motor2.MultipleInputFields>());
-        var custom = motorObject.AddComponent<Contents.Motors.Motor2.CustomInputField>();
-        Set(custom, "_inputBackground", Make<Image>("custom background"));
-        Set(motor, "_customInputField", custom);
-        Set(motor, "_dependencies", dependencies);
-        Set(motor, "_activityUI", screen.UI);
-        SetSteps(motor, 1, 1);
-        motorObject.SetActive(true);
+        var motor = Motor2(screen, ImageAttributes.Category.Euros, 2);
+        var grid = motor.GetComponent<Contents.Motors.Motor2.M2ResourcesManager>().GridLayout;
+        var result = Get<TMPro.TextMeshProUGUI>(motor, "_resultShowEnd");
+        motor.gameObject.SetActive(true);
 
         // Variation 20 of the testing session: coins of 2 to count, the answer is their value.
         Runtime.RunFrames(2);
@@ -521,6 +480,180 @@ public class MotorsTests : SceneTest
         Assert.Equal(0, motor.CurrentStep);
         Assert.Equal("", input.Text);
         Assert.Equal(Color.white, ((Image)Get(motor, "_inputFieldBackground")).color);
+    }
+
+    [Fact]
+    public void Motor2AsksGridDotsCoordinatesAndDistancesHelpsWithTheirLinesAndGoesOn()
+    {
+        Screen screen = ActivityScreen("Motor2", 619);
+        var motor = Motor2(screen, ImageAttributes.Category.Euros, 2);
+        var resources = motor.GetComponent<Contents.Motors.Motor2.M2ResourcesManager>();
+        Set(motor.GetComponent<Contents.Motors.Motor2.M2Dependencies>(), "_coroutineHolder", motor);
+        GridDot Dot(string name)
+        {
+            var dot = Make<GridDot>(name);
+            Set(dot, "_dotImage", dot.gameObject.AddComponent<Image>());
+            Set(dot, "_dotTransform", dot.GetComponent<RectTransform>());
+            Set(dot, "_dotText", Make<TMPro.TextMeshProUGUI>("letter", dot.transform));
+            return dot;
+        }
+        var grid = Make<CoordinatesGrid>("coordinates grid");
+        Set(grid, "_dotPreset", Dot("dot").gameObject);
+        Set(grid, "_dotsParent", Make<RectTransform>("dots"));
+        foreach (var axis in new[] { "_linesAxisX", "_linesAxisY" })
+        {
+            var lines = new CoordinatesGrid.GridLine[13];
+            for (int i = 0; i < lines.Length; i++)
+            {
+                object line = lines[i];
+                Set(line, "_lineImage", Make<Image>(axis + i));
+                lines[i] = (CoordinatesGrid.GridLine)line;
+            }
+            Set(grid, axis, lines);
+        }
+        Set(resources, "_coordinatesGridScript", grid);
+        Set(resources, "_previewDot", Dot("preview"));
+        var coordinates = motor.MultipleInputField.Inputs;
+        motor.gameObject.SetActive(true);
+
+        void Submit(params int[] answer)
+        {
+            if (answer.Length == 2)
+                for (int i = 0; i < 2; i++)
+                    coordinates[i].InputField.Text = answer[i].ToString();
+            else
+                screen.UI.InputField.Text = answer[0].ToString();
+            Runtime.RunFrames(1);
+            screen.UI.SubmitButton.OnPointerClick(null);
+        }
+        void Next()
+        {
+            Runtime.RunSeconds(2f);
+            screen.EndQueuedAnimations();
+            screen.EndExpression();
+            Runtime.RunFrames(2);
+            screen.EndQueuedAnimations();
+        }
+
+        // Variation 619 begins with the coordinates of dot A, the grid's only dot.
+        Runtime.RunFrames(2);
+        Assert.True(Runtime.RunUntil(() => Core.Others.SessionController.CurrentActivity.max_duration > 0, 10f));
+        screen.EndQueuedAnimations();
+        Assert.Equal("C298", screen.Statement);
+        GridDot a = Assert.Single(grid.InstantiatedDots);
+        Assert.Equal("A", a.DotText.text);
+
+        // Wrong coordinates are refused and the help flashes the lines through A.
+        Image column = grid.LinesAxisX[(int)a.DotPosition.x].LineImage;
+        Submit((int)a.DotPosition.x, (int)a.DotPosition.y + 1);
+        Assert.Equal(Color.red, coordinates[1].BackgroundImage.color);
+        Assert.True(Runtime.RunUntil(() => coordinates[1].BackgroundImage.color == Color.white, 5f));
+        screen.EndExpression();
+        Assert.Equal(Color.yellow, column.color);
+        Assert.Equal(1, motor.CurrentStep);
+
+        // The right ones are accepted, and B at a given distance from A follows.
+        Submit((int)a.DotPosition.x, (int)a.DotPosition.y);
+        Assert.True(screen.Bar.TotalProgress > 0f);
+        Next();
+        Assert.Equal("C306", screen.Statement);
+        GridDot b = grid.InstantiatedDots[1];
+        Submit((int)b.DotPosition.x, (int)b.DotPosition.y);
+        Next();
+
+        // C on B's column, then the distance from B to C, typed in the motor's own field.
+        Assert.Equal("C297", screen.Statement);
+        GridDot c = grid.InstantiatedDots[2];
+        Assert.Equal(b.DotPosition.x, c.DotPosition.x);
+        Submit((int)c.DotPosition.x, (int)c.DotPosition.y);
+        Next();
+        Assert.Equal("C307", screen.Statement);
+        Submit((int)Mathf.Abs(b.DotPosition.y - c.DotPosition.y));
+        Assert.Equal(Color.green, ((Image)Get(motor, "_inputFieldBackground")).color);
+        Next();
+
+        // The queue starts again on a cleared grid.
+        Assert.Equal("C298", screen.Statement);
+        Assert.Single(grid.InstantiatedDots);
+    }
+
+    /// <summary>
+    /// Motor 2's scene, its object still inactive: the truck's animation, the motor with its
+    /// dependencies, resources, images, result panel and inputs (its own field, a fraction, two
+    /// coordinates and a custom one).
+    /// </summary>
+    private static Motor2Controller Motor2(Screen screen, ImageAttributes.Category category, int integer)
+    {
+        var truck = new GameObject("truck");
+        truck.AddComponent<Animator>();
+        ((List<AnimationObjectBase>)Get(AnimationsQueueController.Instance, "_animationsToTrigger")).Add(truck.AddComponent<FallingObjectDirector>());
+        Keyboard();
+        var zone = new GameObject("zone");
+        zone.SetActive(false);
+        Set(screen.UI, "<ManipulativeZoneController>k__BackingField", zone.AddComponent<Core.ManipulativeZone.ManipulativeZoneController>());
+
+        var motorObject = new GameObject("Motor2");
+        motorObject.SetActive(false);
+        var motor = motorObject.AddComponent<Motor2Controller>();
+        var dependencies = motorObject.AddComponent<Contents.Motors.Motor2.M2Dependencies>();
+        var resources = motorObject.AddComponent<Contents.Motors.Motor2.M2ResourcesManager>();
+        Set(dependencies, "_imageGenerator", Pictures(motorObject, category, integer));
+        Set(dependencies, "_numberGenerator", motorObject.AddComponent<NumberGenerator>());
+        Set(dependencies, "_resources", resources);
+        Set(dependencies, "_motorController", motor);
+        var grid = Make<GridLayoutGroup>("grid");
+        Set(resources, "_gridLayout", grid);
+        var imagePrefab = new GameObject("image prefab", typeof(RectTransform));
+        imagePrefab.AddComponent<Image>();
+        Set(motor, "_imagePrefab", imagePrefab);
+        Set(motor, "_imageContainerPrefab", Make<Image>("image container"));
+        foreach (var image in new[] { "_centerImg", "_secondaryImage", "_secondaryImage_2", "_inputFieldBackground" })
+            Set(motor, image, Make<Image>(image));
+        Set(motor, "_whiteBackground", new GameObject("white background"));
+        var resultPanel = new GameObject("result panel", typeof(RectTransform));
+        var result = Make<TMPro.TextMeshProUGUI>("result", Make<Image>("result background", resultPanel.transform).transform);
+        Set(motor, "_resultShowEnd", result);
+        var fraction = motorObject.AddComponent<Contents.Motors.Motor2.InteractiveFraction>();
+        QuavezoInputField Field(string name)
+        {
+            var field = WithEvents(Make<QuavezoInputField>(name, motorObject.transform));
+            Set(field, "_attachedText", Make<TMPro.TextMeshProUGUI>("text", field.transform));
+            return field;
+        }
+        foreach (var part in new[] { "_numerator", "_denominator" })
+        {
+            object properties = Get(fraction, part);
+            Set(properties, "_backgroundImage", Make<Image>(part));
+            Set(properties, "_inputField", Field(part));
+            Set(properties, "_resultBackground", Make<Image>(part + " result"));
+            Set(fraction, part, properties);
+        }
+        Set(fraction, "_parentGridLayout", Make<GridLayoutGroup>("fraction"));
+        Set(motor, "_interactiveFraction", fraction);
+        var coordinates = motorObject.AddComponent<Contents.Motors.Motor2.MultipleInputFields>();
+        var inputs = new Contents.Motors.Motor2.MultipleInputFields.InputProperties[2];
+        for (int i = 0; i < inputs.Length; i++)
+        {
+            object input = inputs[i];
+            Set(input, "_inputField", Field("coordinate " + i));
+            Set(input, "_backgroundImage", Make<Image>("coordinate background " + i));
+            Set(input, "_resultText", Make<TMPro.TextMeshProUGUI>("coordinate result " + i));
+            Set(input, "_resultBackground", Make<Image>("coordinate result background " + i));
+            inputs[i] = (Contents.Motors.Motor2.MultipleInputFields.InputProperties)input;
+        }
+        Set(coordinates, "_inputs", inputs);
+        Set(coordinates, "_resultInput", new GameObject("coordinates result"));
+        Set(motor, "_multipleInputField", coordinates);
+        foreach (var parent in new[] { "_interactiveFractionParent", "_multipleInputFields", "_customInputFieldParent" })
+            Set(resources, parent, new GameObject(parent));
+        var custom = motorObject.AddComponent<Contents.Motors.Motor2.CustomInputField>();
+        Set(custom, "_inputBackground", Make<Image>("custom background"));
+        Set(custom, "_inputField", Field("custom"));
+        Set(motor, "_customInputField", custom);
+        Set(motor, "_dependencies", dependencies);
+        Set(motor, "_activityUI", screen.UI);
+        SetSteps(motor, 1, 1);
+        return motor;
     }
 
     /// <summary>The player drags a ball from where it is and lets it go at the given point.</summary>
