@@ -320,7 +320,9 @@ public class Motors2Tests : SceneTest
         statement.AddComponent<TextMeshProUGUI>();
         statement.AddComponent<TextTranslator>();
         statement.AddComponent<SoundTranslator>();
-        Set(applet, "_statementTextComponent", statement.AddComponent<UIStatementTextComponent>());
+        var component = statement.AddComponent<UIStatementTextComponent>();
+        Set(component, "_animator", statement.AddComponent<Animator>());
+        Set(applet, "_statementTextComponent", component);
     }
 
     [Fact]
