@@ -23,6 +23,8 @@ public static class Program
         if (args.Length >= 3 && args[0] == "--sign-in")
         {
             bool done = false;
+            // Signed in with an account, as the main menu's account login sets it, not a school code.
+            Core.Game.Data.AlleraLoginData.SchoolCodeOption = false;
             AuthenticationAPIHandler.AuthenticateAccount(args[1], args[2], LoginHouseScreenRegister.LoginOptionType.Email, string.Empty, true,
                 (status, data) =>
                 {

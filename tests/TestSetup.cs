@@ -5,6 +5,11 @@ using Xunit;
 
 internal static class TestSetup
 {
+    // The tests keep their prefs and files apart from those of the start.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void OwnDataFolder() => System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH",
+        System.IO.Path.Combine(System.IO.Path.GetTempPath(), "unity-stand-in-tests"));
+
     // The texts of a test are its own: none asks the texts service for its sheets.
     [System.Runtime.CompilerServices.ModuleInitializer]
     internal static void TextsGivenByTheTests() => typeof(Core.TranslationModule.TranslationsAPIHandler)
