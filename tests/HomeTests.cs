@@ -155,30 +155,21 @@ public partial class SignInTests
         }
     }
 
-    [Fact]
-    public void School_home_lets_a_pupil_in_with_the_password_of_the_pupil()
+    /// <summary>The home screen switches to the school's and a pupil's language: given back after the test.</summary>
+    private static void KeepingLanguage(Action test)
     {
         var language = LanguageManager.CurrentLanguage;
-        try { SchoolHomeLetsAPupilIn(); }
-        finally { LanguageManager.CurrentLanguage = language; } // the home screen switches to the school's and the pupil's language
+        try { test(); }
+        finally { LanguageManager.CurrentLanguage = language; }
     }
 
-    private void SchoolHomeLetsAPupilIn()
+    /// <summary>The school's home as its scene holds it, with 3EP's course button, started.</summary>
+    private static Core.Game.Home.HomeController SchoolHome(out Button courseButton)
     {
-        var school = Backend.Server.Data.FindAccount("school@example.com");
-        school.users.Add(new Backend.User { id = 21, name = "Joan", surname = "Vidal", password = "1234", educationalPlan = Backend.EducationalPlan.Primary(3) });
-        Core.Game.Login.AuthenticationAPIHandler.AuthenticateAccount("school@example.com", "school1234", LoginHouseScreenRegister.LoginOptionType.Email, null, false, null);
-        Assert.True(Runtime.RunUntil(() => AccountData.AccountEntity != null, 30));
-        var joan = new Core.Game.Entities.UserManagement.User { id = 21, name = "Joan", surname = "Vidal", password = "1234", language = new Core.Game.Entities.Others.Language { id = 2 } };
-        AccountData.SchoolInformation = new LoginSchoolInformation
-        {
-            Classrooms = new[] { new Core.Game.Entities.UserManagement.Classroom { id = 3, name = "3A", course = "3EP", icon = 0, max_users = 2, users = new[] { joan } } },
-            Courses = new[] { new Core.Game.Entities.UserManagement.Course { id = "3EP", intValue = 5 } },
-        };
         Core.Game.Data.ClassroomData.Instance.Classrooms = null;
         Utils.EncryptedPlayerPrefs.SetBool("PLAYED_TOUR", true);
-        var courseButton = Build<Button>();
-        courseButton.gameObject.SetActive(false);
+        var button = courseButton = Build<Button>();
+        button.gameObject.SetActive(false);
         // The students page the classroom tiles open belongs to the login scene: not loaded here.
         var loginOnly = new GameObject("Login scene");
         loginOnly.SetActive(false);
@@ -188,20 +179,58 @@ public partial class SignInTests
             Set(h, "_classroomTemplate", classroomTemplate);
             Set(h, "_mainUsers", new[] { Build<Core.Game.Login.Others.UserContainer>(), Build<Core.Game.Login.Others.UserContainer>() });
             Set(h, "_coursesButtons", Structs(typeof(Core.Game.Home.HomeController), "CourseButton", 1,
-                i => new[] { ("_button", (object)courseButton), ("_outline", Build<Outline>()), ("_colorImage", Build<Image>()), ("_courseIntValue", 5) }));
+                i => new[] { ("_button", (object)button), ("_outline", Build<Outline>()), ("_colorImage", Build<Image>()), ("_courseIntValue", 5) }));
         });
         classroomTemplate.transform.SetParent(home.transform, false);
         var password = Get<Core.Game.Home.Others.PasswordPanel>(home, "_passwordPanel");
         Set(password, "_dots", Enumerable.Range(0, 4).Select(i => Build<Image>()).ToArray());
         Runtime.RunFrames(2);
+        return home;
+    }
+
+    private static Core.Game.Login.Others.ClassroomContainer[] ClassroomTiles(Core.Game.Home.HomeController home) =>
+        home.GetComponentsInChildren<Core.Game.Login.Others.ClassroomContainer>(true).Where(c => c.AttachedClassroom?.id > 0).ToArray();
+
+    [Fact]
+    public void A_school_signed_in_at_its_login_sees_its_name_and_classrooms_at_home() => KeepingLanguage(() =>
+    {
+        Backend.SignInData.Current.Classrooms.Add(Newtonsoft.Json.Linq.JObject.FromObject(new { id = 3, name = "3A", course = "3EP", icon = 0, max_users = 2 }));
+        var login = LoginScene((LoginController.LoginScreens.school_account_login, typeof(LoginSchoolScreenLogin)));
+        var screen = Screen<LoginSchoolScreenLogin>(login);
+        Get<TMP_InputField>(screen, "_usernameInput").text = "school@example.com";
+        Get<TMP_InputField>(screen, "_passwordInput").text = "school1234";
+        screen.Login();
+        Assert.True(Runtime.RunUntil(() => Get<bool>(screen, "_isLogged"), 30));
+        Get<Contents.UI.Others.TransitionPanelController>(screen, "_transitionPanel").OnAnimationEnd();
+        Assert.True(SceneIs("Home"));
+
+        var home = SchoolHome(out var courseButton);
+
+        Assert.Equal("Escola", Get<TextMeshProUGUI>(home, "_schoolNameField").text);
+        Assert.True(courseButton.gameObject.activeSelf);
+        Assert.Equal("3A", ClassroomTiles(home).Single().AttachedClassroom.name);
+    });
+
+    [Fact]
+    public void School_home_lets_a_pupil_in_with_the_password_of_the_pupil() => KeepingLanguage(SchoolHomeLetsAPupilIn);
+
+    private void SchoolHomeLetsAPupilIn()
+    {
+        var school = Backend.Server.Data.FindAccount("school@example.com");
+        school.users.Add(new Backend.User { id = 21, name = "Joan", surname = "Vidal", password = "1234", educationalPlan = Backend.EducationalPlan.Primary(3) });
+        Backend.SignInData.Current.Classrooms.Add(Newtonsoft.Json.Linq.JObject.FromObject(new { id = 3, name = "3A", course = "3EP", icon = 0, max_users = 2,
+            users = new[] { new { id = 21, name = "Joan", surname = "Vidal", password = "1234", language = new { id = 2 } } } }));
+        Core.Game.Login.AuthenticationAPIHandler.AuthenticateAccount("school@example.com", "school1234", LoginHouseScreenRegister.LoginOptionType.Email, null, false, null);
+        Assert.True(Runtime.RunUntil(() => AccountData.SchoolInformation != null, 30));
+        var home = SchoolHome(out var courseButton);
+        var password = Get<Core.Game.Home.Others.PasswordPanel>(home, "_passwordPanel");
 
         Assert.True(courseButton.gameObject.activeSelf);
         courseButton.onClick.Invoke();
-        var classroom = home.GetComponentsInChildren<Core.Game.Login.Others.ClassroomContainer>(true).Single(c => c.AttachedClassroom?.id == 3 && c.gameObject.activeSelf);
-        home.ActiveClassroom(classroom);
+        home.ActiveClassroom(ClassroomTiles(home).Single(c => c.gameObject.activeSelf));
         var pupils = home.GetComponentsInChildren<Core.Game.Login.Others.UserContainer>().Where(u => u.UserNumber > 0).ToArray();
         Assert.Equal(2, pupils.Length); // Joan and a free place
-        home.ActiveUser(pupils.Single(u => u.AttachedUser == joan));
+        home.ActiveUser(pupils.Single(u => u.AttachedUser?.name == "Joan"));
 
         foreach (var digit in new[] { 1, 2, 3, 5 }) password.AddDigit(digit);
         password.Submit();

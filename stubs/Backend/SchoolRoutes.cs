@@ -58,7 +58,8 @@ namespace Backend
             }));
             Server.Map("GET", "/api/school/get_full_data", request => Signed(request, "School", account => Response.Json(200, new
             {
-                school = new { account.id, account.name, account.email, account.isSet },
+                // language: the acronym the student form lists (ESP, CAT, ENG, EUS, by language id).
+                school = new { account.id, account.name, account.email, account.isSet, language = new[] { "ESP", "CAT", "ENG", "EUS" }[(account.language?.id ?? 1) - 1] },
                 courses = Enumerable.Range(0, 3).Select(EducationalPlan.Infantil).Concat(Enumerable.Range(1, 6).Select(EducationalPlan.Primary)).Select(p => p.course),
                 licencesByCourse = D.LicencesByCourse,
                 teachers = D.Teachers,

@@ -203,6 +203,26 @@ namespace Core.Game.GameRequests
 
         public static class SchoolRequests
         {
+            /// <summary>The signed-in school with its courses, free licences by course, teachers and classrooms.</summary>
+            [Serializable]
+            public class SchoolDataResponseData
+            {
+                public School school;
+                public Course[] courses = new Course[0];
+                public Dictionary<string, int> licencesByCourse = new Dictionary<string, int>();
+                public Teacher[] teachers = new Teacher[0];
+                public Classroom[] classrooms = new Classroom[0];
+            }
+
+            /// <summary>A refused request hands back no school and empty lists.</summary>
+            public static void GetSchoolData(UnityAction<SchoolDataResponseData> callback)
+            {
+                RequestsController.SendGetRequest(RequestPaths.LoginPaths.GET_SCHOOL_DATA, (UploadHandler)null, true, response =>
+                {
+                    callback?.Invoke(ReadData<SchoolDataResponseData>(response));
+                });
+            }
+
             [Serializable]
             public class SetReportsMailsRequestData
             {

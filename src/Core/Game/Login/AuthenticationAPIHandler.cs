@@ -33,8 +33,8 @@ namespace Core.Game.Login
         }
 
         /// <summary>
-        /// On success the account becomes the signed-in one; storeCredentials also keeps username,
-        /// password and login option for the next start.
+        /// On success the account becomes the signed-in one (a school's data loaded first);
+        /// storeCredentials also keeps username, password and login option for the next start.
         /// </summary>
         public static void AuthenticateAccount(string username, string password, LoginHouseScreenRegister.LoginOptionType loginOption, string oAuthToken, bool storeCredentials, UnityAction<LoginResponseStatus, LoginAccountResponseData> callback)
         {
@@ -64,6 +64,24 @@ namespace Core.Game.Login
                     {
                         SetUsernameAndPassword(username, password);
                         EncryptedPlayerPrefs.SetString(LOGIN_OPTION_KEY, loginOption.ToString());
+                    }
+
+                    // A school's home and screens read its school, courses, licences, teachers and classrooms.
+                    if (data.account.profile.name == "School")
+                    {
+                        GameRequestsController.SchoolRequests.GetSchoolData(schoolData =>
+                        {
+                            AccountData.SchoolInformation = new LoginSchoolInformation()
+                            {
+                                School = schoolData.school,
+                                Courses = schoolData.courses,
+                                LicensesByCourse = schoolData.licencesByCourse,
+                                Teachers = schoolData.teachers,
+                                Classrooms = schoolData.classrooms
+                            };
+                            callback?.Invoke(responseStatus, responseData);
+                        });
+                        return;
                     }
                 }
 
