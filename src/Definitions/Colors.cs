@@ -50,11 +50,12 @@ namespace Definitions
             new Color32(239, 83, 80, 255),
             new Color32(38, 198, 218, 255),
             new Color32(255, 202, 40, 255),
-            new Color32(141, 110, 99, 255)
+            new Color32(141, 110, 99, 255),
+            new Color32(120, 144, 156, 255)
         };
 
         /// <summary>
-        /// The colour of a course by its index.
+        /// The colour of a course by its index (its intValue: P3 to P5, then 1EP to 6EP).
         /// </summary>
         public static Color GetCourseColor(int course) => COURSE_COLORS[course];
     }
