@@ -238,6 +238,7 @@ public class A10Controller : Applet
     IEnumerator ShowCorrectAnswer()
     {
         LockUI();
+        _isReady = false;
 
         // Green or red for 2 seconds; on the final failed attempt the correct number is then shown
         // in green.
@@ -252,6 +253,7 @@ public class A10Controller : Applet
         }
         _inputBackground.color = Color.white;
         UnLockUI();
+        _isReady = true;
 
         // Result handling goes to the base class only after the feedback delay.
         base.OnSubmitButtonClick();
