@@ -177,6 +177,13 @@ public class A11Controller : Applet
                 _highlitedTomatoes.Clear();
                 _arrowAnimation.SetActive(false);
                 ResetTomatoes();
+
+                int indexHelp = 0;
+                while (indexHelp < _helpQuotes.Length && _helpQuotes[indexHelp].gameObject.activeSelf)
+                {
+                    _helpQuotes[indexHelp].transform.GetChild(2).GetComponent<TextMeshProUGUI>().text = "0";
+                    indexHelp++;
+                }
             }
         }
         InputField.transform.GetChild(0).GetComponent<Image>().color = clr;
@@ -207,9 +214,9 @@ public class A11Controller : Applet
         _inputFieldImage.color = Color.white;
         Color32 colorNotHighlited = new Color32(255, 255, 255, 255);
 
-        // Cleanup uses the size of the statement at MaxPackStatement, so only that many tomato
-        // slots are reset.
-        for (int i = 0; i < _statement[MaxPackStatement]._numText.Length; i++)
+        // Cleanup uses the size of _pressed, which matches the statement last loaded, so only that
+        // many tomato slots are reset.
+        for (int i = 0; i < _pressed.Length; i++)
         {
             _pressed[i] = false;
             _tomatoes[i].SetActive(false);
@@ -224,7 +231,7 @@ public class A11Controller : Applet
 
         // Quotes are switched off from the start until the first inactive one, which relies on
         // active quotes being packed at the front.
-        while (_helpQuotes[indexHelp].gameObject.activeSelf)
+        while (indexHelp < _helpQuotes.Length && _helpQuotes[indexHelp].gameObject.activeSelf)
         {
             _helpQuotes[indexHelp].gameObject.SetActive(false);
             _helpQuotes[indexHelp].transform.GetChild(1).GetComponentInChildren<TextMeshProUGUI>(true).text = "0";
@@ -272,7 +279,7 @@ public class A11Controller : Applet
 
             int indexHelp = 0;
 
-            while(_helpQuotes[indexHelp].gameObject.activeSelf)
+            while(indexHelp < _helpQuotes.Length && _helpQuotes[indexHelp].gameObject.activeSelf)
             {
                 _helpQuotes[indexHelp].gameObject.SetActive(false);
                 _helpQuotes[indexHelp].transform.GetChild(1).GetComponentInChildren<TextMeshProUGUI>(true).text = "0";
@@ -342,7 +349,7 @@ public class A11Controller : Applet
 
         // Counts of the listed numbers go back to 0 for the help run, while the numbers themselves
         // stay listed.
-        while (_helpQuotes[indexHelp].gameObject.activeSelf) 
+        while (indexHelp < _helpQuotes.Length && _helpQuotes[indexHelp].gameObject.activeSelf) 
         {
             _helpQuotes[indexHelp].transform.GetChild(2).GetComponent<TextMeshProUGUI>().text = "0";
             indexHelp++;
