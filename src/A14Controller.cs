@@ -338,7 +338,7 @@ public class A14Controller : Applet
                 {
                     // For three digits, only the hundreds digit is kept. For 347, newNumber goes
                     // from "34" to "3", giving arrow = 300. The tens digit is not drawn and i
-                    // stays 0.
+                    // moves past the hundreds template.
                     newNumber = newNumber.Remove(newNumber.Length - 1);
                     if (int.TryParse(newNumber, out index))
                     {
@@ -359,6 +359,7 @@ public class A14Controller : Applet
                         TextMeshProUGUI tmpGo = go.GetComponentInChildren<TextMeshProUGUI>();
 
                         tmpGo.fontSize = tmpGo.fontSize * 1.5f;
+                        i++;
                     }
 
                 }
@@ -383,8 +384,8 @@ public class A14Controller : Applet
             {
                 if (newNumber1.Length < 2)
                 {
-                    // The second number follows the same layout. The tens clones keep the template
-                    // text instead of being relabelled 10, and the grid cell size is not changed.
+                    // The second number follows the same layout. The tens clones are relabelled 10,
+                    // and the grid cell size is not changed.
                     i = 0;
                     for (; i < index; i++)
                     {
@@ -393,6 +394,7 @@ public class A14Controller : Applet
                         _bossa2[i].transform.GetChild(0).gameObject.SetActive(true);
 
                         GameObject go = Instantiate(_bossa2[i], _totalHelp);
+                        go.GetComponentInChildren<TextMeshProUGUI>().text = 10 + "";
                         TextMeshProUGUI tmpGo = go.GetComponentInChildren<TextMeshProUGUI>();
 
                         tmpGo.fontSize = tmpGo.fontSize * 1.5f;
@@ -400,6 +402,7 @@ public class A14Controller : Applet
                 }
                 else
                 {
+                    i = 0;
                     newNumber1 = newNumber1.Remove(newNumber1.Length - 1);
                     if (int.TryParse(newNumber1, out index))
                     {
@@ -415,11 +418,12 @@ public class A14Controller : Applet
                         TextMeshProUGUI tmpGo = go.GetComponentInChildren<TextMeshProUGUI>();
 
                         tmpGo.fontSize = tmpGo.fontSize * 1.5f;
+                        i++;
                     }
 
                 }
             }
-            // i carries over from the tens loop of the second number, or stays at the value left
+            // i carries over from the tens loop or hundreds label of the second number, or stays at the value left
             // by the first number when numberC has no tens.
             for (int k = i; k < units + i; k++)
             {
