@@ -385,6 +385,8 @@ public class A15Controller : Applet
                 float t = -1;
                 // Any panel being dragged is dropped first so that Update does not fight the lerp.
                 UnSelectPanel();
+                if (errorIndexes[0] != -1) _correctPositions[errorIndexes[0]] = true;
+                if (errorIndexes[1] != -1) _correctPositions[errorIndexes[1]] = true;
                 while (!endLerping)
                 {
                     // Each frame lerps from the current position, so the motion eases out. The
