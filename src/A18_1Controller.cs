@@ -398,13 +398,13 @@ public class A18_1Controller : Applet
 
     /// <summary>
     /// A submit is ignored while feedback is running, after the statement is completed, or while
-    /// the total is still 0.
+    /// the abacus total of a drag statement is still 0.
     /// </summary>
     public override void OnSubmitButtonClick()
     {
         if (!_isReady) return;
         if (CurrentState == State.completed) return;
-        if (_actualResult == 0) return;
+        if (_statements[CurrentStatement]._potArrossegar && _actualResult == 0) return;
 
         LastResult = IsInputOk();
 

@@ -54,6 +54,34 @@ public partial class Root2Tests
         Assert.True(whole.transform.parent.gameObject.activeSelf);
     }
 
+    [Fact]
+    public void A18_1_checks_a_typed_number_after_a_statement_built_with_beads()
+    {
+        var screen = ActivityScreen();
+        var (a18, _, _, _, _, backgrounds) = Abacus(screen, true, 1);
+        Pack(a18, 0, 1, 1);
+        Set(a18, "_statements", Structs(typeof(A18_1Controller), "statement", new object[] { "_potArrossegar", true, "_result", 1, "_enunciat", "T1" },
+            new object[] { "_potArrossegar", false, "_result", 46, "_enunciat", "T1" }));
+        a18.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+        var unitsRod = new GameObject("units rod") { tag = "A18/ColliderU" };
+        a18.OnBallSelected();
+        a18.EntraTrigger(unitsRod);
+        a18.OnBallDeselected();
+        a18.SurtTrigger(unitsRod);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 2f));
+        screen.EndExpression();
+        Runtime.RunFrames(1);
+
+        // The next statement asks 46 typed: the submit is checked though no bead was dragged.
+        a18.AddNumberToTextField("4");
+        a18.AddNumberToTextField("6");
+        Runtime.RunFrames(1);
+        screen.UI.SubmitButton.OnPointerClick(null);
+        Assert.All(backgrounds, b => Assert.Equal(Color.green, b.color));
+    }
+
     /// <summary>The abacus activity as its scene holds it: the beads by name, the whole, units and tens boxes and their backgrounds.</summary>
     private static (A18_1Controller, System.Collections.Generic.Dictionary<int, GameObject>, QuavezoInputField, QuavezoInputField, QuavezoInputField, Image[]) Abacus(Screen screen, bool drag, int result)
     {
