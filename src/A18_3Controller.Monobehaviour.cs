@@ -368,6 +368,7 @@ public class A18_3Controller : Applet
     {
         if (_pilaResults.Count > 0)
         {
+            int _ultim = _pilaResults[_pilaResults.Count - 1];
             OmplirAbac(0, 0);
             if (_pilaResults.Count == 1)
             {
@@ -381,9 +382,9 @@ public class A18_3Controller : Applet
                 _pilaResults.RemoveAt(_pilaResults.Count - 1);
             }
 
-            // Every undo puts one ball back on the counter, including undoing a removal made on
-            // the abacus, which then also adds one.
-            _comptadorBoles.text = (Int32.Parse(_comptadorBoles.text)+1).ToString();
+            // Undoing a drop puts one ball back on the counter; undoing a removal made on the
+            // abacus takes one off.
+            _comptadorBoles.text = (Int32.Parse(_comptadorBoles.text) + (_ultim > _actualResult ? 1 : -1)).ToString();
         }
         
     }
@@ -416,7 +417,7 @@ public class A18_3Controller : Applet
             // Si ha demanat ajuda o ha fallat prèviament, haurà de mostrar la solució
             if (_haFallat1 || _haDemanatAjuda1)
             {
-                _previousResults.Add(int.Parse(InputField.Text));
+                _previousResults.Add(Array.Find(_possibleResults, r => !_previousResults.Contains(r)));
                 for (int i = 0; i < _previousResults.Count; i++)
                 {
                     _pastNumbers[i].text = _previousResults[i].ToString();
@@ -635,6 +636,10 @@ public class A18_3Controller : Applet
     {
         if (_isResolving)
         {
+            if (_selectedAbacBall != -1)
+                _abac.transform.GetChild(_selectedAbacBall+1).transform.position = _oldAbacusPosition;
+            _selectedAbacBall = -1;
+            _isDragAllowed2 = true;
             return;
         }
         if (_isReady)
@@ -671,9 +676,8 @@ public class A18_3Controller : Applet
             _fonsAgafarBoles.gameObject.transform.GetChild(0).gameObject.SetActive(true);
         }
 
-        // The flag is reset even when resolving or not ready exits early is skipped, but the
-        // resolving return above leaves it false until the next task resets nothing; drags stay
-        // blocked until then.
+        // The flag is reset here and in the resolving branch above, so releasing a ball always
+        // allows the next drag.
         _isDragAllowed2 = true;
     }
     #endregion PUBLIC METHODS

@@ -58,6 +58,32 @@ public partial class Root2Tests
     }
 
     [Fact]
+    public void A18_3_shows_the_next_number_of_the_list_not_the_typed_one_after_a_second_wrong_answer()
+    {
+        var screen = ActivityScreen();
+        var (a18, beads, _, _, pastNumbers, background, units, _) = BallsAbacus(screen);
+        a18.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+        void Answer()
+        {
+            foreach (var _ in Enumerable.Range(0, 4)) Drop(a18, units);
+            screen.UI.InputField.Text = "40";
+            Runtime.RunFrames(1);
+            screen.UI.SubmitButton.OnPointerClick(null);
+            Assert.Equal(Color.red, background.color);
+        }
+        Answer();
+        Assert.True(Runtime.RunUntil(() => background.color == Color.white, 3f));
+        screen.EndExpression();
+
+        // Four units typed as 40 once more: the solution shown is 4, on the list and on the abacus.
+        Answer();
+        Assert.True(Runtime.RunUntil(() => background.color == Color.green, 2f));
+        Assert.Equal("4", pastNumbers[0].text);
+        Assert.Equal(new[] { 1, 2, 3, 4 }, beads.Where(b => b.Value.activeSelf).Select(b => b.Key).OrderBy(n => n));
+    }
+
+    [Fact]
     public void A18_3_refuses_a_number_found_in_the_statement_before_and_its_help_offers_the_next_one_of_the_list()
     {
         var screen = ActivityScreen();
