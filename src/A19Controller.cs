@@ -891,11 +891,9 @@ public class A19Controller : Applet
 
         if(_numBallsCreated < 18)
         {
-            if(_timeEachBallFallsDown > 0.0f)
+            if(_timeEachBallFallsDown > 0.5f)
             {
-                // Once the interval is 0.5 it is no longer 1.0, so the next fast statement
-                // subtracts one more second. That gives -0.5, and the > 0 check then stops any
-                // further change.
+                // Once the interval is 0.5, the > 0.5 check stops any further change.
                 if(_timeEachBallFallsDown == 1.0f)
                     _timeEachBallFallsDown = 0.5f;
                 else
@@ -1211,7 +1209,7 @@ public class A19Controller : Applet
             }
 
             int eggCount = 0;
-            if (ball.Value < 99)
+            if (_actualStatement._sumValue <= 100)
             {
                 eggCount = ball.Value / 10;
             }
