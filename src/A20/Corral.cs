@@ -89,7 +89,7 @@ namespace A20
             }
             else
             {
-                if (IsClosed)
+                if (IsClosed && occupiedNumber != maxPositions)
                     OpenCorral();
             }
 
