@@ -68,7 +68,7 @@ public class A20_controller : Applet
             _cow.OnCowIsClicked += (GameObject cowClicked) =>
             {
               // Clicks only count while the second step's counting hint is active.
-              if(CurrentHyperStep == 1 && _help2Used)
+              if(CurrentHyperStep == 1 && _help2Used && _cow.transform.parent == _vaquesQ2)
               {
                 _cow.transform.SetParent(_vaquesQ1);
                 _counterHelp2.text = (++_cowsSelectedCounter).ToString();
