@@ -143,22 +143,22 @@ public class A21Controller : global::Core.Contents.Applet
         {
             for(int j = _statements[CurrentStatement]._askedNumbers.Length-1; j>=0; j--)
             {
-                // A cell is found from the number's value, not from its position in the sequence:
-                // (n - 1) % 100 sends 57 to cell 56 and 157 to cell 56 as well. This is the same
+                // A cell is found from the number's position in the sequence, (n - start) / interval,
+                // so 57 goes to cell 56 when the sequence starts at 1. This is the same
                 // mapping used wherever asked or visible numbers are placed.
-                if (_statements[CurrentStatement]._askedNumbers[j].ToString() != _textGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[j] - 1)%100).GetComponent<QuavezoInputField>().AttachedText.text)
+                if (_statements[CurrentStatement]._askedNumbers[j].ToString() != _textGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[j])).GetComponent<QuavezoInputField>().AttachedText.text)
                 {
-                    _redGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[j] - 1)%100).GetComponent<Image>().color = _wrongColor;
+                    _redGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[j])).GetComponent<Image>().color = _wrongColor;
                     // A wrong entry is emptied and tinted so the learner types it again. The
                     // select listener in Start fades the tint back to white.
-                    _textGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[j] - 1)%100).GetComponent<QuavezoInputField>().AttachedText.text = string.Empty;
+                    _textGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[j])).GetComponent<QuavezoInputField>().AttachedText.text = string.Empty;
                 }
                 else
                 {
                     // A right entry is locked and its marker hidden, so later help and checks
                     // leave it as it is.
-                    _redGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[j] - 1)%100).gameObject.SetActive(false);
-                    _textGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[j] - 1)%100).GetComponent<QuavezoInputField>().interactable = false;
+                    _redGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[j])).gameObject.SetActive(false);
+                    _textGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[j])).GetComponent<QuavezoInputField>().interactable = false;
                 }
             }
         }
@@ -180,11 +180,11 @@ public class A21Controller : global::Core.Contents.Applet
 
             for (int j = 0; j < _incorrectNumbers.Count; j++)
             {
-                Debug.Log("Compara: "+_textGrid.transform.GetChild((_incorrectNumbers[j] - 1) % 100).GetComponent<QuavezoInputField>().AttachedText.text+" amb "+ _incorrectNumbers[j].ToString());
-                if (_textGrid.transform.GetChild((_incorrectNumbers[j] - 1) % 100).GetComponent<QuavezoInputField>().AttachedText.text != _incorrectNumbers[j].ToString())
+                Debug.Log("Compara: "+_textGrid.transform.GetChild(CellIndex(_incorrectNumbers[j])).GetComponent<QuavezoInputField>().AttachedText.text+" amb "+ _incorrectNumbers[j].ToString());
+                if (_textGrid.transform.GetChild(CellIndex(_incorrectNumbers[j])).GetComponent<QuavezoInputField>().AttachedText.text != _incorrectNumbers[j].ToString())
                 {
                     
-                    _textGrid.transform.GetChild((_incorrectNumbers[j] - 1) % 100).GetComponent<QuavezoInputField>().AttachedText.text = _incorrectNumbers[j].ToString();
+                    _textGrid.transform.GetChild(CellIndex(_incorrectNumbers[j])).GetComponent<QuavezoInputField>().AttachedText.text = _incorrectNumbers[j].ToString();
                     numbersHelp2.Add(_incorrectNumbers[j]);
                 }
             }
@@ -262,7 +262,7 @@ public class A21Controller : global::Core.Contents.Applet
             }
             for(int i=0; i < _statements[CurrentStatement]._visibleNumbers.Length; i++)
             {
-                _textGrid.transform.GetChild((_statements[CurrentStatement]._visibleNumbers[i] - 1)%100).gameObject.SetActive(true);
+                _textGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._visibleNumbers[i])).gameObject.SetActive(true);
             }
         }
 
@@ -270,10 +270,10 @@ public class A21Controller : global::Core.Contents.Applet
         // Asked cells are shown, emptied and made editable whatever the pack is.
         for (int i=0; i< _statements[CurrentStatement]._askedNumbers.Length; i++)
         {
-            _redGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[i] - 1)%100).gameObject.SetActive(true);
-            _textGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[i] - 1)%100).gameObject.SetActive(true);
-            _textGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[i] - 1)%100).GetComponent<QuavezoInputField>().AttachedText.text = "";
-            _textGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[i] - 1)%100).GetComponent<QuavezoInputField>().interactable = true;
+            _redGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[i])).gameObject.SetActive(true);
+            _textGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[i])).gameObject.SetActive(true);
+            _textGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[i])).GetComponent<QuavezoInputField>().AttachedText.text = "";
+            _textGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[i])).GetComponent<QuavezoInputField>().interactable = true;
         }
         var j = 0;
         // j counts active red cells in grid order. Each one takes the length of the next asked
@@ -298,9 +298,9 @@ public class A21Controller : global::Core.Contents.Applet
         bool correct = true;
         for (int i = 0; i < _statements[CurrentStatement]._askedNumbers.Length; i++)
         {
-            if (_statements[CurrentStatement]._askedNumbers[i].ToString() != _textGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[i] - 1)%100).GetComponent<QuavezoInputField>().AttachedText.text)
+            if (_statements[CurrentStatement]._askedNumbers[i].ToString() != _textGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[i])).GetComponent<QuavezoInputField>().AttachedText.text)
             {
-                print("expected: " + _statements[CurrentStatement]._askedNumbers[i].ToString() +" get: "+ _textGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[i] - 1) % 100).GetComponent<QuavezoInputField>().AttachedText.text);
+                print("expected: " + _statements[CurrentStatement]._askedNumbers[i].ToString() +" get: "+ _textGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[i])).GetComponent<QuavezoInputField>().AttachedText.text);
                 correct = false;
                 _incorrectNumbers.Add(_statements[CurrentStatement]._askedNumbers[i]);
                 
@@ -327,7 +327,7 @@ public class A21Controller : global::Core.Contents.Applet
                 bool testindviduo = true;
                 for (int i = 0; i < _statements[CurrentStatement]._askedNumbers.Length && testindviduo; i++)
                 {
-                    if (_statements[CurrentStatement]._askedNumbers[i].ToString() != _textGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[i] - 1) % 100).GetComponent<QuavezoInputField>().AttachedText.text)
+                    if (_statements[CurrentStatement]._askedNumbers[i].ToString() != _textGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[i])).GetComponent<QuavezoInputField>().AttachedText.text)
                     {
                         StartCoroutine(Help1and2Coroutine(i));
                         testindviduo=false;
@@ -339,7 +339,7 @@ public class A21Controller : global::Core.Contents.Applet
             {
                 for (int i = 0; i < _statements[CurrentStatement]._askedNumbers.Length; i++)
                 {
-                    if (_statements[CurrentStatement]._askedNumbers[i].ToString() != _textGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[i] - 1) % 100).GetComponent<QuavezoInputField>().AttachedText.text)
+                    if (_statements[CurrentStatement]._askedNumbers[i].ToString() != _textGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[i])).GetComponent<QuavezoInputField>().AttachedText.text)
                     {
                         // For a wrong answer, one neighbour is revealed as a hint. If the units
                         // digit is 1, 3, 6 or 0 the next cell is shown: 43 reveals cell index 43,
@@ -347,13 +347,12 @@ public class A21Controller : global::Core.Contents.Applet
                         // index 43 too.
                         if (_statements[CurrentStatement]._askedNumbers[i] % 10 == 1 || _statements[CurrentStatement]._askedNumbers[i] % 10 == 3 || _statements[CurrentStatement]._askedNumbers[i] % 10 == 6 || _statements[CurrentStatement]._askedNumbers[i] % 10 == 0)
                         {
-                            // The index here is n % 100 rather than (n - 1) % 100, which is the
-                            // cell after n's own cell.
-                            _textGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[i]) % 100).gameObject.SetActive(true);
+                            // The index here is the cell after n's own cell, wrapping at 100.
+                            _textGrid.transform.GetChild((CellIndex(_statements[CurrentStatement]._askedNumbers[i]) + 1) % 100).gameObject.SetActive(true);
                         }
                         else
                         {
-                            _textGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[i] - 2) % 100).gameObject.SetActive(true);
+                            _textGrid.transform.GetChild((CellIndex(_statements[CurrentStatement]._askedNumbers[i]) + 99) % 100).gameObject.SetActive(true);
                         }
                     }
 
@@ -384,11 +383,11 @@ public class A21Controller : global::Core.Contents.Applet
 
         for (int j = 0; j < _incorrectNumbers.Count; j++)
         {
-            Debug.Log("Compara: " + _textGrid.transform.GetChild((_incorrectNumbers[j] - 1) % 100).GetComponent<QuavezoInputField>().AttachedText.text + " amb " + _incorrectNumbers[j].ToString());
-            if (_textGrid.transform.GetChild((_incorrectNumbers[j] - 1) % 100).GetComponent<QuavezoInputField>().AttachedText.text != _incorrectNumbers[j].ToString())
+            Debug.Log("Compara: " + _textGrid.transform.GetChild(CellIndex(_incorrectNumbers[j])).GetComponent<QuavezoInputField>().AttachedText.text + " amb " + _incorrectNumbers[j].ToString());
+            if (_textGrid.transform.GetChild(CellIndex(_incorrectNumbers[j])).GetComponent<QuavezoInputField>().AttachedText.text != _incorrectNumbers[j].ToString())
             {
 
-                _textGrid.transform.GetChild((_incorrectNumbers[j] - 1) % 100).GetComponent<QuavezoInputField>().AttachedText.text = _incorrectNumbers[j].ToString();
+                _textGrid.transform.GetChild(CellIndex(_incorrectNumbers[j])).GetComponent<QuavezoInputField>().AttachedText.text = _incorrectNumbers[j].ToString();
                 numbersHelp2.Add(_incorrectNumbers[j]);
             }
         }
@@ -397,7 +396,7 @@ public class A21Controller : global::Core.Contents.Applet
 
         for (int j = 0; j < numbersHelp2.Count; j++)
         {
-            _textGrid.transform.GetChild((numbersHelp2[j] - 1) % 100).GetComponent<QuavezoInputField>().AttachedText.text = "";
+            _textGrid.transform.GetChild(CellIndex(numbersHelp2[j])).GetComponent<QuavezoInputField>().AttachedText.text = "";
         }
 
         UnLockUI();
@@ -409,14 +408,14 @@ public class A21Controller : global::Core.Contents.Applet
     /// </summary>
     IEnumerator Help1and2Coroutine(int i)
     {
-        _textGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[i] - 1)%100).GetComponent<QuavezoInputField>().AttachedText.text = _statements[CurrentStatement]._askedNumbers[i].ToString();
-        _textGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[i] - 1) % 100).GetComponent<QuavezoInputField>().interactable = false;
-        _redGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[i] - 1) % 100).GetComponent<Animator>().SetTrigger("Active");
+        _textGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[i])).GetComponent<QuavezoInputField>().AttachedText.text = _statements[CurrentStatement]._askedNumbers[i].ToString();
+        _textGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[i])).GetComponent<QuavezoInputField>().interactable = false;
+        _redGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[i])).GetComponent<Animator>().SetTrigger("Active");
         
         yield return new WaitForSeconds(4.0f);
 
-        _redGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[i] - 1) % 100).gameObject.SetActive(false);
-        _incorrectNumbers.Remove(int.Parse(_textGrid.transform.GetChild((_statements[CurrentStatement]._askedNumbers[i] - 1) % 100).GetComponent<QuavezoInputField>().AttachedText.text));
+        _redGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[i])).gameObject.SetActive(false);
+        _incorrectNumbers.Remove(int.Parse(_textGrid.transform.GetChild(CellIndex(_statements[CurrentStatement]._askedNumbers[i])).GetComponent<QuavezoInputField>().AttachedText.text));
         ActiveFirstEmptyInput();
     }
 
@@ -440,6 +439,14 @@ public class A21Controller : global::Core.Contents.Applet
                 }
             }
         }
+    }
+
+    /// <summary>
+    /// The cell that holds number in the current statement's sequence.
+    /// </summary>
+    private int CellIndex(int number)
+    {
+        return ((number - _statements[CurrentStatement]._startNumber) / _statements[CurrentStatement]._interval) % 100;
     }
 
     #endregion

@@ -78,19 +78,19 @@ public partial class Root2Tests
         // The sequence 3, 5, 7... fills the grid; the cell of the asked number is empty and open.
         Assert.Equal("C118", screen.Statement);
         Assert.Equal("3", cells[0].AttachedText.text);
-        Assert.Equal("", cells[14].AttachedText.text);
-        Assert.True(cells[14].interactable && reds[14].gameObject.activeSelf);
+        Assert.Equal("", cells[6].AttachedText.text);
+        Assert.True(cells[6].interactable && reds[6].gameObject.activeSelf);
         Assert.False(cells[13].interactable);
 
-        cells[14].AttachedText.text = "16";
+        cells[6].AttachedText.text = "16";
         screen.UI.SubmitButton.OnPointerClick(null);
         Runtime.RunFrames(1);
-        Assert.Equal(new Color32(255, 175, 175, 255), (Color32)reds[14].color);
-        Assert.Equal("", cells[14].AttachedText.text);
+        Assert.Equal(new Color32(255, 175, 175, 255), (Color32)reds[6].color);
+        Assert.Equal("", cells[6].AttachedText.text);
         Assert.Equal(0f, screen.Bar.TotalProgress);
         screen.EndExpression();
         Assert.True(Runtime.RunUntil(() => !screen.UI.IsLocked, 2f));
-        cells[14].AttachedText.text = "15";
+        cells[6].AttachedText.text = "15";
         screen.UI.SubmitButton.OnPointerClick(null);
         Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 2f));
     }
