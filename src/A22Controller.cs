@@ -542,8 +542,8 @@ public class A22Controller : Applet
 	{
         // Compares squared distances, which is enough to order bags by nearness. Candidates are
         // limited to bags used by the statement, other than the one being dragged and not merged
-        // away. If no bag qualifies, 0 is returned.
-        int result = 0;
+        // away. If no bag qualifies, -1 is returned.
+        int result = -1;
         float nearestDistance = Mathf.Infinity;
         int garlicsInStatement = ActualStatement._garlics.Length;
 
