@@ -81,14 +81,17 @@ public class A23Controller : Applet
         if (_statements[CurrentStatement]._taca1 != null)
         {
             _statements[CurrentStatement]._taca1.SetActive(true);
+            _statements[CurrentStatement]._taca1.GetComponent<Image>().CrossFadeAlpha(1, 0, true);
         }
         if (_statements[CurrentStatement]._taca2 != null)
         {
             _statements[CurrentStatement]._taca2.SetActive(true);
+            _statements[CurrentStatement]._taca2.GetComponent<Image>().CrossFadeAlpha(1, 0, true);
         }
         if (_statements[CurrentStatement]._taca3 != null)
         {
             _statements[CurrentStatement]._taca3.SetActive(true);
+            _statements[CurrentStatement]._taca3.GetComponent<Image>().CrossFadeAlpha(1, 0, true);
         }
         spotsAnimation.Play();
         yield return new WaitForSeconds(0.5f);
