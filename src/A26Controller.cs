@@ -241,6 +241,10 @@ public class A26Controller : Core.Contents.Applet
                 }
                 int result = GetResultOperation(i);
                 _resultsSupposed.Add(result);
+                if (Array.IndexOf(ActualStatement.StainNumber, result) < 0)
+                {
+                    _resultsActual.Add(-2);
+                }
                 // A result equal to a target stain starts at 0, so it counts as unpainted until
                 // the right stain is dropped on it. A result equal to a distractor starts already
                 // equal to that distractor's number.
