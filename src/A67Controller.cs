@@ -220,6 +220,7 @@ public class A67Controller : Applet
 		{
 			_snakeCreated.Add(snakeCreatedArray[i].Convert1Dto2D(cols));
 		}
+		_invertedSnake = false;
 		NumericGridLayoutController.Instance.ApplySnake(snakeCreatedArray, _snakeColor);
 		_stopBlinkingInfinite = false;
 		StartCoroutine(_infiniteBlinkingCorroutine);
