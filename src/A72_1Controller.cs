@@ -170,6 +170,7 @@ public class A72_1Controller : Applet
 
     protected override void HelpAction(bool calledByHelper)
     {
+        _hyperStepHelps = new IEnumerator[] { FirstHyperStepHelp(), SecondHyperStepHelp() };
         StartCoroutine(_hyperStepHelps[CurrentHyperStep]);
 
         base.HelpAction(calledByHelper);
