@@ -347,6 +347,8 @@ public class A73Controller : Core.Contents.Applet
     /// </summary>
     private void FixedUpdate()
     {
+        if (CurrentStatement >= _statements.Length) return;
+
         if (_snakeStructOnScreen.Count == _statements[CurrentStatement].numberOfSnakes)
         {
             SubmitButton.gameObject.SetActive(true);
@@ -550,8 +552,8 @@ public class A73Controller : Core.Contents.Applet
 
             if (duplicateSnakeEdgeOnTailArray) continue;
 
-            // This walks forward one cell at a time, never stepping back onto the cell visited
-            // just before. If several square neighbours qualify, the last direction checked wins
+            // This walks forward one cell at a time, never stepping back onto a cell already
+            // visited. If several square neighbours qualify, the last direction checked wins
             // (left over right over up over down).
             while (stopFlag)
             {
@@ -563,7 +565,7 @@ public class A73Controller : Core.Contents.Applet
                 {
                     if (snakeCreated.Count > 1)
                     {
-                        if (snakeCreated[snakeCreated.Count - 2] != currentSearchIndex + gridCols)
+                        if (!snakeCreated.Contains(currentSearchIndex + gridCols))
                         {
                             stopFlag = true;
                             nextIndex = currentSearchIndex + gridCols;
@@ -579,7 +581,7 @@ public class A73Controller : Core.Contents.Applet
                 {
                     if (snakeCreated.Count > 1)
                     {
-                        if (snakeCreated[snakeCreated.Count - 2] != currentSearchIndex - gridCols)
+                        if (!snakeCreated.Contains(currentSearchIndex - gridCols))
                         {
                             stopFlag = true;
                             nextIndex = currentSearchIndex - gridCols;
@@ -595,7 +597,7 @@ public class A73Controller : Core.Contents.Applet
                 {
                     if (snakeCreated.Count > 1)
                     {
-                        if (snakeCreated[snakeCreated.Count - 2] != currentSearchIndex + 1)
+                        if (!snakeCreated.Contains(currentSearchIndex + 1))
                         {
                             stopFlag = true;
                             nextIndex = currentSearchIndex + 1;
@@ -611,7 +613,7 @@ public class A73Controller : Core.Contents.Applet
                 {
                     if (snakeCreated.Count > 1)
                     {
-                        if (snakeCreated[snakeCreated.Count - 2] != currentSearchIndex - 1)
+                        if (!snakeCreated.Contains(currentSearchIndex - 1))
                         {
                             stopFlag = true;
                             nextIndex = currentSearchIndex - 1;
@@ -710,6 +712,7 @@ public class A73Controller : Core.Contents.Applet
     private void SnakeCellDrawn(int cellIndex)
     {
         int lastIndex = _snakeStructOnScreen.Count - 1;
+        if (NumericGridLayoutController.Instance.BlockedDrawing || lastIndex < 0 || _snakeStructOnScreen[lastIndex].head != -1) return;
         Snake s = _snakeStructOnScreen[lastIndex];
         // Repeated events for the same cell are ignored, so a path never holds the same index
         // twice in a row.
