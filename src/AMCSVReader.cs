@@ -49,6 +49,10 @@ public class AMCSVReader : MonoBehaviour
         for (int i = 1; i < list.Count; i++)
         {
             var line = list[i];
+            if (string.IsNullOrWhiteSpace(line))
+            {
+                continue;
+            }
             splitList.Add(line.Split(','));
         }
 
