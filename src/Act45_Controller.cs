@@ -390,7 +390,7 @@ public class Act45_Controller : Core.Contents.Applet
                 res2 += aux2[i] * (int)Mathf.Pow(10, i);
             }
 
-            if (_activity == Activity.A47)
+            if (_activity == Activity.A47 && operation == Operation.Resta)
             {
                 while (!OperacionsVerticals.Utils.IsRestaPortant(new String[2] { res1.ToString(), res2.ToString() }))
                 {
