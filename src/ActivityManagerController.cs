@@ -366,7 +366,7 @@ public class ActivityManagerController : MonoBehaviour
 
             if (!_selectedActivity._isMotor)
             {
-                if (_selectedActivity._packDescriptions[i].Split('#').Length > 3)
+                if (categories.Count > 1 && _selectedActivity._packDescriptions[i].Split('#').Length > 3)
                 {
                     var category = _selectedActivity._packDescriptions[i].Split('#')[3];
                     for (var j = 0; j < categories.Count; j++)
@@ -390,7 +390,7 @@ public class ActivityManagerController : MonoBehaviour
             }
             else
             {
-                if (_selectedActivity._packDescriptions[i].Split('#').Length > 3)
+                if (categories.Count > 1 && _selectedActivity._packDescriptions[i].Split('#').Length > 3)
                 {
                     var category = _selectedActivity._packDescriptions[i].Split('#')[3];
                     for (var j = 0; j < categories.Count; j++)
@@ -433,7 +433,7 @@ public class ActivityManagerController : MonoBehaviour
         }
 
 
-        if (categories.Count < 1)
+        if (categories.Count < 2)
         {
             SetContentSize(0);
         }

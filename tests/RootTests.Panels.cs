@@ -146,6 +146,18 @@ public partial class RootTests
     }
 
     [Fact]
+    public void Activity_manager_keeps_the_packs_of_a_single_category_in_one_grid()
+    {
+        var (manager, skills, _, _) = ActivityManager("A12_1,A12,T12,,D12,0,Plus,,Easy,Hard");
+        manager.SelectSkill(0);
+        manager.OnAnimationTransitionEnded();
+        skills[0].GetComponentInChildren<ActivityPanel>().OnPointerClick(null);
+        Runtime.RunFrames(2);
+
+        Assert.Equal(new[] { "Easy", "Hard" }, Get<Transform>(manager, "_gridLayout").GetComponentsInChildren<ActivityPackPanel>().Select(p => p.SuperText.text));
+    }
+
+    [Fact]
     public void Intermidiate_loader_takes_a_curriculum_activity_on_to_its_scene_after_two_seconds()
     {
         try
