@@ -119,11 +119,21 @@ public class AnimationsQueueController : MonoBehaviour
     // Corroutine that launches the animation (Trashold between larger ones can be specified in delay between animations, 0.5 to 1 should be appropiate)
     private IEnumerator AnimationQueueStarter()
     {
+        // Same active states that StartAnimating counted just before starting this coroutine.
+        bool[] counted = new bool[_animationsToTrigger.Count];
+        for (int i = 0; i < counted.Length; i++)
+        {
+            counted[i] = _animationsToTrigger[i].gameObject.activeSelf;
+        }
         for (int i = 0; i < _animationsToTrigger.Count; i++)
         {
             // The active state is checked again here; an object deactivated after StartAnimating
-            // was already counted, so the finished event never fires.
-            if (_animationsToTrigger[i].gameObject.activeSelf)
+            // was already counted, so it is reported as ended instead of triggered.
+            if (!_animationsToTrigger[i].gameObject.activeSelf)
+            {
+                if (counted[i]) AnimationInQueueEnded();
+            }
+            else
             {
                 _animationsToTrigger[i].TriggerAnimation();
                 // There is no wait after the last item, but an inactive last item still causes a
