@@ -127,6 +127,7 @@ public class B1Controller : Applet
 
 	private void OnPanelPointerUp(GameObject g)
     {
+        if (_selectedPanel == -1) return;
         int numOfPanels = this._statements[CurrentStatement]._panelSprites.Length;
         int index = numOfPanels == 4 ? 0 : numOfPanels == 3 ? 1 : 0;
 
