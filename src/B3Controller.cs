@@ -740,6 +740,7 @@ public class B3Controller : Applet
                     _result2[i] = null;
                 }
             }
+            _helpUsed = false;
             for (int i = 0; i < _numberBalls.Length; i++)
             {
                 if (_result1[i] == null && _statements[CurrentStatement]._boxResult1[i] != null)
@@ -768,8 +769,8 @@ public class B3Controller : Applet
                     }
                 }
             }
-            // _helpUsed stays true even when nothing was left to place. It is reset only in
-            // LoadStatement.
+            // _helpUsed stays true even when nothing was left to place. It is reset in
+            // LoadStatement and before each hint's placement.
             _helpUsed = true;
 
             return;
