@@ -129,6 +129,19 @@ public partial class RootTests : SceneTest
     }
 
     [Fact]
+    public void Categorized_sprite_gives_its_sprite_to_every_caller_of_a_load()
+    {
+        var sprite = new CategorizedSprite.CategorizedSprite();
+        Set(sprite, "_targetSprite", new UnityEngine.AddressableAssets.AssetReference("apple"));
+        var loaded = new List<Sprite>();
+        sprite.LoadAsync(loaded.Add);
+        sprite.LoadAsync(loaded.Add);
+        Runtime.RunFrames(1);
+        sprite.LoadAsync(loaded.Add);
+        Assert.Equal(3, loaded.Count(s => s != null));
+    }
+
+    [Fact]
     public void Vertical_operations_find_the_carries_and_borrows_digit_by_digit()
     {
         LanguageManager.CurrentLanguage = SystemLanguage.English;

@@ -28,13 +28,16 @@ namespace CategorizedSprite
         public List<SpriteCategory> Categories => _categories;
 
         /// <summary>
-        /// Each call starts a new load; callbacks waiting in the list are run by whichever load
-        /// succeeds first.
+        /// A call starts a load, or reuses the one already started; callbacks waiting in the list
+        /// are run by whichever load succeeds first.
         /// </summary>
         public void LoadAsync(Action<Sprite> onLoadedCallback)
         {
             _onLoadedCallbacks.Add(onLoadedCallback);
-            TargetSprite.LoadAssetAsync<Sprite>().Completed += OnCompleted;
+            var handle = TargetSprite.OperationHandle.IsValid()
+                ? TargetSprite.OperationHandle.Convert<Sprite>()
+                : TargetSprite.LoadAssetAsync<Sprite>();
+            handle.Completed += OnCompleted;
         }
 
         private void OnCompleted(AsyncOperationHandle<Sprite> asyncOperation)

@@ -48,7 +48,21 @@ namespace UnityEngine.AddressableAssets
         public AssetReference() { }
         public AssetReference(string guid) { m_AssetGUID = guid; }
         public object RuntimeKey => m_AssetGUID;
-        public AsyncOperationHandle<T> LoadAssetAsync<T>() => Addressables.LoadAssetAsync<T>(m_AssetGUID);
+        /// <summary>The load this reference started; invalid until the first.</summary>
+        public AsyncOperationHandle OperationHandle { get; private set; }
+
+        /// <summary>A reference loads once: a second call logs an error and gives an invalid handle.</summary>
+        public AsyncOperationHandle<T> LoadAssetAsync<T>()
+        {
+            if (OperationHandle.IsValid())
+            {
+                Debug.LogError("Attempting to load AssetReference that has already been loaded.");
+                return default;
+            }
+            var handle = Addressables.LoadAssetAsync<T>(m_AssetGUID);
+            OperationHandle = handle;
+            return handle;
+        }
     }
 }
 

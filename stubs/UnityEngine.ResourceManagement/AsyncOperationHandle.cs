@@ -42,11 +42,25 @@ namespace UnityEngine.ResourceManagement.AsyncOperations
         public AsyncOperationStatus Status => _state?.Status ?? AsyncOperationStatus.None;
         public TObject Result => _state != null ? _state.Result : default;
         public bool IsDone => _state != null && _state.IsDone;
+        public bool IsValid() => _state != null;
+
+        public static implicit operator AsyncOperationHandle(AsyncOperationHandle<TObject> handle) => new AsyncOperationHandle(handle._state);
 
         public event Action<AsyncOperationHandle<TObject>> Completed
         {
             add { _state?.Add(value); }
             remove { _state?.Remove(value); }
         }
+    }
+
+    /// <summary>A handle whose result type is given later, by Convert.</summary>
+    public struct AsyncOperationHandle
+    {
+        private readonly object _state;
+
+        public AsyncOperationHandle(object state) { _state = state; }
+
+        public bool IsValid() => _state != null;
+        public AsyncOperationHandle<T> Convert<T>() => new AsyncOperationHandle<T>(_state as AsyncOperationState<T>);
     }
 }
