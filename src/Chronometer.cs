@@ -25,6 +25,7 @@ public class Chronometer : MonoBehaviour
 
     private bool _timerPaused;
     private Coroutine _timerCoroutine;
+    private Coroutine _fadeCoroutine;
 
     private const float RESET_TIME = 1f;
     private const string SHAKE_TRIGGER = "Shake";
@@ -41,6 +42,12 @@ public class Chronometer : MonoBehaviour
 
     public void PlayTimer(float time)
     {
+        if (_fadeCoroutine != null)
+        {
+            StopCoroutine(_fadeCoroutine);
+            _fadeCoroutine = null;
+        }
+
         ChangeFillColor(_timerColor01);
 
         if (_timerCoroutine != null)
@@ -91,12 +98,12 @@ public class Chronometer : MonoBehaviour
                 _colorSequenceState == ColorSequences.First)
             {
                 _colorSequenceState = ColorSequences.Second;
-                StartCoroutine(LerpColorCoroutine(_timerColor01, _timerColor02, _fillImage));
+                _fadeCoroutine = StartCoroutine(LerpColorCoroutine(_timerColor01, _timerColor02, _fillImage));
             }
             else if (_fillImage.fillAmount > TIMER_COLOR3_LIMIT && _colorSequenceState == ColorSequences.Second)
             {
                 _colorSequenceState = ColorSequences.Third;
-                StartCoroutine(LerpColorCoroutine(_timerColor02, _timerColor03, _fillImage));
+                _fadeCoroutine = StartCoroutine(LerpColorCoroutine(_timerColor02, _timerColor03, _fillImage));
             }
 
             // While paused the loop only yields, so elapsedTime stays frozen until
@@ -139,12 +146,12 @@ public class Chronometer : MonoBehaviour
             if (_fillImage.fillAmount < TIMER_COLOR3_LIMIT && _colorSequenceState == ColorSequences.Third)
             {
                 _colorSequenceState = ColorSequences.Second;
-                StartCoroutine(LerpColorCoroutine(_timerColor03, _timerColor02, _fillImage));
+                _fadeCoroutine = StartCoroutine(LerpColorCoroutine(_timerColor03, _timerColor02, _fillImage));
             }
             else if (_fillImage.fillAmount < TIMER_COLOR2_LIMIT && _colorSequenceState == ColorSequences.Second)
             {
                 _colorSequenceState = ColorSequences.First;
-                StartCoroutine(LerpColorCoroutine(_timerColor02, _timerColor01, _fillImage));
+                _fadeCoroutine = StartCoroutine(LerpColorCoroutine(_timerColor02, _timerColor01, _fillImage));
             }
 
             yield return null;
