@@ -206,8 +206,7 @@ namespace CleanProject.Scripts.Core.ManipulativeZone.Modules.Options
 
         /// <summary>
         /// One widget instance is created per Common group, so a configuration with two Common
-        /// groups gets two widgets, and each call also builds all of that widget's groups, custom
-        /// ones included.
+        /// groups gets two widgets, and each widget builds only the Common group it was created for.
         /// </summary>
         private void InstantiateCommonOptions(WidgetFactory widgetFactory)
         {
@@ -222,7 +221,7 @@ namespace CleanProject.Scripts.Core.ManipulativeZone.Modules.Options
                         // Deactivated because these widgets only back the common options and are
                         // not meant to be shown.
                         widget.RootGameObject.SetActive(false);
-                        InstantiateOptions(widget);
+                        InstantiateOptionGroup(widget, optionGroup);
                     }
                 }
             }
