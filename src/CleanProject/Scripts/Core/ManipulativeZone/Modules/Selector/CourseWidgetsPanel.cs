@@ -54,7 +54,7 @@ namespace CleanProject.Scripts.Core.ManipulativeZone.Modules.Selector
 
             _coursePanelController.OnAnimationStart += SetWidgetsInteractabilityFalse;
             _coursePanelController.OnAnimationEnd += SetWidgetsInteractabilityTrue;
-            // This subscription is not removed in OnDestroy, unlike the two animation handlers
+            // This subscription is removed in OnDestroy, like the two animation handlers
             // above.
             ManipulativeZoneController.Instance.Opened += SnapScroll;
         }
@@ -71,6 +71,7 @@ namespace CleanProject.Scripts.Core.ManipulativeZone.Modules.Selector
         {
             _coursePanelController.OnAnimationStart -= SetWidgetsInteractabilityFalse;
             _coursePanelController.OnAnimationEnd -= SetWidgetsInteractabilityTrue;
+            ManipulativeZoneController.Instance.Opened -= SnapScroll;
         }
         
         /// <summary>
