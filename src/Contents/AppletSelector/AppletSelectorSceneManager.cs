@@ -39,7 +39,7 @@ namespace Contents.AppletSelector
             get { return _enableTransition; }
             set { _enableTransition = value; }
         }
-        public GameObject FreeModeExceededPanel { get; }
+        public GameObject FreeModeExceededPanel { get { return _freeModeExceededPanel; } }
         /// <summary>
         /// Set in Awake, so it points to the most recently awoken instance.
         /// </summary>
