@@ -33,6 +33,9 @@ namespace Contents.Motors.Commons
         private const int MIN_BALLS = 5;
         private const int MAX_BALLS = 10;
 
+        private float? _ballsBaseWidth;
+        private float? _trainBaseY;
+
         
 
         private float GripperImageRatio => _gripperImage.sprite.rect.height / _gripperImage.sprite.rect.width;
@@ -76,14 +79,20 @@ namespace Contents.Motors.Commons
             
             _trainTransform.sizeDelta = Vector2.one * slotSize * TRAIN_SLOTS;
             _gripperTransform.sizeDelta = new Vector2(slotSize, slotSize * GripperImageRatio);
-            // Shrinks from the current width each call, so repeated calls keep reducing it.
-            _ballsTransform.sizeDelta = new Vector2(_ballsTransform.sizeDelta.x - _trainTransform.sizeDelta.x, 0.0f);
+            // Shrinks from the width the balls had before the first call, so repeated calls give the same result.
+            if (_ballsBaseWidth == null)
+            {
+                _ballsBaseWidth = _ballsTransform.sizeDelta.x;
+            }
+            _ballsTransform.sizeDelta = new Vector2(_ballsBaseWidth.Value - _trainTransform.sizeDelta.x, 0.0f);
 
             // Raises the train only when balls wrap to a second row.
             float yOffset = balls > MAX_BALLS && cols != balls ? SPACING_RATIO_Y*slotSize - slotSize / 2 : 0.0f;
 
+            // The balls keep the train's height from before the first call, so repeated calls do not raise them.
+            _trainBaseY ??= _trainTransform.localPosition.y;
             _ballsTransform.localPosition = new Vector3(_trainTransform.localPosition.x + _trainTransform.sizeDelta.x,
-                _trainTransform.localPosition.y, _trainTransform.localPosition.z);
+                _trainBaseY.Value, _trainTransform.localPosition.z);
             // Uses the balls' position set just above, so these two assignments must stay in this
             // order.
             _trainTransform.localPosition = new Vector3(_trainTransform.localPosition.x,
