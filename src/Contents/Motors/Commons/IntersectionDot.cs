@@ -104,6 +104,7 @@ namespace Contents.Motors.Commons
             if (float.IsNaN(results.result1.x) || float.IsNaN(results.result1.y))
             {
                 intersectionDotstTransforms[0].gameObject.SetActive(false);
+                intersectionDotstTransforms[1].gameObject.SetActive(false);
                 return;
             }
             else
