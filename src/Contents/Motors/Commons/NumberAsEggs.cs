@@ -20,6 +20,8 @@ namespace Contents.Motors.Commons
 
         private Vector2 _parentGridLayoutOriginalSize;
 
+        private GridLayoutGroup _generatedGridLayout;
+
         readonly EggCategory _eggCategory = new EggCategory();
         private const int MAX_EGGS_PER_TRAY = 10;
 
@@ -117,7 +119,14 @@ namespace Contents.Motors.Commons
             // template stays hidden.
             _defaultGridLayout.gameObject.SetActive(true);
 
+            if (_generatedGridLayout != null)
+            {
+                _generatedGridLayout.gameObject.SetActive(false);
+                Destroy(_generatedGridLayout.gameObject);
+            }
+
             GridLayoutGroup settedGridLayout = Instantiate(_defaultGridLayout, _parentGridLayout.transform);
+            _generatedGridLayout = settedGridLayout;
 
             float cellSize;
 
