@@ -89,7 +89,7 @@ namespace Contents.Motors.Commons
             {
                 // Each hand takes at least enough that the hands still to come, at five each, can
                 // hold the rest; for example 12 over 3 hands makes the first hand take at least 2.
-                int minValue = aux > HAND_FINGERS ? aux - ((randomHandNumber - _instantiatedHands.Count - 1) * HAND_FINGERS) : aux;
+                int minValue = aux > HAND_FINGERS ? Mathf.Max(0, aux - ((randomHandNumber - currentHand - 1) * HAND_FINGERS)) : aux;
                 int maxValue = Mathf.Min(aux, HAND_FINGERS);
                 int handValue = Random.Range(minValue, maxValue + 1);
 
