@@ -26,11 +26,12 @@ namespace Contents.Motors.Commons
             List<float> possibleValues = _cashConverter.GetAllValuesInRange(0, value);
 
             int index = possibleValues.Count - 1;
-            do
+            while (currentValue != 0 && index >= 0)
             {
-                // A greedy split; the loop ends only when the remainder reaches exactly zero, so
-                // the denominations must be able to make up the value exactly.
-                eurosAmount = (int)(currentValue / possibleValues[index]);
+                // A greedy split; the loop ends when the remainder reaches exactly zero or the
+                // denominations run out, so any remainder they cannot make up is not shown. A tenth
+                // of a cent is added so a float remainder just under a coin still takes it.
+                eurosAmount = (int)((currentValue + 0.001f) / possibleValues[index]);
                 if (eurosAmount > 0)
                 {
                     currentValue -= possibleValues[index] * eurosAmount;
@@ -38,7 +39,7 @@ namespace Contents.Motors.Commons
                 }
 
                 index--;
-            } while (currentValue != 0);
+            }
 
             // The grid rows are created after the split, because their count is the number of
             // denominations used.
