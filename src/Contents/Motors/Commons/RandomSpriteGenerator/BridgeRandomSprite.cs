@@ -142,8 +142,8 @@ namespace Contents.Motors.Commons.RandomSpriteGenerator
             if (_disappearingPiece != bridgeRandomSprite._disappearingPiece) { numberOfDifferentParts++; }
             else
             {
-                if (_disappearingPiece == 0 && _smallBridgeParameter != bridgeRandomSprite._smallBridgeParameter) { numberOfDifferentParts++; }
-                if (_disappearingPiece == 1 && _bigBridgeParameter != bridgeRandomSprite._bigBridgeParameter) { numberOfDifferentParts++; }
+                if (_disappearingPiece == 0 && _bigBridgeParameter != bridgeRandomSprite._bigBridgeParameter) { numberOfDifferentParts++; }
+                if (_disappearingPiece == 1 && _smallBridgeParameter != bridgeRandomSprite._smallBridgeParameter) { numberOfDifferentParts++; }
             }
 
             return numberOfDifferentParts >= 2;
