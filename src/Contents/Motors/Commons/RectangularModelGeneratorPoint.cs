@@ -39,6 +39,7 @@ namespace Contents.Motors.Commons
 
 		public void SetTransparency(TransparencyType transparency)
 		{
+			StopAllCoroutines();
 			switch (transparency)
 			{
 				case TransparencyType.none:
