@@ -98,7 +98,7 @@ namespace Contents.Motors.Commons
 		}
 
 		/// <summary>
-		/// Destroys only the copies; slice images kept for painting are not cleared here.
+		/// Destroys only the copies and clears the slice images kept for painting.
 		/// </summary>
 		public void Reset()
 		{
@@ -108,6 +108,7 @@ namespace Contents.Motors.Commons
 			}
 
 			_toDestroyObjects.Clear();
+			_sliceImages.Clear();
 		}
 	}
 }
