@@ -75,7 +75,7 @@ namespace Contents.Motors.Commons.ShapePattern
 			{
 				// Two-row indices past the first half are folded back onto the tiles in display
 				// order.
-				int modulus = imageID % ((PatternImages.Count - 1) / 2);
+				int modulus = imageID - (PatternImages.Count - 1) / 2;
 				if (modulus == 0)
 					PatternImages[(PatternImages.Count + 1) / 2].ShowImage();
 				else
@@ -95,7 +95,7 @@ namespace Contents.Motors.Commons.ShapePattern
 				PatternImages[imageID].HideImage();
 			else
 			{
-				int modulus = imageID % ((PatternImages.Count - 1) / 2);
+				int modulus = imageID - (PatternImages.Count - 1) / 2;
 				if (modulus == 0)
 					PatternImages[(PatternImages.Count + 1) / 2].HideImage();
 				else
@@ -116,6 +116,13 @@ namespace Contents.Motors.Commons.ShapePattern
 			_isOneRow = patternImageParameters.Length <= 8;
 			if (_isOneRow)
 				SetUpOneRowShapePattern(patternImageParameters.Length);
+			else
+			{
+				_dependencies.FistRowMovableRectTransform.localScale = Vector3.one;
+				_dependencies.SecondRowGameObject.SetActive(true);
+				_dependencies.Decoration.SetActive(true);
+				_dependencies.MiddleGameObject.SetActive(true);
+			}
 
 			for (int i = 0; i < patternImageParameters.Length; i++)
 			{
