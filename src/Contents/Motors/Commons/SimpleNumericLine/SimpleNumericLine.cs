@@ -65,8 +65,8 @@ namespace Contents.Motors.Commons.SimpleNumericLine
 				_nodesInLine.Add(nodeSimpleNumericLine);
 				nodeSimpleNumericLine.SetText(UtilFunctions.NumberToString(HelpValues[i]));
 				// Spreads values from end to end; 5 values land at 0, 0.25, 0.5, 0.75 and 1. A
-				// single value divides zero by zero and gets a non-numeric position.
-				nodeSimpleNumericLine.transform.position = GetPositionOnLine((float)i / (HelpValues.Count - 1));
+				// single value is placed in the middle.
+				nodeSimpleNumericLine.transform.position = GetPositionOnLine(HelpValues.Count > 1 ? (float)i / (HelpValues.Count - 1) : 0.5f);
 			}
 		}
 
