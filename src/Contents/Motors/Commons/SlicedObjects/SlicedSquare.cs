@@ -27,7 +27,7 @@ namespace Contents.Motors.Commons.SlicedObjects
 		/// </summary>
 		private Dictionary<int, Vector2Int> _divisionsPresets = new Dictionary<int, Vector2Int>
 		{
-			{1, Vector2Int.one * 2},
+			{1, Vector2Int.one},
 			{2, new Vector2Int(1, 2)},
 			{3, new Vector2Int(1, 3)},
 			{4, new Vector2Int(2, 2)},
