@@ -260,6 +260,24 @@ public class MotorsTests : SceneTest
     }
 
     [Fact]
+    public void ColouredModeStatementsKeepAMultipleOfThreeNumbers()
+    {
+        object statement = new StatisticTypes.StatementsOnAString();
+        Set(statement, "_numbersToGenerate", 10);
+        Set(statement, "_minRange", 1);
+        Set(statement, "_maxRange", 10);
+        Set(statement, "_exerciseTypeSerialized", StatisticTypes.ExerciseType.Mode);
+        Set(statement, "_valuesToReplace", new string[0]);
+        Set(statement, "_useColors", true);
+        StatisticGenerator generator = new GameObject().AddComponent<StatisticGenerator>();
+        Set(generator, "_statementsOnAStrings", new[] { (StatisticTypes.StatementsOnAString)statement });
+
+        StatisticTypes.StatementsOnAString generated = generator.GetStringStatement(0);
+        Assert.Equal(9, generated.PossibleResults.Length);
+        Assert.StartsWith("<color=", generated.CorrectResult);
+    }
+
+    [Fact]
     public void Motor1CountsFruitsGradesTheBoxesShakesAWrongOneAndLoadsTheNextStatement()
     {
         Screen screen = ActivityScreen("Motor1", 1);

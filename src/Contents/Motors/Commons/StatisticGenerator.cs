@@ -126,6 +126,7 @@ namespace Contents.Motors.Commons
 
                     int _optionToInsert = 0;
                     int _amountOfDifferentNumbers = GetNumbersToGenerate(ref _actualStatement);
+                    _actualStatement.PossibleResults = new string[_actualStatement.NumbersToGenerate];
 
 
                     for (int i = 0; i < _amountOfDifferentNumbers; i++)
