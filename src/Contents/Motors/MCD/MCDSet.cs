@@ -173,10 +173,10 @@ namespace Contents.Motors.MCD
         {
             for (int x = 0; x < _setTags.Count; x++)
             {
-                // The index is copied so each closure keeps its own value instead of sharing the
-                // loop variable.
-                int counter = x;
-                _setTags[x].Button.onClick.AddListener(() => OnClickVisibleTag(_setTags[counter]));
+                // The tag itself is captured so each closure keeps its own tag instead of looking
+                // it up by index when clicked.
+                MCDTag setTag = _setTags[x];
+                _setTags[x].Button.onClick.AddListener(() => OnClickVisibleTag(setTag));
             }
         }
         #endregion
