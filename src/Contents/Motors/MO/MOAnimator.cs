@@ -64,7 +64,7 @@ namespace Contents.Motors.MO
             yield return _waitInitialAnimation;
             // The last card is moved separately because only it carries the CardsInPlaceAction
             // callback, which fires once all cards have landed.
-            yield return _controller.StartCoroutine(CardsInPlacement());
+            yield return CardsInPlacement();
         }
 
         private void InitialCardsPosition()
@@ -120,7 +120,7 @@ namespace Contents.Motors.MO
 
             yield return _waitFinalAnimation;
             _cardsDeckHandler.InitialColorsAllCards();
-            yield return _controller.StartCoroutine(CardsOutPlacement());
+            yield return CardsOutPlacement();
         }
 
         /// <summary>
