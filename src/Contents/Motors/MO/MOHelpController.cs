@@ -72,11 +72,21 @@ namespace Contents.Motors.MO
             // Dragging is disabled first so the player cannot interfere while cards move.
             _cardsDeckHandler.DraggableStatusAllCards(false);
             List<CardController> playerCards = _cardsDeckHandler.GetPlayersOrderedCards();
+            HashSet<int> usedPositions = new HashSet<int>();
             for (int numberCards = _cardsDeckHandler.NumberCards, i = 0; i < numberCards; i++)
             {
                 if (!playerCards[i].IsBlocked)
                 {
                     int possiblePosition = playerCards[i].PossiblePositions[0];
+                    foreach (int position in playerCards[i].PossiblePositions)
+                    {
+                        if (!usedPositions.Contains(position) && !playerCards[position].IsBlocked)
+                        {
+                            possiblePosition = position;
+                            break;
+                        }
+                    }
+                    usedPositions.Add(possiblePosition);
                     // The target count is raised before each move starts, so an early callback
                     // cannot reach the total too soon.
                     _totalNumberCardsInPlaceToUpdate++;
