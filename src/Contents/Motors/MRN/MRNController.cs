@@ -231,13 +231,13 @@ namespace Contents.Motors.MRN
         }
 
         /// <summary>
-        /// Listens for OnVariationSolved with AddListener rather than AddListenerOnce, so the
-        /// listener stays registered after it fires.
+        /// Listens for OnVariationSolved with AddListenerOnce, so the listener is removed after it
+        /// fires.
         /// </summary>
         private void OnAllAnimatedElementsFinishedSolve(OnAllAnimatedActionsFinished onAllAnimatedActionsFinished)
         {
             UnLockUI();
-            EventManager.AddListener<OnVariationSolved>(OnVariationSolvedSubmit);
+            EventManager.AddListenerOnce<OnVariationSolved>(OnVariationSolvedSubmit);
             LockInterfaceAndStartLockHandler();
             _variationsManager.Solve();
         }
