@@ -64,6 +64,7 @@ namespace Contents.Motors.Motor1
 
       int repeatingCount = 4;
       int iter = 0;
+      _stringList.Clear();
 
       // Keeps drawing until four distinct values are stored.
       while (_stringList.Count < repeatingCount)
