@@ -195,11 +195,11 @@ namespace Contents.Motors.Motor1
 
                         int dayValue = 0;
                         // About one draw in three gives 0 or 1, so the next-day note can wrap.
-                        // Index 2 is moved to 3, which keeps the 28-day clamp below for the note's
-                        // own month.
+                        // Index 1 is moved to 2 when the day is 28 or more, so the 28-day month
+                        // never gets a day or next-day note past its end.
                         if (aux == 2) { dayValue = Random.Range(0, 2); }
                         else { dayValue = Random.Range(2, 32); }
-                        if (valAux == 2) valAux++;
+                        if (valAux == 1 && dayValue >= 28) valAux++;
 
                         if (nameMeasures.Count == missingMeasure)
                         {
