@@ -735,9 +735,9 @@ namespace Contents.Motors.Motor1
             }
             else if(proportion == 1.0f)
             {
-                // When every vessel is full, any vessel beyond the answer count is emptied, for
+                // When every vessel is full, any vessel beyond the selected count is emptied, for
                 // example one left over from a larger earlier selection.
-                for (int i = (int)_proportionality; i < _smallLiquidContainers.Count; i++)
+                for (int i = _numSelectedContainers; i < _smallLiquidContainers.Count; i++)
                 {
                     _smallLiquidContainers[i].LiquidProportion(0);
                 }
