@@ -76,8 +76,8 @@ namespace Contents.Motors.Motor1
 
         private void HandleLiquidAlpha(float proportion)
         {
-            // Only one fade starts per fill, and _alphaCoroutine is never reset, so later fills on
-            // this object start no new fade.
+            // Only one fade runs at a time; _alphaCoroutine is cleared when that fade ends, so
+            // later fills on this object can start a new fade.
             if (_alphaCoroutine != null) return;
             if (IsEmptyProportionInContainer(proportion) && MinimumAlphaOffsetToStartFade())
             {
@@ -114,13 +114,19 @@ namespace Contents.Motors.Motor1
         private IEnumerator LiquidAlpha(float alpha)
         {
             Color finalColor = new Color(_liquid.color.r, _liquid.color.g, _liquid.color.b, alpha);
-            // Exact equality on a lerped alpha may take many frames to reach, so this loop can run
-            // for a long time.
+            // A lerped alpha can stall just short of the target, so once a frame makes no progress
+            // the target colour is set directly.
             while (_liquid.color.a != alpha)
             {
+                float previousAlpha = _liquid.color.a;
                 _liquid.color = Color.Lerp(_liquid.color, finalColor, FADE_SPEED * Time.deltaTime);
+                if (_liquid.color.a == previousAlpha && Time.deltaTime > 0f)
+                {
+                    _liquid.color = finalColor;
+                }
                 yield return new WaitForEndOfFrame();
             }
+            _alphaCoroutine = null;
         }
 
         public void CopySprites(LiquidContainer otherLiquidContainer)
