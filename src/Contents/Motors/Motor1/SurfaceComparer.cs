@@ -60,6 +60,9 @@ namespace Contents.Motors.Motor1
     {
       int index;
 
+      if (selected.Count >= max)
+        selected.Clear();
+
       // Needs max > 0, since Random.Range(0, 0) returns 0 and that would index past an empty
       // palette.
       do
