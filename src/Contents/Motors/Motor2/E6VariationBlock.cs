@@ -237,15 +237,15 @@ namespace Contents.Motors.Motor2
                             }
                             else
                             {
-                                var cell = table.GetColumnCells(row1);
+                                var cell = table.GetRowCells(row1);
                                 for (int i = 0; i < cell.Count; i++)
                                 {
                                     cell[i].Value += Random.Range(1, 4);
                                     cell[i].Text = cell[i].Value.ToString();
                                 }
 
-                                result = table.GetColumnSolution(row1);
-                                resultHolder = table.GetColumnSolution(row2);
+                                result = table.GetRowSolution(row1);
+                                resultHolder = table.GetRowSolution(row2);
 
                                 result -= resultHolder;
                                 _possibleParameters = new string[]
@@ -301,8 +301,8 @@ namespace Contents.Motors.Motor2
                                     cell[i].Text = cell[i].Value.ToString();
                                 }
 
-                                result = table.GetColumnSolution(rowCC);
-                                resultHolder = table.GetColumnSolution(row2);
+                                result = table.GetCellSolution(rowCC, colCC);
+                                resultHolder = table.GetCellSolution(row2, colCC);
 
                                 result -= resultHolder;
                                 _possibleParameters = new string[]
