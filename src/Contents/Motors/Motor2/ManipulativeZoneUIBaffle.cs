@@ -12,6 +12,7 @@ namespace Contents.Motors.Motor2
     {
         // Attributes
         [SerializeField] private UIBaffle _uiBaffleScript;
+        private Coroutine _voiceCoroutine;
 
         // Public methods
         public void SetHelpText(string textId, string[] parameters, UIBaffle.BaffleType baffleType, float waitTime = 0)
@@ -19,9 +20,12 @@ namespace Contents.Motors.Motor2
             _uiBaffleScript.CurrentType = baffleType;
             _uiBaffleScript.ManageVisibility(true);
             _uiBaffleScript.SetTextTranslatorImmediate(textId, parameters);
-            // Each call starts a new coroutine; an earlier one still running can hide a newer
-            // baffle when it finishes.
-            StartCoroutine(StartVoice(waitTime));
+            // Each call stops the earlier coroutine, if any, so it cannot hide the newer baffle.
+            if (_voiceCoroutine != null)
+            {
+                StopCoroutine(_voiceCoroutine);
+            }
+            _voiceCoroutine = StartCoroutine(StartVoice(waitTime));
         }
 
         // Private methods
