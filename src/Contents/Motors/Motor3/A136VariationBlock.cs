@@ -67,7 +67,7 @@ namespace Contents.Motors.Motor3
                     number1 = Random.Range(0, 6);
                     // Random.Range with int bounds excludes the upper bound, so number2 lies 1 to
                     // 5 above number1.
-                    number2 = Random.Range(number1 + 1, number1 + 5 + 1);
+                    number2 = Random.Range((int)number1 + 1, (int)number1 + 5 + 1);
                     _decimalPoints = 1;
                     break;
                 case 575: // Décimas con centenas y fracción de número diferente de 0.
