@@ -612,7 +612,7 @@ namespace Contents.Motors.Motor3
 					NumberBalls[i].transform.SetParent(_numberBallsParent);
 
 					// Clamping turns 2 into box 1 and -1 into box 0 for placement. The animation
-					// target below indexes the raw value, so it needs 0 or 1 there.
+					// target below uses the same box.
 					var goalId = Mathf.Clamp(_targetStatement._boxesResult[i], 0, 1);
 					while (NumberBalls[i].IsMoving)
 					{
@@ -620,7 +620,7 @@ namespace Contents.Motors.Motor3
 					}
 
 				    _smartAnimation.StartAnimation(NumberBalls[i].gameObject,
-				                                   _goalPositions[_targetStatement._boxesResult[i]].gameObject, false);
+				                                   _goalPositions[goalId].gameObject, false);
 					while (!_smartAnimation.IsGoalReached)
 				    {
 				        yield return null;
