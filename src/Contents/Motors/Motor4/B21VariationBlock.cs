@@ -103,6 +103,10 @@ namespace Contents.Motors.Motor4
                         matrixSizeColumns = 3;
                         relations = Dependencies.MotorController.GenerateRelations(Motor4Controller.RelationsType.Matrix2x3);
 
+                        foreach (RandomTetrisShape tetrisShape in _tetrisShapes)
+                        {
+                            Destroy(tetrisShape.gameObject);
+                        }
                         _tetrisShapes = GenerateRandomTetrisShapes(3);
                     }
                 break;
