@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using TMPro;
 using Core.TranslationModule.Components;
@@ -170,7 +171,7 @@ namespace Contents.Motors.Motor8
 					
 					// This rebuilds the typed number and inserts the separator after
 					// NumNaturalDigits digits. For example, 526 (3 goals, 2 natural digits) gives
-					// "45,7".
+					// "45.7".
 					string n = string.Empty;
 					for (int i = 0; i < VARIATIONS_INFO[VariationId].ActiveGoals; i++)
 					{
@@ -179,10 +180,10 @@ namespace Contents.Motors.Motor8
 						if (VARIATIONS_INFO[VariationId].IsDecimalMode &&
 						    n.Length == VARIATIONS_INFO[VariationId].NumNaturalDigits)
 						{		
-							n += ",";
+							n += ".";
 						}
 					}
-					float number = float.Parse(n);
+					float number = float.Parse(n, CultureInfo.InvariantCulture);
 
 					if (RndStates.LessThan == _correctionMode)
 					{
@@ -372,7 +373,7 @@ namespace Contents.Motors.Motor8
 					statementId = "C271";
 					// Only these variations set the correction mode here. Compare variations get
 					// MoreThan or LessThan in SetVariation.
-					_correctionMode = (_mode == 0) ? RndStates.Smallest : RndStates.Biggest;
+					_correctionMode = (_mode == 0) ? RndStates.Biggest : RndStates.Smallest;
 					statementReplacements = (_mode == 0) ? new[] { "#S3987#" } : new[] { "#S3988#" };
 
 					break;
@@ -493,11 +494,11 @@ namespace Contents.Motors.Motor8
 				if (VARIATIONS_INFO[VariationId].IsDecimalMode &&
 				    possibleNumber.Length == VARIATIONS_INFO[VariationId].NumNaturalDigits)
 				{
-					possibleNumber += ",";
+					possibleNumber += ".";
 				}
 			}
 
-			float bestPossibleResult = float.Parse(possibleNumber);
+			float bestPossibleResult = float.Parse(possibleNumber, CultureInfo.InvariantCulture);
 			int tries = 500;
 			// If even the best number cannot beat the target, a new target is drawn, up to 500
 			// times. The shown value is refreshed because SetStatementText does not update it.
