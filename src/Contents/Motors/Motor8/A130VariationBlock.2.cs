@@ -155,10 +155,10 @@ namespace Contents.Motors.Motor8
                     {
                         int auxSolution = ReadGoal(currentIndexDistribution[0]) * 10 + ReadGoal(currentIndexDistribution[1]);
                         bool isDivisiorCorrect = ReadGoal(currentIndexDistribution[2]) != 0;
-                        // Unlike 646, these run even when the divisor is 0, so a 0 divisor throws
-                        // DivideByZeroException before the check is used.
-                        bool isQuotientCorrect = auxSolution / ReadGoal(currentIndexDistribution[2]) == (int)ReadGoal(currentIndexDistribution[3]);
-                        bool isRestCorrect = auxSolution % ReadGoal(currentIndexDistribution[2]) == (int)ReadGoal(currentIndexDistribution[4]);
+                        // The divisor check short-circuits these, so a 0 divisor is never used
+                        // in the division.
+                        bool isQuotientCorrect = isDivisiorCorrect && auxSolution / ReadGoal(currentIndexDistribution[2]) == (int)ReadGoal(currentIndexDistribution[3]);
+                        bool isRestCorrect = isDivisiorCorrect && auxSolution % ReadGoal(currentIndexDistribution[2]) == (int)ReadGoal(currentIndexDistribution[4]);
                         return isDivisiorCorrect && isQuotientCorrect && isRestCorrect;
                     }
                 case 648: // Num_Divisions_Residu
@@ -518,10 +518,9 @@ namespace Contents.Motors.Motor8
 				        Goals[currentIndexDistribution[3]].ObjectFilling.ResetCase();
 			        }
 			        
-			        // Result digits are always cleared; this assumes both are filled, otherwise
-			        // ResetCase is called on null.
-			        Goals[currentIndexDistribution[0]].ObjectFilling.ResetCase();       
-			        Goals[currentIndexDistribution[1]].ObjectFilling.ResetCase();
+			        // Result digits are always cleared when filled.
+			        Goals[currentIndexDistribution[0]].ObjectFilling?.ResetCase();       
+			        Goals[currentIndexDistribution[1]].ObjectFilling?.ResetCase();
 
 			        // If neither factor was right, one is placed randomly.
 			        if (!isGoalOneCorrect && !isGoalTwoCorrect)
