@@ -71,7 +71,7 @@ namespace Contents.Motors.Motor8.A148
                 new int[] {9, 7, 4}, new int[]{ 2 }, new int[]{47, 97, 79}, A148VariationBlock.CorrectionMode.IsPrime
             ),
             new VariationParams636(
-                new int[] {8, 3, 1}, new int[]{ 2 }, new int[]{81, 31, 13}, A148VariationBlock.CorrectionMode.IsPrime
+                new int[] {8, 3, 1}, new int[]{ 2 }, new int[]{83, 31, 13}, A148VariationBlock.CorrectionMode.IsPrime
             ),
             new VariationParams636(
                 new int[] {2, 9, 4}, new int[]{ 2 }, new int[]{29}, A148VariationBlock.CorrectionMode.IsPrime
