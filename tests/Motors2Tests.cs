@@ -68,6 +68,19 @@ public class Motors2Tests : SceneTest
     }
 
     [Fact]
+    public void Motor8NumberGoalsOfOneDigitHideEveryLeadingGoal()
+    {
+        var number = new GameObject("number").AddComponent<IntegerGoals>();
+        var goals = Enumerable.Range(0, 3).Select(i => new GameObject("goal" + i).AddComponent<GoalCase>()).ToArray();
+        Set(number, "_goals", goals);
+        Set(number, "_comma", new GameObject("comma"));
+
+        // A one-digit number: the two leading goals are hidden, the units goal alone is active.
+        Assert.Equal(new[] { goals[2] }, number.Init(1, true));
+        Assert.False(goals[0].gameObject.activeSelf || goals[1].gameObject.activeSelf);
+    }
+
+    [Fact]
     public void Motor5MeasureCardsGetDifferentQuantitiesThatSortByTheirSize()
     {
         var cards = new DataType[3];

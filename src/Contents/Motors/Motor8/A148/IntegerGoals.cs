@@ -20,7 +20,7 @@ namespace Contents.Motors.Motor8.A148
             for (var i = 0; i < _goals.Length - numOfActiveGoals; i++)
             {
                 _goals[i].gameObject.SetActive(false);
-                activeGoalsList.RemoveAt(i);
+                activeGoalsList.Remove(_goals[i]);
             }
 
             if (isLastOne) _comma.SetActive(false);
