@@ -112,6 +112,11 @@ namespace Contents.Motors.Motor8
                 i.gameObject.SetActive(true);
                 i.ResetIntegerGoal();
             }
+
+            foreach (var g in _grids)
+            {
+                g.gameObject.SetActive(true);
+            }
         }
 
         /// <summary>
