@@ -481,6 +481,49 @@ public class Motors2Tests : SceneTest
         }
     }
 
+    [Fact]
+    public void Motor8RomanNumeralsPairsTakeOnlyWellFormedNumerals()
+    {
+        var controller = Inactive<Motor8Controller>("motor 8");
+        GiveActivityUI(controller);
+        var dependencies = new GameObject("dependencies").AddComponent<M8Dependencies>();
+        var resources = new GameObject("resources").AddComponent<M8ResourcesManager>();
+        Set(dependencies, "_resources", resources);
+        Set(dependencies, "_motorController", controller);
+        Set(resources, "_tutorial", Inactive<SmartDraggAnimationController>("tutorial"));
+        var panel = new GameObject("A161").AddComponent<A161Distribution>();
+        var balls = Many<DraggCaseText>(2);
+        foreach (var ball in balls)
+            Set(ball, "_text", ball.gameObject.AddComponent<TextMeshProUGUI>());
+        Set(panel, "_goals", Many<GoalCase>(12));
+        Set(panel, "_draggables", balls);
+        foreach (var part in new[] { "_goals1", "_goals2", "_draggables1", "_draggables2" })
+            Set(panel, part, new GameObject(part));
+        Set(panel, "_helpTable", new GameObject("help").AddComponent<RomanNumberHelpTable>());
+        Set(panel, "_commas", new List<GameObject>());
+        Set(panel, "_draggGenerators", new List<DraggCaseGenerator>());
+        Set(resources, "_a161ActivityPanel", panel);
+
+        // Variation 654, third statement: V and X make 5, 10, 15 and 20, one number a pair of goals.
+        var block = new A161VariationBlock();
+        block.InitVariation(654, dependencies);
+        for (int i = 0; i < 3; i++)
+            block.GenerateVariation();
+        void Write(params string[] numerals)
+        {
+            block.ResetStatement();
+            for (int i = 0; i < numerals.Length; i++)
+                for (int j = 0; j < numerals[i].Length; j++)
+                    Tile(numerals[i][j].ToString()).SendToGoal(panel.Goals[2 * i + j]);
+        }
+        Write("V", "X", "XV", "XX");
+        Assert.True(block.IsResulOK());
+
+        // VX is no numeral, though it starts as five.
+        Write("VX", "X", "XV", "XX");
+        Assert.False(block.IsResulOK());
+    }
+
 
     private static MCDSet McdSet(string name, Vector3 position, MCDTag tagPrefab)
     {

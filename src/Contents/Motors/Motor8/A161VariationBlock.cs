@@ -127,7 +127,8 @@ namespace Contents.Motors.Motor8
                 foreach (string roman in totalRomanDraggables)
                 {
                     int contains = roman.RomanToDecimal();
-                    if (answer.Contains(contains) && CheckRepeatedValuesInRomanNumber(roman))
+                    if (answer.Contains(contains) && CheckRepeatedValuesInRomanNumber(roman) &&
+                        roman == contains.ConvertToRoman())
                     {
                         answer.Remove(contains);
                     }
