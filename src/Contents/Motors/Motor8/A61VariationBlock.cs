@@ -41,7 +41,10 @@ namespace Contents.Motors.Motor8
         
         protected override void SetVariation()
         {
-            ReloadOperations();
+            if (_operations == null || _operations.Count == 0)
+            {
+                ReloadOperations();
+            }
             Dependencies.MotorController.SetStatementText("S556");
 
             // A random operation not yet answered correctly.
