@@ -68,8 +68,8 @@ namespace Contents.Motors.PAES
                 max = operation.FirstRange.End;
                 if (operation.MultipyByFirst)
                 {
-                    minIncrement = operation.FirstMultiplyer;
-                    maxIncrement = operation.FirstMultiplyer * operation.FirstMultiplyer;
+                    minIncrement = min * operation.FirstMultiplyer - min;
+                    maxIncrement = max * operation.FirstMultiplyer - max;
                 }
             }
             else if (operator_Ans == operation.SecondAssociatedRandom)
@@ -78,8 +78,8 @@ namespace Contents.Motors.PAES
                 max = operation.SecondRange.End;
                 if (operation.MultipyBySecond)
                 {
-                    minIncrement = operation.SecondMultiplyer;
-                    maxIncrement = operation.SecondMultiplyer * operation.SecondMultiplyer;
+                    minIncrement = min * operation.SecondMultiplyer - min;
+                    maxIncrement = max * operation.SecondMultiplyer - max;
                 }
             }
 
