@@ -26,7 +26,7 @@ namespace Contents.Motors.PAES
                     currentWordIdx += 1;
                     continue;
                 }
-                else if (!found)
+                else if (!found || !ids.ContainsKey(currentWordIdx))
                 {
                     continue;
                 }
