@@ -214,6 +214,22 @@ public partial class Motors3Tests : SceneTest
     }
 
     [Fact]
+    public void MotorsUnlockOnceTheButtonsHiddenAfterTheirAnimationsAreGone()
+    {
+        new UILockHandler();
+        var finished = 0;
+        Core.EventManager.EventManager.AddListener<OnAllAnimatedActionsFinished>(_ => finished++);
+
+        // A wrong tap: the buttons animate, then the wrong ones hide; all is done once the hiding ends.
+        Core.EventManager.EventManager.TriggerEvent(new OnAdditionalEventStart());
+        Core.EventManager.EventManager.TriggerEvent(new OnAnimatedActionStart());
+        Core.EventManager.EventManager.TriggerEvent(new OnAnimatedActionFinish());
+        Assert.Equal(0, finished);
+        Core.EventManager.EventManager.TriggerEvent(new OnAdditionalEventFinished());
+        Assert.Equal(1, finished);
+    }
+
+    [Fact]
     public void ProbabilityQuestionsDrawTheSpinnerAndTheBallsAndGradeTheLikelyColour()
     {
         // Motor 1 plays the probability blocks: its boxes, the spinner and the ball box.

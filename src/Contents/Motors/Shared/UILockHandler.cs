@@ -28,7 +28,11 @@ namespace Contents.Motors.Shared
             EventManager.AddListener<OnAdditionalEventFinished>(OnAdditionalEventFinished);
         }
         void OnAdditionalEventStart(OnAdditionalEventStart a) => _enabledAdditionalElements = false;
-        void OnAdditionalEventFinished(OnAdditionalEventFinished a) => _enabledAdditionalElements = true;
+        void OnAdditionalEventFinished(OnAdditionalEventFinished a)
+        {
+            _enabledAdditionalElements = true;
+            if (AreAllEventsDone) EventManager.TriggerEvent(_onAllAnimatedActionsFinished);
+        }
 
         void OnAnimatedElementStart(OnAnimatedActionStart a) => _counter++;
         void OnAnimatedElementFinish(OnAnimatedActionFinish a)
@@ -37,8 +41,8 @@ namespace Contents.Motors.Shared
             // AreAllEventsDone stays false until Restart.
             _counter--;
 
-            // Only a finish can raise the event; an additional event ending with the counter
-            // already at zero raises nothing.
+            // A finish raises the event here; an additional event ending with the counter
+            // already at zero raises it in OnAdditionalEventFinished.
             if (!AreAllEventsDone) return;
             EventManager.TriggerEvent(_onAllAnimatedActionsFinished);
         }
