@@ -33,6 +33,7 @@ namespace Contents.Tools
         private const float ZOOM_SPEED = 3f;
         private const float HAND_ALPHA_STD = 0.4f;
         private bool _isInLoop;
+        private GameObject _loopDraggedObject;
         private float _loopDelay = 5f;
         private float _animationSpeed = 3f;
         #endregion
@@ -332,16 +333,33 @@ namespace Contents.Tools
 
         #region Public Methods
         /// <summary>
-        /// Stopping the loop does not stop the child coroutines it started. The hand is reset
-        /// directly, but the dragged object keeps its current position and scale.
+        /// Stopping the loop also stops the child coroutines it started. The hand is reset
+        /// directly, and the dragged object keeps its current position at its resting scale.
         /// </summary>
         public void EndLoopAnimation()
         {
             if (_loopCoroutine != null)
             {
-                StopCoroutine(_loopCoroutine);
+                StopAllCoroutines();
+                _loopCoroutine = null;
+                _isInLoop = false;
+                _zoomOut = false;
                 _handCanvas.alpha = 0;
+                _hand.sprite = _openHand;
+                _hand.transform.localScale = _handZoomable._targetZooms[0];
                 _hand.transform.position = _handOriginPosition;
+                if (_loopDraggedObject != null)
+                {
+                    _loopDraggedObject.transform.localScale = _draggableZoomable._targetZooms[0];
+                    if (_loopDraggedObject.GetComponent<ProDraggable>())
+                    {
+                        _loopDraggedObject.GetComponent<ProDraggable>().enabled = true;
+                    }
+                    else if (_loopDraggedObject.GetComponent<DraggableGameObject>())
+                    {
+                        _loopDraggedObject.GetComponent<DraggableGameObject>().enabled = true;
+                    }
+                }
                 IsAnimationPlaying = false;
             }
         }
@@ -361,13 +379,13 @@ namespace Contents.Tools
             }
             else
             {
+                _loopDraggedObject = draggedObject;
                 _loopCoroutine = StartCoroutine(StartAnimationInLoop(draggedObject, targetObject));
             }
         }
 
         /// <summary>
-        /// Does not reset _isInLoop, so it keeps the value from the last StartAnimation call with a
-        /// target.
+        /// Always plays a single pass, so _isInLoop is cleared.
         /// </summary>
         public void StartAnimation(GameObject draggedObject, Vector3 newPosition)
         {
@@ -375,6 +393,7 @@ namespace Contents.Tools
             OnAnimationStart?.Invoke();
             Canvas.ForceUpdateCanvases();
             draggedObject.transform.SetAsLastSibling();
+            _isInLoop = false;
             IsAnimationPlaying = true;
             StartCoroutine(ManageMoveCoroutine(draggedObject, newPosition));
         }
