@@ -251,8 +251,7 @@ namespace Contents.Tools
 
         /// <summary>
         /// zoomType indexes _targetZooms: 0 returns to the saved scale, 1 enlarges. At ZOOM_SPEED 3
-        /// this takes about a third of a second. The last frame sets t just below 1, so the target
-        /// scale is approached but never set exactly.
+        /// this takes about a third of a second. The target scale is set exactly at the end.
         /// </summary>
         private IEnumerator ZoomCoroutine(int zoomType, ZoomableObject zoomableObject)
         {
@@ -267,13 +266,14 @@ namespace Contents.Tools
             {
                 if (zoomableObject._transform == null)
                 {
-                    break;
+                    yield break;
                 }
 
                 zoomableObject._transform.localScale = Vector3.Lerp(initialScale, zoomableObject._targetZooms[zoomType], initialT);
                 initialT += Time.deltaTime * ZOOM_SPEED;
                 yield return null;
             }
+            zoomableObject._transform.localScale = zoomableObject._targetZooms[zoomType];
         }
 
         /// <summary>

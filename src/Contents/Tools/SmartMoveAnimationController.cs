@@ -137,6 +137,7 @@ namespace Contents.Tools
                 initialT += Time.deltaTime * ZOOM_SPEED;
                 yield return null;
             }
+            zoomableObject._transform.localScale = zoomableObject._targetZooms[zoomType];
         }
 
         /// <summary>
@@ -198,6 +199,7 @@ namespace Contents.Tools
         /// </summary>
         public void EndLoopAnimation()
         {
+            _isInLoop = false;
             if (_loopCoroutine != null)
             {
                 StopCoroutine(_loopCoroutine);
