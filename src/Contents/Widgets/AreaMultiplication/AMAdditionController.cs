@@ -531,9 +531,8 @@ namespace Contents.Widgets.AreaMultiplication
 
                         if (!areGridsAlignedWithOrientation)
                         {
-                            // This break only leaves the inner loop; the outer loop continues and
-                            // can overwrite the false with true on a later pair.
-                            break;
+                            // One misaligned pair is enough to stop checking the rest.
+                            return false;
                         }
                     }
                 }
