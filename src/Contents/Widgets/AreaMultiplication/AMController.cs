@@ -160,6 +160,7 @@ namespace Contents.Widgets.AreaMultiplication
             DecomposedOperator2 = GetIntAsList(operation.operator2);
             ResultPanelViewOptionType = resultPanelViewOptionType;
             _gridGenerator.CreateBaseGrid(this, operation.operator1, operation.operator2, ThisModelType, hasStartedWithTutorial);
+            _gridValidator?.Dispose();
             _gridValidator = new AMGridValidator(_gridGenerator);
             _gridGenerator.SetValidator(_gridValidator);
             _gridGenerator.RefreshCandidateRakes();
@@ -174,12 +175,14 @@ namespace Contents.Widgets.AreaMultiplication
                 new AMMultiplicationPopupController(
                     _multiplicationPopupViewTopArrow,
                     _multiplicationPopupViewBottomArrow,
-                    _gridGenerator, modelType == ModelType.Abstract);
-            if(modelType != ModelType.Abstract)
+                    _gridGenerator, ThisModelType == ModelType.Abstract);
+            if(ThisModelType != ModelType.Abstract)
                 MultiplicationPopupController.EnableListeners();
             
+            OperationDisplayController?.Dispose();
             OperationDisplayController = new AMOperationDisplayController(_operationPanel, _operationText);
             OperationDisplayController.ShowOperation(operation);
+            BackButtonController?.Dispose();
             this.BackButtonController = new BackButtonController(this, _backButton, _isInWidgetMode);
             // Strategy steps start off. SetStrategySteps has to be called after Init to turn them
             // on.
@@ -303,7 +306,7 @@ namespace Contents.Widgets.AreaMultiplication
                 {
                     for (int y = 0; y < definition.GetHeight(); ++y)
                     {
-                        elementsList.Add(_gridGenerator.GetElement(new Vector2(x, y)));
+                        elementsList.Add(_gridGenerator.GetElement(new Vector2((int)definition.AnchorPosition.x + x, (int)definition.AnchorPosition.y + y)));
                     }
                 }
             }
