@@ -48,6 +48,7 @@ namespace Contents.Widgets.AreaMultiplication
         {
             // The old label is always destroyed first, so calling this again redraws instead of
             // adding a second label.
+            ResetResultPanel();
             _gridGenerator.DestroyResultPanel(_resultPanel);
             string resultText = null;
             bool shouldCreateResultPanel = false;
