@@ -111,6 +111,7 @@ namespace Contents.Widgets.AreaMultiplication
 
             if (IsTiled)
             {
+                HideFullImage();
                 SetImageTiling();
             }
         }
