@@ -1211,7 +1211,10 @@ namespace Contents.Widgets.AreaMultiplication
             {
                 // Destroy runs at the end of the frame. The slots are nulled at once so nothing
                 // reads the old cells.
-                Destroy(disposableItem);
+                if (disposableItem != null)
+                {
+                    Destroy(disposableItem.gameObject);
+                }
             }
             Array.Clear(disposableList, 0, disposableList.Length);
         }
