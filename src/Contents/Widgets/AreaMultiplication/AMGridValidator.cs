@@ -66,6 +66,12 @@ namespace Contents.Widgets.AreaMultiplication
             // checks are appended after them.
             List<ValidationErrorTypes> isFirstElementCandidate;
             
+            if (newGridRequest == null)
+            {
+                validationErrors = new List<ValidationErrorTypes> { ValidationErrorTypes.NullGridRequest };
+                return false;
+            }
+
             IsFirstElementADragCandidate(newGridRequest, out isFirstElementCandidate);
 
             var isRequestValid = newGridRequest != null;
