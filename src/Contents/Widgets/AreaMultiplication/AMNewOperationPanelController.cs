@@ -40,7 +40,7 @@ namespace Contents.Widgets.AreaMultiplication
             // Initialize runs on both enabling and disabling, so the fields are cleared either
             // way.
             Initialize();
-            _widgetController.OperationDisplayController?.SetActiveMode(shouldEnable);
+            _widgetController.OperationDisplayController?.SetActiveMode(!shouldEnable);
         }
 
         public void SetVisibility(bool isVisible)
