@@ -106,12 +106,12 @@ namespace Contents.Widgets.AreaMultiplication
         }
 
         /// <summary>
-        /// Resets the highlight only when no select arrived since the previous deselect, so moving
-        /// between fields never flashes back to plain text.
+        /// Resets the highlight when the selected field loses focus; a following select tints the
+        /// matching factor again.
         /// </summary>
         private void OnInputFieldDeselected(InputFieldDeselectedEvent e)
         {
-            if (!_isCurrentlySelected)
+            if (_isCurrentlySelected)
             {
                 ShowOperation(HighlightType.None);
             }
