@@ -94,6 +94,7 @@ public partial class Applets3Tests
         screen.UI.SubmitButton.OnPointerClick(null);
         Assert.True(field.IsMultiplicationCorrect);
         Assert.All(elements, e => Assert.Equal(AMGridElement.StateType.Solved, e.CurrentState));
+        float share = screen.Bar.TotalProgress;
         screen.EndExpression();
         Assert.Equal(1, applet.CurrentHyperStep);
         Assert.True(Runtime.RunUntil(() => !tractor.gameObject.activeSelf, 10));
@@ -102,6 +103,8 @@ public partial class Applets3Tests
         screen.EndExpression();
         Assert.Equal(0, applet.CurrentHyperStep);
         Assert.Equal(1, Get<int>(applet, "_currentStatement"));
+        // The solved field counted once: each of the two hypersteps earned the same share.
+        Assert.Equal(2 * share, screen.Bar.TotalProgress, 3);
         Assert.Empty(generator.CurrentGridList);
         Assert.All((AMGridElement[])Get<object>(generator, "_instantiatedElementList"), e => Assert.Equal(AMGridElement.StateType.Empty, e.CurrentState));
     }

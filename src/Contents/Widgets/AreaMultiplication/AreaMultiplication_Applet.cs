@@ -143,9 +143,6 @@ namespace Contents.Widgets.AreaMultiplication
         public void SetStatementText(string translatorId,string[] parameters = null)
         {
             var statementText = StatementTextComponent;
-            // The assignment inside the call stores the parameters on the translator first, then
-            // passes the same array as the argument.
-            statementText.Translator.SetImmediate(translatorId, statementText.Translator.Parameters = parameters);
 
             // A pending hide is run at once and its timer cancelled, so each new text gets the
             // full 3 second display.
@@ -154,6 +151,10 @@ namespace Contents.Widgets.AreaMultiplication
                 HideStatementText();
                 StopCoroutine(_hideStatementTextAfterSecondsCoroutine);
             }
+
+            // The assignment inside the call stores the parameters on the translator first, then
+            // passes the same array as the argument.
+            statementText.Translator.SetImmediate(translatorId, statementText.Translator.Parameters = parameters);
             _hideStatementTextAfterSecondsCoroutine = StartCoroutine(CallAfterSeconds(STATEMENT_TEXT_HIDE_WAIT_TIME, HideStatementText));
         }
         
@@ -301,9 +302,9 @@ namespace Contents.Widgets.AreaMultiplication
                 base.OnSubmitButtonClick();
             }
 
-            // A single solved grid also reports success, even if the flag is already set, so both
-            // branches can submit in the same call.
-            if (_amWidget.IsGridSolved() && _amWidget.GetCurrentGrids().Count == 1)
+            // A single solved grid also reports success, even if the flag is already set, unless
+            // the branch above has already submitted in this call.
+            else if (_amWidget.IsGridSolved() && _amWidget.GetCurrentGrids().Count == 1)
             {
                 _solvedMultiplicationHyperstep = true;
                 LastResult = true;
