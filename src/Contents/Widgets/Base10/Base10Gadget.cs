@@ -288,14 +288,38 @@ namespace Contents.Widgets.Base10
             {
                 foreach (var r in _selectedReglets)
                 {
-                    // In hierarchy mode, children are not moved back to _regletsParent after a
-                    // drag.
-                    if (r != null && (reglet != r) && !_regletsHierarchy)
+                    // After a drag, each reglet goes back to the parent for its size; outside
+                    // hierarchy mode this is _regletsParent.
+                    if (r != null && (reglet != r))
                     {
-                        r.transform.SetParent(_regletsParent);
+                        r.transform.SetParent(RegletParentFor(r));
                     }
                 }
             }
+        }
+
+        private Transform RegletParentFor(Reglet r)
+        {
+            if (_regletsHierarchy)
+            {
+                switch (r.Type)
+                {
+                    case Reglet.Types.Reglet1:
+                        if (_regletsUnitParent != null) return _regletsUnitParent;
+                        break;
+                    case Reglet.Types.Reglet10:
+                        if (_regletsDecensParent != null) return _regletsDecensParent;
+                        break;
+                    case Reglet.Types.Reglet100:
+                        if (_regletsCentsParent != null) return _regletsCentsParent;
+                        break;
+                    case Reglet.Types.Reglet1000:
+                        if (_regletsThousandsParent != null) return _regletsThousandsParent;
+                        break;
+                }
+            }
+
+            return _regletsParent;
         }
 
         private void OnRegletIsSelected(Reglet reglet)
@@ -1217,9 +1241,9 @@ namespace Contents.Widgets.Base10
         private IEnumerator DestroyRegletsCoroutine()
         {
             if (_isRegletLocked)
-                yield return null;
+                yield break;
             if (!IsAbleToAction)
-                yield return null;
+                yield break;
 
             foreach (var reglet in _selectedReglets)
             {
@@ -1433,6 +1457,14 @@ namespace Contents.Widgets.Base10
         public void DisactiveGadget()
         {
             StopAllCoroutines();
+            if (_nRotations > 0)
+            {
+                Unlock();
+            }
+
+            _nRotations = 0;
+            _nJoins = 0;
+            _nDisplacements = 0;
             DestroyAllReglets();
         }
 
