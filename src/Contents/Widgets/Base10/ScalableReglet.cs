@@ -210,6 +210,8 @@ namespace Contents.Widgets.Base10
         {
             // The demo is a transparent, non-interactive copy snapped onto this rod to preview the
             // result.
+            if (_demo != null)
+                DestroyImmediate(_demo);
             var demoReglet = Instantiate(gameObject, transform);
             _demo = demoReglet;
             ScalableReglet r = demoReglet.GetComponent<ScalableReglet>();
@@ -330,12 +332,14 @@ namespace Contents.Widgets.Base10
 
         public void SubstractReglet()
         {
+            // A rod of 1 is not reduced, since 0 has no colour entry.
+            if (_value <= 1)
+                return;
             if (_demo != null)
             {
                 Destroy(_demo);
                 _demo = null;
             }
-            // Reducing a rod of 1 gives 0, which has no colour entry.
             Generate(_value - 1);
         }
 
