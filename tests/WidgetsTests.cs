@@ -109,6 +109,39 @@ public class WidgetsTests : SceneTest
     }
 
     [Fact]
+    public void CalculatorKeepsTheDecimalCommaOfEachOperand()
+    {
+        var calculator = new GameObject().AddComponent<Contents.Widgets.Calculator.Calculator>();
+        calculator.resultText = new GameObject().AddComponent<TextMeshProUGUI>();
+        calculator.operationText = new GameObject().AddComponent<TextMeshProUGUI>();
+        Runtime.RunFrames(1);
+
+        // A comma typed first starts 0,; a backspace on 0,25 leaves 0,2.
+        foreach (var key in new[] { ",", "2", "5" })
+            calculator.GetButtonInput(key);
+        calculator.BackSpace();
+        Assert.Equal(0.2d, calculator.DisplayNumber);
+
+        // On a device that writes decimals with a comma, a comma also follows an operator.
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("es-ES");
+        try
+        {
+            calculator.ACButtonPressed();
+            foreach (var key in new[] { "1", ",", "5", "+", ",", "2", "=" })
+                calculator.GetButtonInput(key);
+            Assert.Equal(1.7d, calculator.Result, 10);
+            // A repeated equals adds 0,2 again.
+            calculator.GetButtonInput("=");
+            Assert.Equal(1.9d, calculator.Result, 10);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void AbacusReadsTheBeadsOnEachPoleAsUnitsAndTens()
     {
         var widget = new GameObject("Abacus");

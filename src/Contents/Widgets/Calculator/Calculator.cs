@@ -218,6 +218,7 @@ namespace Contents.Widgets.Calculator
 
             if (_isOperationInput)
             {
+                _isDecimalNumber = false;
                 _lastOperationText = operationText.text;
 
                 // Pressing a second operator in a row replaces the trailing operator rather than
@@ -256,7 +257,7 @@ namespace Contents.Widgets.Calculator
                     // result, so the stored operator and a new letter for the stored operand
                     // complete a two-operand expression.
                     _operationCode += _operationBeforeIgual;
-                    AddElementToDictionary(double.Parse(_lastNumberOperation));
+                    AddElementToDictionary(double.Parse(_lastNumberOperation, CultureInfo.InvariantCulture));
                     SetOperationExpression(_operationCode, input);
                 }
                 else
@@ -297,9 +298,10 @@ namespace Contents.Widgets.Calculator
 
                 // A lone leading zero is replaced, so typing "0" then "7" gives "7", not "07".
                 if (_displayNumberText == ZERO) _displayNumberText = string.Empty;
+                if (_displayNumberText == string.Empty && input == COMA) _displayNumberText = ZERO;
 
                 _displayNumberText += input;
-                _displayNumber = double.Parse(_displayNumberText);
+                _displayNumber = double.Parse(_displayNumberText, CultureInfo.InvariantCulture);
 
                 // While a decimal number ends in zero, the raw text is shown so a trailing "0"
                 // such as "1.0" is not lost when the number is formatted.
@@ -407,7 +409,7 @@ namespace Contents.Widgets.Calculator
                     _isDecimalNumber = false;
 
                 _displayNumberText = _displayNumberText.Remove(_displayNumberText.Length - 1);
-                _displayNumber = double.Parse(_displayNumberText);
+                _displayNumber = double.Parse(_displayNumberText.Replace(COMA, "."), CultureInfo.InvariantCulture);
                 resultText.text = _displayNumber.ToString(CultureInfo.InvariantCulture);
                 operationText.text = $"{_lastOperationText}{_displayNumberText}";
             }
