@@ -35,9 +35,9 @@ namespace Contents.Widgets.CityBuilder
             var passedTime = 0f;
             var currentFrame = 0;
 
-            // Float accumulation can leave passedTime just under the duration, allowing one more
-            // step past the last texture.
-            while (passedTime < ANIMATION_DURATION)
+            // Float accumulation can leave passedTime just under the duration, so the frame index
+            // also bounds the loop.
+            while (passedTime < ANIMATION_DURATION && currentFrame < _textures.Length)
             {
                 _renderer.material.mainTexture = _textures[currentFrame];
                 yield return new WaitForSeconds(timeFraction);
