@@ -187,7 +187,7 @@ namespace Contents.Widgets.CityBuilder
         }
 
         /// <summary>
-        /// Any brick above the target, of any aspect and at any horizontal distance, makes it count
+        /// Any visible brick above the target, at any horizontal distance, makes it count
         /// as supported; otherwise it floats only with no visible brick about one unit away.
         /// </summary>
         private bool IsFloatingBrick(IBrickModel targetModel)
@@ -205,7 +205,9 @@ namespace Contents.Widgets.CityBuilder
                     neighbours.Add(brick);
                 }
 
-                if (brick.Position.y > targetModel.Position.y)
+                if (brick.Position.y > targetModel.Position.y &&
+                    brick.CurrentAspect != BrickAspects.Hidden &&
+                    brick.CurrentAspect != BrickAspects.Breaking)
                 {
                     return false;
                 }
