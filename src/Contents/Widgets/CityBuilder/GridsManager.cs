@@ -69,6 +69,10 @@ namespace Contents.Widgets.CityBuilder
                 // oldModel does not affect this.
                 _model3DSaver.SaveModel(newModel);
             }
+            else
+            {
+                oldModel.Init(LoadedModel.Type, LoadedModel.Bricks, isRndColors);
+            }
         }
 
         public Model3D CreateModel3DFromCurrentModel(bool isRndColors = false)
