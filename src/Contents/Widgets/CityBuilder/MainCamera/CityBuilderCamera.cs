@@ -34,7 +34,7 @@ namespace Contents.Widgets.CityBuilder.MainCamera
             bool zoomInInput = Input.GetAxis(MOUSE_WHEEL_AXIS) > 0;
             bool zoomOutInput = Input.GetAxis(MOUSE_WHEEL_AXIS) < 0;
 
-            // Any two-finger frame counts as a zoom; equal distances zoom in.
+            // A two-finger frame zooms only when the spacing changes; equal distances do not zoom.
             if ( Input.touchSupported && Input.touchCount == 2 )
             {
                 Touch touchZero = Input.GetTouch(0);
@@ -50,7 +50,7 @@ namespace Contents.Widgets.CityBuilder.MainCamera
                 {
                     zoomOutInput = true;
                 }
-                else
+                else if (prevMagnitude - currentMagnitude < 0)
                 {
                     zoomInInput = true;
                 }
