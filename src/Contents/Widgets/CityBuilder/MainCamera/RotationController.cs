@@ -33,9 +33,10 @@ namespace Contents.Widgets.CityBuilder.MainCamera
         public void SetRotation(Transform target)
         {
             // Reading back euler angles gives pitch within 0 to 360, so a slight upward tilt reads
-            // near 360 and clamps to 90.
+            // near 360 and is shifted below zero before clamping.
             float yaw = target.eulerAngles.y;
             float pitch = target.eulerAngles.x;
+            if (pitch > 180f) pitch -= 360f;
 
             yaw += _speedH * Input.GetAxis(MOUSE_X_AXIS);
             pitch -= _speedV * Input.GetAxis(MOUSE_Y_AXIS);
