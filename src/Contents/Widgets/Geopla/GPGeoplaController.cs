@@ -80,7 +80,7 @@ namespace Contents.Widgets.Geopla
         /// <summary>
         /// Maps each polygon type to the generator that turns grid points into vertices.
         /// CreateGPShape looks types up here, so a type missing from this table throws
-        /// KeyNotFoundException. Its key order is also what GenerateRandomGPShape counts through.
+        /// KeyNotFoundException.
         /// </summary>
         public static readonly Dictionary<GPShape.PolygonTypes, IPolygonGenerator> POLYGON_GENERATORS =
             new Dictionary<GPShape.PolygonTypes, IPolygonGenerator>
@@ -316,13 +316,12 @@ namespace Contents.Widgets.Geopla
             GPShape.PolygonTypes type = GPShape.PolygonTypes.none;
 
             // The integer Random.Range excludes its upper bound, so for a block of 5 types the
-            // index falls in 0..3.
-            int index = Random.Range(0, POLYGONS_BY_BLOCK[block].Length - 1);
+            // index falls in 0..4.
+            int index = Random.Range(0, POLYGONS_BY_BLOCK[block].Length);
             int i = 0;
 
-            // The index picks a position in the enumeration order of POLYGON_GENERATORS keys, not
-            // an entry of the block array. If no key matches, type stays none.
-            foreach (var t in POLYGON_GENERATORS.Keys)
+            // The index picks an entry of the block array. If no entry matches, type stays none.
+            foreach (var t in POLYGONS_BY_BLOCK[block])
             {
                 if (i == index)
                 {
