@@ -193,7 +193,10 @@ namespace Contents.Widgets.Geopla
         {
             GPShape.OnGPShapeIsCreated -= OnAnyGPShapeIsCreated;
             GPShape.OnGPShapeIsDestroyed -= OnAnyGPShapeIsDestroyed;
-            _instance = null;
+            if (_instance == this)
+            {
+                _instance = null;
+            }
         }
 
         private void OnAnyGPShapeIsCreated(GPShape shape)
