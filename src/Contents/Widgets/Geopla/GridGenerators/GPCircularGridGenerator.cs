@@ -56,8 +56,7 @@ namespace Contents.Widgets.Geopla.GridGenerators
         {
             // Find the offset for each point
             int numberOfPoints = (int)_slider.value;
-            // A zero slider value yields null; CreateSliderPoints then reads points.Length on that
-            // null.
+            // A zero slider value yields null; no preview points or grid are made.
             if (numberOfPoints == 0)
             {
                 return null;
@@ -139,6 +138,10 @@ namespace Contents.Widgets.Geopla.GridGenerators
             }
 
             Vector2[] points = Generate(_minSliderPointsLimit, _maxSliderPointsLimit, 0, 0);
+            if (points == null)
+            {
+                return;
+            }
 
             _sliderPoints = new Image[points.Length];
 

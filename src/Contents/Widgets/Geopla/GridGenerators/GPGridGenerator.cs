@@ -60,6 +60,10 @@ namespace Contents.Widgets.Geopla.GridGenerators
                 _gridBounds.x = columns;
                 _gridBounds.y = rows;
                 Vector2[] positions = Generate(minBounds, maxBounds, rows, columns);
+                if (positions == null)
+                {
+                    return;
+                }
 
                 GPGridController.Instance.Set(positions, new Vector2(columns, rows), this);
 
