@@ -190,10 +190,10 @@ namespace Contents.Widgets.Geopla.GridGenerators
             for (int j = 0; j < columns.Length; j++)
             {
                 var rowSplit = new int[2];
-                // Gives 2..4. The second part gets 6 minus the first, so the two parts together
-                // cover 6 + 1 shared row minus 1. Example: 3 and 3 start at rows 0 and 2.
+                // Gives 2..4. The second part gets 7 minus the first, so with the shared row the
+                // two parts together span 6 rows. Example: 3 and 4 start at rows 0 and 2.
                 rowSplit[0] = UnityEngine.Random.Range(SEGMENT_COLUMNS_AND_ROWS - 4, SEGMENT_COLUMNS_AND_ROWS - 1);
-                rowSplit[1] = SEGMENT_COLUMNS_AND_ROWS - rowSplit[0];
+                rowSplit[1] = SEGMENT_COLUMNS_AND_ROWS - rowSplit[0] + 1;
                 var rowCounter = 0;
                 for (int k = 0; k < rowSplit.Length; k++)
                 {
