@@ -34,19 +34,19 @@ namespace Contents.Widgets.Geopla.Others
 
                 if (DoIntersect(polygon[i], polygon[next], p, extreme))
                 {
-                    // An edge collinear with p and the ray decides the result at once: Frontier if
-                    // p lies within the edge's bounding box, otherwise Outside, without finishing
-                    // the count.
+                    // An edge collinear with p and the ray returns Frontier at once if p lies
+                    // within the edge's bounding box; otherwise the count goes on.
                     if (Orientation(polygon[i], p, polygon[next]) == 0)
                     {
                         if (OnSegment(polygon[i], p, polygon[next]))
                         {
                             return PointStatus.Frontier;
                         }
-                        else
-                            return PointStatus.Outside;
                     }
-                    ++count;
+                    // Count the edge only when its ends lie on opposite sides of p.y, so a shared
+                    // vertex is counted once and horizontal edges not at all.
+                    if ((polygon[i].y > p.y) != (polygon[next].y > p.y))
+                        ++count;
                 }
                 // Walking with the wrapped index visits each edge once, including the closing edge
                 // from the last point back to polygon[0].
