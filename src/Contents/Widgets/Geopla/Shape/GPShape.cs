@@ -80,6 +80,7 @@ namespace Contents.Widgets.Geopla.Shape
         private bool _isInited = false;
         private Color _color = DEFAULT_COLOR;
         private Coroutine _highlightCoroutine = null;
+        private Color _highlightLastColor = DEFAULT_COLOR;
         private bool _isDeselecting = false;
         private GPShape _parentGPShape;
         private GPShape _childGPShape;
@@ -499,9 +500,10 @@ namespace Contents.Widgets.Geopla.Shape
             if (_geoplaController.MaxSelectableShapes != -1 &&
                 _geoplaController.SelectedShapes.Count >= _geoplaController.MaxSelectableShapes)
             {
-                for (int i = 0; i < _geoplaController.SelectedShapes.Count; i++)
+                var selectedShapes = _geoplaController.SelectedShapes.ToList();
+                for (int i = 0; i < selectedShapes.Count; i++)
                 {
-                    _geoplaController.SelectedShapes[i].Deselect();
+                    selectedShapes[i].Deselect();
                 }
                 
                 _geoplaController.SelectedShapes.Add(this);
@@ -668,7 +670,11 @@ namespace Contents.Widgets.Geopla.Shape
         public void Highlight(int iterations = 2)
         {
             if(_highlightCoroutine != null)
+            {
                 StopCoroutine(_highlightCoroutine);
+                CurrentColor = _highlightLastColor;
+                _canvasGroup.alpha = 1f;
+            }
             
             _highlightCoroutine = StartCoroutine(HighlightCoroutine(iterations));
         }
@@ -784,7 +790,7 @@ namespace Contents.Widgets.Geopla.Shape
             {
                 var i = (PolygonTypes) v;
 
-                if (PolygonTypeSides(i) < sidesLength)
+                if (PolygonTypeSides(i) > 0 && PolygonTypeSides(i) < sidesLength)
                 {
                     result = i;
                     break;
@@ -1019,7 +1025,7 @@ namespace Contents.Widgets.Geopla.Shape
         /// </summary>
         private IEnumerator HighlightCoroutine(int iterations)
         {
-            var lastColor = CurrentColor;
+            _highlightLastColor = CurrentColor;
             CurrentColor = Color.cyan;
             for (int i = 0; i < iterations; i++)
             {
@@ -1043,7 +1049,8 @@ namespace Contents.Widgets.Geopla.Shape
             }
 
             // The colour captured at the start is restored once the fades finish.
-            CurrentColor = lastColor;
+            CurrentColor = _highlightLastColor;
+            _highlightCoroutine = null;
         }
 
         #endregion
