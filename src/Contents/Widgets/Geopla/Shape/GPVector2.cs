@@ -84,7 +84,10 @@ namespace Contents.Widgets.Geopla.Shape
                 A.AttachedImage.color = value;
                 B.AttachedImage.color = value;
                 B.AttachedColor = value;
-                _measurePanel.PanelColor = value;
+                if (_measurePanel != null)
+                {
+                    _measurePanel.PanelColor = value;
+                }
             }
         }
 
