@@ -146,9 +146,9 @@ namespace Contents.Widgets.Geopla.Tools {
                 case Type type when type == typeof(GPCircularGridGenerator):
                     GPCircularGridGenerator circularGridGenerator = (GPCircularGridGenerator)gridGenerator;
 
-                    // Only the y of this transformed point is used, as the radial distance of each
+                    // Only the y of this transformed direction is used, as the radial distance of each
                     // label from its point.
-                    Vector3 circularOffset = _gridVisualizer.transform.TransformPoint(new Vector3(0, NUMBER_FIELD_OFFSET, 0));
+                    Vector3 circularOffset = _gridVisualizer.transform.TransformDirection(new Vector3(0, NUMBER_FIELD_OFFSET, 0));
 
                     // The ring's point count excludes the middle point. For example, GridBounds.y
                     // = 9 with a middle point gives 8 ring points spaced 45 degrees apart.
