@@ -87,12 +87,14 @@ namespace Contents.Widgets.Geopla.Tools {
         }
 
         /// <summary>
-        /// Always takes the pin from slot 0, keeping the tray's z so it stays in the same UI plane.
+        /// Takes the pin from the first filled slot, keeping the tray's z so it stays in the same UI plane.
         /// </summary>
         public GameObject AttachPin(Vector2 position, bool isLocked = false) {
+            int pinIndex = 0;
+            while (_gpPins[pinIndex] == null) { pinIndex++; }
             Vector3 worldPosition = position;
-            worldPosition.z = _gpPins[0].transform.position.z;
-            GameObject activedPin = ActivePin(0, isLocked);
+            worldPosition.z = _gpPins[pinIndex].transform.position.z;
+            GameObject activedPin = ActivePin(pinIndex, isLocked);
             activedPin.transform.position = worldPosition;
             activedPin.SetActive(true);
             return activedPin;
@@ -216,7 +218,7 @@ namespace Contents.Widgets.Geopla.Tools {
                             break;
                         }
                     }
-                    if (_maxPins - _currentUsingPins <= 3) {
+                    if (gpPinIndex >= 0 && _maxPins - _currentUsingPins <= 3) {
                         CreatePin(gpPinIndex);
                     }
                 };
