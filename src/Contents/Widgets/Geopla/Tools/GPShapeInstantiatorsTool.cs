@@ -259,6 +259,7 @@ namespace Contents.Widgets.Geopla.Tools {
             newRubberInstantiator.MaxGPVertexs = _maxRubberGPVertexs;
             newRubberInstantiator.IsSplittable = _isSplittable;
             newRubberInstantiator.ImageColor = _color;
+            newRubberInstantiator.MaterialAndColor = _materialAndColor;
             ManageSubscription(newRubberInstantiator);
             if (locked) { LockRubber(); }
             ManageResponsive();
@@ -270,6 +271,7 @@ namespace Contents.Widgets.Geopla.Tools {
             newYarnInstantiator.MaxGPVertexs = MaxYanGPVertexs;
             newYarnInstantiator.IsSplittable = _isSplittable;
             newYarnInstantiator.ImageColor = _color;
+            newYarnInstantiator.MaterialAndColor = _materialAndColor;
             ManageSubscription(newYarnInstantiator);
             if (locked) { LockYarn(); }
             ManageResponsive();
