@@ -90,7 +90,12 @@ namespace Contents.Widgets.Geopla.Tools
         {
             // A manual highlight replaces both a running pulse and a pending delayed one.
             if (_highlightCoroutine != null)
+            {
                 StopCoroutine(_highlightCoroutine);
+
+                _rectTransform.localScale = Vector3.one;
+                UtilFunctions.SetPivot(_rectTransform, _initialPivotPoint);
+            }
 
             if (_delayedHighlightCoroutine != null)
                 StopCoroutine(_delayedHighlightCoroutine);
