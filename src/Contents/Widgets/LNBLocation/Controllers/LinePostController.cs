@@ -198,6 +198,7 @@ namespace Contents.Widgets.LNBLocation.Controllers
                 {
                     OnPostEnterVisisbleLine?.Invoke(this);
                 }
+                _isVisible = !_isVisible;
             }
         }
 
