@@ -140,12 +140,12 @@ namespace Contents.Widgets.LNBLocation.Planets
         }
         /// <summary>
         /// Puts the planet 50 units per interval to the right of the first post, e.g. first post
-        /// 10, interval 5, number 17.5 gives 1.5 intervals, so 75 units right. Abs keeps the maths
-        /// right only when both numbers share a sign.
+        /// 10, interval 5, number 17.5 gives 1.5 intervals, so 75 units right. Signed values keep
+        /// the maths right for negative numbers too.
         /// </summary>
         public void SetPlanetPosition(LinePostController linePostController = null)
         {
-            var percentage = (Mathf.Abs(_planetNumber) - Mathf.Abs(_poolingController.TopLine.LinePosts[0].PostNumber)) 
+            var percentage = (_planetNumber - _poolingController.TopLine.LinePosts[0].PostNumber) 
                              / (Mathf.Abs(_poolingController.TopLine.LinePosts[0].PostNumber) 
                                 + _poolingController.IntervalNumber - Mathf.Abs(_poolingController.TopLine.LinePosts[0].PostNumber));
             
@@ -455,6 +455,18 @@ namespace Contents.Widgets.LNBLocation.Planets
             }
 
             _corePlanet.transform.localScale = Vector3.one * newScale;
+
+            if (appear)
+            {
+                core.a = _initialPlanetColor.a;
+                clouds.a = _initialCloudColor.a;
+                pattern.a = _initialPatternColor.a;
+                shadow.a = _initialShadowColor.a;
+                _planetColorController.CircleImage.color = core;
+                _planetColorController.CloudsImage.color = clouds;
+                _planetColorController.PatternImage.color = pattern;
+                _planetColorController.ShadowImage.color = shadow;
+            }
 
             if (newScale == 0)
             {
