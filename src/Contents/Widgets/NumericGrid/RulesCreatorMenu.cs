@@ -59,8 +59,8 @@ namespace Contents.Widgets.NumericGrid
 
         public void FirstNumberModified(int firstNum, int index)
         {
-            // Also bails when the index is past the count, before the key lookup.
-            if (_rules.Count == 0 || index > _rules.Count)
+            // Also bails when the index is past the last row, before the key lookup.
+            if (_rules.Count == 0 || index >= _rulesOptions.Length)
             {
                 return;
             }
@@ -71,7 +71,7 @@ namespace Contents.Widgets.NumericGrid
         }
         public void EndingNumberModified(int endNum, int index)
         {
-            if (_rules.Count == 0 || index > _rules.Count)
+            if (_rules.Count == 0 || index >= _rulesOptions.Length)
             {
                 return;
             }
@@ -82,7 +82,7 @@ namespace Contents.Widgets.NumericGrid
         }
         public void OffsetNumberModified(int offset, int index)
         {
-            if (_rules.Count == 0 || index > _rules.Count)
+            if (_rules.Count == 0 || index >= _rulesOptions.Length)
             {
                 return;
             }
