@@ -1355,6 +1355,7 @@ namespace Contents.Widgets.NumericLine
 
             // Auto-added jumps never take focus.
             ActiveOperationFields(operatorType, _lastAutoAddNodeOpts == null ? autoSelect : false);
+            _lastAutoAddNodeOpts = null;
 
             OnChildIsCreated?.Invoke(node._controller);
         }
