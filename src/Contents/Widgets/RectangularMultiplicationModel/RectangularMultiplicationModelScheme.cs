@@ -1259,8 +1259,8 @@ namespace Contents.Widgets.RectangularMultiplicationModel
                     littleDigits = DecimalModulus(_columns[i].GetCellNumber(0));
                 else
                     littleDigits = IntegerModulus(_columns[i].GetCellNumber(0));
-                // The flag is set to littleDigits != 0, which is the opposite of a correct part.
-                _columns[i].SetCellCorrect(0, littleDigits != 0);
+                // The flag is set to littleDigits == 0, so only a part with no lower digits is correct.
+                _columns[i].SetCellCorrect(0, littleDigits == 0);
                 if (littleDigits != 0) result = false;
             }
 
@@ -1315,7 +1315,7 @@ namespace Contents.Widgets.RectangularMultiplicationModel
                 else
                     littleDigits = IntegerModulus(FirstColumn.GetCellNumber(i));
 
-                FirstColumn.SetCellCorrect(i, littleDigits != 0);
+                FirstColumn.SetCellCorrect(i, littleDigits == 0);
                 if (littleDigits != 0) result = false;
             }
 
