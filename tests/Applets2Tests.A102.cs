@@ -114,6 +114,33 @@ public partial class Applets2Tests
         Assert.Equal("0-0-0-0-0-1-1-0-0-0-0-0-0-12", A102Metrics(controller));
     }
 
+    [Fact]
+    public void A102WrongRootSumShowsItsResultUnderTheRootNotInTheText()
+    {
+        // A sum of a root pack (square roots): the root widget shows 49, the text stays empty.
+        var panel = Make<MillionaireQuestionPanel>("sum");
+        Set(panel, "_button", panel.gameObject.AddComponent<Button>());
+        Set(panel, "_backgroundImage", panel.gameObject.AddComponent<Image>());
+        Set(panel, "_text", Make<TextMeshProUGUI>("text", panel.transform));
+        var root = Make<Contents.Motors.Commons.SquareRootEquality>("root", panel.transform);
+        var under = Make<Contents.Motors.Commons.SquareRoot>("under", root.transform);
+        Set(under, "_numberText", Make<TextMeshProUGUI>("number", under.transform));
+        var result = Make<TextMeshProUGUI>("result", root.transform);
+        Set(root, "_squareRoot", under);
+        Set(root, "_resultText", result);
+        Set(panel, "_squareRoot", root);
+        panel.SetOperation(new A102StatementGenerator.Operation { operandA = 49, result = 7, text = " = ",
+            operationSign = A102StatementGenerator.OperationSign.Sqrt, operationMath = A102StatementGenerator.OperationMath.Sqrt }, 0);
+        Assert.False(result.gameObject.activeSelf);
+
+        // Answered wrongly: the right result is shown under the root, as after a right answer.
+        panel.IncorrectAnswer();
+        Assert.Equal("", panel.Text.text);
+        Assert.Equal("7", result.text);
+        Assert.True(result.gameObject.activeSelf);
+        Assert.True(panel.OperationSolved);
+    }
+
     private static string A102Metrics(A102Controller controller) =>
         ((Core.Game.Entities.SessionsModule.UserAppletMetrics)Call(controller, "SetMetrics", new Core.Game.Entities.SessionsModule.UserAppletMetrics())).metric;
 

@@ -94,7 +94,15 @@ namespace Contents.AppletControllers.A102
 
         public void IncorrectAnswer()
         {
-            _text.text += _operation.result.ToString();
+            if (_operation.operationMath != A102StatementGenerator.OperationMath.Sqrt)
+            {
+                _text.text += _operation.result.ToString();
+            }
+            else
+            {
+                _squareRoot.SetResult(_operation.result);
+                _squareRoot.ShowResult(true);
+            }
             _backgroundImage.color = _incorrectColor;
             _operation.solved = true;
 
