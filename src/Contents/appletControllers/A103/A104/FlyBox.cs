@@ -108,12 +108,12 @@ namespace Contents.AppletControllers.A103.A104
 
         public void BoxToTop()
         {
-            _textBox.position = UP_BOX_POSITION;
+            _textBox.localPosition = UP_BOX_POSITION;
         }
 
         public void BoxToBottom()
         {
-            _textBox.position = DOWN_BOX_POSITION;
+            _textBox.localPosition = DOWN_BOX_POSITION;
         }
 
         public void StartAnimation(FlyBoxsAnimations trigger)
