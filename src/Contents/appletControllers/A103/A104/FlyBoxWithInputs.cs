@@ -308,7 +308,7 @@ namespace Contents.AppletControllers.A103.A104
                 _inputs[i].InputField.interactable = false;
                 _inputs[i].InputField.IsLocked = true;
                 i++;
-            } while (i < _inputs.Count && decompVect[i] == decompVect[i - 1]);
+            } while (i < _inputs.Count && i < decompVect.Count && decompVect[i] == decompVect[i - 1]);
 
             _inputs[i].SwitchState(FlyBoxInputField.Status.Unlocked);
             _inputs[i].InputField.ManualSelect();
