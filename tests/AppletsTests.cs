@@ -61,6 +61,15 @@ public class AppletsTests : SceneTest
     }
 
     [Fact]
+    public void A104DigitSplitStillSumsToTheDividendAfterACarry()
+    {
+        // 213 by 7: 200 carries 4 into 10, and 14 divides evenly; the last 3 joins the 14 alone.
+        var statement = new Contents.AppletControllers.A103.StatementGenerator.Statement { Dividend = 213, Divisor = 7, Quotient = 30, Reminder = 3 };
+        var split = new Contents.AppletControllers.A103.StatementGenerator().GenerateA104Decompositions(statement)[DecompositionSystem.Second];
+        Assert.Equal("213 = 196 + 17", split);
+    }
+
+    [Fact]
     public void C40ColourCopyIsRightOnlyWhenEveryBrickMatches()
     {
         var target = Model(BrickColoursOptions.Red, BrickColoursOptions.Blue, null);

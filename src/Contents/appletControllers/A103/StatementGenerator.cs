@@ -165,6 +165,7 @@ namespace Contents.AppletControllers.A103
 
                 faux = int.Parse(c.ToString()) * Math.Pow(10, target.Length - 1 - i);
                 faux = faux + rem;
+                rem = 0;
 
                 if (faux >= division.Divisor)
                 {
