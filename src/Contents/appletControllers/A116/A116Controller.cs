@@ -343,8 +343,6 @@ namespace Contents.AppletControllers.A116
             // is handled as error help. In hyper step 1, help does nothing unless a submit came
             // first.
             _submitClicked = false;
-            
-            base.HelpAction(calledByHelper);
         }
         
         private void DisableHelp()
@@ -439,6 +437,7 @@ namespace Contents.AppletControllers.A116
             _rectangularMultiplicationModelScheme.SetCorrectCellsInteractable(false, cellType, true);
             _rectangularMultiplicationModelScheme.SetCorrectCellsInteractable(true, cellType, false);
             _modifiedInteriorCells = new Queue<Cell>();
+            _rectangularMultiplicationModelScheme.CellDeselected -= ColorCorrectCallback;
             _rectangularMultiplicationModelScheme.CellDeselected += ColorCorrectCallback;
             // Corrects Color Text
             _rectangularMultiplicationModelScheme.CorrectAllCellsTextOfType(cellType);
@@ -459,6 +458,7 @@ namespace Contents.AppletControllers.A116
             {
                 InteriorSelectionFeedback(cell.Coordinate);
             }
+            _rectangularMultiplicationModelScheme.CellSelected -= InteriorSelectionFeedback;
             _rectangularMultiplicationModelScheme.CellSelected += InteriorSelectionFeedback;
         }
         private void InteriorSelectionFeedback(Vector2Int coordinate)
@@ -559,6 +559,7 @@ namespace Contents.AppletControllers.A116
         {
             SetHelpText("S5080", null, UIBaffle.BaffleType.horizontal, true);
             NextPartialFinalGuidedProcess();
+            _rectangularMultiplicationModelScheme.CellModified -= GuidedProcessModifiedCell;
             _rectangularMultiplicationModelScheme.CellModified += GuidedProcessModifiedCell;
         }
         private void PartialFinalErrorHelp()
@@ -566,6 +567,7 @@ namespace Contents.AppletControllers.A116
             _rectangularMultiplicationModelScheme.SetCellsInteractable(false, Cell.Type.PARTIAL);
             _rectangularMultiplicationModelScheme.SetCellsInteractable(false, Cell.Type.FINAL);
             NextPartialFinalGuidedProcess();
+            _rectangularMultiplicationModelScheme.CellModified -= GuidedProcessModifiedCell;
             _rectangularMultiplicationModelScheme.CellModified += GuidedProcessModifiedCell;
         }
         private void NextPartialFinalGuidedProcess()
