@@ -395,9 +395,7 @@ namespace Contents.AppletControllers.A116
         }
 
         /// <summary>
-        /// Accepts the second factor only in the row header (0, 1). The value is parsed with
-        /// float.Parse, unlike the decomposition texts, so the result follows the current culture's
-        /// number format.
+        /// Accepts the second factor only in the row header (0, 1).
         /// </summary>
         private void DecompositionCellCheck3(Cell cell)
         {

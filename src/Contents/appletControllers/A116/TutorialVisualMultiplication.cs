@@ -61,10 +61,10 @@ namespace Contents.AppletControllers.A116
         public float GetDecompositionValue(int number) => UtilFunctions.StringToFloat(_decompositionNumberTexts[number].text);
 
         /// <summary>
-        /// Uses float.Parse, unlike GetDecompositionValue, so it follows the current culture's
-        /// decimal separator. A text like 3.6 may be read differently on other locales.
+        /// Parsed back from the displayed text, like GetDecompositionValue, so the value matches
+        /// what NumberToString wrote.
         /// </summary>
-        public float GetMultiplicationValue(int number) => float.Parse(_multiplicationNumberTexts[number].text);
+        public float GetMultiplicationValue(int number) => UtilFunctions.StringToFloat(_multiplicationNumberTexts[number].text);
 
         public void SetMultiplicationNumberTextColor(int number, Color color) => _multiplicationNumberTexts[number].color = color;
 
