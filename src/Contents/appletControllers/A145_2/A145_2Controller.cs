@@ -58,7 +58,7 @@ namespace Contents.AppletControllers.A145_2
             /// <summary>
             /// The cast drops any fraction. For example, 3 and 7 give 2187 and show "2187".
             /// </summary>
-            public string PowerValueString => UtilFunctions.NumberToString((int)_powerValue);
+            public string PowerValueString => UtilFunctions.NumberToString((int)global::System.Math.Round(global::System.Math.Pow(_baseNumber, _elevatedNumber)));
 
             public PowerRepresentation(float baseNumber, float elevatedNumber)
             {
