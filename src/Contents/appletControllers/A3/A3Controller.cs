@@ -866,6 +866,7 @@ namespace Contents.AppletControllers.A3
                     Destroy(child.gameObject);
             }
 
+            _parentGridLayout.enabled = true;
             _parentGridLayout.gameObject.SetActive(false);
             _gridLayoutCollarets.SetActive(false);
             _gridLayoutDaus.SetActive(false);
