@@ -70,11 +70,15 @@ namespace Contents.AppletControllers.A3
 
         public void ResetBallsAndGripper()
         {
-            // Only _ballsObjects are re-enabled. _ballsTransform objects hidden in PlaceGripper
-            // are not restored here.
+            // Both _ballsObjects and _ballsTransform objects hidden in PlaceGripper are re-enabled.
             for (int i = 0; i < _ballsObjects.Length; i++)
             {
                 _ballsObjects[i].SetActive(true);
+            }
+
+            for (int i = 0; i < _ballsTransform.Length; i++)
+            {
+                _ballsTransform[i].gameObject.SetActive(true);
             }
         }
     }
