@@ -848,6 +848,7 @@ namespace Contents.AppletControllers.A30
                 return;
 
             _smartDraggAnimation.EndLoopAnimation();
+            _scrollFletxes.horizontal = true;
             if (_statements[CurrentStatement].ShowTutorial)
                 _statements[CurrentStatement].TutorialInfo.ArrowToDrag.transform.SetSiblingIndex(_pas10 - 1);
         }
