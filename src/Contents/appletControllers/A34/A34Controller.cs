@@ -76,6 +76,8 @@ namespace Contents.AppletControllers.A34
             base.LoadStatement();
             // Packs flagged _ballTrain use trains 2 and 3, the others 0 and 1; the odd index of
             // each pair is the 0–100 track.
+            if (_currentTrain._trainComposition != null)
+                _currentTrain._trainComposition.SetActive(false);
             _currentTrain = _packInfo[CurrentPack]._ballTrain ? _trains[_statements[CurrentStatement]._mida100 ? 3 : 2] :
                 _trains[_statements[CurrentStatement]._mida100 ? 1 : 0];
             _currentTrain._trainComposition.SetActive(true);
