@@ -693,7 +693,7 @@ public class Applets1Tests : SceneTest
     [Fact]
     public void A36ThreeJumpsOfTwoHundredFromAThousandEndOnSixteenHundred()
     {
-        var ui = Screen("C3");
+        var ui = Screen("C3", "S3095");
         var o = Inactive("A36");
         var applet = o.AddComponent<A36Controller>();
         Set(applet, "_packInfo", Pack(applet, "PackStatement", ("_jumpsType", "Summatory")));
@@ -794,6 +794,21 @@ public class Applets1Tests : SceneTest
         ui.SubmitButton.OnPointerClick(null);
         Runtime.RunFrames(1);
         Assert.True(ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f);
+
+        // An all-jumps "until 100" pack draws its jumps forward: the number typed on the last node
+        // is read as the answer, and the right one is taken.
+        Set(applet, "_packInfo", Pack(applet, "PackStatement", ("_jumpsType", "SummatoryUntil100"), ("_totalJumps", true), ("_randomStatements", true)));
+        float progress = ui.GetUIComponent<UIBarComponent>().TotalProgress;
+        EndExpression(ui);
+        Assert.True(Runtime.RunUntil(() => nodes.Count > 2 && !ui.IsLocked, 10f));
+        var solution = (System.Collections.Generic.List<int>)Get(applet, "_jumpsSolution");
+        Assert.True(Runtime.RunUntil(() => nodes.Count == solution.Count + 1, 10f));
+        for (int i = 1; i < nodes.Count; i++)
+            nodes[i]._controller.InputOperandField.Text = solution[i - 1].ToString();
+        Runtime.RunFrames(1);
+        ui.SubmitButton.OnPointerClick(null);
+        Runtime.RunFrames(1);
+        Assert.True(ui.GetUIComponent<UIBarComponent>().TotalProgress > progress);
     }
 
     /// <summary>The player drags a piece onto a place and lets it go.</summary>

@@ -222,9 +222,9 @@ namespace Contents.AppletControllers.A36 {
             // given by _jumpsSolution, else with user jumps total
             if (_packInfo[CurrentPack].GenerateAllJumpsAtStart)
             {
-                // Only Summatory reads the answer from the last node; every other type reads node
+                // Forward types read the answer from the last node; subtraction reads node
                 // 0.
-                int inputResult = _packInfo[CurrentPack].JumpsType == JumpsType.Summatory ? NumericLineController.NumberNodes.Count - 1 : 0;
+                int inputResult = !IsPackSubstraction ? NumericLineController.NumberNodes.Count - 1 : 0;
                 
                 int.TryParse(NumericLineController.NumberNodes[inputResult]._controller.InputOperandField.Text, out studentInput);
                 // In all-jumps mode the answer must equal the last value of the generated solution
@@ -579,9 +579,9 @@ namespace Contents.AppletControllers.A36 {
             else
             {
                 // Removes the second node after the start node and everything hanging from it.
-                // This assumes the root has a child.
+                // The root may have no child.
                 NumericLineController.NumberNode node = NumericLineController.NumberNodeRoot._leftNode ?? NumericLineController.NumberNodeRoot._rightNode;
-                NumericLineController.NumberNode lastNode = node._leftNode ?? node._rightNode;
+                NumericLineController.NumberNode lastNode = node?._leftNode ?? node?._rightNode;
 
                 if (lastNode != null)
                 {
@@ -672,7 +672,7 @@ namespace Contents.AppletControllers.A36 {
 
             int numberNodeCount, operation;
             
-            if (_packInfo[CurrentPack].JumpsType == JumpsType.Summatory)
+            if (!IsPackSubstraction)
             {
                 numberNodeCount = 1;
                 operation = 1;
