@@ -140,13 +140,10 @@ public class Applets1Tests : SceneTest
         Assert.True(ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f);
     }
 
-    [Fact]
-    public void A5BallsInTheirGoalsLightGreenAndAMixedOrderLightsRed()
+    private static A5Controller A5(ActivityUI ui, string[] numbers, out DraggCaseText[] balls, out Sprite[] lights, out SmartDraggAnimationController tutorial)
     {
-        var ui = Screen("S19", "S20");
         var o = Inactive("A5");
         var applet = o.AddComponent<A5Controller>();
-        var numbers = new[] { "2", "4", "5", "8", "11", "13" };
         object statement = System.Activator.CreateInstance(typeof(A5Controller).GetNestedType("Statement", BindingFlags.NonPublic));
         Set(statement, "_statementNumbers", numbers.ToList());
         Set(statement, "_colocats", new bool[6]);
@@ -154,7 +151,7 @@ public class Applets1Tests : SceneTest
         for (int i = 0; i < 10; i++)
             statements.SetValue(statement, i);
         Set(applet, "_statements", statements);
-        var balls = Enumerable.Range(0, 6).Select(i =>
+        balls = Enumerable.Range(0, 6).Select(i =>
         {
             var ball = Make<DraggCaseText>("ball " + i);
             ball.gameObject.AddComponent<Image>();
@@ -168,7 +165,7 @@ public class Applets1Tests : SceneTest
         Set(applet, "_numberBalls", balls);
         Set(applet, "_goals", goals);
         Set(applet, "_ballSprites", new[] { new Sprite(), new Sprite(), new Sprite() });
-        var lights = new[] { "_semaforRed", "_semaforGreen", "_semaforStandard" }.Select(n => new Sprite { name = n }).ToArray();
+        lights = new[] { "_semaforRed", "_semaforGreen", "_semaforStandard" }.Select(n => new Sprite { name = n }).ToArray();
         Set(applet, "_semaforRed", lights[0]);
         Set(applet, "_semaforGreen", lights[1]);
         Set(applet, "_semaforStandard", lights[2]);
@@ -181,7 +178,7 @@ public class Applets1Tests : SceneTest
         Set(applet, "_machineSound", machine);
         Set(applet, "_rodes", Make<Animator>("rods"));
         Set(applet, "_clacSound", new AudioClip());
-        var tutorial = Inactive("hand tutorial").AddComponent<SmartDraggAnimationController>();
+        tutorial = Inactive("hand tutorial").AddComponent<SmartDraggAnimationController>();
         Set(tutorial, "_hand", Make<Image>("hand", tutorial.transform));
         Set(tutorial, "_handCanvas", tutorial.gameObject.AddComponent<CanvasGroup>());
         tutorial.GetComponent<CanvasGroup>().alpha = 0f;
@@ -189,6 +186,15 @@ public class Applets1Tests : SceneTest
         tutorial.gameObject.SetActive(true);
         Set(applet, "_tutorial", tutorial);
         Start(applet, ui, 1);
+        return applet;
+    }
+
+    [Fact]
+    public void A5BallsInTheirGoalsLightGreenAndAMixedOrderLightsRed()
+    {
+        var ui = Screen("S19", "S20");
+        var numbers = new[] { "2", "4", "5", "8", "11", "13" };
+        var applet = A5(ui, numbers, out var balls, out var lights, out var tutorial);
 
         // "From small to big": the six numbers on the balls, the hand shows the first one to its goal.
         Assert.Equal("S19", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
@@ -215,6 +221,22 @@ public class Applets1Tests : SceneTest
         ui.SubmitButton.OnPointerClick(null);
         Assert.Same(lights[1], ((Image)Get(applet, "_semafor")).sprite);
         Assert.True(ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f);
+    }
+
+    [Fact]
+    public void A5FiveNumbersHideTheSpareBallAndGoalAndAreRightInOrder()
+    {
+        var ui = Screen("S19", "S20");
+        var applet = A5(ui, new[] { "3", "6", "7", "9", "12" }, out var balls, out var lights, out var tutorial);
+
+        // Five numbers for six balls: the spare ball and the last goal are hidden, and five placed balls bring the submit.
+        Assert.Single(balls, b => !b.gameObject.activeSelf);
+        Assert.True(Runtime.RunUntil(() => !tutorial.IsAnimationPlaying, 30f));
+        foreach (var ball in balls.Where(b => b.gameObject.activeSelf && b.CurrentGoalCase == null))
+            Drop(ball, ball.PredefinedGoalCase);
+        Assert.True(ui.SubmitButton.gameObject.activeSelf);
+        ui.SubmitButton.OnPointerClick(null);
+        Assert.Same(lights[1], ((Image)Get(applet, "_semafor")).sprite);
     }
 
     [Fact]

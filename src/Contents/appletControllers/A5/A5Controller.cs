@@ -109,7 +109,7 @@ namespace Contents.AppletControllers.A5
         {
             for (var i = 0; i < _numberBalls.Length; i++)
             {
-                if (!_numberBalls[i].IsLocked)
+                if (!_numberBalls[i].IsLocked && _numberBalls[i].gameObject.activeSelf)
                 {
                     return i;
                 }
@@ -127,7 +127,7 @@ namespace Contents.AppletControllers.A5
             var allGoalsFilled = true;
             for (var i = 0; i < _goals.Length && allGoalsFilled; i++)
             {
-                if (_goals[i].ObjectFilling == null)
+                if (_goals[i].gameObject.activeSelf && _goals[i].ObjectFilling == null)
                 {
                     allGoalsFilled = false;
                 }
@@ -248,6 +248,13 @@ namespace Contents.AppletControllers.A5
 
 
             }
+
+            // A slot left without a number hides its ball and the last goal; ResetStatement shows them again.
+            if (_rndOriginPositions.Count > 0)
+            {
+                _numberBalls[_rndOriginPositions[0]].gameObject.SetActive(false);
+                _goals[_goals.Length - 1].gameObject.SetActive(false);
+            }
            
             // Numbers are listed in goal order: number i belongs in goal i. With equal numbers,
             // the null check gives each goal a different ball.
@@ -255,7 +262,7 @@ namespace Contents.AppletControllers.A5
             {
                 for (var j = 0; j < _numberBalls.Length; j++)
                 {
-                    if(_numberBalls[j].PredefinedGoalCase == null && _numberBalls[j].Text.text == _statements[CurrentStatement]._statementNumbers[i].ToString())
+                    if(_numberBalls[j].PredefinedGoalCase == null && _numberBalls[j].gameObject.activeSelf && _numberBalls[j].Text.text == _statements[CurrentStatement]._statementNumbers[i].ToString())
                     {
                         _numberBalls[j].PredefinedGoalCase = _goals[i];
                         // Pre-placed balls are snapped into their goal and locked together with
@@ -302,7 +309,7 @@ namespace Contents.AppletControllers.A5
         //Funció que comprova si la resposta és correcta
         private bool IsInputOk()
         {
-            for (var i = 0; i < _goals.Length; i++)
+            for (var i = 0; i < _goals.Length && i < _statements[CurrentStatement]._statementNumbers.Count; i++)
             {
                 // Compares the shown text, not the ball object, so any ball with the same number
                 // counts as correct in that goal.
