@@ -268,7 +268,7 @@ namespace Contents.AppletControllers.A65
                 // makes the real start no less than zero.
                 _poolingController.StartingNumber =
                     Mathf.Max(-_poolingController.IntervalNumber * 3,
-                        (startingNumber) - _poolingController.IntervalNumber * (Mathf.FloorToInt(startingNumber / _poolingController.IntervalNumber) + 3));
+                        (startingNumber) - _poolingController.IntervalNumber * (Mathf.FloorToInt(startingNumber / _poolingController.IntervalNumber) % 10 + 3));
                 _poolingController.RealStartingNumber = _poolingController.StartingNumber + _poolingController.IntervalNumber * 3;
                 _poolingController.RealFinalNumber = _poolingController.RealStartingNumber + _poolingController.IntervalNumber * 10;
                 _poolingController.ChangeRange(false);
@@ -310,7 +310,7 @@ namespace Contents.AppletControllers.A65
 
             int worngAnswer = 0;
             for (int i = 0; i < texts.Length; i++)
-                if (!texts[i].Correct)
+                if (!texts[i].Correct && worngAnswer < randomValuesIndex.Length)
                 {
                     texts[i].Correct = false;
                     // Wrong answers are taken in order from randomValuesIndex, so at most two
