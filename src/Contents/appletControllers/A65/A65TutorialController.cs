@@ -78,6 +78,7 @@ namespace Contents.AppletControllers.A65
                 InstantiatedMark.transform.position = new Vector3(postController.transform.position.x + 0.45f, InstantiatedMark.transform.position.y,
                     InstantiatedMark.transform.position.z);
                 InstantiatedMark.transform.localPosition = new Vector3(InstantiatedMark.transform.localPosition.x, 0, InstantiatedMark.transform.localPosition.z);
+                _isRight = InstantiatedMark.transform.position.x > 0;
             }
         }
 
