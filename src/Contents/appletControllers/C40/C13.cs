@@ -203,15 +203,15 @@ namespace Contents.AppletControllers.C40
         }
         
         /// <summary>
-        /// Submit stays locked during the reveal so the answer cannot be sent twice; after
-        /// SHOW_CORRECT_MODEL_DELAY seconds the base submit records the wrong result.
+        /// Submit stays locked during the reveal so the answer cannot be sent twice; once the reveal
+        /// ends and SHOW_CORRECT_MODEL_DELAY seconds pass, the base submit records the wrong result.
         /// </summary>
         private IEnumerator ShowCorrectResultCoroutine()
         {
             
             SubmitButton.Lock();
             DeleteWrongBricks(false);
-            ShowCorrectBricks(100, 0.7f);
+            yield return StartCoroutine(ShowCorrectBricksCoroutine(100, 0.7f));
             yield return new WaitForSeconds(SHOW_CORRECT_MODEL_DELAY);
             SubmitButton.Unlock();
             base.OnSubmitButtonClick();
