@@ -459,10 +459,9 @@ namespace Contents.AppletControllers.C7
 
             time = 0;
 
-            // The shrink loop stops once the x scale drops to 1. A starting scale other than 1
-            // makes this loop end early, or never shrink. The final line then restores the
-            // starting scale.
-            while (gameObject.transform.localScale.x > 1)
+            // The shrink loop stops once the x scale drops back to the starting scale, or the
+            // animation time has passed. The final line then restores the starting scale.
+            while (gameObject.transform.localScale.x > initialScale.x && time < PIN_ANIMATION_TIME)
             {
                 gameObject.transform.localScale = Vector3.Lerp(initialScale * PIN_SCALE_MULTIPLIER, initialScale, time / PIN_ANIMATION_TIME);
                 time += Time.deltaTime;
