@@ -339,7 +339,8 @@ namespace Contents.AppletControllers.C7
             _animatedRotators[index].OnRotationAnimationEnd += LastHelpStep;
             _nextStep = false;
 
-            // Input is unlocked here, before the rotation animation has finished.
+            // Input is unlocked here, after the rotation animation has finished.
+            yield return new WaitUntil(() => _nextStep);
             _activity.UnLockUI();
         }
 
