@@ -647,7 +647,7 @@ namespace Contents.AppletControllers.C9
                     elapsedTime += Time.deltaTime;
                     yield return null;
                 }
-                transform.position = finalScale;
+                _instantiatedPin.transform.localScale = finalScale;
                 elapsedTime = 0;
                 while (elapsedTime < waitTime)
                 {
@@ -655,7 +655,7 @@ namespace Contents.AppletControllers.C9
                     elapsedTime += Time.deltaTime;
                     yield return null;
                 }
-                transform.position = initScale;
+                _instantiatedPin.transform.localScale = initScale;
                 elapsedTime = 0;
             }
             yield return null;
