@@ -111,7 +111,7 @@ namespace Contents.AppletControllers.D3
         {
             Vector3 position = Vector3.zero;
             // The infinities are the starting values for an empty shape. The check further down
-            // tests -1 instead, so an empty shape can still end up positioned at infinity.
+            // tests for them, so an empty shape keeps the default position.
             float maxY = float.NegativeInfinity;
             float minY = float.PositiveInfinity;
             float maxX = float.NegativeInfinity;
@@ -146,8 +146,8 @@ namespace Contents.AppletControllers.D3
                 }
             }
 
-            if (maxY != -1 && minY != Mathf.Infinity &&
-                maxX != -1 && minX != Mathf.Infinity)
+            if (maxY != float.NegativeInfinity && minY != Mathf.Infinity &&
+                maxX != float.NegativeInfinity && minX != Mathf.Infinity)
             {
                 // One world unit above or below the bounding box, centred horizontally.
                 position = new Vector3(minX + (maxX - minX) / 2, topOfShape ? maxY + 1 : minY - 1, 0);
@@ -188,11 +188,11 @@ namespace Contents.AppletControllers.D3
                 {
                     var shapeColor = _shape.VectorsList[0].VectorColor;
                     _areaImage.color = _shape.VectorsList[0].VectorColor;
+                    float area = CalculateAreaOfShape(_shape);
+                    string[] strings = new string[] { area.ToString() };
+                    _areaShapeTextTranslator.Parameters = strings;
+                    _areaText.text = strings[0];
                 }
-                float area = CalculateAreaOfShape(_shape);
-                string[] strings = new string[] { area.ToString() };
-                _areaShapeTextTranslator.Parameters = strings;
-                _areaText.text = strings[0];
             }
         }
 
