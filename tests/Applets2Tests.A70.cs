@@ -92,6 +92,34 @@ public partial class Applets2Tests
         Assert.NotEqual(q, controller.Division.Coefficient);
     }
 
+    [Fact]
+    public void A70HelpTextGivenAgainDuringItsAudioStaysUpAndThenFreesTheUI()
+    {
+        var screen = new Screen("C315", "S4639", "S4827", "S4826");
+        var named = Core.TranslationModule.Dictionaries.TextTranslationDictionary.TextTranslations["C315"];
+        named.engTraduction = "{0} : {1}";
+        Core.TranslationModule.Dictionaries.TextTranslationDictionary.TextTranslations["C315"] = named;
+        Keyboard();
+        var controller = Inactive<A70Controller>("A70");
+        screen.Join(controller, 0, 9, 2, 2);
+        var scene = A70Scene(controller, screen);
+        controller.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+        Assert.True(Runtime.RunUntil(() => A70Conveyor(scene) == controller.Division.Dividend, 60f));
+        Assert.True(Runtime.RunUntil(() => controller.ActivityState == A70Controller.ActivityStates.SolvingOperation && !screen.UI.IsLocked, 30f));
+
+        // A second help text a second into the first one's audio: the first one's end leaves it up,
+        // and once both have ended the UI is free again.
+        controller.TriggerHelpText("S4827");
+        Runtime.RunSeconds(1f);
+        controller.TriggerHelpText("S4826");
+        Runtime.RunSeconds(4.5f);
+        Assert.True(scene.Hint.gameObject.activeSelf);
+        Runtime.RunSeconds(2f);
+        Assert.False(scene.Hint.gameObject.activeSelf);
+        Assert.False(screen.UI.IsLocked);
+    }
+
     /// <summary>One round: the player drags over this many elements per robot from the first one
     /// left, hands them in, writes the count (wrong first if asked), the product and what is left.</summary>
     private static void A70Round(A70Controller controller, Screen screen, A70Parts scene, int perRobot, int robots, int first, bool wrongFirst)

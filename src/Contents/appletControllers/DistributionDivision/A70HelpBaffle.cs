@@ -21,13 +21,14 @@ public class A70HelpBaffle : MonoBehaviour {
     public void SetText(string id, string[] parameters = null, UnityAction onAudioFinishedCallback = null) {
         _onAudioFinishedCallback = onAudioFinishedCallback;
         _gameObject.SetActive(true);
-        // The subscription is removed only after playback ends, so calling SetText again before
-        // that stacks handlers.
+        // The handler removes itself when the clips arrive, so calling SetText again during
+        // playback does not stack handlers.
         _soundTranslator.OnClipsAreUpdated += TriggerOnHelpClipsUpdatedCoroutine;
         _textTranslator.SetImmediate(id, parameters);
     }
 
     private void TriggerOnHelpClipsUpdatedCoroutine() {
+        _soundTranslator.OnClipsAreUpdated -= TriggerOnHelpClipsUpdatedCoroutine;
         StartCoroutine(OnHelpClipsUpdated(_onAudioFinishedCallback));
     }
 
@@ -38,9 +39,10 @@ public class A70HelpBaffle : MonoBehaviour {
         yield return new WaitForSeconds(_soundTranslator.ClipsDuration <= 3f
             ? DEFAULT_BAFFLE_OPEN_TIME_IN_SECONDS
             : _soundTranslator.ClipsDuration + 1);
-        _gameObject.SetActive(false);
+        // A newer text keeps the baffle open until its own playback ends.
+        if (onAudioFinishedCallback == _onAudioFinishedCallback)
+            _gameObject.SetActive(false);
         onAudioFinishedCallback?.Invoke();
-        _soundTranslator.OnClipsAreUpdated -= TriggerOnHelpClipsUpdatedCoroutine;
     }
 }
 }
