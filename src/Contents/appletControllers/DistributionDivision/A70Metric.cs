@@ -198,6 +198,7 @@ namespace Contents.AppletControllers.DistributionDivision
             public void MakeMistake()
             {
                 _mistakes += 1;
+                _isCorrect = false;
             }
 
             public void Fail()
