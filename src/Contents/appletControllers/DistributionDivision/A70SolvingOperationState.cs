@@ -57,8 +57,8 @@ namespace Contents.AppletControllers.DistributionDivision
                     Controller.LockUI();
                     Controller.Grid.EnabledGrid = false;
                     Controller.Painter.MovePainterToGrid();
-                    // This listener is added on every grid submit and is not removed in this
-                    // class.
+                    // This listener is added on every grid submit and removed again when the
+                    // painter cycle completes.
                     EventManager.AddListener<PainterCycleCompleted>(OnPainterCycleCompletedEvent);
                     break;
                 case A70Controller.SolvingOperationStates.ResolvingCoefficient:
@@ -186,6 +186,7 @@ namespace Contents.AppletControllers.DistributionDivision
 
         private void OnPainterCycleCompletedEvent(PainterCycleCompleted eventData)
         {
+            EventManager.RemoveListener<PainterCycleCompleted>(OnPainterCycleCompletedEvent);
             // Same product as in the check: the painted count is divisor groups of the selected
             // size.
             var assembledGrid = Controller.Division.Divisor * Controller.Grid.SelectedElements;
