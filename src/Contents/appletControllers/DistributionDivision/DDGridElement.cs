@@ -105,9 +105,9 @@ namespace Contents.AppletControllers.DistributionDivision {
                 if (value) {
                     _selectionImage.color = _backgroundColor;
                     _selectionOutline.color = _outlineBackgroundColor;
-                    // The body goes one above LayerMaxOrder, the same order the selection image
+                    // The body goes two above LayerMaxOrder, one above the order the selection image
                     // canvas gets, so the body is never drawn below the highlight.
-                    _bodyImageCanvas.sortingOrder = _canvasParameters.LayerMaxOrder + 1;
+                    _bodyImageCanvas.sortingOrder = _canvasParameters.LayerMaxOrder + 2;
                     SetCanvasesLayer(_canvasParameters.LayerMaxOrder);
                     return;
                 }
