@@ -205,7 +205,7 @@ namespace Contents.AppletControllers.DistributionDivision
 			}
 			else
 			{
-				if ( hasEnoughOperands || lastInputFieldIsNullOrEmpty )
+				if ( hasEnoughOperands && lastInputFieldIsNullOrEmpty )
 					HandleLastOperandNotFinishedOperation();
 
 				operand.IsDividendRemainder = true;
