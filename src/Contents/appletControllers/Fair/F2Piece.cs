@@ -95,7 +95,7 @@ namespace Contents.AppletControllers.Fair
 
         public void OnPointerUp(PointerEventData pointerEventData)
         {
-            if (IsMovementBlocked) { return; }
+            if (IsMovementBlocked) { _rigidBody.isKinematic = true; return; }
             _controller.PlayDragSoundEffect();
             _rigidBody.velocity = Vector2.zero;
             CenterInCoordinates();
