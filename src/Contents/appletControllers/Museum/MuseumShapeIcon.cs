@@ -64,10 +64,9 @@ namespace Contents.AppletControllers.Museum
             // that time the copy keeps the prefab's size and placement.
             yield return new WaitForSeconds(0.5f);
             figure.RectTransform.anchoredPosition = _figureImageParent.position;
-            // anchorMin x is greater than anchorMax x, so the horizontal anchors are reversed; the
-            // sizeDelta below still sets the final size.
-            figure.RectTransform.anchorMin = new Vector2(1, 0);
-            figure.RectTransform.anchorMax = new Vector2(0, 1);
+            // Both anchors sit at the centre, so the sizeDelta below sets the final size.
+            figure.RectTransform.anchorMin = new Vector2(0.5f, 0.5f);
+            figure.RectTransform.anchorMax = new Vector2(0.5f, 0.5f);
             figure.RectTransform.pivot = new Vector2(0.5f, 0.5f);
             Vector2 imgVector = figure.RectTransform.sizeDelta;
             Vector2 resultVector = _figureImageParent.rect.size;
