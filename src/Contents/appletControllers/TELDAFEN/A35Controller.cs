@@ -469,7 +469,7 @@ namespace Contents.AppletControllers.TELDAFEN
                             input.Value.Text = string.Empty;
                         }
                         Inputs[Inputs[InputCase.InputId.op1].Text == "10" ? InputCase.InputId.op2 : InputCase.InputId.op1].InputField.ManualSelect();
-                        isFieldOk = false;
+                        return false;
                     }
                 }
 
@@ -787,6 +787,7 @@ namespace Contents.AppletControllers.TELDAFEN
 
                 base.OnSubmitButtonClick();
                 
+                yield return null;
                 _showResultCoroutineAvailable = true;
             }
 
