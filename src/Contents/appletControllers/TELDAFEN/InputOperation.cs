@@ -22,6 +22,7 @@ namespace Contents.AppletControllers.TELDAFEN
         public A35Pack CurrentPack { get; private set; }
 
         private IEnumerator[] _errorTextLenghtCoroutines;
+        private Color32[] _errorOldColors;
 
         public enum States 
         {
@@ -48,6 +49,7 @@ namespace Contents.AppletControllers.TELDAFEN
             // One coroutine slot per input in _inputs, so a running length warning can be stopped
             // before a new one starts for the same box.
             _errorTextLenghtCoroutines = new IEnumerator[_inputs.Length];
+            _errorOldColors = new Color32[_inputs.Length];
             for (int i = 0; i < _errorTextLenghtCoroutines.Length; i++)
                 _errorTextLenghtCoroutines[i] = null;
         }
@@ -217,7 +219,10 @@ namespace Contents.AppletControllers.TELDAFEN
                         // Restarts the warning for that box so two overlapping coroutines cannot
                         // restore colours out of order.
                         if (_errorTextLenghtCoroutines[i] != null)
+                        {
                             StopCoroutine(_errorTextLenghtCoroutines[i]);
+                            _inputs[i].Background.color = _errorOldColors[i];
+                        }
                         _errorTextLenghtCoroutines[i] = ErrorInputLenghtCoroutine(i);
                         StartCoroutine(_errorTextLenghtCoroutines[i]);
                     }
@@ -234,6 +239,7 @@ namespace Contents.AppletControllers.TELDAFEN
         {
             _correctionAnimation.enabled = false;
             Color32 oldColor = _inputs[i].Background.color;
+            _errorOldColors[i] = oldColor;
             _inputs[i].Background.color = Color.red;
             string[] parameters = { Core.TranslationModule.Components.TextTranslator.ValueToId(1+i), Core.TranslationModule.Components.TextTranslator.ValueToId(_inputs[i].InputField.MaxCharacters) };
             global::TELDAFEN.NotificationsContainerController.Instance.NewNotification("C169", parameters);
