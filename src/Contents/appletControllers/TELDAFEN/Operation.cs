@@ -34,6 +34,11 @@ namespace Contents.AppletControllers.TELDAFEN
 
         public Operation (Operation copy)
         {
+            _operandsFields = copy._operandsFields;
+            _resultField = copy._resultField;
+            _operatorText = copy._operatorText;
+            _reminderText = copy._reminderText;
+            _reminder = copy._reminder;
             SetOperation(copy.Operands, copy.OperationType);
         }
 
