@@ -41,7 +41,8 @@ public partial class Applets2Tests : SceneTest, System.IDisposable
             pictures[i].SetActive(false);
             object statement = System.Activator.CreateInstance(statementType);
             Set(statement, "_mainImage", pictures[i]);
-            Set(statement, "_objectSprites", new[] { Sprite(), Sprite() });
+            // The second picture has one object fewer.
+            Set(statement, "_objectSprites", i == 0 ? new[] { Sprite(), Sprite() } : new[] { Sprite() });
             Set(statement, "_solutions", new[] { new GameObject("solution").transform });
             statements.SetValue(statement, i);
         }
@@ -79,6 +80,7 @@ public partial class Applets2Tests : SceneTest, System.IDisposable
         Assert.True(pictures[1].activeSelf);
         Assert.Equal(0, controller.CurrentStep);
         Assert.True(panels[0].transform.GetChild(0).gameObject.activeSelf);
+        Assert.False(panels[1].gameObject.activeSelf);
     }
 
     [Fact]

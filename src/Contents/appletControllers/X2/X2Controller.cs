@@ -73,6 +73,11 @@ namespace Contents.appletControllers.X2
                 index++;
             }
 
+            for (int i = index; i < _objectPanels.Length; i++)
+            {
+                _objectPanels[i].gameObject.SetActive(false);
+            }
+
             _lastStatement = CurrentStatement;
             _handImage.SetActive(false);
             
