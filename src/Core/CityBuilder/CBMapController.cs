@@ -379,7 +379,9 @@ namespace Core.CityBuilder
             {
                 var building = _buildings[iBuilding];
 
-                DestroyBuilding(building);
+                _pickableSystem.LeavePosition(building.PickableElement, new Vector2(building.Column, building.Row));
+
+                DestroyBuilding(building, false);
 
                 // Also tells the server side to remove each building, so this wipes the saved city
                 // as well as the scene.
