@@ -88,11 +88,12 @@ namespace Core.CityBuilder
         }
 
         /// <summary>
-        /// Leaves both parental panel handlers subscribed; they are removed only by a later submit
-        /// or popup cancel.
+        /// Removes both parental panel handlers before unlocking interaction.
         /// </summary>
         private void BackButtonPressed()
         {
+            _parentalPanelController.OnSubmitResult -= PasswordIsValidCallback;
+            _parentalPanelController.OnBackButtonPressed -= BackButtonPressed;
             UnlockInteraction();
         }
 
