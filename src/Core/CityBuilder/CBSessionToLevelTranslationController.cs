@@ -48,6 +48,7 @@ namespace Core.CityBuilder
             {
                 session = 0;
                 Debug.LogError($"Session translator not initialized, returning default value");
+                return default;
             }
 
 
@@ -68,6 +69,7 @@ namespace Core.CityBuilder
             {
                 session = 0;
                 Debug.LogError($"Session translator not initialized, returning default value");
+                return default;
             }
 
             if (session < 0)
@@ -118,6 +120,7 @@ namespace Core.CityBuilder
             if (_sessionInfoDictionary == null)
             {
                 Debug.LogError($"Session translator not initialized, returning default value");
+                return default;
             }
 
             // A negative session reports no progress instead of being raised to session 0.
