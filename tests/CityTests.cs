@@ -301,6 +301,28 @@ public class CityTests : SceneTest
     }
 
     [Fact]
+    public void A_free_building_not_yet_placed_in_the_shops_last_category_marks_that_category()
+    {
+        SignIn("family@example.com");
+        Backend.Server.Data.FindAccount("family@example.com").premium = true;
+        AccountData.Subscription = new Subscription(true, null);
+        var paid = Backend.CityRoutes.Catalogue[1];
+        Backend.CityRoutes.Catalogue[1] = new { _buildingTypeId = 2, _baseSize = new { x = 2, y = 2 }, _holdsNormalBuildings = true, _holdsSpecialBuildings = false, _holdsBeachBuildings = false, _name = "S1003", _description = "S1004", _categoryId = 5, _coins = 0, _gems = 0, _maxQuantity = 2, _unlockLevel = 0, _zoneIds = new[] { 1 } };
+        try
+        {
+            var game = City();
+            Assert.True(Runtime.RunUntil(() => Loaded(game), 30));
+
+            var categories = Get<NotificationController[]>(game.ShopController, "_categoryNotificationControllers");
+            Assert.Equal(new[] { false, false, false, false, true }, categories.Select(c => c.gameObject.activeSelf));
+        }
+        finally
+        {
+            Backend.CityRoutes.Catalogue[1] = paid;
+        }
+    }
+
+    [Fact]
     public void A_building_picked_and_dropped_on_another_cell_moves_there_on_the_server()
     {
         var user = SignIn("family@example.com");

@@ -469,9 +469,8 @@ namespace Core.CityBuilder.Shop
 
         private void AddCategoryNotification(int categoryId)
         {
-            // Indexes the counter array with the raw category id, whereas the controller array
-            // uses categoryId - 1.
-            _categoryNotificationsCount[categoryId]++;
+            // Category ids are 1-based; both the counter and controller arrays use categoryId - 1.
+            _categoryNotificationsCount[categoryId - 1]++;
             _notificationsQuantity++;
 
             if (_notificationsQuantity >= 1)
@@ -479,7 +478,7 @@ namespace Core.CityBuilder.Shop
                 _notificationShopButton.Enable();
             }
 
-            if (_categoryNotificationsCount[categoryId] >= 1)
+            if (_categoryNotificationsCount[categoryId - 1] >= 1)
             {
                 _categoryNotificationControllers[categoryId - 1].Enable();
             }
