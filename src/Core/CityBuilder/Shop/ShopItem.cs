@@ -159,6 +159,7 @@ namespace Core.CityBuilder.Shop
             {
 
                 _lockScreen.gameObject.SetActive(false);
+                _itemQuantityText.gameObject.SetActive(true);
 
                 // Unplaced items show the notification dot in place of the info button.
                 if (Quantity == 0)
