@@ -23,7 +23,7 @@ namespace Core.CityBuilder.UI
 
 		protected override void ButtonClicked()
 		{
-			// Stays -1 when no data model matches the user id, and indexing with -1 then throws.
+			// Stays -1 when no data model matches the user id, and the click is then ignored.
 			int targetUser = -1;
 
 			for (int i = 0; i < _alleraLoginDataModels.Length; i++)
@@ -34,6 +34,11 @@ namespace Core.CityBuilder.UI
 					break;
 
 				}
+			}
+
+			if (targetUser == -1)
+			{
+				return;
 			}
 
 			// A null username is sent as an empty string; the code is passed as the password
