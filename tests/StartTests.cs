@@ -123,6 +123,15 @@ public class StartTests
     }
 
     [Fact]
+    public void A_country_the_server_has_no_host_for_reports_an_error()
+    {
+        Backend.Server.Data.CountryCode = "FR";
+
+        Assert.Equal("ErrorScene", RunFirstScene());
+        Assert.Equal(ErrorManager.ErrorType.httpError, _reportedError);
+    }
+
+    [Fact]
     public void A_stored_account_with_a_wrong_password_opens_the_login_screen_its_profile_picks()
     {
         StoreAccount("family@example.com", "not-the-password");

@@ -156,9 +156,7 @@ namespace Core.Game.AppLoader
             // requests finish earlier.
             StartAssetsPreload();
             yield return new WaitForSeconds(5f);
-            // Exits on the first of these two: a destination scene or a non-zero error type. If a
-            // request callback only logs an unhandled status, neither is set and this loop keeps
-            // waiting.
+            // Exits on the first of these two: a destination scene or a non-zero error type.
             while (_targetScene == string.Empty && _errorType == ErrorManager.ErrorType.noError)
             {
                 yield return null;
@@ -271,6 +269,8 @@ namespace Core.Game.AppLoader
 
                             default:
                                 GameRequestsController.LogUnhandledStatusCode(ccResponseStatus);
+                                _isSendingRequest = false;
+                                OnError(ErrorManager.ErrorType.httpError, "Unhandled country code status");
                                 break;
                         }
                         break;
@@ -280,8 +280,15 @@ namespace Core.Game.AppLoader
                         {
                             default:
                                 GameRequestsController.LogUnhandledStatusCode(ccResponseStatus);
+                                _isSendingRequest = false;
+                                OnError(ErrorManager.ErrorType.httpError, "Unhandled country code status");
                                 break;
                         }
+                        break;
+                    default:
+                        GameRequestsController.LogUnhandledStatusCode(ccResponseStatus);
+                        _isSendingRequest = false;
+                        OnError(ErrorManager.ErrorType.httpError, "Unhandled country code status");
                         break;
                 }
             });
@@ -307,6 +314,8 @@ namespace Core.Game.AppLoader
 
                             default:
                                 GameRequestsController.LogUnhandledStatusCode(hostResponseStatus);
+                                _isSendingRequest = false;
+                                OnError(ErrorManager.ErrorType.httpError, "Unhandled host status");
                                 break;
                         }
                         break;
@@ -316,8 +325,15 @@ namespace Core.Game.AppLoader
                         {
                             default:
                                 GameRequestsController.LogUnhandledStatusCode(hostResponseStatus);
+                                _isSendingRequest = false;
+                                OnError(ErrorManager.ErrorType.httpError, "Unhandled host status");
                                 break;
                         }
+                        break;
+                    default:
+                        GameRequestsController.LogUnhandledStatusCode(hostResponseStatus);
+                        _isSendingRequest = false;
+                        OnError(ErrorManager.ErrorType.httpError, "Unhandled host status");
                         break;
                 }
             });
@@ -483,13 +499,14 @@ namespace Core.Game.AppLoader
                                 LoginResponseStatus.OkStatusCodes okStatus = (LoginResponseStatus.OkStatusCodes)responseStatus.GetSpecificStatusCodeAsEnum();
                                 switch (okStatus)
                                 {
-                                    // Other OK codes, and errors not listed below, set no scene,
-                                    // so LoadApp keeps waiting.
+                                    // Other OK codes, and errors not listed below, record an
+                                    // error for LoadApp to report.
                                     case LoginResponseStatus.OkStatusCodes.LoggedInPreviousAccount:
                                         OnLoggedIn(responseData);
                                         break;
 
                                     default:
+                                        OnError(ErrorManager.ErrorType.httpError, "Unhandled login status");
                                         break;
                                 }
                                 break;
@@ -522,7 +539,15 @@ namespace Core.Game.AppLoader
                                                 break;
                                         }
                                         break;
+
+                                    default:
+                                        OnError(ErrorManager.ErrorType.httpError, "Unhandled login status");
+                                        break;
                                 }
+                                break;
+
+                            default:
+                                OnError(ErrorManager.ErrorType.httpError, "Unhandled login status");
                                 break;
                         }
                     });
