@@ -120,11 +120,15 @@ namespace Core.Game.Fair.Home
         }
 
         /// <summary>
-        /// Runs before Initialize on first enable, so it relies on ModifyValues having set
-        /// _buttonAnimator.
+        /// Runs before Initialize on first enable, so it fetches _buttonAnimator itself when
+        /// ModifyValues has not set it yet.
         /// </summary>
         private void OnEnable()
         {
+            if (_buttonAnimator == null)
+            {
+                _buttonAnimator = GetComponent<Animator>();
+            }
             _buttonAnimator.SetBool("Lock", _isLocked);
         }
 
