@@ -209,6 +209,10 @@ public partial class SignInTests
         Assert.Equal("Escola", Get<TextMeshProUGUI>(home, "_schoolNameField").text);
         Assert.True(courseButton.gameObject.activeSelf);
         Assert.Equal("3A", ClassroomTiles(home).Single().AttachedClassroom.name);
+
+        // A classroom with no pupils yet can be selected all the same.
+        home.ActiveClassroom(ClassroomTiles(home).Single());
+        Assert.Equal(3, Get<Core.Game.Entities.UserManagement.Classroom>(home, "_selectedClassroom").id);
     });
 
     [Fact]

@@ -427,6 +427,10 @@ namespace Core.Game.Home
                             currentUser.Set(j < users.Length ? users[j] : null, currentCourse, j + 1);
                         }
                     }
+                    else
+                    {
+                        _classroomUsers.Add(schoolInformation.Classrooms[i].id, new List<UserContainer>());
+                    }
 
                     #endregion
                 }
