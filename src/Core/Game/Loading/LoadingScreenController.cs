@@ -63,6 +63,7 @@ namespace Core.Game.Loading
                                         {
                                             PlayerPrefs.SetString(TEXTS_VERSION_KEY, appData.textsVersion);
                                         }
+                                        OnLoadIsSuccessful();
                                     }
                                     else
                                     {
@@ -76,6 +77,14 @@ namespace Core.Game.Loading
                             }
                             
                         }
+                        else
+                        {
+                            OnError();
+                        }
+                    }
+                    else
+                    {
+                        OnError();
                     }
                 }
                 else
