@@ -56,7 +56,7 @@ public class AddSchoolCodeScreenController : SchoolCodeScreenController
         Core.Game.Login.Allera.RequestData.GameRequestsController.RequestsAlleraLogin.SendLinkEmailWithCodeRequest(alleraLoginDataModel.code, assignedSchoolCodeEmail,
             request =>
             {
-                if (!request.isHttpError)
+                if (!request.isHttpError && !request.isNetworkError)
                 {
                     // Credentials are saved only after the server confirms the link.
                     EncryptedPlayerPrefs.SetString("username",

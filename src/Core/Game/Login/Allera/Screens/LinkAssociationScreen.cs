@@ -67,9 +67,9 @@ namespace Core.Game.Login.Allera.Screens
                 {
                     _sendButton.LoadingEffect.FinishLoadingAnimation();
                     
-                    // Only HTTP errors block progress; other failures still continue to the next
-                    // step.
-                    if (!request.isHttpError)
+                    // HTTP and network errors block progress; only a successful link continues to
+                    // the next step.
+                    if (!request.isHttpError && !request.isNetworkError)
                     {
                         ContinueToNextStep();
                     }
