@@ -159,6 +159,7 @@ namespace Core.Game.Login
         {
             foreach (var classroom in _classrooms)
             {
+                if (classroom.users == null) continue;
                 foreach (var user in classroom.users)
                 {
                     if (user.id == userId)
