@@ -392,6 +392,24 @@ public partial class SignInTests : SceneTest
         Assert.Single(Backend.SignInData.Current.SentMails);
     }
 
+    [Fact]
+    public void Tab_on_a_screen_with_no_field_to_select_does_not_freeze_it()
+    {
+        var login = LoginScene(screen => Input(screen).interactable = false, (LoginController.LoginScreens.house_name, typeof(LoginScreenController)));
+        var screen = Screen<LoginScreenController>(login);
+        UnityEngine.Input.KeysHeld.Add(KeyCode.Tab);
+        try
+        {
+            // The frame runs apart, so that a frozen one fails the test rather than hangs it.
+            var update = typeof(LoginScreenController).GetMethod("Update", BindingFlags.Instance | BindingFlags.NonPublic);
+            Assert.True(System.Threading.Tasks.Task.Run(() => update.Invoke(screen, null)).Wait(TimeSpan.FromSeconds(10)));
+        }
+        finally
+        {
+            UnityEngine.Input.KeysHeld.Remove(KeyCode.Tab);
+        }
+    }
+
     /// <summary>The school-code screen with its six boxes.</summary>
     private static void SchoolCodeBoxes(Component screen)
     {

@@ -211,10 +211,10 @@ namespace Core.Game.Login
                 _inputFields != null && _inputFields.Length > 0)
             {
                 int lenght = _inputFields.Length;
-                int aux = _selectedInput;
+                int aux = _selectedInput < 0 ? lenght - 1 : _selectedInput;
                 // Steps to the next active, interactable field and wraps around. With nothing
                 // selected (-1) it starts at 0. If no field qualifies, it stops after a full cycle
-                // back on the start field, or on field 0 when starting from -1.
+                // back on the start field, or on the last field when starting from -1.
                 do
                 {
                     _selectedInput = (_selectedInput + 1) % lenght;
