@@ -54,8 +54,10 @@ namespace Core.Game.Login.Others
         public void GoToAddUser()
         {
             // Re-reads the classroom from LoginController so the student list reflects the latest
-            // data; it becomes null if the id is gone.
-            _attachedClassroom = LoginController.Instance.SchoolInformation.Classrooms.FirstOrDefault(classrooms => _attachedClassroom.id == classrooms.id);
+            // data; nothing happens if the id is gone.
+            var latestClassroom = LoginController.Instance.SchoolInformation.Classrooms.FirstOrDefault(classrooms => _attachedClassroom.id == classrooms.id);
+            if (latestClassroom == null) return;
+            _attachedClassroom = latestClassroom;
             var studentsInfo = CreateStudentsInfo();
             if (studentsInfo.Count > 0)
             {
