@@ -104,11 +104,11 @@ namespace Core.Game.Login.Screens
         
         private void SchoolcodesSended(bool schoolcodesSended)
         {
-            // The listener is dropped after the first reply. Another send needs the screen to be
+            // The listener is dropped after a successful reply. Another send needs the screen to be
             // re-enabled first.
-            _sendSchoolCodesButton.onClick.RemoveListener(SendSchoolCodes);
             if (schoolcodesSended)
             {
+                _sendSchoolCodesButton.onClick.RemoveListener(SendSchoolCodes);
                 LoginInstance.MessagePanel.ShowTranslatorMessage(SCHOOLCODES_SENDED_OK,
                     null, Utils.MessagePanelScreen.MessageType.valid);
             }
@@ -133,6 +133,10 @@ namespace Core.Game.Login.Screens
                 IsNewClass())
             {
                 _sendSchoolCodesButton.gameObject.SetActive(false);
+            }
+            else
+            {
+                _sendSchoolCodesButton.gameObject.SetActive(true);
             }
            
         }
