@@ -71,11 +71,13 @@ namespace Core.Game.Login.Screens
                 {"countrycode", EncryptedPlayerPrefs.GetString("CountryCode")}
             };
 
-            // The callback does not check the result. A failed request or a course value outside
-            // the array range throws inside it.
+            // A failed request leaves the buttons hidden. A course value outside the array range
+            // throws inside the callback.
             RequestsController.SendGetRequest(LoginPaths.GET_EDUCATIONAL_PLANS, args, null, false, (request) =>
             {
                 _loadingAnimation.SetActive(false);
+                if (request.isHttpError || request.isNetworkError)
+                    return;
                 var data = JsonUtility.FromJson<ResponseData>(request.downloadHandler.text);
 
                 foreach (var plan in data.educationalPlans)
