@@ -240,6 +240,23 @@ public partial class SignInTests : SceneTest
     }
 
     [Fact]
+    public void The_social_sign_in_tapped_last_starts_once_its_gate_is_passed_after_a_wrong_answer()
+    {
+        var login = HouseLogin();
+        var screen = Screen<LoginHouseScreenLogin>(login);
+        var gate = Get<ParentalPanelController>(screen, "_parentalPanel");
+
+        screen.LoginWithFacebook();
+        gate.Back(); // a change of mind
+        screen.LoginWithApple();
+        AnswerParentalGate(gate, right: false);
+        AnswerParentalGate(gate);
+
+        Assert.True(Runtime.RunUntil(() => login.Navigation.Last().screenId == LoginController.LoginScreens.house_course, 30));
+        Assert.Equal("apple.user@example.com", LoginHouseScreenRegister.AlreadyLoggedInMessage.Email);
+    }
+
+    [Fact]
     public void A_wrong_parental_answer_starts_no_social_sign_in()
     {
         var login = HouseLogin();

@@ -76,6 +76,7 @@ namespace Core.Game.Login.Screens
 		private bool _isLogging;
 		private bool _isLogged;
 		private bool _recoveryMailIsAlreadySended;
+		private int _parentalGateRequest;
 
 		private SocialNetworkAuthenticationController _socialNetworkAuthenticationController = new SocialNetworkAuthenticationController();
 
@@ -105,17 +106,13 @@ namespace Core.Game.Login.Screens
 		public void LoginWithGoogle()
 		{
 			var eventServicesUsed = GetEventServicesUsed();
-			// Each call adds another handler and none is ever removed, so after several taps one
-			// passed gate runs every queued provider's login. Only the first gets through, because
-			// _isLogging blocks the rest.
-			_parentalPanel.OnSubmitResult += result =>
+			// Only the handler added by the latest tap acts on a passed gate, and every handler
+			// removes itself once the gate is passed; a wrong answer keeps them for another try.
+			AddParentalGateHandler(() =>
 			{
-				if (result)
-				{
-					AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_login_socialnetwork_google_popup);
-					Login(LoginHouseScreenRegister.LoginOptionType.Google);
-				}
-			};
+				AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_login_socialnetwork_google_popup);
+				Login(LoginHouseScreenRegister.LoginOptionType.Google);
+			});
 			_parentalPanel.Show();
 			AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_login_socialnetwork_google_parentalgate);
 		}
@@ -123,14 +120,11 @@ namespace Core.Game.Login.Screens
 		public void LoginWithFacebook()
 		{
 			var eventServicesUsed = GetEventServicesUsed();
-			_parentalPanel.OnSubmitResult += result =>
+			AddParentalGateHandler(() =>
 			{
-				if (result)
-				{
-					AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_login_socialnetwork_facebook_popup);
-					Login(LoginHouseScreenRegister.LoginOptionType.Facebook);
-				}
-			};
+				AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_login_socialnetwork_facebook_popup);
+				Login(LoginHouseScreenRegister.LoginOptionType.Facebook);
+			});
 			_parentalPanel.Show();
 			AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_login_socialnetwork_facebook_parentalgate);
 		}
@@ -138,16 +132,29 @@ namespace Core.Game.Login.Screens
 		public void LoginWithApple()
 		{
 			var eventServicesUsed = GetEventServicesUsed();
-			_parentalPanel.OnSubmitResult += result =>
+			AddParentalGateHandler(() =>
 			{
-				if (result)
-				{
-					AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_login_socialnetwork_apple_popup);
-					Login(LoginHouseScreenRegister.LoginOptionType.Apple);
-				}
-			};
+				AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_login_socialnetwork_apple_popup);
+				Login(LoginHouseScreenRegister.LoginOptionType.Apple);
+			});
 			_parentalPanel.Show();
 			AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_login_socialnetwork_apple_parentalgate);
+		}
+
+		private void AddParentalGateHandler(Action onPassed)
+		{
+			var request = ++_parentalGateRequest;
+			void OnGateResult(bool result)
+			{
+				if (!result)
+					return;
+				_parentalPanel.OnSubmitResult -= OnGateResult;
+				if (request == _parentalGateRequest)
+				{
+					onPassed();
+				}
+			}
+			_parentalPanel.OnSubmitResult += OnGateResult;
 		}
 
 		public override void SetInputs()

@@ -65,6 +65,7 @@ namespace Core.Game.Login.Screens
 
         private int _pendingRequests = 0;
         private bool _freeTryAfterSlide;
+        private int _parentalGateRequest;
 
         SocialNetworkAuthenticationController _socialNetworkAuthenticationController = new SocialNetworkAuthenticationController();
         string _inputEmail;
@@ -124,17 +125,13 @@ namespace Core.Game.Login.Screens
         public void CreateAccountWithGoogle()
         {
             var eventServicesUsed = GetEventServicesUsed();
-            // The handler is added on every tap and is never removed here. If the panel keeps its
-            // subscribers between shows, a later successful parental check can run earlier Google,
-            // Facebook or Apple handlers too.
-            _parentalPanel.OnSubmitResult += (bool result) => 
+            // Only the handler added by the latest tap acts on a passed gate, and every handler
+            // removes itself once the gate is passed; a wrong answer keeps them for another try.
+            AddParentalGateHandler(() =>
             {
-                if (result)
-                {
-                    AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_register_socialnetwork_google_popup);
-                    CreateAccountWithProvider(SocialNetworkAuthenticationController.SocialNetworkProviderType.Google);
-                }
-            };
+                AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_register_socialnetwork_google_popup);
+                CreateAccountWithProvider(SocialNetworkAuthenticationController.SocialNetworkProviderType.Google);
+            });
             _parentalPanel.Show();
 
             // The parental-gate event is logged as soon as the panel opens, before the result is
@@ -145,14 +142,11 @@ namespace Core.Game.Login.Screens
         public void CreateAccountWithFacebook()
         {
             var eventServicesUsed = GetEventServicesUsed();
-            _parentalPanel.OnSubmitResult += (bool result) =>
+            AddParentalGateHandler(() =>
             {
-                if (result)
-                {
-                    AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_register_socialnetwork_facebook_popup);
-                    CreateAccountWithProvider(SocialNetworkAuthenticationController.SocialNetworkProviderType.Facebook);
-                }
-            };
+                AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_register_socialnetwork_facebook_popup);
+                CreateAccountWithProvider(SocialNetworkAuthenticationController.SocialNetworkProviderType.Facebook);
+            });
             _parentalPanel.Show();
 
             AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_register_socialnetwork_facebook_parentalgate);
@@ -161,17 +155,30 @@ namespace Core.Game.Login.Screens
         public void CreateAccountWithApple()
         {
             var eventServicesUsed = GetEventServicesUsed();
-            _parentalPanel.OnSubmitResult += (bool result) =>
+            AddParentalGateHandler(() =>
             {
-                if (result)
-                {
-                    AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_register_socialnetwork_apple_popup);
-                    CreateAccountWithProvider(SocialNetworkAuthenticationController.SocialNetworkProviderType.Apple);
-                }
-            };
+                AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_register_socialnetwork_apple_popup);
+                CreateAccountWithProvider(SocialNetworkAuthenticationController.SocialNetworkProviderType.Apple);
+            });
             _parentalPanel.Show();
 
             AnalyticsHelper.LogEvent(eventServicesUsed, AnalyticsHelper.EventType.family_register_socialnetwork_Apple_parentalgate);
+        }
+
+        private void AddParentalGateHandler(Action onPassed)
+        {
+            var request = ++_parentalGateRequest;
+            void OnGateResult(bool result)
+            {
+                if (!result)
+                    return;
+                _parentalPanel.OnSubmitResult -= OnGateResult;
+                if (request == _parentalGateRequest)
+                {
+                    onPassed();
+                }
+            }
+            _parentalPanel.OnSubmitResult += OnGateResult;
         }
 
         void UpdateInteractableWithEmailValidationStatus(string text)
