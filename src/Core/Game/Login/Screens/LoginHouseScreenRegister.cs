@@ -245,6 +245,7 @@ namespace Core.Game.Login.Screens
             }
 
             _submitButton.LoadingEffect.FinishLoadingAnimation();
+            PostLoginCosmetics();
 
             // Names and the token are stored before the status is examined, so they are kept even
             // when the status code is not handled.
@@ -449,13 +450,14 @@ namespace Core.Game.Login.Screens
             else 
             {
                 _errorMessageText.SetActive(true);
+                PostLoginCosmetics();
             }
         }
 
         private void CreateAccountWithProvider(SocialNetworkAuthenticationController.SocialNetworkProviderType provider)
         {
-            // The social buttons stay blocked until the provider replies. Only a failed login
-            // unblocks them here.
+            // The social buttons stay blocked until the provider replies. A failed login, a failed
+            // validation or a register reply unblocks them.
             PreLoginCosmetics();
             _socialNetworkAuthenticationController.GetSocialNetworkProvider(provider)
                                                   .Login(OnSocialNetworkLogin);
