@@ -136,6 +136,7 @@ namespace Core.Game.Login.Screens
             // intValue.
             int colorIndex = LoginInstance.SchoolInformation.Courses.FirstOrDefault(course => course.id == editingClassroom.course).intValue;
             _iconColor.color = (Color)Definitions.Colors.GetCourseColor(colorIndex);
+            _nonSetObject.gameObject.SetActive(false);
             _iconImage.preserveAspect = true;
             _iconImage.gameObject.SetActive(true);
         }
