@@ -31,6 +31,8 @@ namespace Core.Game.Login.Screens
 
     private void OnEnable()
     {
+      ConfirmDeAttachButton.onClick.RemoveListener( ConfirmDeAttach );
+      CancelDeAttachButton.onClick.RemoveListener( CancelDeAttach );
       ConfirmDeAttachButton.onClick.AddListener( ConfirmDeAttach );
       CancelDeAttachButton.onClick.AddListener( CancelDeAttach );
     }
