@@ -172,5 +172,18 @@ public partial class SchoolTests
         Assert.Equal((int)stored[1]["id"], tile.AttachedClassroom.users[1].id);
         Get<Button>(login.MessagePanel, "_okButton").onClick.Invoke();
         Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_classes), 30));
+
+        // Removing the first student's row keeps the other student's own account.
+        int aina = (int)stored[1]["id"];
+        login.GoToScreen(LoginController.LoginScreens.school_studentRegister);
+        Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_studentRegister), 30));
+        var rows = (System.Collections.IList)Get<object>(screen, "_students");
+        screen.RemoveStudent(Get<GameObject>(rows[0], "_rowElement"));
+        screen.SendRequest();
+
+        Assert.True(Runtime.RunUntil(() => login.MessagePanel.IsShown, 30));
+        stored = Backend.SignInData.Current.Classrooms.Single()["users"];
+        Assert.Equal(new[] { ("Aina", aina) }, stored.Select(u => ((string)u["name"], (int)u["id"])));
+        Assert.Equal(1, Backend.SignInData.Current.LicencesByCourse["1EP"]);
     }
 }

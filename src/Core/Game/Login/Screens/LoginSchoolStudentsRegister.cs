@@ -29,6 +29,8 @@ namespace Core.Game.Login.Screens
             public TMP_InputField _code = null;
 
             public TextMeshProUGUI _elementNumber = null;
+
+            public User _user = null;
         }
         [SerializeField] TransitionPanelController _transitionPanel;
 
@@ -115,12 +117,11 @@ namespace Core.Game.Login.Screens
                 User[] users = new User[_students.Count];
                 for (int i = 0; i < _students.Count; ++i)
                 {
-                    // Rows are matched to existing users by position: row i reuses users[i].id and
-                    // later rows get -1, so after a middle row is removed the remaining rows take
-                    // the ids of the rows that were above them.
+                    // Each row keeps the id of the stored user it was built from; rows added by
+                    // the button get -1.
                     users[i] = new User()
                     {
-                        id = classroom.users != null && i < classroom.users.Length ? classroom.users[i].id : -1,
+                        id = _students[i]._user != null ? _students[i]._user.id : -1,
                         name = _students[i]._name.text,
                         password = _students[i]._code.text,
                         surname = _students[i]._surname.text
@@ -234,6 +235,7 @@ namespace Core.Game.Login.Screens
             newStudent._rowElement.transform.SetSiblingIndex(_studentMainParent.childCount - 3);
 
             newStudent._name = newStudent._rowElement.transform.GetChild(1).GetChild(0).GetChild(0).GetComponent<TMP_InputField>();
+            newStudent._user = user;
             newStudent._name.text = user == null ? string.Empty : user.name;
             newStudent._surname = newStudent._rowElement.transform.GetChild(2).GetChild(0).GetChild(0).GetComponent<TMP_InputField>();
             newStudent._surname.text = user == null ? string.Empty : user.surname;
