@@ -224,7 +224,7 @@ namespace Core.Game.Login.Screens
         /// </summary>
         private void GotoClassroom()
         {
-            if (LoginSchoolStudentsRegister.SelectedClassroom != null)
+            if (LoginSchoolStudentsRegister.SelectedClassroom != null && _courses != null)
             {
                 foreach (var course in _courses.Values)
                 {
