@@ -102,6 +102,16 @@ public partial class SchoolTests
         Assert.Equal("Escola Vella", AccountData.SchoolInformation.School.name);
         Get<Button>(login.MessagePanel, "_okButton").onClick.Invoke();
         Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_settings), 30));
+
+        // A name change with both password fields left empty keeps the stored password.
+        login.GoToScreen(LoginController.LoginScreens.school_account_edit);
+        Assert.True(Runtime.RunUntil(() => Shows(login, LoginController.LoginScreens.school_account_edit), 30));
+        Get<TMP_InputField>(screen, "_nameField").text = "Escola Nova";
+        Get<Contents.UI.UtilsUI.JalleViaButton>(screen, "_mainButton").AttachedButton.onClick.Invoke();
+
+        Assert.True(Runtime.RunUntil(() => login.MessagePanel.IsShown, 30));
+        Assert.Equal(("Escola Nova", "vella5678"), (account.name, account.password));
+        Assert.Equal("vella5678", Utils.EncryptedPlayerPrefs.GetString("password"));
     }
 
     /// <summary>A row of the students register as its prefab holds it: number, name, surname, code (in its box), and the parts after.</summary>

@@ -84,9 +84,9 @@ namespace Core.Game.Login.Screens
                             AccountData.Account.password = _newPasswordField.text != string.Empty
                                 ? _newPasswordField.text
                                 : AccountData.Account.password;
-                            // This receives the raw new-password field, which can be empty when
+                            // This receives the stored password, which keeps the old one when
                             // the password was not changed.
-                            AuthenticationAPIHandler.SetUsernameAndPassword(_emailField.text, _newPasswordField.text);
+                            AuthenticationAPIHandler.SetUsernameAndPassword(_emailField.text, AccountData.Account.password);
 
                             LoginInstance.MessagePanel.ShowTranslatorMessage("S3139",
                                 type: Utils.MessagePanelScreen.MessageType.valid, actionOnOK: () =>
