@@ -167,8 +167,13 @@ namespace Core.Game.Login.Screens
                 };
                 RequestsController.SendGetRequest(RequestPaths.LoginPaths.GET_EDUCATIONAL_PLANS, data, null, true, (UnityWebRequest request) =>
                 {
-                    // The response text is parsed without checking for an HTTP error first.
                     _loadingPanel.SetActive(false);
+                    if (request.isHttpError || request.isNetworkError)
+                    {
+                        _availableIcons = _availablePlans = new GameObject[0];
+                        ErrorManager.OnError(ErrorManager.ErrorType.httpError, "Unable to get educational plans");
+                        return;
+                    }
                     AvailableEducationalPlans = JsonUtility.FromJson<ResponseData>(request.downloadHandler.text).educationalPlans;
                     UpdateFrontEnd();
                 });
