@@ -636,5 +636,29 @@ public partial class SignInTests : SceneTest
         Get<Button>(Get<ConfirmDeleteTeacherPopup>(row, "_confirmDeleteTeacherPopup"), "_confirmDeleteButton").onClick.Invoke();
         Assert.Empty(login.SchoolInformation.Teachers);
         Assert.True(Runtime.RunUntil(() => Backend.SignInData.Current.Teachers.Count == 0, 30));
+
+        // A delete cancelled, on this row or another sharing the popup, is not carried out by a later confirm.
+        var popup = Get<ConfirmDeleteTeacherPopup>(row, "_confirmDeleteTeacherPopup");
+        var pere = new Core.Game.Entities.UserManagement.Teacher { id = 51, name = "Pere", surname = "Vila", classrooms = new int[0] };
+        var anna = new Core.Game.Entities.UserManagement.Teacher { id = 52, name = "Anna", surname = "Puig", classrooms = new int[0] };
+        foreach (var t in new[] { pere, anna }) Backend.SignInData.Current.Teachers.Add(Newtonsoft.Json.Linq.JObject.FromObject(new { t.id, t.name, t.surname, classrooms = new int[0] }));
+        login.SchoolInformation.Teachers = new[] { pere, anna };
+        var pereRow = Build<SelectTeacherRow>(r => Set(r, "_confirmDeleteTeacherPopup", popup));
+        var annaRow = Build<SelectTeacherRow>(r => Set(r, "_confirmDeleteTeacherPopup", popup));
+        pereRow.SetTeacher(pere);
+        annaRow.SetTeacher(anna);
+        int deleted = 0;
+        annaRow.OnTeacherDeleted += () => deleted++;
+        Get<Button>(pereRow, "_deleteButton").onClick.Invoke();
+        Get<Button>(popup, "_cancelDeleteButton").onClick.Invoke();
+        Get<Button>(annaRow, "_deleteButton").onClick.Invoke();
+        Get<Button>(popup, "_cancelDeleteButton").onClick.Invoke();
+        Get<Button>(annaRow, "_deleteButton").onClick.Invoke();
+        Get<Button>(popup, "_confirmDeleteButton").onClick.Invoke();
+        Assert.Equal(1, deleted);
+        Assert.Equal(new[] { pere }, login.SchoolInformation.Teachers);
+        Assert.True(Runtime.RunUntil(() => Backend.SignInData.Current.Teachers.Count == 1, 30));
+        Runtime.RunFrames(10);
+        Assert.Equal(51, (int)Backend.SignInData.Current.Teachers.Single()["id"]);
     }
 }

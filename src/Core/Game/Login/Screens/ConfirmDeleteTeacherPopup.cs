@@ -83,6 +83,7 @@ namespace Core.Game.Login.Screens
         {
             _confirmDeleteButton.onClick.RemoveListener(ConfirmDelete);
             _cancelDeleteButton.onClick.RemoveListener(CancelDelete);
+            OnDeleteTeacherConfirmed = null;
             _teacherInitialsText.SetText(string.Empty);
             _teacherName.SetText(string.Empty);
         }

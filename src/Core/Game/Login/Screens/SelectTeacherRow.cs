@@ -160,6 +160,7 @@ namespace Core.Game.Login.Screens
         {
             _confirmDeleteTeacherPopup.SetPopup(CurrentTeacher);
             _confirmDeleteTeacherPopup.gameObject.SetActive(true);
+            _confirmDeleteTeacherPopup.OnDeleteTeacherConfirmed -= DeleteTeacher;
             _confirmDeleteTeacherPopup.OnDeleteTeacherConfirmed += DeleteTeacher;
         }
 
