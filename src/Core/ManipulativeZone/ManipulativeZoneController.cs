@@ -72,11 +72,12 @@ namespace Core.ManipulativeZone
 
         private void Awake()
         {
-            // Destroy only takes effect at the end of the frame, and this method does not return,
-            // so the duplicate still replaces Instance and initializes.
+            // Destroy only takes effect at the end of the frame, so return at once to keep the
+            // duplicate from replacing Instance and initializing.
             if (Instance != null)
             {
                 Destroy(gameObject);
+                return;
             }
 
             Instance = this;
