@@ -45,9 +45,9 @@ namespace Core.Others
             string _appLinkId = _androidAppLinkId;
             #if UNITY_IOS
                 _appLinkId = _iosAppLinkId;
-            #elif UNITY_WINDOWS
+            #elif UNITY_STANDALONE_WIN
                 _appLinkId = _windowsAppLinkId;
-            #elif UNITY_LINUX
+            #elif UNITY_STANDALONE_LINUX
                 _appLinkId = _linuxAppLinkId;
             #elif UNITY_WEBGL
                 _appLinkId = _webGLAppLinkId;
