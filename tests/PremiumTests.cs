@@ -60,6 +60,54 @@ public class PremiumTests : SceneTest
     }
 
     [Fact]
+    public void The_payment_error_screen_shown_again_after_going_back_still_cancels_to_the_caller()
+    {
+        StoreTests.UseStore();
+        Application.platform = RuntimePlatform.Android;
+        LanguageManager.CurrentLanguage = SystemLanguage.Spanish;
+        TextTranslationDictionary.TextTranslations["S_PRODUCT"] = new TextTranslatorEntity { id = "S_PRODUCT", castTraduction = "Jallevia_subscription" };
+        Core.Premium.PremiumPaymentScreen.OriginalCaller = Core.Premium.Popup.PremiumPopupController.OriginalCallerType.FAIR;
+        try
+        {
+            // The payment screen and its error screen, which retries on the same buy button.
+            var buy = StoreTests.CreateBuyButton();
+            var paymentObject = new GameObject("payment");
+            paymentObject.SetActive(false);
+            var payment = paymentObject.AddComponent<Core.Premium.PremiumPaymentScreen>();
+            var errorObject = new GameObject("error");
+            errorObject.SetActive(false);
+            var error = errorObject.AddComponent<Core.Premium.PremiumPaymentErrorScreen>();
+            var back = new GameObject("back").AddComponent<Button>();
+            var cancel = new GameObject("cancel").AddComponent<Button>();
+            Set(payment, "_purchaseButton", buy.GetComponent<JalleviaIAPButton>());
+            Set(payment, "_freeButton", new GameObject("free").AddComponent<Button>());
+            Set(payment, "_errorScreen", errorObject);
+            Set(error, "_backButton", back);
+            Set(error, "_purchaseButton", buy.GetComponent<JalleviaIAPButton>());
+            Set(error, "_cancelButton", cancel);
+            Set(error, "_premiumPaymentScreen", payment);
+            paymentObject.SetActive(true);
+
+            buy.onClick.Invoke(); // the store declines it
+            Assert.True(errorObject.activeSelf);
+            back.onClick.Invoke();
+            Assert.True(paymentObject.activeSelf);
+            Assert.False(errorObject.activeSelf);
+            buy.onClick.Invoke();
+            Assert.True(errorObject.activeSelf);
+            cancel.onClick.Invoke();
+
+            Assert.Equal("FairHome", SceneManager.GetActiveScene().name);
+            Assert.False(JalleviaStoreManager.Instance.JALLEVIA_PRODUCTS.GetProduct("Jallevia_subscription").IsUnlocked);
+        }
+        finally
+        {
+            Core.Premium.PremiumPaymentScreen.OriginalCaller = Core.Premium.Popup.PremiumPopupController.OriginalCallerType.NONE;
+            Application.platform = RuntimePlatform.LinuxPlayer;
+        }
+    }
+
+    [Fact]
     public void Tracked_events_reach_the_services_the_caller_names()
     {
         Firebase.Analytics.FirebaseAnalytics.LoggedEvents.Clear();

@@ -55,9 +55,16 @@ namespace Core.Premium
             _premiumPaymentScreen.Return();
         }
 
+        private void OnEnable()
+        {
+            // Remove first so the listeners added in Awake are not registered twice.
+            OnDisable();
+            Awake();
+        }
+
         /// <summary>
-        /// Listeners added in Awake are removed here, but Awake does not run again, so after a
-        /// disable and re-enable these buttons stay unwired.
+        /// Listeners added in Awake are removed here and added again in OnEnable, so after a
+        /// disable and re-enable these buttons stay wired.
         /// </summary>
         private void OnDisable()
         {
