@@ -261,6 +261,41 @@ public class ActivityUITests : SceneTest, System.IDisposable
         Assert.Equal(new[] { "ENG_21", "ENG_apples" }, clipNames);
     }
 
+    [Fact]
+    public void AVoicedTextStoppedOrRewrittenWhileItPlaysLeavesNothingPlaying()
+    {
+        new GameObject("sound").AddComponent<SoundManager>();
+        var go = new GameObject("voiced text");
+        go.SetActive(false);
+        go.AddComponent<TextMeshProUGUI>();
+        var voice = go.AddComponent<SoundTextTranslator>();
+        go.SetActive(true);
+        var sound = voice.SoundTranslator;
+        voice.AutoPlay = false;
+        bool loaded = false, played = false;
+        sound.OnClipsAreUpdated += () => loaded = sound.AreClipsLoaded;
+        sound.OnClipsArePlayed += () => played = true;
+        voice.SetImmediate("C1", new[] { "21", "Anna" });
+        Assert.True(Runtime.RunUntil(() => loaded, 5f));
+        var clips = (List<AudioClip>)typeof(SoundTranslator).GetField("_audioClips", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(sound);
+        clips[0].length = 1f;
+
+        // A stop ends the playing state that the sound buttons wait on.
+        sound.Play();
+        Runtime.Step();
+        Assert.True(sound.IsPlaying);
+        sound.Stop();
+        Assert.False(sound.IsPlaying);
+
+        // A shorter text loads during the first clip: the sequence goes on to its end.
+        sound.Play();
+        loaded = false;
+        voice.SetImmediate("S2");
+        Assert.True(Runtime.RunUntil(() => loaded, 5f));
+        Assert.True(Runtime.RunUntil(() => played, 5f));
+        Assert.False(sound.IsPlaying);
+    }
+
     private static List<string> GetClipNames(SoundTranslator translator)
     {
         var clips = (List<AudioClip>)typeof(SoundTranslator).GetField("_audioClips", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(translator);

@@ -241,6 +241,7 @@ namespace Core.TranslationModule.Components
                 // started elsewhere keeps playing.
                 SoundManager.Instance.StopVoice();
                 _playSoundCoroutine = null;
+                _isPlaying = false;
             }
         }
         #endregion
@@ -283,13 +284,14 @@ namespace Core.TranslationModule.Components
 
         /// <summary>
         /// Sets IsPlaying for the whole sequence and raises OnClipsArePlayed only on natural
-        /// completion; a Stop() skips the flag reset and the event.
+        /// completion; a Stop() resets the flag but skips the event.
         /// </summary>
         private IEnumerator PlaySoundCoroutine()
         {
             _isPlaying = true;
 
-            int clipsLength = _audioClips?.Count ?? 0;
+            List<AudioClip> clips = _audioClips;
+            int clipsLength = clips?.Count ?? 0;
 
             for (int i = 0; i < clipsLength; i++)
             {
@@ -297,12 +299,12 @@ namespace Core.TranslationModule.Components
                 // out, so the timing stays the same.
                 if (!ThereIsMissingAudio())
                 {
-                    SoundManager.Instance.PlayVoice(_audioClips[i]);
+                    SoundManager.Instance.PlayVoice(clips[i]);
                 }
 
                 // Waits for each clip's length, so clips play one after another rather than all at
                 // once.
-                yield return new WaitForSeconds(_audioClips[i].length);
+                yield return new WaitForSeconds(clips[i].length);
             }
             _playSoundCoroutine = null;
 
