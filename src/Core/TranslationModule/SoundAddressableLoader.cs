@@ -48,6 +48,7 @@ namespace Core.TranslationModule
         public void StartQueue(UnityAction onEndQueueCallback)
         {
             _onEndQueueCallback = onEndQueueCallback;
+            _isForceStop = false;
             
             ManageQueue();
         }
@@ -98,7 +99,7 @@ namespace Core.TranslationModule
             loading.Completed += (handler) =>
             {
                 // After a ForceStop, completion here neither invokes callbacks nor dequeues.
-                if (!_isForceStop)
+                if (!_isForceStop && _loadQueue.Count > 0 && _loadQueue.Peek() == clipData)
                 {
                     if (handler.Status == AsyncOperationStatus.Succeeded)
                     {
@@ -137,10 +138,11 @@ namespace Core.TranslationModule
 
         private void EndQueue()
         {
-            // The callback is cleared after it is invoked, so a second end of the queue without a
+            // The callback is cleared before it is invoked, so a second end of the queue without a
             // new StartQueue does nothing.
-            _onEndQueueCallback?.Invoke();
+            var callback = _onEndQueueCallback;
             _onEndQueueCallback = null;
+            callback?.Invoke();
         }
 
     }
