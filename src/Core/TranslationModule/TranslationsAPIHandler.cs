@@ -77,9 +77,9 @@ namespace Core.TranslationModule
         #region Main methods
         /// <summary>
         /// Downloads the simple sheet first and the composed sheet only after the simple one
-        /// parses. IsFetched and OnFetchCompleted are set only once both are done. Any non-200
+        /// parses. IsFetched and OnFetchCompleted are set only once both are done. A 401
         /// answer clears the request and refreshes the token, which then restarts from the simple
-        /// sheet.
+        /// sheet. Any other non-200 answer clears the request and loads the offline CSVs.
         /// </summary>
         public static void FetchData()
         {
@@ -106,8 +106,8 @@ namespace Core.TranslationModule
                 _fetchRequest = UnityWebRequest.Get($"{SIMPLE_TEXTS_SHEET_URL}&access_token={_token}");
                 _fetchRequest.SendWebRequest().completed += (simpleTextResponse) =>
                 {
-                    // Any code other than 200, an expired token included, is treated as an invalid
-                    // token.
+                    // Any code other than 200 fails the download. Only 401 is treated as an
+                    // invalid token.
                     bool isTokenValid = _fetchRequest.responseCode == 200;
 
                     if (isTokenValid) 
@@ -121,6 +121,7 @@ namespace Core.TranslationModule
                         }
                         catch (Exception)
                         {
+                            _fetchRequest = null;
                             throw;
                         }
 
@@ -144,6 +145,7 @@ namespace Core.TranslationModule
                                 }
                                 catch (Exception)
                                 {
+                                    _fetchRequest = null;
                                     throw;
                                 }
 
@@ -151,9 +153,19 @@ namespace Core.TranslationModule
                             }
                             else 
                             {
+                                long composedResponseCode = _fetchRequest.responseCode;
                                 _fetchRequest = null;
-                                // The retry parses the simple sheet again before the composed one.
-                                RefreshToken(true);
+                                if (composedResponseCode == 401)
+                                {
+                                    // The retry parses the simple sheet again before the composed one.
+                                    RefreshToken(true);
+                                }
+                                else
+                                {
+                                    ProcessOfflineData();
+                                    _isFetched = true;
+                                    OnFetchCompleted?.Invoke();
+                                }
                             }
                         };
 
@@ -161,8 +173,18 @@ namespace Core.TranslationModule
                     }
                     else 
                     {
+                        long simpleResponseCode = _fetchRequest.responseCode;
                         _fetchRequest = null;
-                        RefreshToken(true);
+                        if (simpleResponseCode == 401)
+                        {
+                            RefreshToken(true);
+                        }
+                        else
+                        {
+                            ProcessOfflineData();
+                            _isFetched = true;
+                            OnFetchCompleted?.Invoke();
+                        }
                     }
                 };
             }
@@ -269,7 +291,7 @@ namespace Core.TranslationModule
                     try
                     {
                         RefreshTokenResponse refreshTokenResponse = JsonUtility.FromJson<RefreshTokenResponse>(_tokenRequest.downloadHandler.text);
-                        // expires_in is not used. The token is kept until a fetch gets a non-200
+                        // expires_in is not used. The token is kept until a fetch gets a 401
                         // answer.
                         _token = refreshTokenResponse.access_token;
                         _tokenRequest = null;
