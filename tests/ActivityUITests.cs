@@ -218,6 +218,32 @@ public class ActivityUITests : SceneTest, System.IDisposable
     }
 
     [Fact]
+    public void AQuickBarThatOverflowsEmptiesBeforeItFillsWithTheRest()
+    {
+        var bar = Make<Core.UI.Components.UIBarComponent>("bar");
+        var image = Make<Image>("bar image", bar.transform);
+        Set(bar, "_barImage", image);
+        Set(bar, "_animator", bar.gameObject.AddComponent<Animator>());
+        Set(bar, "_coins", Enumerable.Range(0, 3).Select(i =>
+        {
+            var coin = Make<CoinUpgrader>("coin " + i, bar.transform);
+            Set(coin, "_animator", coin.gameObject.AddComponent<Animator>());
+            return coin;
+        }).ToArray());
+        object inputs = new Core.UI.Components.UIBarComponent.BarInputs();
+        Set(inputs, "_lerpSpeed", 0.01f);
+        bar.Inputs = inputs;
+        bool updated = false;
+        bar.OnProgressIsUpdatedEvent += () => updated = true;
+
+        // 1.3 at once fills the bar in a frame; it empties, then shows the 0.3 carried.
+        bar.UpdateProgress(1.3f);
+        Assert.True(Runtime.RunUntil(() => updated, 20f));
+        Assert.Equal(564 * 0.3f + 65, image.rectTransform.sizeDelta.y, 1);
+        Assert.False(bar.IsLocked);
+    }
+
+    [Fact]
     public void ALockedUIComponentSwallowsClicksUntilEveryLockIsReleased()
     {
         var button = new GameObject("button", typeof(RectTransform)).AddComponent<Core.UI.UIComponent>();

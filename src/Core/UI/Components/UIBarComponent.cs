@@ -415,7 +415,8 @@ namespace Core.UI.Components
 
                 if (clampedRemainingProgress != 0f && _currentProgress > _nextProgress)
                 {
-                    StartCoroutine(EmptyBarAnimation());
+                    _isUpdatingProgress = false;
+                    StartCoroutine(EmptyBarThenResume());
                     return;
                 }
                 
@@ -448,6 +449,12 @@ namespace Core.UI.Components
             LockingUsers--;
         }
         
+        IEnumerator EmptyBarThenResume()
+        {
+            yield return EmptyBarAnimation();
+            _isUpdatingProgress = true;
+        }
+
         /// <summary>
         /// Sequence: 3 s, recolor, 2.5 s, empty and hide coin 1, 0.4 s, hide coin 0, 0.25 s. That
         /// is about 6.15 s in all. Coin 2 is not hidden here.
@@ -480,6 +487,7 @@ namespace Core.UI.Components
             // Set after both hides, so the hide-star sound plays only during the first sequence on
             // the first bar.
             _normalStarDone = true;
+            _lastActiveCoin = 0;
 
             yield return new WaitForSeconds(.25f);
 
