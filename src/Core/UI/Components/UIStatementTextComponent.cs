@@ -66,6 +66,7 @@ namespace Core.UI.Components
         private StatementText _lastStatementText = null;
         private readonly WaitForSeconds _closePanelWaitTime = new WaitForSeconds(0.5f);
         private Coroutine _microStatementCoroutine = null;
+        private int _showCount;
 
         public event VoidDelegate OnSoundReadyToPlay;
         
@@ -95,6 +96,7 @@ namespace Core.UI.Components
                         // left as it is.
                         var lastChar = value[value.Length - 1];
                         if (CanTextEndInPoint(lastChar)) _textToSize.text = value + DOT;
+                        else _textToSize.text = value;
                     }
                     else _textToSize.text = value;
 
@@ -199,6 +201,7 @@ namespace Core.UI.Components
             if(string.IsNullOrEmpty(_totalText)) return;
             
             _isShowed = true;
+            _showCount++;
             _animator.gameObject.SetActive(true);
             _animator.SetBool(_openAnimatorBool, true);
         }
@@ -263,8 +266,10 @@ namespace Core.UI.Components
         /// </summary>
         private IEnumerator ClosePanelCoroutine(bool open = false)
         {
+            var showCount = _showCount;
             _animator.SetBool(_openAnimatorBool, false);
             yield return _closePanelWaitTime;
+            if (!open && showCount != _showCount) yield break;
             ResetAnimatedPanelParameters();
             if(open) Show();
         }
