@@ -269,6 +269,57 @@ public class ActivityUITests : SceneTest, System.IDisposable
     }
 
     [Fact]
+    public void ATutorialSwitchedToAnotherCompositionShowsItsOwnPagesAndFreesItsDoneButtonOnceRead()
+    {
+        var pagePrefab = new GameObject("page");
+        pagePrefab.SetActive(false);
+        var pageText = Make<TextTranslator>("page text", pagePrefab.transform);
+        pageText.gameObject.AddComponent<TextMeshProUGUI>();
+        Set(pagePrefab.AddComponent<TutorialPageLoad>(), "_pageMainText", pageText);
+        var dotPrefab = Make<Image>("dot");
+        var tutorialObject = new GameObject("tutorial", typeof(RectTransform));
+        tutorialObject.SetActive(false);
+        var tutorial = tutorialObject.AddComponent<Core.UI.Components.UITutorialComponent>();
+        foreach (var part in new[] { "_nextPageArrowImage", "_tutorialDoneImage" })
+            Set(tutorial, part, new GameObject(part));
+        var pages = new GameObject("pages");
+        var dots = new GameObject("dots");
+        Set(tutorial, "_tutorialPagesContainer", pages);
+        Set(tutorial, "_tutorialPageIndicatorContainer", dots);
+        Set(tutorial, "_tutorialPage", pagePrefab);
+        Set(tutorial, "_tutorialPageNumber", dotPrefab.gameObject);
+        Set(tutorial, "_actualColorPageSprite", Color.gray);
+        Set(tutorial, "_emptyColorPageSprite", Color.white);
+        Set(tutorial, "_backButton", Make<UIComponent>("back"));
+        var done = Make<UIComponent>("done");
+        Set(tutorial, "_tutorialDoneButton", done);
+        var compositions = new Core.UI.Components.UITutorialComponent.TutorialCompositions[2];
+        compositions[0]._tutorialPages = new Core.UI.Components.UITutorialComponent.TutorialPages[2];
+        compositions[1]._tutorialPages = new Core.UI.Components.UITutorialComponent.TutorialPages[3];
+        foreach (var composition in compositions)
+            for (int i = 0; i < composition._tutorialPages.Length; i++)
+                composition._tutorialPages[i]._tutorialText = "S1";
+        tutorial.Inputs = new Core.UI.Components.UITutorialComponent.TutorialInputs { _tutorialCompositions = compositions };
+
+        // The activity picks its own composition in the same frame: only its first page and dot are lit.
+        tutorial.ChangeTutorialComposition(1);
+        Assert.Equal(new[] { true, false, false }, pages.transform.Cast<Transform>().Select(p => p.gameObject.activeSelf));
+        Assert.Equal(new[] { Color.white, Color.gray, Color.gray }, dots.transform.Cast<Transform>().Select(d => d.GetComponent<Image>().color));
+
+        // Read to the end, it frees the done button; so does the next composition once read.
+        tutorialObject.SetActive(true);
+        for (int i = 0; i < 3; i++) tutorial.NextPage();
+        Assert.False(done.IsLocked);
+        tutorialObject.SetActive(false);
+        tutorial.ChangeTutorialComposition(0);
+        Assert.True(done.IsLocked);
+        tutorialObject.SetActive(true);
+        tutorial.NextPage();
+        tutorial.NextPage();
+        Assert.False(done.IsLocked);
+    }
+
+    [Fact]
     public void ATextIsVoicedWordByWordWithItsNumbersReadAloud()
     {
         new GameObject("sound").AddComponent<SoundManager>();

@@ -92,17 +92,18 @@ namespace Core.UI.Components
         public void ChangeTutorialComposition(int id)
         {
             this._pagesNumber = _tutorialInputs._tutorialCompositions[id]._tutorialPages.Length;
-            // Destroy is deferred to the end of the frame, so the old children still count in
-            // GetChild until then. Switching compositions and then indexing pages in the same
-            // frame can reach the old objects.
+            // Destroy is deferred to the end of the frame, so the old children are detached from
+            // their containers first and GetChild only reaches the new objects.
             CleanPages();
             CleanBalls();
             InstantiateTutorialPages(id);
             CheckNumberOfPages();
             CheckActualPage();
             // The done button stays locked until the last page has been passed once through
-            // NextPage.
-            _tutorialDoneButton.Lock();
+            // NextPage. It holds one lock at most, so that one Unlock frees it.
+            _tutorialDone = false;
+            if (!_tutorialDoneButton.IsLocked)
+                _tutorialDoneButton.Lock();
         }
 
         private void CleanPages()
@@ -113,6 +114,7 @@ namespace Core.UI.Components
                 {
                     Destroy(item.gameObject);
                 }
+                _tutorialPagesContainer.transform.DetachChildren();
             }
         }
 
@@ -124,6 +126,7 @@ namespace Core.UI.Components
                 {
                     Destroy(item.gameObject);
                 }
+                _tutorialPageIndicatorContainer.transform.DetachChildren();
             }
         }
 
