@@ -50,8 +50,8 @@ namespace Core.UI.Settings
 
                 _userImageField.transform.parent.GetComponent<Image>().color = _iconsLibrary.IconBackgroundColors[(int)AccountData.LoggedUser.icon.GetValueOrDefault()];
                 List<Core.Game.Entities.UserManagement.User> users = AccountData.HouseInformation.Users;
-				// Panels beyond users.Count are not touched here, so a panel activated earlier
-				// stays active.
+				// Panels beyond users.Count are deactivated here, so a panel activated earlier
+				// does not stay active.
 				for (int i = 0; i < _userPanels.Length; i++)
 				{
 					if (i < users.Count)
@@ -67,6 +67,10 @@ namespace Core.UI.Settings
 						// MaxUsers. For example, with 3 users and a MaxUsers of 4, it stays
 						// visible.
 						_addUserButton.gameObject.SetActive(users.Count < AccountData.HouseInformation.MaxUsers);
+					}
+					else
+					{
+						_userPanels[i].gameObject.SetActive(false);
 					}
 				}
 			}
