@@ -49,7 +49,8 @@ public class GestureMultitouchManager : MonoBehaviour
 
     private void OnDestroy()
     {
-        // This clears the selection even when another item holds it.
-        WebGLMultitouchManager.CurrentSelectedItem = null;
+        // This clears the selection only when this item holds it.
+        if (_gestureController != null && WebGLMultitouchManager.CurrentSelectedItem == _gestureController.gameObject)
+            WebGLMultitouchManager.CurrentSelectedItem = null;
     }
 }

@@ -71,6 +71,37 @@ public class WidgetsTests : SceneTest
     }
 
     [Fact]
+    public void AGestureLineRemovedWhileAnotherIsOnLeavesThatOneToFreeTheKeyboard()
+    {
+        var keyboard = Keyboard();
+        Runtime.Step();
+        WebGLMultitouchManager.CurrentSelectedItem = null;
+        (GameObject line, GameObject manager) Line(string name)
+        {
+            var line = new GameObject(name);
+            line.SetActive(false);
+            var manager = new GameObject(name + " manager");
+            manager.SetActive(false);
+            Set(manager.AddComponent<GestureMultitouchManager>(), "_gestureController", line.AddComponent<GestureController>());
+            manager.SetActive(true);
+            return (line, manager);
+        }
+        var first = Line("first");
+        var second = Line("second");
+
+        // The second line takes the selection and locks the keyboard; the first one is removed meanwhile.
+        second.line.SetActive(true);
+        Assert.True(keyboard.IsLocked);
+        Object.Destroy(first.manager);
+        Object.Destroy(first.line);
+        Runtime.Step();
+        Assert.Same(second.line, WebGLMultitouchManager.CurrentSelectedItem);
+
+        second.line.SetActive(false);
+        Assert.False(keyboard.IsLocked);
+    }
+
+    [Fact]
     public void GeoplaneBoardSplitsIntoSubgridsThatShareNoPin()
     {
         // A board of 10 columns by 5 rows, row by row; two subgrids of at least 5 columns each.
