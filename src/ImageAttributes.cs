@@ -274,8 +274,8 @@ public class ImageAttributes : MonoBehaviour
         // just negates the value.
         int divisionResult = integer / maxDivisions;
         List<Picture> references = null;
-        // Direct indexer: a category with no pictures throws KeyNotFoundException.
-        references = _picturesCategories[category];
+        // A category with no pictures leaves references null.
+        references = _picturesCategories.ContainsKey(category) ? _picturesCategories[category] : null;
 
         // When integer divides evenly, pictures showing integer / maxDivisions are looked for and
         // repeated maxDivisions times. Example: integer 6, maxDivisions 3 gives 3 sprites of
@@ -375,14 +375,15 @@ public class ImageAttributes : MonoBehaviour
         return pictureReturned;
     }
     /// <summary>
-    /// Direct indexer throws for an unknown category, and the index argument is ignored. Integers
+    /// An unknown category returns the default picture; index -1 picks at random and out-of-range
+    /// falls back to 0. Integers
     /// are appended to NumberOfPictures without clearing it first.
     /// </summary>
     public Picture GetPictureByCategory(Category category, int index = -1)
     {
         Picture pictureReturned = _defaultPicture;
 
-        List<Picture> references = _picturesCategories[category];
+        List<Picture> references = _picturesCategories.ContainsKey(category) ? _picturesCategories[category] : null;
 
         if (references != null)
         {
@@ -392,7 +393,7 @@ public class ImageAttributes : MonoBehaviour
                 NumberOfPictures.Add(references[i]._integer);
             }
         }
-        Picture aux = references[UnityEngine.Random.Range(0, references.Count)];
+        Picture aux = (references != null && references.Count > 0) ? references[index == -1 ? UnityEngine.Random.Range(0, references.Count) : ((index >= 0 && index < references.Count) ? index : 0)] : null;
         if (aux != null)
         {
             pictureReturned = aux;
@@ -400,7 +401,7 @@ public class ImageAttributes : MonoBehaviour
         return pictureReturned;
     }
     /// <summary>
-    /// Same behaviour as GetPictureByCategory, keyed by integer; throws for an unknown integer.
+    /// Keyed by integer; throws for an unknown integer, ignores index and appends to NumberOfPictures.
     /// </summary>
     public Picture GetPictureByInteger(int integer, int index = -1)
     {
