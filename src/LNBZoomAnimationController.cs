@@ -23,9 +23,9 @@ public class LNBZoomAnimationController : MonoBehaviour {
     public void StopCoroutinesZoom() {
         // A coroutine is stopped only if the object has started one in OnEnable.
         if (_lerpZoomObject.ZoomCoroutine != null)
-            StopCoroutine(_lerpZoomObject.ZoomCoroutine);
+            _lerpZoomObject.StopCoroutine(_lerpZoomObject.ZoomCoroutine);
 
         if (_lerpZoomObject2.ZoomCoroutine != null)
-            StopCoroutine(_lerpZoomObject2.ZoomCoroutine);
+            _lerpZoomObject2.StopCoroutine(_lerpZoomObject2.ZoomCoroutine);
     }
 }
