@@ -15,8 +15,8 @@ public class LanguageTextField : MonoBehaviour {
     [SerializeField] private TextTranslator _targetTranslator;
 
     /// <summary>
-    /// Only these three languages have text ids; any other language makes the lookup below throw
-    /// KeyNotFoundException.
+    /// Only these three languages have text ids; any other language falls back to the Catalan id,
+    /// matching the sprite fallback.
     /// </summary>
     private Dictionary<SystemLanguage, string> _languageTextIds = new Dictionary<SystemLanguage, string> {
         { SystemLanguage.Catalan, "S3737" },
@@ -43,7 +43,11 @@ public class LanguageTextField : MonoBehaviour {
         SystemLanguage languageToUse = _autoSelectLanguage ? LanguageManager.CurrentLanguage : _currentLanguage;
         
         if (_targetTranslator != null) {
-            _targetTranslator.Id = _languageTextIds[languageToUse];
+            string textId;
+            if (!_languageTextIds.TryGetValue(languageToUse, out textId)) {
+                textId = _languageTextIds[SystemLanguage.Catalan];
+            }
+            _targetTranslator.Id = textId;
         }
 
         int spriteIndex;

@@ -77,6 +77,26 @@ public class SelectorTests : SceneTest, System.IDisposable
     }
 
     [Fact]
+    public void TheLanguageFieldGivesBasqueTheFirstLabelAndFlag()
+    {
+        var flags = Enumerable.Range(0, 3).Select(i => Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero)).ToArray();
+        var fieldObject = new GameObject("language field", typeof(RectTransform));
+        fieldObject.SetActive(false);
+        fieldObject.AddComponent<TextMeshProUGUI>();
+        var translator = fieldObject.AddComponent<TextTranslator>();
+        var field = fieldObject.AddComponent<LanguageTextField>();
+        var flag = Make<Image>("flag");
+        Set(field, "_languageSprites", flags);
+        Set(field, "_languageImage", flag);
+        fieldObject.SetActive(true);
+        Runtime.Step();
+        Assert.Equal(("S3739", flags[2]), (translator.Id, flag.sprite));
+
+        LanguageManager.CurrentLanguage = SystemLanguage.Basque;
+        Assert.Equal(("S3737", flags[0]), (translator.Id, flag.sprite));
+    }
+
+    [Fact]
     public void TheStatementReopensWithItsTextTurnsShortAfterItsTimeAndTheAudioButtonBringsItBack()
     {
         var activity = StartActivity();
