@@ -16,8 +16,9 @@ public abstract class CellMaskBase : ScriptableObject
 
     public virtual bool IsTopBottom(int cellSelectedAsOrigin, int rows)
     {
-        // Tests whether the origin's index mod rows is 0 or rows - 1.
-        if( cellSelectedAsOrigin % rows == 0 || cellSelectedAsOrigin % rows == rows -1)
+        // Tests whether the origin lies in the first or the last row; rows stands for the row
+        // width too, as in a square grid.
+        if( cellSelectedAsOrigin < rows || cellSelectedAsOrigin >= rows * (rows - 1))
             return true;
 
         return false;

@@ -33,8 +33,9 @@ public class Line2PiecesVerticalMask : CellMaskBase
 
     public override bool IsTopBottom(int cellSelectedAsOrigin, int rows)
     {
-        // Only index mod rows equal to 0 counts.
-        if (cellSelectedAsOrigin % rows == 0)
+        // Only indexes in the first row count; rows stands for the row width too, as in a square
+        // grid.
+        if (cellSelectedAsOrigin >= 0 && cellSelectedAsOrigin < rows)
             return true;
 
         return false;
