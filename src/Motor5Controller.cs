@@ -1178,9 +1178,10 @@ public class Motor5Controller : Applet
     IEnumerator LoadStatementCoroutine()
     {
         // Reuses the previous statement while paused; otherwise the variation manager's statement
-        // wins and GenerateStatement runs only when it returns null. The result is stored as both
-        // target and last statement so a later pause replays it.
-        _targetStatement = _lastStatement = IsPaused ? _lastStatement : _variationManager.GenerateVariation(Variation) ?? (IsPaused ? _lastStatement : GenerateStatement());
+        // wins and GenerateStatement runs only when it returns null. The result is stored as the
+        // last statement and the target works on a copy of it, so a later pause replays it.
+        _lastStatement = IsPaused ? _lastStatement : _variationManager.GenerateVariation(Variation) ?? (IsPaused ? _lastStatement : GenerateStatement());
+        _targetStatement = new Statement { _boxes = (SortingBox[])_lastStatement._boxes.Clone() };
 
         int boxesSize = _targetStatement._boxes.Length;
         // Grid width counts at most five cards per row, each 250 wide with 50 between them.

@@ -413,6 +413,39 @@ public class Motors2Tests : SceneTest
         Assert.False(Check(new[] { 0, 2, 1, 3 }));
     }
 
+    [Fact]
+    public void SortingMotorDrawsTheSameClocksWhenAPauseLoadsTheStatementAgain()
+    {
+        var controller = Inactive<Motor5Controller>("motor 5");
+        Set(controller, "_variation", "141");
+        Set(controller, "_isPaused", true);
+        var grid = Make<GridLayoutGroup>("grid");
+        Set(controller, "_gridPanel", grid.GetComponent<RectTransform>());
+        Set(controller, "_greyBox", new GameObject("grey box", typeof(RectTransform)));
+        var card = Inactive<TabernCard>("card");
+        for (int i = 0; i < 3; i++)
+            Make<RectTransform>("part " + i, card.transform);
+        Set(card, "_gridLayout", Make<GridLayoutGroup>("pictures", card.transform));
+        Set(card, "_cardText", Make<TextMeshProUGUI>("text", card.transform));
+        Set(card, "_proDraggable", card.gameObject.AddComponent<ProDraggable>());
+        Set(controller, "_tabernCardPrefab", card.gameObject);
+        var clock = Make<Clock>("clock");
+        Set(clock, "_hourHand", new GameObject("hour").transform);
+        Set(clock, "_minuteHand", new GameObject("minute").transform);
+        Set(controller, "_clockPrefab", clock.gameObject);
+        var statement = new Motor5Controller.Statement { _boxes = new[] { new Motor5Controller.SortingBox { _text = "3:15" } } };
+        Set(controller, "_lastStatement", statement);
+
+        // Variation 141 draws a card's "h:m" as a clock; each load while paused draws the stored one again.
+        var load = typeof(Motor5Controller).GetMethod("LoadStatementCoroutine", BindingFlags.Instance | BindingFlags.NonPublic);
+        for (int i = 0; i < 2; i++)
+        {
+            ((System.Collections.IEnumerator)load.Invoke(controller, null)).MoveNext();
+            var drawn = grid.GetComponentsInChildren<Clock>(true).Last();
+            Assert.Equal((3, 15), (drawn.Hour, drawn.Minute));
+        }
+    }
+
     /// <summary>
     /// An applet as its scene holds it, with the submit button and the statement text it uses.
     /// </summary>
