@@ -282,6 +282,11 @@ public class NumericKeyBoard : UIComponent
             return;
         }
 
+        if (IsLocked || ActiveInputField.AttachedText == null || ActiveInputField.IsLocked)
+        {
+            return;
+        }
+
         if (TextContainsDecimalSeparator)
         {
             return;
