@@ -209,6 +209,23 @@ public partial class RootTests
     }
 
     [Fact]
+    public void Vertical_operations_new_operation_option_adds_one_a_press_up_to_a_limit_of_two()
+    {
+        var widget = VerticalOpsWidget();
+        var option = Option<NewOperationOption>(widget);
+        Set(option, "_maxOperations", 2);
+        var button = (Button)Get(option, "_button");
+
+        // With two allowed, each press lays out one, and the second turns the button off.
+        button.onClick.Invoke();
+        Assert.Equal(1, widget.OriginPosition.childCount);
+        Assert.True(button.interactable);
+        button.onClick.Invoke();
+        Assert.Equal(2, widget.OriginPosition.childCount);
+        Assert.False(button.interactable);
+    }
+
+    [Fact]
     public void Vertical_operations_base_10_option_hides_and_shows_the_blocks_of_the_first_operand()
     {
         var widget = VerticalOpsWidget();

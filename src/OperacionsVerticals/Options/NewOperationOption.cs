@@ -17,6 +17,7 @@ namespace OperacionsVerticals.Options
         
         private OperacionsVeticalsGlobal_Controller _controller;
         private Transform _parent;
+        private bool _clickListenerAdded;
 
         private void Awake()
         {
@@ -49,15 +50,13 @@ namespace OperacionsVerticals.Options
 
         private void OnVerticalOperationInstantiated()
         {
-            // This listener and OnClick both run the same check. The childCount guard stops a
-            // duplicate creation from going past the limit.
+            // OnClick creates the operation; this listener only keeps the button state in line
+            // with the limit.
+            if (_clickListenerAdded) return;
+            _clickListenerAdded = true;
             _button.onClick.AddListener(() =>
             {
-                if (_parent.childCount < _maxOperations)
-                {
-                    OperacionsVeticalsGlobal_Controller.Instance.NewOperation(_parent, null);
-                    if (_parent.childCount == _maxOperations) _button.interactable = false;
-                }
+                if (_parent.childCount >= _maxOperations) _button.interactable = false;
             });
         }
         
