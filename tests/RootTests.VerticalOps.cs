@@ -400,4 +400,26 @@ public partial class RootTests
         Assert.True(boxes[0].AttachedCipher.IsCrossed);
         Assert.True(boxes[1].AttachedCipher.IsCrossed);
     }
+
+    [Fact]
+    public void Vertical_addition_of_three_numbers_turned_into_a_subtraction_keeps_the_first_two()
+    {
+        var gadget = Root2Tests.VerticalOperations();
+        gadget.gameObject.SetActive(true);
+        Assert.True(Runtime.RunUntil(() => gadget.IsStarted, 1f));
+        Runtime.RunFrames(1);
+
+        // 52 + 7 + 3 typed, then the minus key: 52 - 7 is left.
+        TypeDigits(gadget, "52");
+        foreach (var digits in new[] { "7", "3" })
+        {
+            int count = gadget.AInputsB1.Count;
+            gadget.Keyboard.Suma();
+            Assert.True(Runtime.RunUntil(() => gadget.AInputsB1.Count == count + 1 && gadget.Keyboard.ActiveText == gadget.AInputsB1[count].InputField, 1f));
+            TypeDigits(gadget, digits);
+        }
+        gadget.Keyboard.Resta();
+        Runtime.RunFrames(1);
+        Assert.Equal(new[] { "52", "7" }, gadget.AInputsB1.Select(a => a.Text.text));
+    }
 }

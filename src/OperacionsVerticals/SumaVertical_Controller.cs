@@ -1672,9 +1672,9 @@ namespace OperacionsVerticals {
                 Operation = 1;
                 _operator.GetComponent<TextMeshProUGUI>().text = "-";
                 if(AInputsB1.Count > 2) {
-                    for(int i = 1; i < AInputsB1.Count; i++) {
-                        // Removes operands past the second. Since AInputsB1 shrinks as this runs,
-                        // not all of them may go in one pass.
+                    for(int i = AInputsB1.Count - 1; i > 1; i--) {
+                        // Removes operands past the second, from the last one upwards, since
+                        // AInputsB1 shrinks as this runs.
                         Keyboard_OnFieldDeleted(AInputsB1[i].InputField);
                     }
                 }
