@@ -153,6 +153,7 @@ public partial class RootTests : SceneTest
         Assert.Equal(sumaPortant, Call("GetOperationType", new[] { "58", "7" }, suma));
         Assert.Equal(suma, Call("GetOperationType", new[] { "52", "7" }, suma));
         Assert.Equal(sumaPortant, Call("GetOperationType", new[] { "1.5", "2.7" }, suma));
+        Assert.Equal(sumaPortant, Call("GetOperationType", new[] { "150", "50" }, suma));
         Assert.Equal(resta, Call("GetOperationType", new[] { "58", "7" }, resta));
         Assert.Equal(restaPortant, Call("GetOperationType", new[] { "52", "7" }, resta));
 

@@ -97,9 +97,8 @@ namespace OperacionsVerticals
                 }
             }
 
-            // The loop ends at the first column whose digits sum to zero. This is how it stops
-            // when the queues run out, and it also stops early on an inner zero column, as in 501
-            // + 2.
+            // The loop ends once every queue has run out, so an inner zero column, as in 501
+            // + 2, does not stop it early.
             do
             {
                 total = 0;
@@ -118,7 +117,7 @@ namespace OperacionsVerticals
                     return true;
                 }
             }
-            while (total != 0);
+            while (System.Linq.Enumerable.Any(intOps, q => q.Count > 0));
 
             return false;
         }
