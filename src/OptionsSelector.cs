@@ -250,9 +250,9 @@ public class OptionsSelector : MonoBehaviour
             //Destroy pre-existing entities if any
             for (var i = 0; i < _optionFields.Length; i++)
             {
-                // Destroys the prefab's text child only; the parent instance with the
-                // RectTransform stays in the panel.
-                Destroy(_optionFields[i].gameObject);
+                // Destroys the whole prefab instance, the parent with the RectTransform
+                // together with its text child.
+                Destroy(_optionFields[i].transform.parent.gameObject);
             }
         }
 

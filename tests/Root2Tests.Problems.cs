@@ -146,6 +146,9 @@ public partial class Root2Tests
         Assert.Equal("T2", question.Id);
         Assert.Equal("", input.AttachedText.text);
         Assert.False(Get<GameObject>(motor, "_selectorButton").activeSelf);
+        // The first problem's unit options have left the panel; only the new problem's are there.
+        Runtime.RunFrames(1);
+        Assert.Equal(selector.Options.Length, Get<RectTransform>(selector, "_optionsMask").GetChild(0).childCount);
         float progress = screen.Bar.TotalProgress;
         Assert.True(Runtime.RunUntil(() => motor.IsReady, 5f));
         input.AttachedText.text = "7";
