@@ -210,8 +210,11 @@ public class PickableElement : MonoBehaviour
             case PositionType.World:
             {
                 Vector3 realpos = CBMapController.CalculateIsometricPosition(position);
-                _building.Column = (int)realpos.x;
-                _building.Row = (int)realpos.y;
+                if (_building != null)
+                {
+                    _building.Column = (int)realpos.x;
+                    _building.Row = (int)realpos.y;
+                }
 
                 if (isSnapped)
                     SetPosition(realpos, PositionType.Isometric);
