@@ -302,6 +302,11 @@ public class PickableSystem : MonoBehaviour
                 }
             }
         }
+        if (allPossiblePositions.Count == 0)
+        {
+            return emptyPosition;
+        }
+
         int randomPos = Random.Range(0, allPossiblePositions.Count);
 
         return allPossiblePositions[randomPos];
