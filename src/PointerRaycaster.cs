@@ -102,6 +102,10 @@ public class PointerRaycaster : MonoBehaviour
                     // objects never trigger Enter.
                     _hoverTime += Time.deltaTime;
                 }
+                else
+                {
+                    ResetValues();
+                }
 
                 if (_hoverTime > _minimumTimeToHover && _firstEnter)
                 {
