@@ -160,6 +160,8 @@ public class QuavezoInputField : Selectable
     {
         base.OnDestroy();
 
+        Deselect();
+
         if (LastSelectedInputField == this)
         {
             LastSelectedInputField = null;
@@ -249,6 +251,8 @@ public class QuavezoInputField : Selectable
 
     protected override void OnDisable()
     {
+        base.OnDisable();
+
         _lastTextValue = Text;
 
         OnDisabled?.Invoke(this);
@@ -256,6 +260,8 @@ public class QuavezoInputField : Selectable
 
     protected override void OnEnable()
     {
+        base.OnEnable();
+
         OnEnabled?.Invoke(this);
     }
 
