@@ -55,12 +55,16 @@ public class RegletCreator : MonoBehaviour
         List<Image> reglets = new List<Image>();
         //Colors
         List<Color32> colorsUsed = new List<Color32>();
-        // The colour loop never ends if composition has more parts than the 11 colours. The first
-        // two entries are equal, so only 10 parts are possible.
+        // Colours repeat once every distinct colour of the 11 entries is used. The first
+        // two entries are equal, so only 10 distinct colours exist.
         Color32 usedColor = REGLET_COLORS[Random.Range(0, REGLET_COLORS.Length)];
         for (int i = 0; i < composition.Length; i++)
         {
             usedColor = REGLET_COLORS[Random.Range(0, REGLET_COLORS.Length)];
+            if (System.Array.TrueForAll(REGLET_COLORS, c => colorsUsed.Contains(c)))
+            {
+                colorsUsed.Clear();
+            }
             while (colorsUsed.Contains(usedColor))
             {
                 usedColor = REGLET_COLORS[Random.Range(0, REGLET_COLORS.Length)];
