@@ -249,6 +249,7 @@ public static class RequestsController
 
                 // The callback is skipped only while a retry is pending. HTTP errors and exhausted
                 // retries still reach it.
+                _lastSendedRequest = requestData;
                 if (OnResponseIsRecieved(requestData.request) && requestData.callback != null)
                     requestData.callback.Invoke(requestData.request);
             };
