@@ -34,20 +34,23 @@ public class SnakeCreationAlgorythm : MonoBehaviour
             return null;
         }
 
-        _snakeCreated.Clear();
-
-        _lengthOfSnakeCreated = 0;
-        var squareMatrix = GenerateSquareMatrix(_gridDimension);
-
-        squareMatrix = GenerateSnake(squareMatrix, _snakeLength, _gridDimension);
-
-        // A walk can stall before reaching full length; the whole snake is then rebuilt by
-        // recursion, so each attempt must be able to succeed eventually.
-        if (_lengthOfSnakeCreated != _snakeLength - 1)
+        char[,] squareMatrix;
+        do
         {
-            Debug.Log("RECREATE");
-            return CreateRandomSnake();
-        }
+            _snakeCreated.Clear();
+
+            _lengthOfSnakeCreated = 0;
+            squareMatrix = GenerateSquareMatrix(_gridDimension);
+
+            squareMatrix = GenerateSnake(squareMatrix, _snakeLength, _gridDimension);
+
+            // A walk can stall before reaching full length; the whole snake is then rebuilt in a
+            // loop, so each attempt must be able to succeed eventually.
+            if (_lengthOfSnakeCreated != _snakeLength - 1)
+            {
+                Debug.Log("RECREATE");
+            }
+        } while (_lengthOfSnakeCreated != _snakeLength - 1);
         
         DrawSnake(squareMatrix, _gridDimension);
         
@@ -65,18 +68,21 @@ public class SnakeCreationAlgorythm : MonoBehaviour
             return null;
         }
 
-        _snakeCreated.Clear();
-
-        _lengthOfSnakeCreated = 0;
-        var squareMatrix = GenerateSquareMatrix(gridDimension);
-
-        squareMatrix = GenerateSnake(squareMatrix, snakeLength, gridDimension);
-
-        if (_lengthOfSnakeCreated != snakeLength - 1)
+        char[,] squareMatrix;
+        do
         {
-            Debug.Log("RECREATE");
-            return CreateRandomSnake2(snakeLength, gridDimension);
-        }
+            _snakeCreated.Clear();
+
+            _lengthOfSnakeCreated = 0;
+            squareMatrix = GenerateSquareMatrix(gridDimension);
+
+            squareMatrix = GenerateSnake(squareMatrix, snakeLength, gridDimension);
+
+            if (_lengthOfSnakeCreated != snakeLength - 1)
+            {
+                Debug.Log("RECREATE");
+            }
+        } while (_lengthOfSnakeCreated != snakeLength - 1);
 
         DrawSnake(squareMatrix, gridDimension);
 
@@ -169,9 +175,9 @@ public class SnakeCreationAlgorythm : MonoBehaviour
         // skip that step.
         for (int i = 50; !found && i>0; i--)
         {
-            // Random.Range with ints excludes the upper bound, so it yields only 0 to 2 and the
-            // fourth direction is never picked.
-            switch (Random.Range(0,3))
+            // Random.Range with ints excludes the upper bound, so it yields 0 to 3, one value per
+            // direction.
+            switch (Random.Range(0,4))
             {
                 case 0:
                     if (x + 1 < dimension && matrix[x + 1, y] != 'S' && matrix[x + 1, y] != 'B')
