@@ -148,6 +148,8 @@ public class SoundController : MonoBehaviour
                 if (source.clip != null && source.clip == _farmSound)
                 {
                     source.Stop();
+                    source.clip = null;
+                    source.loop = false;
                     return;
                 }
             }
