@@ -112,7 +112,7 @@ public class SpecDual : A73BaseStatement
             }
             else
             {
-                A73Controller.Instance.ChangeHelpText(A73Controller.Instance.HelpTexts[6], new[] { Core.TranslationModule.Components.TextTranslator.ValueToId(statement.targetWeight), Core.TranslationModule.Components.TextTranslator.ValueToId(statement.targetLength)});
+                A73Controller.Instance.ChangeHelpText(A73Controller.Instance.HelpTexts[6], new[] { Core.TranslationModule.Components.TextTranslator.ValueToId(statement.targetWeight2), Core.TranslationModule.Components.TextTranslator.ValueToId(statement.targetLength2)});
             }
             
             // Step 2 highlights only the head and tail of the second help snake so the pupil can
