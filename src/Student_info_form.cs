@@ -79,14 +79,15 @@ public class StudentInfo
         User.password = Password;
         if (User.educationalPlan != null)
         {
-            // A null course is replaced with an empty one (id "", intValue 0) rather than with the
-            // selected Level. The level is only applied from the next update on.
+            // A null course is looked up by the selected Level. If no course matches, an empty one
+            // (id "", intValue 0) is used instead.
             if(User.educationalPlan.course == null)
             {
                 User.educationalPlan.course = new Course();
                 User.educationalPlan.course.id = "";
                 User.educationalPlan.course.translation = "";
                 User.educationalPlan.course.intValue = 0;
+                User.educationalPlan.course = GetCourse() ?? User.educationalPlan.course;
             }
             else
             {
