@@ -54,11 +54,12 @@ public class StudentsMenuElement : MonoBehaviour
     }
 
     /// <summary>
-    /// Takes the first character of name and surname. Either being empty throws
-    /// IndexOutOfRangeException, which affects blank students built from a classroom.
+    /// Takes the first character of name and surname. An empty name or surname contributes
+    /// no character, which covers blank students built from a classroom.
     /// </summary>
     private string FindInitials(StudentInfo studentInfo)
     {
-        return studentInfo.Name[0] + "" + studentInfo.Surname[0];
+        return (studentInfo.Name.Length > 0 ? studentInfo.Name[0].ToString() : "")
+            + (studentInfo.Surname.Length > 0 ? studentInfo.Surname[0].ToString() : "");
     }
 }

@@ -316,5 +316,9 @@ public partial class SchoolTests
         Assert.Equal((Color)new Color32(255, 200, 0, 255), Get<Image>(entry, "_targetImage").color);
         entry.ItemDeselected();
         Assert.Equal((Color)new Color32(90, 90, 90, 255), Get<TextMeshProUGUI>(entry, "_targetText").color);
+
+        // A blank student, as added from the form, has no initials yet.
+        entry.Init(new StudentInfo(classroom));
+        Assert.Equal("", Get<TextMeshProUGUI>(entry, "_targetText").text);
     }
 }
