@@ -215,7 +215,7 @@ public class StudentsPageController : Core.Game.Login.LoginScreenController
         _currentClassroom = currentClassroom.CreateCopy();
         if (_currentClassroom.users == null || _currentClassroom.users.Length == 0)
         {
-            StudentAdded();
+            AddEmptyUser();
         }
         SetButtonsVisibility();
     }
