@@ -22,6 +22,9 @@ public class UniqueGameObject : MonoBehaviour
 
     private void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this)
+        {
+            _instance = null;
+        }
     }
 }
