@@ -60,8 +60,13 @@ namespace Utils.PolygonGenerators
         public Vector2[] Generate( Vector2[][] gridPoints, params int[] polygonArgs)
         {
             GPShape.PolygonTypes polygonType = GPShape.PolygonTypes.none;
-            // Retries until a type fits; if the grid is smaller than 2x2 no type fits and this
-            // loop never ends.
+            // Retries until a type fits; if the grid is smaller than 2x2 no type fits, so that
+            // case is rejected before the loop.
+            bool anyFits = false;
+            foreach (var type in _polygonType)
+                anyFits |= CheckSubgridDimensions(gridPoints, type);
+            if (!anyFits)
+                throw new System.ArgumentException("No polygon type fits the given subgrid.", "gridPoints");
             do
             {
                 int rand = Random.Range(0, _polygonType.Length);

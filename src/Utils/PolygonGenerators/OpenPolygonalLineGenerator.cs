@@ -51,8 +51,10 @@ namespace Utils.PolygonGenerators
         public Vector2[] Generate(Vector2[][] gridPoints, params int[] polygonArgs)
         {
             GPShape.PolygonTypes polygonType = GPShape.PolygonTypes.none;
-            // Retries until a type fits; if the subgrid is smaller than every minimum (below 2 by
-            // 2), this loop never ends.
+            // Retries until a type fits; a subgrid smaller than every minimum (below 2 by 2) is
+            // rejected before the loop.
+            if (!System.Array.Exists(_polygonType, type => CheckSubgridDimensions(gridPoints, type)))
+                throw new System.ArgumentException("No polygon type fits the given subgrid.", "gridPoints");
             do
             {
                 int randomIndex = Random.Range(0, _polygonType.Length);
