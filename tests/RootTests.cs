@@ -232,6 +232,19 @@ public partial class RootTests : SceneTest
     }
 
     [Fact]
+    public void Polygon_generators_give_the_asked_shape_on_narrow_grids()
+    {
+        Vector2[][] Grid(int columns, int rows) => Enumerable.Range(0, columns)
+            .Select(x => Enumerable.Range(0, rows).Select(y => new Vector2(10 * x, 10 * y)).ToArray()).ToArray();
+
+        for (int run = 0; run < 30; run++)
+        {
+            Assert.Equal(8, new OctagonGenerator().Generate(Grid(3, 5)).Length);
+            Assert.Equal(8, new OctagonGenerator().Generate(Grid(3, 6)).Length);
+        }
+    }
+
+    [Fact]
     public void Testing_session_restarts_its_activity_and_the_activity_manager_returns_to_the_scene_it_came_from()
     {
         var container = new GameObject("TestingSessionContainer");

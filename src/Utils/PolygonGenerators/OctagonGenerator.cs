@@ -27,13 +27,15 @@ namespace Utils.PolygonGenerators
             availableGrids.Add(5, _5x5Options);
             availableGrids.Add(7, _3x4Options);
             availableGrids.Add(9, _4x5Options);
+            availableGrids.Add(8, _3x4Options);
+            availableGrids.Add(3, _3x4Options);
 
             Vector2[] _pointsArray = new Vector2[OCTAGON_VERTEXES_COUNTER];
             Vector2Int[][] shapeSelected = null;
             int dimension;
             int optionSelected;
             // Only subgrids up to 5 on both sides can use the sum code; anything larger falls back
-            // to a square table of side min(rows, columns, 5).
+            // to a square table of side min(rows, columns, 5), or the 3x4 table when that side is 3.
             if (gridPoints.Length <= MAX_LENGTH && gridPoints[0].Length <= MAX_LENGTH)
             {
                 if (gridPoints.Length == gridPoints[0].Length)
@@ -45,8 +47,7 @@ namespace Utils.PolygonGenerators
                     if (gridPoints.Length < gridPoints[0].Length)
                     {
                         // Fewer columns than rows gives the sum, e.g. 3 by 4 gives 7 and 4 by 5
-                        // gives 9; other combinations such as 3 by 5 give 8, which has no table
-                        // and throws on lookup.
+                        // gives 9; 3 by 5 gives 8, which reuses the 3x4 table.
                         dimension = gridPoints.Length + gridPoints[0].Length;
                     }
                     else
@@ -64,9 +65,8 @@ namespace Utils.PolygonGenerators
                 dimension = Mathf.Min(MAX_LENGTH, tmpDimension);
             }
 
-            // Throws KeyNotFoundException when the computed dimension has no table, for example a
-            // 3 by 3 grid passed here would never reach this because of the check above, but 3 by
-            // 5 does.
+            // Throws KeyNotFoundException when the computed dimension has no table; a 3 by 3 grid
+            // would never reach this because of the check above.
             shapeSelected = availableGrids[dimension];
             optionSelected = Random.Range(0, shapeSelected.Length);
             // Every option must hold exactly eight points, in drawing order around the outline.
