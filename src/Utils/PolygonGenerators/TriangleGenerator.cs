@@ -149,8 +149,8 @@ namespace Utils.PolygonGenerators
             // sides 2, 2, 2.83 give 8.009 vs 8, which is not less.
             if (pitagoras1 < pitagoras2 + pitagoras3)
                 isAcuteTriangle = true;
-            else if (iterativeSideALenght == iterativeSideBLenght || iterativeSideALenght == iterativeSideCLenght ||
-                iterativeSideBLenght == iterativeSideCLenght)
+            else if (greatestSize == 0f && (iterativeSideALenght == iterativeSideBLenght || iterativeSideALenght == iterativeSideCLenght ||
+                iterativeSideBLenght == iterativeSideCLenght))
                 isAcuteTriangle = true;
 
             // A rounded 90 for any angle overrides the result to false.
