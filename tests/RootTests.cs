@@ -236,11 +236,15 @@ public partial class RootTests : SceneTest
     {
         Vector2[][] Grid(int columns, int rows) => Enumerable.Range(0, columns)
             .Select(x => Enumerable.Range(0, rows).Select(y => new Vector2(10 * x, 10 * y)).ToArray()).ToArray();
+        int DifferentSides(Vector2[] p) =>
+            Enumerable.Range(0, 3).Select(i => System.Math.Round(Vector2.Distance(p[i], p[(i + 1) % 3]), 2)).Distinct().Count();
 
         for (int run = 0; run < 30; run++)
         {
             Assert.Equal(8, new OctagonGenerator().Generate(Grid(3, 5)).Length);
             Assert.Equal(8, new OctagonGenerator().Generate(Grid(3, 6)).Length);
+            Assert.Equal(2, DifferentSides(new TriangleIsoscelesGenerator().Generate(Grid(6, 3))));
+            Assert.Equal(2, DifferentSides(new TriangleIsoscelesGenerator().Generate(Grid(4, 6))));
         }
     }
 

@@ -40,6 +40,9 @@ namespace Utils.PolygonGenerators
                     gridSizeGreater = gridSizeSmaller;
                     gridSizeSmaller = temp;
                 }
+                // The base width is kept odd so the apex sits at its centre.
+                if(gridSizeGreater % 2 == 0)
+                    gridSizeGreater = gridSizeGreater - 1;
 
                 vertexPositions[0] = new Vector2(0,0);
                 vertexPositions[1] = new Vector2((gridSizeGreater-1)/2,gridSizeSmaller-1);
