@@ -52,15 +52,15 @@ namespace Utils.PolygonGenerators
             }
             else
             {
-                // Here the width is smaller than the height. The width is used for both the apex
-                // column and the apex row.
+                // Here the width is smaller than the height. The base runs along the height and
+                // the apex sits on the last column.
                 int gridSize = gridPoints.Length; 
-                int point1 = Random.Range(1,gridSize-1);
-                int point2 = Random.Range(point1+1,gridSize-1);
+                int point1 = Random.Range(1,gridPoints[0].Length-1);
+                int point2 = Random.Range(point1+1,gridPoints[0].Length-1);
 
                 vertexPositions[0] = new Vector2(0,0);
-                vertexPositions[1] = new Vector2(point2,gridSize-1);
-                vertexPositions[2] = new Vector2(point1,0);
+                vertexPositions[1] = new Vector2(gridSize-1,point2);
+                vertexPositions[2] = new Vector2(0,point1);
                 
             }
                 
