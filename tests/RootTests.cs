@@ -247,6 +247,7 @@ public partial class RootTests : SceneTest
             Assert.Equal(2, DifferentSides(new TriangleIsoscelesGenerator().Generate(Grid(4, 6))));
             var obtuse = new TriangleObtusangleGenerator().Generate(Grid(2, 4));
             Assert.Contains(Enumerable.Range(0, 3), i => Vector2.Dot(obtuse[(i + 1) % 3] - obtuse[i], obtuse[(i + 2) % 3] - obtuse[i]) < 0);
+            Assert.Equal(3, DifferentSides(new TriangleScalaneGenerator().Generate(Grid(3, 3))));
         }
     }
 

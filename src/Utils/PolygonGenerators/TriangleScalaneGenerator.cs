@@ -29,11 +29,12 @@ namespace Utils.PolygonGenerators
             vertexPositions[1] = new Vector2(gridRandomPoint2, 0);
             vertexPositions[2] = new Vector2(gridSizeX - 1, gridRandomPoint3);
 
-            // When two sides match at 2 decimals, the bottom vertex moves one column left. This
-            // happens once and the result is not checked again.
-            if (!HasAllSidesDifferent(vertexPositions))
+            // When two sides match at 2 decimals, the vertices are drawn again until all sides differ.
+            while (!HasAllSidesDifferent(vertexPositions))
             {
-                gridRandomPoint2--;
+                gridRandomPoint = Random.Range(0, gridSizeY);
+                gridRandomPoint2 = Random.Range(1, gridSizeX);
+                gridRandomPoint3 = Random.Range(1, gridSizeY);
                 vertexPositions[0] = new Vector2(0, gridRandomPoint);
                 vertexPositions[1] = new Vector2(gridRandomPoint2, 0);
                 vertexPositions[2] = new Vector2(gridSizeX - 1, gridRandomPoint3);
