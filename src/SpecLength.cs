@@ -11,20 +11,20 @@ public class SpecLength : A73BaseStatement {
     /// least two values or the loop never ends.
     /// </summary>
     public override void NewStatement(A73Controller a73Controller, A73Controller.PackInfos currentPack, ref A73Controller.Statement currentStatement) {
-        int num = UnityEngine.Random.Range(currentPack.min, currentPack.max + 1);
-        string[] stringMark = {Core.TranslationModule.Components.TextTranslator.ValueToId(num)};
+        int targetLength = UnityEngine.Random.Range(currentPack.min, currentPack.max + 1);
+        string[] stringMark = {Core.TranslationModule.Components.TextTranslator.ValueToId(targetLength)};
         
-        currentStatement.targetLength = num;
+        currentStatement.targetLength = targetLength;
         
-        Debug.Log(num);
+        Debug.Log(targetLength);
        
         if (currentStatement.statementType == A73Controller.StatementType.Diff) {
-            int num2 = UnityEngine.Random.Range(a73Controller.PackInfo.min,a73Controller.PackInfo.max+1);
-            while (num == num2) {
-                num2 = UnityEngine.Random.Range(a73Controller.PackInfo.min,a73Controller.PackInfo.max+1);
+            int targetLength2 = UnityEngine.Random.Range(a73Controller.PackInfo.min,a73Controller.PackInfo.max+1);
+            while (targetLength == targetLength2) {
+                targetLength2 = UnityEngine.Random.Range(a73Controller.PackInfo.min,a73Controller.PackInfo.max+1);
             }
-            stringMark = new[] { Core.TranslationModule.Components.TextTranslator.ValueToId(num), Core.TranslationModule.Components.TextTranslator.ValueToId(num2)};
-            currentStatement.targetLength2 = num2;
+            stringMark = new[] { Core.TranslationModule.Components.TextTranslator.ValueToId(targetLength), Core.TranslationModule.Components.TextTranslator.ValueToId(targetLength2)};
+            currentStatement.targetLength2 = targetLength2;
         }
         
         if (currentStatement.numberOfSnakes == 1) {
