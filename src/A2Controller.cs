@@ -226,13 +226,13 @@ public class A2Controller : Core.Contents.Applet
                 textId = "S13";
                 break;
             case 2:
-                int num1, num2;
+                int firstNumber, lastNumber;
                 // TryParse leaves 0 when the text is not a number, for example "?". The spoken
                 // values come from the first and last entries.
-                Int32.TryParse(_statement[CurrentStatement]._numText[0], out num1);
-                Int32.TryParse(_statement[CurrentStatement]._numText[_statement[CurrentStatement]._numText.Length - 1], out num2);
+                Int32.TryParse(_statement[CurrentStatement]._numText[0], out firstNumber);
+                Int32.TryParse(_statement[CurrentStatement]._numText[_statement[CurrentStatement]._numText.Length - 1], out lastNumber);
                 textId = "C119";
-                args = new string[] { TextTranslator.ValueToId(num1), TextTranslator.ValueToId(num2) };
+                args = new string[] { TextTranslator.ValueToId(firstNumber), TextTranslator.ValueToId(lastNumber) };
                 break;
             default:
                 Debug.LogError("Incorrect statement!");
@@ -302,11 +302,11 @@ public class A2Controller : Core.Contents.Applet
         else if(_statement[CurrentStatement]._mode == 2)
         {
                 _questionmarkTomatoePressed = false;
-                int num1, num2;
-                Int32.TryParse(_statement[CurrentStatement]._numText[0], out num1);
-                Int32.TryParse(_statement[CurrentStatement]._numText[_statement[CurrentStatement]._numText.Length - 1], out num2);
+                int firstNumber, lastNumber;
+                Int32.TryParse(_statement[CurrentStatement]._numText[0], out firstNumber);
+                Int32.TryParse(_statement[CurrentStatement]._numText[_statement[CurrentStatement]._numText.Length - 1], out lastNumber);
                 mStatement = "C119";
-                args = new string[] { TextTranslator.ValueToId(num1), TextTranslator.ValueToId(num2) };
+                args = new string[] { TextTranslator.ValueToId(firstNumber), TextTranslator.ValueToId(lastNumber) };
         }
 
 		StatementTextComponent.Translator.SetImmediate(mStatement, args);
