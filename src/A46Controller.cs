@@ -303,7 +303,7 @@ public class A46Controller : Applet
     {
         int start = 0;
         int end = 0;
-        Transform[] array = null;
+        Transform[] boxPositions = null;
         Transform empty = null;
         int finalPositionsOutOfBonds = 0;
         switch (additive)
@@ -325,12 +325,12 @@ public class A46Controller : Applet
             case 0:
                 start = 0;
                 end = _box1PreparedPositions.Length - finalPositionsOutOfBonds;
-                array = _box1PreparedPositions;
+                boxPositions = _box1PreparedPositions;
                 break;
             case 1:
                 start = _box1PreparedPositions.Length;
                 end = _box1PreparedPositions.Length + _box2PreparedPositions.Length - finalPositionsOutOfBonds;
-                array = _box2PreparedPositions;
+                boxPositions = _box2PreparedPositions;
                 break;
         }
         start += additive;
@@ -342,7 +342,7 @@ public class A46Controller : Applet
                 index = i;
                 // The expression i - start + additive converts the flat flag index back into a
                 // position inside this box's own transform array.
-                empty = array[i - start + additive];
+                empty = boxPositions[i - start + additive];
                 break;
             }
         }
