@@ -67,10 +67,10 @@ public class ImageRotationCompensator : MonoBehaviour
         angleAtPoint = CalculateAngle(from, to);
         // The label shows the whole degree value, but the checks below use the unrounded angle.
         _angleText.text = Mathf.RoundToInt(angleAtPoint).ToString();
-        var val = new Vector2(0, GPShapeAngleManager.AngleTextOffset);
+        var labelOffset = new Vector2(0, GPShapeAngleManager.AngleTextOffset);
         // Rotates the label offset by half the angle, so it sits on the bisector of the arc.
-        val = Quaternion.AngleAxis(angleAtPoint / 2, new Vector3(0,0,1)) * val;
-        _angleText.transform.localPosition = val;
+        labelOffset = Quaternion.AngleAxis(angleAtPoint / 2, new Vector3(0,0,1)) * labelOffset;
+        _angleText.transform.localPosition = labelOffset;
         // Clears the world rotation so the text stays upright while the parent turns.
         _angleText.transform.eulerAngles = Vector3.zero;
         // These are exact float comparisons, so only exact 0, 180 or 360 hide the arc; in that
