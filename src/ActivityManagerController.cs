@@ -720,17 +720,17 @@ public class ActivityManagerController : MonoBehaviour
 
         // 241.6f is the height of the activity prefab
 
-        float a = (_informationCount[skillId] * 241.6f) + 90;
-        a = a < 1280f ? 1280f : a;
-        var b = (Vector2) _activitiesSliderContent.anchoredPosition3D;
+        float contentHeight = (_informationCount[skillId] * 241.6f) + 90;
+        contentHeight = contentHeight < 1280f ? 1280f : contentHeight;
+        var contentPosition = (Vector2) _activitiesSliderContent.anchoredPosition3D;
 
         // The list is reset to the top each time a skill is opened.
-        b.y = 0;
+        contentPosition.y = 0;
 
-        _activitiesSliderContent.anchoredPosition3D = b;
+        _activitiesSliderContent.anchoredPosition3D = contentPosition;
 
         var sizeDelta = _activitiesSliderContent.sizeDelta;
-        sizeDelta.y = a;
+        sizeDelta.y = contentHeight;
         _activitiesSliderContent.sizeDelta = sizeDelta;
 
         _animator.SetTrigger("Go");
