@@ -192,8 +192,7 @@ public class CalculatorUtil
     private static string ReplaceFirstOccurrence(string Source, string Find, string Replace)
     {
         int Place = Source.IndexOf(Find);
-        string result = Source.Remove(Place, Find.Length).Insert(Place, Replace);
-        return result;
+        return Source.Remove(Place, Find.Length).Insert(Place, Replace);
     }
 }
 
