@@ -686,12 +686,12 @@ public class A18_1Controller : Applet
 
                 // Shows as many tens pictures as the tens digit and hides the rest. For example,
                 // 47 shows 4 of the pictures under child 1.
-                int c = _statements[CurrentStatement]._result / 10;
+                int digit = _statements[CurrentStatement]._result / 10;
                 int count = 0;
                 for (int i = 0; i < _bafaradaHelpBig.transform.GetChild(1).transform.GetChild(1).transform.childCount; i ++)
                 {
                     count++;
-                    if (count <= c)
+                    if (count <= digit)
                     {
                         _bafaradaHelpBig.transform.GetChild(1).transform.GetChild(1).transform.GetChild(i).transform.gameObject.SetActive(true);
                     }
@@ -701,12 +701,12 @@ public class A18_1Controller : Applet
                     }
                 }
             
-                c = _statements[CurrentStatement]._result % 10;
+                digit = _statements[CurrentStatement]._result % 10;
                 count = 0;
                 for (int i = 0; i < _bafaradaHelpBig.transform.GetChild(1).transform.GetChild(2).transform.childCount; i ++)
                 {
                     count++;
-                    if (count <= c)
+                    if (count <= digit)
                     {
                         _bafaradaHelpBig.transform.GetChild(1).transform.GetChild(2).transform.GetChild(i).transform.gameObject.SetActive(true);
                     }
@@ -751,12 +751,12 @@ public class A18_1Controller : Applet
                 _bafaradaHelpBig.transform.GetChild(1).transform.GetChild(3).transform
                     .GetComponent<TextMeshProUGUI>().text = " + ";
                 
-                int c = _statements[CurrentStatement]._result / 10;
+                int digit = _statements[CurrentStatement]._result / 10;
                 int count = 0;
                 for (int i = 0; i < _bafaradaHelpBig.transform.GetChild(1).transform.GetChild(1).transform.childCount; i ++)
                 {
                     count++;
-                    if (count <= c)
+                    if (count <= digit)
                     {
                         _bafaradaHelpBig.transform.GetChild(1).transform.GetChild(1).transform.GetChild(i).transform.gameObject.SetActive(true);
                     }
@@ -766,12 +766,12 @@ public class A18_1Controller : Applet
                     }
                 }
                 
-                c = _statements[CurrentStatement]._result % 10;
+                digit = _statements[CurrentStatement]._result % 10;
                 count = 0;
                 for (int i = 0; i < _bafaradaHelpBig.transform.GetChild(1).transform.GetChild(2).transform.childCount; i ++)
                 {
                     count++;
-                    if (count <= c)
+                    if (count <= digit)
                     {
                         _bafaradaHelpBig.transform.GetChild(1).transform.GetChild(2).transform.GetChild(i).transform.gameObject.SetActive(true);
                     }
