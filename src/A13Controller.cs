@@ -162,16 +162,16 @@ public class A13Controller : Applet
 
     private void KeyboardScript_OnFieldFilled(TextMeshProUGUI input)
     {
-        var b = true;
+        var allFilled = true;
 
         for (int i = 0; i < _inputs.Length; i++)
         {
             if (String.IsNullOrEmpty(_inputs[i].AttachedText.text))
             {
-                b = false;
+                allFilled = false;
             }
         }
-        SubmitButton.gameObject.SetActive(b);
+        SubmitButton.gameObject.SetActive(allFilled);
     }
 
     #endregion
