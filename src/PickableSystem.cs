@@ -452,10 +452,10 @@ public class PickableSystem : MonoBehaviour
             }
         }
     }
-    bool GetDragIntersectionPoint(Vector3 touchPosition, out Vector3 intersectionPoint, bool b = false)
+    bool GetDragIntersectionPoint(Vector3 touchPosition, out Vector3 intersectionPoint, bool ignoreOffset = false)
     {
         Ray ray = Camera.main.ScreenPointToRay(touchPosition);
-        if (!b)
+        if (!ignoreOffset)
         {
             ray.origin += _intersectionOffset;
         }
