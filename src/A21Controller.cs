@@ -208,7 +208,7 @@ public class A21Controller : global::Core.Contents.Applet
     /// </summary>
     protected override void LoadStatement()
     {
-        int value2;
+        int lastValue;
         string[] definitiveValues;
         for (int i = 0; i < 100; i++)
         {
@@ -234,21 +234,21 @@ public class A21Controller : global::Core.Contents.Applet
         _incorrectNumbers.Clear();
 
         base.LoadStatement();
-        int value1 = _statements[CurrentStatement]._startNumber;
+        int cellValue = _statements[CurrentStatement]._startNumber;
 
         // All 100 cells take start + i * interval, so blanked and hidden cells still hold the
         // sequence values.
         for (int i=0; i< 100; i++)
         {
-            _textGrid.transform.GetChild(i).GetComponent<QuavezoInputField>().AttachedText.text = value1.ToString();
-            value1+= _statements[CurrentStatement]._interval;
+            _textGrid.transform.GetChild(i).GetComponent<QuavezoInputField>().AttachedText.text = cellValue.ToString();
+            cellValue+= _statements[CurrentStatement]._interval;
         }
 
         // This is the value in the hundredth cell, shown with the start in the statement text. For
         // example, start 2 and interval 2 give 2 + 2 * 99 = 200.
-        value2 =_statements[CurrentStatement]._startNumber+ (_statements[CurrentStatement]._interval*99);
+        lastValue =_statements[CurrentStatement]._startNumber+ (_statements[CurrentStatement]._interval*99);
         
-        definitiveValues = new string[] { TextTranslator.ValueToId(_statements[CurrentStatement]._startNumber.ToString(), true), TextTranslator.ValueToId(value2.ToString(), true) };
+        definitiveValues = new string[] { TextTranslator.ValueToId(_statements[CurrentStatement]._startNumber.ToString(), true), TextTranslator.ValueToId(lastValue.ToString(), true) };
         StatementTextComponent.Translator.SetImmediate("C118", definitiveValues);
 
         // These packs hide every number except _visibleNumbers, over the black grid. The other
