@@ -13,8 +13,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Applets of group D: TELDAFEN (A35) and A116 started as their scenes start them, a statement from
-// their pack, then a wrong and a right answer; on the screen of the group B tests.
+// TELDAFEN (A35) and A116 started as their scenes start them, a statement from their pack, then a
+// wrong and a right answer; on the screen of the other Applets2Tests.
 public partial class Applets2Tests
 {
     [Fact]
