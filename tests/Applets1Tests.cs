@@ -20,7 +20,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Applet controllers (group A): each applet started as its scene starts it, a statement generated
+// Applet controllers: each applet started as its scene starts it, a statement generated
 // from its pack, a right and a wrong answer checked.
 public class Applets1Tests : SceneTest
 {

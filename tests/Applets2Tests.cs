@@ -10,7 +10,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Applet controllers (group B): each applet started as its scene starts it, a statement from its
+// Applet controllers: each applet started as its scene starts it, a statement from its
 // pack, then a wrong and a right answer.
 public partial class Applets2Tests : SceneTest, System.IDisposable
 {
