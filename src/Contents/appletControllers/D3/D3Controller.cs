@@ -268,15 +268,15 @@ namespace Contents.AppletControllers.D3
                         // It allows one rubber band and no yarn.
                         _geopla.GPTools.LockAll();
                         _geopla.GPTools.ShapeInstantiatorTool.Unlock();
-                        GPShapeInstantiatorsTool gPShapeInstantiatorsTool = (GPShapeInstantiatorsTool)_geopla.GPTools.ShapeInstantiatorTool;
-                        gPShapeInstantiatorsTool.UnLockRubber();
-                        gPShapeInstantiatorsTool.MaxRubberUses = 1;
-                        gPShapeInstantiatorsTool.LockYarn();
+                        GPShapeInstantiatorsTool shapeInstantiatorTool = (GPShapeInstantiatorsTool)_geopla.GPTools.ShapeInstantiatorTool;
+                        shapeInstantiatorTool.UnLockRubber();
+                        shapeInstantiatorTool.MaxRubberUses = 1;
+                        shapeInstantiatorTool.LockYarn();
                         // The tutorial runs only on the first statement and only while the
                         // activity is not paused.
                         if (IsFirstStatement && !IsPaused)
                         {
-                            gPShapeInstantiatorsTool.TutorialMode(_geopla.Grid.GridGPPoints[TARGET_PIN].gameObject);
+                            shapeInstantiatorTool.TutorialMode(_geopla.Grid.GridGPPoints[TARGET_PIN].gameObject);
                         }
 
                         // Kept locked so the pupil cannot remove the generated shape.
