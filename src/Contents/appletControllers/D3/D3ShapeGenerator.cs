@@ -137,14 +137,14 @@ namespace Contents.AppletControllers.D3
             // Assumes VertexsCount equals VectorsList.Count and that following RightAdjacentVector
             // walks the polygon in order from edge 0.
             Vector2[] convexeVerticesDiv = new Vector2[shape.VertexsCount];
-            GPVector2 vector2 = shape.VectorsList[0];
+            GPVector2 edge = shape.VectorsList[0];
             for (int i = 0; i < shape.VectorsList.Count; i++)
             {
                 // Rounding to 2 decimals trims float noise in peg positions before dividing by the
                 // peg spacing.
-                convexeVerticesDiv[i].x = (float)System.Math.Round(vector2.A.transform.position.x, 2);
-                convexeVerticesDiv[i].y = (float)System.Math.Round(vector2.A.transform.position.y, 2);
-                vector2 = vector2.RightAdjacentVector;
+                convexeVerticesDiv[i].x = (float)System.Math.Round(edge.A.transform.position.x, 2);
+                convexeVerticesDiv[i].y = (float)System.Math.Round(edge.A.transform.position.y, 2);
+                edge = edge.RightAdjacentVector;
             }
             for (int i = 0; i < convexeVerticesDiv.Length; i++)
             {
