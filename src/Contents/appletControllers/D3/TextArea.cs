@@ -232,12 +232,12 @@ namespace Contents.AppletControllers.D3
             float product1 = 0;
             float product2 = 0;
             Vector2[] convexeVerticesDiv = new Vector2[shape.VertexsCount];
-            GPVector2 vector2 = shape.VectorsList[0];
+            GPVector2 edge = shape.VectorsList[0];
             for (int i = 0; i < shape.VectorsList.Count; i++)
             {
-                convexeVerticesDiv[i].x = (float)System.Math.Round(vector2.A.transform.position.x, 2);
-                convexeVerticesDiv[i].y = (float)System.Math.Round(vector2.A.transform.position.y, 2);
-                vector2 = vector2.RightAdjacentVector;
+                convexeVerticesDiv[i].x = (float)System.Math.Round(edge.A.transform.position.x, 2);
+                convexeVerticesDiv[i].y = (float)System.Math.Round(edge.A.transform.position.y, 2);
+                edge = edge.RightAdjacentVector;
             }
             for (int i = 0; i < convexeVerticesDiv.Length; i++)
             {
