@@ -195,7 +195,7 @@ namespace Contents.AppletControllers.D3
             // bound.
             int patternIndex = Random.Range(0, _convexeShapes.Length);
 
-            points = new Vector2[(int)(_convexeShapes[patternIndex].offsetsInOrder.Length + 1)];
+            points = new Vector2[_convexeShapes[patternIndex].offsetsInOrder.Length + 1];
             points[0] = _convexeShapes[patternIndex].originPoint;
 
             // gridPoints is indexed [row][column], so y comes first. A template that runs off the
@@ -216,7 +216,7 @@ namespace Contents.AppletControllers.D3
 
             int patternIndex = Random.Range(0, _nonConvexeShapes.Length);
 
-            points = new Vector2[(int)(_nonConvexeShapes[patternIndex].offsetsInOrder.Length + 1)];
+            points = new Vector2[_nonConvexeShapes[patternIndex].offsetsInOrder.Length + 1];
             points[0] = _nonConvexeShapes[patternIndex].originPoint;
 
             points[0] = gridPoints[(int)points[0].y][(int)points[0].x];
@@ -245,7 +245,7 @@ namespace Contents.AppletControllers.D3
             }
             previousTopShape = shapeIndex;
 
-            points = new Vector2[(int)(_rectangleShapesTop[shapeIndex].offsetsInOrder.Length + 1)];
+            points = new Vector2[_rectangleShapesTop[shapeIndex].offsetsInOrder.Length + 1];
             points[0] = _rectangleShapesTop[shapeIndex].originPoint;
 
             points[0] = gridPoints[(int)points[0].y][(int)points[0].x];
@@ -271,7 +271,7 @@ namespace Contents.AppletControllers.D3
             }
             previousBottomShape = shapeIndex;
 
-            points = new Vector2[(int)(_rectangleShapesBottom[shapeIndex].offsetsInOrder.Length + 1)];
+            points = new Vector2[_rectangleShapesBottom[shapeIndex].offsetsInOrder.Length + 1];
             points[0] = _rectangleShapesBottom[shapeIndex].originPoint;
 
             points[0] = gridPoints[(int)points[0].y][(int)points[0].x];
