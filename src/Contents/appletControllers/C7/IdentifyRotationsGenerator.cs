@@ -63,8 +63,8 @@ namespace Contents.AppletControllers.C7
             Vector2[] gridFigurePoints = new Vector2[_currentStatement.MainFigurePoints.Length]; 
             for (int i = 0; i < gridFigurePoints.Length; i++)
             {
-                Vector2 vector2 = _currentStatement.MainFigurePoints[i];
-                gridFigurePoints[i] = _geoplaController.Grid.PointPositions[(int) (vector2.x * _geoplaController.Grid.PointBounds.x) + (int) vector2.y];
+                Vector2 gridIndexes = _currentStatement.MainFigurePoints[i];
+                gridFigurePoints[i] = _geoplaController.Grid.PointPositions[(int) (gridIndexes.x * _geoplaController.Grid.PointBounds.x) + (int) gridIndexes.y];
             }
             
             // Both factories are rebuilt for each statement, before any shape is created, because
