@@ -107,7 +107,7 @@ namespace Contents.AppletControllers.C7
                 });
         }
 
-        public override void LoadStatement(C7PackGenerator packGenerator, GPGeoplaController geoplaController, C7PackGenerator.C7Statement currentStatement, Vector2[] vector2S)
+        public override void LoadStatement(C7PackGenerator packGenerator, GPGeoplaController geoplaController, C7PackGenerator.C7Statement currentStatement, Vector2[] figurePoints)
         {
             // The tilted rectangles are added as plain shapes that are not in the correct list, so
             // selecting them counts as wrong.
@@ -119,12 +119,12 @@ namespace Contents.AppletControllers.C7
                         new Vector2[_nonOrthogonalRectangles[i].Length];
                     for (int j = 0; j < gridFigurePoints.Length; j++)
                     {
-                        Vector2 vector2 = _nonOrthogonalRectangles[i][j];
+                        Vector2 gridIndexes = _nonOrthogonalRectangles[i][j];
                         // Uses the same row-major index as the generator: (0, 8) on a 12-wide grid
                         // is cell 8.
                         gridFigurePoints[j] = geoplaController.Grid.PointPositions[
-                            (int)(vector2.x * geoplaController.Grid.PointBounds.x) +
-                            (int)vector2.y];
+                            (int)(gridIndexes.x * geoplaController.Grid.PointBounds.x) +
+                            (int)gridIndexes.y];
                     }
 
                     GPShape originalShape = geoplaController.ShapeGenerator.Generate(gridFigurePoints,
