@@ -498,23 +498,23 @@ namespace Contents.AppletControllers.A34
                     // 100 get none.
                     for (int i = 1; i < 10; i++)
                     {
-                        GameObject gameObject = new GameObject();
-                        Image image = gameObject.AddComponent<Image>();
+                        GameObject marker = new GameObject();
+                        Image image = marker.AddComponent<Image>();
                         image.sprite = _cartellAjuda1;
-                        gameObject.GetComponent<RectTransform>().SetParent(_currentTrain._parent.transform);
-                        gameObject.transform.localScale = new Vector3(1, 1, 1);
-                        gameObject.transform.localPosition = new Vector3(-3080 + i * 619, -70f, 1f);
+                        marker.GetComponent<RectTransform>().SetParent(_currentTrain._parent.transform);
+                        marker.transform.localScale = new Vector3(1, 1, 1);
+                        marker.transform.localPosition = new Vector3(-3080 + i * 619, -70f, 1f);
                         GameObject gameObjectText = new GameObject();
-                        gameObjectText.transform.SetParent(gameObject.transform);
+                        gameObjectText.transform.SetParent(marker.transform);
                         gameObjectText.transform.localScale = new Vector3(1, 1, 1);
                         gameObjectText.transform.localPosition = new Vector3(0f, -20f, 0f);
-                        TextMeshProUGUI textMeshProUGUI = gameObjectText.AddComponent<TextMeshProUGUI>();
-                        textMeshProUGUI.text = (i * 10).ToString();
-                        textMeshProUGUI.fontSize = 50f;
-                        textMeshProUGUI.color = new UnityEngine.Color(0, 0, 0);
-                        textMeshProUGUI.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 50);
-                        textMeshProUGUI.alignment = TextAlignmentOptions.Center;
-                        gameObject.SetActive(true);
+                        TextMeshProUGUI label = gameObjectText.AddComponent<TextMeshProUGUI>();
+                        label.text = (i * 10).ToString();
+                        label.fontSize = 50f;
+                        label.color = new UnityEngine.Color(0, 0, 0);
+                        label.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 50);
+                        label.alignment = TextAlignmentOptions.Center;
+                        marker.SetActive(true);
                     }
                 }
                 else
@@ -522,22 +522,22 @@ namespace Contents.AppletControllers.A34
                     // Tens markers for 10..40 on the 0–50 track, 618 units (10 slots) apart.
                     for (int i = 1; i < 5; i++)
                     {
-                        GameObject gameObject = new GameObject();
-                        gameObject.AddComponent<Image>().sprite = _cartellAjuda1;
-                        gameObject.GetComponent<RectTransform>().SetParent(_currentTrain._parent.transform);
-                        gameObject.transform.localScale = new Vector3(1, 1, 1);
-                        gameObject.transform.localPosition = new Vector3(-1530 + i * 618, -70f, 1f);
+                        GameObject marker = new GameObject();
+                        marker.AddComponent<Image>().sprite = _cartellAjuda1;
+                        marker.GetComponent<RectTransform>().SetParent(_currentTrain._parent.transform);
+                        marker.transform.localScale = new Vector3(1, 1, 1);
+                        marker.transform.localPosition = new Vector3(-1530 + i * 618, -70f, 1f);
                         GameObject gameObjectText = new GameObject();
-                        gameObjectText.transform.SetParent(gameObject.transform);
+                        gameObjectText.transform.SetParent(marker.transform);
                         gameObjectText.transform.localScale = new Vector3(1, 1, 1);
                         gameObjectText.transform.localPosition = new Vector3(0f, -20f, 0f);
-                        TextMeshProUGUI textMeshProUGUI = gameObjectText.AddComponent<TextMeshProUGUI>();
-                        textMeshProUGUI.text = (i * 10).ToString();
-                        textMeshProUGUI.fontSize = 50f;
-                        textMeshProUGUI.color = new UnityEngine.Color(0, 0, 0);
-                        textMeshProUGUI.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 50);
-                        textMeshProUGUI.alignment = TextAlignmentOptions.Center;
-                        gameObject.SetActive(true);
+                        TextMeshProUGUI label = gameObjectText.AddComponent<TextMeshProUGUI>();
+                        label.text = (i * 10).ToString();
+                        label.fontSize = 50f;
+                        label.color = new UnityEngine.Color(0, 0, 0);
+                        label.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 50);
+                        label.alignment = TextAlignmentOptions.Center;
+                        marker.SetActive(true);
                     }
                 }
                 _esAjuda1 = true;
@@ -606,23 +606,23 @@ namespace Contents.AppletControllers.A34
                                 numeroAux = 49;
                             }
                         }
-                        GameObject gameObject = new GameObject();
-                        Image image = gameObject.AddComponent<Image>();
+                        GameObject marker = new GameObject();
+                        Image image = marker.AddComponent<Image>();
                         image.sprite = _cartellAjuda3;
-                        gameObject.GetComponent<RectTransform>().SetParent(_currentTrain._parent.transform);
-                        gameObject.transform.localScale = new Vector3(1, 1, 1);
-                        gameObject.transform.localPosition = new Vector3(-3080 + numeroAux * 61.9f, -70f, 1f);
+                        marker.GetComponent<RectTransform>().SetParent(_currentTrain._parent.transform);
+                        marker.transform.localScale = new Vector3(1, 1, 1);
+                        marker.transform.localPosition = new Vector3(-3080 + numeroAux * 61.9f, -70f, 1f);
                         GameObject gameObjectText = new GameObject();
-                        gameObjectText.transform.SetParent(gameObject.transform);
+                        gameObjectText.transform.SetParent(marker.transform);
                         gameObjectText.transform.localScale = new Vector3(1, 1, 1);
                         gameObjectText.transform.localPosition = new Vector3(0f, -20f, 0f);
-                        TextMeshProUGUI textMeshProUGUI = gameObjectText.AddComponent<TextMeshProUGUI>();
-                        textMeshProUGUI.text = numeroAux.ToString();
-                        textMeshProUGUI.fontSize = 50f;
-                        textMeshProUGUI.color = new UnityEngine.Color(0, 0, 0);
-                        textMeshProUGUI.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 50);
-                        textMeshProUGUI.alignment = TextAlignmentOptions.Center;
-                        gameObject.SetActive(true);
+                        TextMeshProUGUI label = gameObjectText.AddComponent<TextMeshProUGUI>();
+                        label.text = numeroAux.ToString();
+                        label.fontSize = 50f;
+                        label.color = new UnityEngine.Color(0, 0, 0);
+                        label.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 50);
+                        label.alignment = TextAlignmentOptions.Center;
+                        marker.SetActive(true);
                     }
                 }
                 else
@@ -640,23 +640,23 @@ namespace Contents.AppletControllers.A34
                         {
                             numeroAux = _statements[CurrentStatement]._numerosCartells[i] + 1;
                         }
-                        GameObject gameObject = new GameObject();
-                        Image image = gameObject.AddComponent<Image>();
+                        GameObject marker = new GameObject();
+                        Image image = marker.AddComponent<Image>();
                         image.sprite = _cartellAjuda3;
-                        gameObject.GetComponent<RectTransform>().SetParent(_currentTrain._parent.transform);
-                        gameObject.transform.localScale = new Vector3(1, 1, 1);
-                        gameObject.transform.localPosition = new Vector3(-1530 + numeroAux * 61.8f, -70f, 1f);
+                        marker.GetComponent<RectTransform>().SetParent(_currentTrain._parent.transform);
+                        marker.transform.localScale = new Vector3(1, 1, 1);
+                        marker.transform.localPosition = new Vector3(-1530 + numeroAux * 61.8f, -70f, 1f);
                         GameObject gameObjectText = new GameObject();
-                        gameObjectText.transform.SetParent(gameObject.transform);
+                        gameObjectText.transform.SetParent(marker.transform);
                         gameObjectText.transform.localScale = new Vector3(1, 1, 1);
                         gameObjectText.transform.localPosition = new Vector3(0f, -20f, 0f);
-                        TextMeshProUGUI textMeshProUGUI = gameObjectText.AddComponent<TextMeshProUGUI>();
-                        textMeshProUGUI.text = numeroAux.ToString();
-                        textMeshProUGUI.fontSize = 50f;
-                        textMeshProUGUI.color = new UnityEngine.Color(0, 0, 0);
-                        textMeshProUGUI.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 50);
-                        textMeshProUGUI.alignment = TextAlignmentOptions.Center;
-                        gameObject.SetActive(true);
+                        TextMeshProUGUI label = gameObjectText.AddComponent<TextMeshProUGUI>();
+                        label.text = numeroAux.ToString();
+                        label.fontSize = 50f;
+                        label.color = new UnityEngine.Color(0, 0, 0);
+                        label.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 50);
+                        label.alignment = TextAlignmentOptions.Center;
+                        marker.SetActive(true);
                     }
                 }
                 _esAjuda3 = true;
