@@ -293,8 +293,8 @@ namespace Contents.AppletControllers.C7
             // ManualSubmit.
             _activity.LockUI();
             
-            _linesArray = new List<DashedLineController>[2];
-            _lastPins = new GPPoint[2];
+            _linesArray = new List<DashedLineController>[NUMBER_OF_ROTATED_SHAPES];
+            _lastPins = new GPPoint[NUMBER_OF_ROTATED_SHAPES];
             // The two copies are shown one after the other: highlight the pin, draw the lines,
             // then animate the rotation, each step waiting on _nextStep.
             for (int i = 0; i < _randomNumbers.Length; i++)
@@ -327,8 +327,8 @@ namespace Contents.AppletControllers.C7
             _activity.LockUI();
             
             // New arrays drop any references to lines from an earlier help run.
-            _linesArray = new List<DashedLineController>[2];
-            _lastPins = new GPPoint[2];
+            _linesArray = new List<DashedLineController>[NUMBER_OF_ROTATED_SHAPES];
+            _lastPins = new GPPoint[NUMBER_OF_ROTATED_SHAPES];
             HighlightPin(_currentStatement.ParentAndRotation[_randomNumbers[index]].Key, index);
             yield return new WaitUntil(() => _nextStep);
             _activity.StartCoroutine(GenerateAndAnimateLines(index));
