@@ -178,9 +178,9 @@ namespace Contents.AppletControllers.C7
                 
             } while (_randomNumbers[0] == _randomNumbers[i]);
 
-            for (int i1 = 0; i1 < _randomNumbers.Length; i1++)
+            for (int copyIndex = 0; copyIndex < _randomNumbers.Length; copyIndex++)
             {
-                KeyValuePair<Vector2, float> pair = c7Statement.ParentAndRotation[_randomNumbers[i1]];
+                KeyValuePair<Vector2, float> pair = c7Statement.ParentAndRotation[_randomNumbers[copyIndex]];
                 // Each copy starts on the base figure's points and is then moved at once to its
                 // rotated place.
                 GPShape rotatedShape = _geoplaController.ShapeGenerator.Generate(
@@ -194,10 +194,10 @@ namespace Contents.AppletControllers.C7
                 rotatedShape.DisableAllVerticesRayCast();
                 _correctShapes.Add(rotatedShape);
                 
-                _instantRotators[i1] = _instantRotatorsFactory.Generate(rotatedShape);
+                _instantRotators[copyIndex] = _instantRotatorsFactory.Generate(rotatedShape);
                 // Rotates about the pin in pair.Key by pair.Value degrees; no guide lines are
                 // passed for the instant rotation.
-                _instantRotators[i1].Rotate(_geoplaController, _rotationObject, pair.Key, pair.Value, null);
+                _instantRotators[copyIndex].Rotate(_geoplaController, _rotationObject, pair.Key, pair.Value, null);
             }
         }
 
