@@ -173,8 +173,7 @@ namespace Contents.AppletControllers.C7
             // needs at least two entries or this loop never ends.
             do
             {
-                int randomResult = Random.Range(0, c7Statement.ParentAndRotation.Length);
-                _randomNumbers[i] = randomResult;
+                _randomNumbers[i] = Random.Range(0, c7Statement.ParentAndRotation.Length);
                 
             } while (_randomNumbers[0] == _randomNumbers[i]);
 
