@@ -199,8 +199,7 @@ namespace Contents.AppletControllers.A103
             var n2 = UnityEngine.Random.Range(n1 + 1, division.Quotient - division.Divisor - 1);
             var n3 = UnityEngine.Random.Range(n2 + 1, division.Quotient - division.Divisor);
 
-            List<int> numbers = new List<int> { n1, n2, n3 };
-            nums = numbers;
+            nums = new List<int> { n1, n2, n3 };
             nums.Sort();
             // Sorted cut points turn into gaps that add back up to the quotient.
             nums.Add(division.Quotient - nums[2]);
