@@ -560,8 +560,7 @@ namespace Contents.AppletControllers.A65
             {
                 // Truncates instead of rounding, e.g. 3.4567 with two decimals gives 345.67 → 345
                 // → 3.45.
-                float floatToRound = (float) (Math.Truncate(Mathf.Pow(10, PackInfos[CurrentPack].numbersAfterComa) * _result) / Mathf.Pow(10, PackInfos[CurrentPack].numbersAfterComa));
-                _result = floatToRound;
+                _result = (float) (Math.Truncate(Mathf.Pow(10, PackInfos[CurrentPack].numbersAfterComa) * _result) / Mathf.Pow(10, PackInfos[CurrentPack].numbersAfterComa));
             }
         }
 
