@@ -77,7 +77,7 @@ namespace Contents.AppletControllers.DistributionDivision
             {
                 var finalPosition = InitialElementPosition;
                 // Ten element widths, which matches MAX_COLUMNS.
-                finalPosition.x += _gridElementParameters.GridElementBounds * 10.0f;
+                finalPosition.x += _gridElementParameters.GridElementBounds * MAX_COLUMNS;
                 // Half an element is subtracted so the result is the center of the tenth element,
                 // mirroring the half offset added in FirstRowInitialElementPosition.
                 finalPosition.x -= _gridElementParameters.GridElementBounds / 2.0f;
