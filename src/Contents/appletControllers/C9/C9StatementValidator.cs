@@ -190,12 +190,12 @@ namespace Contents.AppletControllers.C9
                                 .position;
                             geopla.LINE_GENERATOR.FindIntersection(
                                 nvertex4,
-                                nvertex5, nvertex6, nvertex7, out var p1, out var p2, out var intersectionPoint,
+                                nvertex5, nvertex6, nvertex7, out var _, out var segmentsCross, out var intersectionPoint,
                                 out var _, out var _);
-                            // The distance is checked before the intersect flag. When p2 is false
+                            // The distance is checked before the intersect flag. When segmentsCross is false
                             // the intersection point may not be meaningful, but the && still makes
                             // the result false.
-                            if (Vector2.Distance(intersectionPoint, pinPosition.Value) < 0.1f && p2 == true)
+                            if (Vector2.Distance(intersectionPoint, pinPosition.Value) < 0.1f && segmentsCross == true)
                             {
                                 result = true;
                             }
