@@ -169,18 +169,18 @@ namespace Contents.AppletControllers.D3
         public int CompareArea(GPShape shapeSelected, GPShape otherShape)
         {
             int comparison = -1;
-            float auxO = Utils.UtilFunctions.RoundToDecimalPoints(CalculateAreaOfShape(shapeSelected), 1);
-            float auxT = Utils.UtilFunctions.RoundToDecimalPoints(CalculateAreaOfShape(otherShape), 1);
+            float selectedArea = Utils.UtilFunctions.RoundToDecimalPoints(CalculateAreaOfShape(shapeSelected), 1);
+            float otherArea = Utils.UtilFunctions.RoundToDecimalPoints(CalculateAreaOfShape(otherShape), 1);
 
-            if (auxO > auxT)
+            if (selectedArea > otherArea)
             {
                 comparison = 1;
             }
-            else if (auxO == auxT)
+            else if (selectedArea == otherArea)
             {
                 comparison = 0;
             }
-            else if (auxO < auxT)
+            else if (selectedArea < otherArea)
             {
                 comparison = -1;
             }
