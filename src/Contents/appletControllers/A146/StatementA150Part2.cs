@@ -216,7 +216,7 @@ namespace Contents.AppletControllers.A146
 		{
 			// Relative error of the estimate, e.g. 460 for 500 gives 0.92, so 0.08; 540 gives
 			// 1.08, so 0.08 as well.
-			var precision = (_playerNumber / (float)_statementNumber);
+			var precision = (_playerNumber / _statementNumber);
 			// Rounded to four decimals so values like 1.02499999 do not fall outside a band by
 			// float noise.
 			precision = Utils.UtilFunctions.RoundToDecimalPoints(precision, 4);
