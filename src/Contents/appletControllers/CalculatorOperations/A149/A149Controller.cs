@@ -196,7 +196,7 @@ namespace Contents.AppletControllers.CalculatorOperations.A149
             {
                 // A null operation with a valid index points to a result already solved, so its
                 // log entry plays the repeated animation.
-                if (operationIndex != -1)
+                if (operationIndex != A149OperationValidator.NOT_FOUND_INDEX)
                 {
                     RepeatedOperationAnimation(_pageResults.InstantiatedEntries[operationIndex].gameObject);
                 }
@@ -219,7 +219,7 @@ namespace Contents.AppletControllers.CalculatorOperations.A149
         private void UpdateKeyPresses()
         {
             // -1 means no key-press limit for this statement.
-            if (_currentStatement.MaxKeyPresses == -1)
+            if (_currentStatement.MaxKeyPresses == A149Statement.INFINITE_PRESSES_ID)
             {
                 return;
             }
