@@ -47,7 +47,7 @@ namespace Contents.AppletControllers.DistributionDivision
                 case A70Controller.SolvingOperationStates.SelectingGrid:
                     // With four or more coefficients already on the operation, no further round is
                     // started and only the event is raised.
-                    if (Controller.Operation.Coefficients.Count >= 4)
+                    if (Controller.Operation.Coefficients.Count >= A70Controller.MAX_PARTIAL_COEFFICIENTS_ON_OPERATION)
                     {
                         EventManager.TriggerEvent(_operationExceededPartialCoefficients);
                         return;
@@ -209,7 +209,7 @@ namespace Contents.AppletControllers.DistributionDivision
             // target slightly to the right of the robot's position.
             Controller.Grid.LerpGroupIntoRobotActivateGhost(eventData.RobotId,
                 eventData.RobotPosition + _robotMiddlePositionOffset,
-                0.2f);
+                A70Controller.ROBOT_LERP_TIME_SECONDS);
             Controller.Robots.TriggerRecollectionAnimationOnRobot(eventData.RobotId);
         }
 
