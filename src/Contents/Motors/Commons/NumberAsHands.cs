@@ -79,7 +79,7 @@ namespace Contents.Motors.Commons
             NumberRepresentation fiveRepresentation = _numberRepresentations.Find(x => x.NumberValue == HAND_FINGERS);
             // One colour is picked per call, so every hand shares it.
             int colorIndex = Random.Range(0, fiveRepresentation.NumberAsSprite.Count);
-            int aux = value;
+            int remainingValue = value;
             int minHands = NeededHands(value);
             int hands = minHands < maxHands && value > 1 ? maxHands : minHands;
 
@@ -89,8 +89,8 @@ namespace Contents.Motors.Commons
             {
                 // Each hand takes at least enough that the hands still to come, at five each, can
                 // hold the rest; for example 12 over 3 hands makes the first hand take at least 2.
-                int minValue = aux > HAND_FINGERS ? Mathf.Max(0, aux - ((randomHandNumber - currentHand - 1) * HAND_FINGERS)) : aux;
-                int maxValue = Mathf.Min(aux, HAND_FINGERS);
+                int minValue = remainingValue > HAND_FINGERS ? Mathf.Max(0, remainingValue - ((randomHandNumber - currentHand - 1) * HAND_FINGERS)) : remainingValue;
+                int maxValue = Mathf.Min(remainingValue, HAND_FINGERS);
                 int handValue = Random.Range(minValue, maxValue + 1);
 
                 // Hands of zero are skipped unless a single hand is the whole representation, as
@@ -101,7 +101,7 @@ namespace Contents.Motors.Commons
                     InstantiateHand(fiveRepresentation, colorIndex);
                 }
 
-                aux = aux - handValue;
+                remainingValue = remainingValue - handValue;
             }
         }
 
@@ -115,12 +115,12 @@ namespace Contents.Motors.Commons
 
             NumberRepresentation fiveRepresentation = _numberRepresentations.Find(x => x.NumberValue == HAND_FINGERS);
             int colorIndex = Random.Range(0, fiveRepresentation.NumberAsSprite.Count);
-            int aux = value;
+            int remainingValue = value;
             int neededHands = NeededHands(value);
 
             for (int currentHand = 0; currentHand < neededHands; currentHand++)
             {
-                handValue = Mathf.Min(aux, HAND_FINGERS);
+                handValue = Mathf.Min(remainingValue, HAND_FINGERS);
 
                 if (handValue > 0 || neededHands == 1)
                 {
@@ -128,7 +128,7 @@ namespace Contents.Motors.Commons
                     InstantiateHand(fiveRepresentation, colorIndex);
                 }
 
-                aux = aux - handValue;
+                remainingValue = remainingValue - handValue;
             }
         }
 
