@@ -112,7 +112,7 @@ namespace Contents.Motors.PAES
 			// Integers unless NumDecimals > 0. The opAnsReification branch is never taken by the
 			// callers shown.
 			result = opAnsReification ? RandomInteger(min, max, numberOfDigits) :
-				operation.NumDecimals > 0 && !opAnsReification ? (float)RandomDecimal(min, max, operation.NumDecimals) : RandomInteger(min, max);
+				operation.NumDecimals > 0 && !opAnsReification ? RandomDecimal(min, max, operation.NumDecimals) : RandomInteger(min, max);
 
 			return result;
 		}
@@ -127,7 +127,7 @@ namespace Contents.Motors.PAES
 			var arc = Random.value;
 			var unboundNumber = (arc * range) + min;
 			var increment = 1 / Math.Pow(10, numberOfDecimals);
-			var hardBound = Math.Ceiling((double)unboundNumber / increment) * increment;
+			var hardBound = Math.Ceiling(unboundNumber / increment) * increment;
 			return (float)hardBound;
 		}
 
