@@ -16,9 +16,9 @@ namespace Contents.Motors.MRN
         /// <summary>
         /// Two steps and two helps; IsLastStep reads these counts.
         /// </summary>
-        private readonly StepsConfiguration _stepsConfiguration = new StepsConfiguration(2, 2);
+        private readonly StepsConfiguration _stepsConfiguration = new StepsConfiguration(STEPS, HELPS);
 
-        private readonly StatementText _statementText = new StatementText("S53", null);
+        private readonly StatementText _statementText = new StatementText(TEXT_ID, null);
         
         private readonly InterfaceConfiguration _interfaceConfiguration = new InterfaceConfiguration(false);
 
