@@ -76,7 +76,7 @@ namespace Contents.Motors.MSU
             }
             else
             {
-                _dominoHidden = UnityEngine.Random.Range(1, 6 - 1);
+                _dominoHidden = UnityEngine.Random.Range(1, NUMBER_DOMINO_PIECES - 1);
             }
 
             _display.SetDisplay(this,_setNumber,_dominoHidden,out bool isVertical, out bool direction);
@@ -117,7 +117,7 @@ namespace Contents.Motors.MSU
                     // excluded, a wrong button cannot also fit the chain.
                     do
                     {
-                        correctAnswers = new DominoPiece.DominoSprites(UnityEngine.Random.Range(0, 7),UnityEngine.Random.Range(0, 7));
+                        correctAnswers = new DominoPiece.DominoSprites(UnityEngine.Random.Range(0, NUMBER_DOMINO_ELEMENTS),UnityEngine.Random.Range(0, NUMBER_DOMINO_ELEMENTS));
                         // isMiddle is true for any hidden index other than 0, so the sprite2
                         // branch runs only when index 0 is hidden.
                         bool isMiddle = _dominoHidden != 0,
