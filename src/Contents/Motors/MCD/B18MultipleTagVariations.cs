@@ -104,30 +104,29 @@ namespace Contents.Motors.MCD
         /// </summary>
         private void PutInfoOnCards()
         {
-            var posibleOptions = GetPossibleOptions(MCDSet.SetPosition.Left);
-            var posibleOptions2 = GetPossibleOptions(MCDSet.SetPosition.Right);
-            System.Collections.Generic.List<int> usedCards = new System.Collections.Generic.List<int>();
-            System.Collections.Generic.List<int> usedCards2 = new System.Collections.Generic.List<int>();
-            int greaterCount;
-            int otherCount;
+            var leftOptions = GetPossibleOptions(MCDSet.SetPosition.Left);
+            var rightOptions = GetPossibleOptions(MCDSet.SetPosition.Right);
+            System.Collections.Generic.List<int> leftUsedCards = new System.Collections.Generic.List<int>();
+            System.Collections.Generic.List<int> rightUsedCards = new System.Collections.Generic.List<int>();
+            int leftCount;
+            int rightCount;
             // The count drawn at random comes from the smaller pool, capped at its size, and the
             // larger pool takes the remainder.
-            if (posibleOptions.Count >= posibleOptions2.Count)
+            if (leftOptions.Count >= rightOptions.Count)
             {
                 // With 6 cards and 3 right options this is Range(1,4), so 1 to 3 right cards and 5
                 // to 3 left cards.
-                otherCount = UnityEngine.Random.Range(1, Mathf.Min(posibleOptions2.Count + 1, _variationScriptable.NumberOfCards));
-                greaterCount = _variationScriptable.NumberOfCards - otherCount;
+                rightCount = UnityEngine.Random.Range(1, Mathf.Min(rightOptions.Count + 1, _variationScriptable.NumberOfCards));
+                leftCount = _variationScriptable.NumberOfCards - rightCount;
             }
             else
             {
-                // Here the left pool is the smaller one, so the left count is drawn. greaterCount
-                // means the left count, not the larger one.
-                greaterCount = UnityEngine.Random.Range(1, Mathf.Min(posibleOptions.Count + 1, _variationScriptable.NumberOfCards));
-                otherCount = _variationScriptable.NumberOfCards - greaterCount;
+                // Here the left pool is the smaller one, so the left count is drawn.
+                leftCount = UnityEngine.Random.Range(1, Mathf.Min(leftOptions.Count + 1, _variationScriptable.NumberOfCards));
+                rightCount = _variationScriptable.NumberOfCards - leftCount;
             }
-            SetCards(greaterCount, posibleOptions, usedCards);
-            SetCards(otherCount, posibleOptions2, usedCards2);
+            SetCards(leftCount, leftOptions, leftUsedCards);
+            SetCards(rightCount, rightOptions, rightUsedCards);
         }
 
         /// <summary>
