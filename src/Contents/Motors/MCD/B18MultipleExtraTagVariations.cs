@@ -101,29 +101,29 @@ namespace Contents.Motors.MCD
 
         private void PutInfoOnCards()
         {
-            var posibleOptions = GetPossibleOptions(MCDSet.SetPosition.Left);
-            var posibleOptions2 = GetPossibleOptions(MCDSet.SetPosition.Right);
+            var leftOptions = GetPossibleOptions(MCDSet.SetPosition.Left);
+            var rightOptions = GetPossibleOptions(MCDSet.SetPosition.Right);
             var imposibleOptions = GetImpossibleOptions();
 
-            System.Collections.Generic.List<int> usedCards = new System.Collections.Generic.List<int>();
-            System.Collections.Generic.List<int> usedCards2 = new System.Collections.Generic.List<int>();
-            System.Collections.Generic.List<int> usedCards3 = new System.Collections.Generic.List<int>();
+            System.Collections.Generic.List<int> leftUsedCards = new System.Collections.Generic.List<int>();
+            System.Collections.Generic.List<int> rightUsedCards = new System.Collections.Generic.List<int>();
+            System.Collections.Generic.List<int> impossibleUsedCards = new System.Collections.Generic.List<int>();
 
             // The integer Random.Range excludes its maximum. With 6 cards and 4 left options this
             // gives 1 to 3, which leaves room for the other sets.
-            int possibleOptionsCount = UnityEngine.Random.Range(1, Mathf.Min(posibleOptions.Count, _variationScriptable.NumberOfCards - 1));
+            int leftCount = UnityEngine.Random.Range(1, Mathf.Min(leftOptions.Count, _variationScriptable.NumberOfCards - 1));
             // With 6 cards, 2 already on the left and 5 right options, the range is Range(1,4),
             // giving 1 to 3.
-            int possibleOptions2Count = UnityEngine.Random.Range(1, Mathf.Min(posibleOptions2.Count, _variationScriptable.NumberOfCards - possibleOptionsCount));
+            int rightCount = UnityEngine.Random.Range(1, Mathf.Min(rightOptions.Count, _variationScriptable.NumberOfCards - leftCount));
             // The rest of the cards are non-fitting ones. With 6 cards, 2 left and 3 right, that
             // makes 1.
-            int imposibleOptionsCount = _variationScriptable.NumberOfCards - possibleOptions2Count - possibleOptionsCount;
+            int imposibleOptionsCount = _variationScriptable.NumberOfCards - rightCount - leftCount;
 
             // Each set uses its own used-index list, so a card from the pool never repeats within
             // one set.
-            SetCards(possibleOptionsCount, posibleOptions, usedCards);
-            SetCards(possibleOptions2Count, posibleOptions2, usedCards2);
-            SetCards(imposibleOptionsCount, imposibleOptions, usedCards3);
+            SetCards(leftCount, leftOptions, leftUsedCards);
+            SetCards(rightCount, rightOptions, rightUsedCards);
+            SetCards(imposibleOptionsCount, imposibleOptions, impossibleUsedCards);
         }
 
         /// <summary>
