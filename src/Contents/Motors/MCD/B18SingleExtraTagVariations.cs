@@ -38,26 +38,26 @@ namespace Contents.Motors.MCD
 
         private void PutInfoOnCards()
         {
-            var posibleOptions = GetPossibleOptions(MCDSet.SetPosition.Left);
-            var posibleOptions2 = GetPossibleOptions(MCDSet.SetPosition.Right);
+            var leftOptions = GetPossibleOptions(MCDSet.SetPosition.Left);
+            var rightOptions = GetPossibleOptions(MCDSet.SetPosition.Right);
             var imposibleOptions = GetImpossibleOptions();
 
-            System.Collections.Generic.List<int> usedCards = new System.Collections.Generic.List<int>();
-            System.Collections.Generic.List<int> usedCards2 = new System.Collections.Generic.List<int>();
-            System.Collections.Generic.List<int> usedCards3 = new System.Collections.Generic.List<int>();
+            System.Collections.Generic.List<int> leftUsedCards = new System.Collections.Generic.List<int>();
+            System.Collections.Generic.List<int> rightUsedCards = new System.Collections.Generic.List<int>();
+            System.Collections.Generic.List<int> impossibleUsedCards = new System.Collections.Generic.List<int>();
 
             // With 6 cards this is Range(1,5), so 1 to 4 left cards.
-            int posibleOptionsCount = UnityEngine.Random.Range(1, _variationScriptable.NumberOfCards - 1);
+            int leftCount = UnityEngine.Random.Range(1, _variationScriptable.NumberOfCards - 1);
             // With 6 cards and 2 on the left this is Range(1,4), so 1 to 3 right cards. When the
             // left takes 4 the range is empty and returns 1.
-            int posibleOptions2Count = UnityEngine.Random.Range(1, _variationScriptable.NumberOfCards - posibleOptionsCount);
+            int rightCount = UnityEngine.Random.Range(1, _variationScriptable.NumberOfCards - leftCount);
             // The remaining cards fit neither side. This can be zero when the first two counts use
             // up every card.
-            int imposibleOptionsCount = _variationScriptable.NumberOfCards - posibleOptions2Count - posibleOptionsCount;
+            int imposibleOptionsCount = _variationScriptable.NumberOfCards - rightCount - leftCount;
 
-            SetCards(posibleOptionsCount, posibleOptions, usedCards);
-            SetCards(posibleOptions2Count, posibleOptions2, usedCards2);
-            SetCards(imposibleOptionsCount, imposibleOptions, usedCards3);
+            SetCards(leftCount, leftOptions, leftUsedCards);
+            SetCards(rightCount, rightOptions, rightUsedCards);
+            SetCards(imposibleOptionsCount, imposibleOptions, impossibleUsedCards);
         }
     }
 }
