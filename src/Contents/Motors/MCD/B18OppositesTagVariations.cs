@@ -32,18 +32,18 @@ namespace Contents.Motors.MCD
 
         private void PutInfoOnCards()
         {
-            var posibleOptions = GetPossibleOptions(MCDSet.SetPosition.Left);
-            var posibleOptions2 = GetPossibleOptions(MCDSet.SetPosition.Right);
+            var leftOptions = GetPossibleOptions(MCDSet.SetPosition.Left);
+            var rightOptions = GetPossibleOptions(MCDSet.SetPosition.Right);
 
-            System.Collections.Generic.List<int> usedCards = new System.Collections.Generic.List<int>();
-            System.Collections.Generic.List<int> usedCards2 = new System.Collections.Generic.List<int>();
+            System.Collections.Generic.List<int> leftUsedCards = new System.Collections.Generic.List<int>();
+            System.Collections.Generic.List<int> rightUsedCards = new System.Collections.Generic.List<int>();
 
             // Range(1, n) gives 1 to n-1, so each side gets at least one card.
-            int posibleOptionsCount = UnityEngine.Random.Range(1, _variationScriptable.NumberOfCards);
-            int posibleOptions2Count = _variationScriptable.NumberOfCards - posibleOptionsCount;
+            int leftCount = UnityEngine.Random.Range(1, _variationScriptable.NumberOfCards);
+            int rightCount = _variationScriptable.NumberOfCards - leftCount;
 
-            SetCards(posibleOptionsCount, posibleOptions, usedCards);
-            SetCards(posibleOptions2Count, posibleOptions2, usedCards2);
+            SetCards(leftCount, leftOptions, leftUsedCards);
+            SetCards(rightCount, rightOptions, rightUsedCards);
         }
     }
 }
