@@ -148,19 +148,19 @@ namespace Contents.Motors.MSU
 
         private void SetButtonsSprites(List<MSUButton> buttons, List<D66StatementInfo.SpriteSize> spriteSizes)
         {
-            var Image = _loadedSprites[UnityEngine.Random.Range(0, _loadedSprites.Count)];
+            var chosenSprite = _loadedSprites[UnityEngine.Random.Range(0, _loadedSprites.Count)];
             // Redraws until the sprite was not shown in a recent round. This depends on Reset
             // keeping the queue smaller than the loaded set.
-            while(_previousSprites.Contains(Image))
+            while(_previousSprites.Contains(chosenSprite))
             {
-                Image = _loadedSprites[UnityEngine.Random.Range(0, _loadedSprites.Count)];
+                chosenSprite = _loadedSprites[UnityEngine.Random.Range(0, _loadedSprites.Count)];
             }
 
-            _previousSprites.Enqueue(Image);
+            _previousSprites.Enqueue(chosenSprite);
 
             for (int i = 0; i < buttons.Count; i++)
             {
-                buttons[i].ImageComponents = new MSUButton.ImageParameters(Image);
+                buttons[i].ImageComponents = new MSUButton.ImageParameters(chosenSprite);
                 float multiplier = _statementInfo.SpritesSizeMultipliers[spriteSizes[i]];
                 buttons[i].Image.preserveAspect = true;
 
