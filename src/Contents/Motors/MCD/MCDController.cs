@@ -266,9 +266,9 @@ namespace Contents.Motors.MCD
                 return;
             }
             var variationIds = _variationsManager.GetDevtoolVariationIds();
-            foreach (var VARIATION in variationIds)
+            foreach (var variationId in variationIds)
             {
-                Variations.Add(VARIATION);
+                Variations.Add(variationId);
             }
         }
     }
