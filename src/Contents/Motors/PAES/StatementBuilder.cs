@@ -348,15 +348,15 @@ namespace Contents.Motors.PAES
         private void HelpDivision()
         {
             // If AnswerOrder holds only C, NONE stays selected and the Values lookup throws.
-            var ConfigurationValue = Types.Answer.NONE;
+            var divisorAnswer = Types.Answer.NONE;
             foreach (var operationAsk in CurrentStatementData.AnswerOrder)
             {
                 if (operationAsk == Types.Answer.C) continue;
-                ConfigurationValue = operationAsk;
+                divisorAnswer = operationAsk;
                 break;
             }
 
-            OpenManipulativeZoneAndInitializeDivision((int)ActualOperation.Values[Types.Answer.C], (int)ActualOperation.Values[ConfigurationValue]);
+            OpenManipulativeZoneAndInitializeDivision((int)ActualOperation.Values[Types.Answer.C], (int)ActualOperation.Values[divisorAnswer]);
         }
 
         private void DeactivateCalculatorManipulativeZone()
