@@ -64,9 +64,9 @@ namespace Contents.Motors.Commons.SlicedObjects
             _line.LineObject.SetActive(true);
             for(int i = 0; i < _denominator; i++)
             {
-                var aux = Instantiate(_line.LineRectTransform, _linesParent);
+                var line = Instantiate(_line.LineRectTransform, _linesParent);
                 // The extra 180 degrees points the first line down toward the base midpoint.
-                aux.localEulerAngles = Vector3.back * (360 / _denominator * i + 180);
+                line.localEulerAngles = Vector3.back * (360 / _denominator * i + 180);
             }
 
             _line.LineObject.SetActive(false);
