@@ -65,7 +65,7 @@ namespace Contents.Motors.Commons.SlicedObjects
 
 			float intraDivisionMeasure = _size / divisions;
 
-			RectTransform auxRectTransform;
+			RectTransform lineRectTransform;
 
 			// The template is switched on only while cloning so the copies start active, then
 			// hidden again.
@@ -78,21 +78,21 @@ namespace Contents.Motors.Commons.SlicedObjects
 
 			for (int i = 0; i <= divisions; i++)
 			{
-				auxRectTransform = Instantiate(_line.LineRectTransform, _linesParent);
-				auxRectTransform.anchoredPosition = new Vector2(intraDivisionMeasure * i, 0);
-				currentLineList.Add(auxRectTransform.gameObject);
+				lineRectTransform = Instantiate(_line.LineRectTransform, _linesParent);
+				lineRectTransform.anchoredPosition = new Vector2(intraDivisionMeasure * i, 0);
+				currentLineList.Add(lineRectTransform.gameObject);
 			}
 
-			auxRectTransform = Instantiate(_line.LineRectTransform, _linesParent);
-			auxRectTransform.sizeDelta = new Vector2(_size, modifiedLineWidth);
-			auxRectTransform.pivot = new Vector2(0, .5f);
-			auxRectTransform.anchoredPosition = new Vector2(0, CellSize/2);
-			currentLineList.Add(auxRectTransform.gameObject);
+			lineRectTransform = Instantiate(_line.LineRectTransform, _linesParent);
+			lineRectTransform.sizeDelta = new Vector2(_size, modifiedLineWidth);
+			lineRectTransform.pivot = new Vector2(0, .5f);
+			lineRectTransform.anchoredPosition = new Vector2(0, CellSize/2);
+			currentLineList.Add(lineRectTransform.gameObject);
 
 			// Cloned from the top border so it keeps its width and pivot; only the height changes.
-			auxRectTransform = Instantiate(auxRectTransform, _linesParent);
-			auxRectTransform.anchoredPosition = new Vector2(0, -CellSize / 2);
-			currentLineList.Add(auxRectTransform.gameObject);
+			lineRectTransform = Instantiate(lineRectTransform, _linesParent);
+			lineRectTransform.anchoredPosition = new Vector2(0, -CellSize / 2);
+			currentLineList.Add(lineRectTransform.gameObject);
 
 			_line.LineObject.SetActive(false);
 
