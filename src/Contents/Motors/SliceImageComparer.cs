@@ -116,15 +116,15 @@ namespace Contents.Motors
 
             for (int i = 0; i < totalImages; i++)
             {
-                var obj = Instantiate(imagePreafab, imagePreafab.transform.localPosition, Quaternion.identity, _gridLayout.transform);
+                var imageObject = Instantiate(imagePreafab, imagePreafab.transform.localPosition, Quaternion.identity, _gridLayout.transform);
 
-                image = obj.GetComponentInChildren<Image>();
+                image = imageObject.GetComponentInChildren<Image>();
 
                 image.sprite = sprite;
                 image.rectTransform.sizeDelta = new Vector2(usingWidth ? image.rectTransform.sizeDelta.x : lengths[i],
                                                             usingWidth ? lengths[i] : image.rectTransform.sizeDelta.y);
                 // Labels follow display order, and image i is labelled with letter number i + 1.
-                obj.GetComponentInChildren<TextMeshProUGUI>().text = UtilFunctions.AlphabetLetterByNumber(i + 1).ToString();
+                imageObject.GetComponentInChildren<TextMeshProUGUI>().text = UtilFunctions.AlphabetLetterByNumber(i + 1).ToString();
 
                 // Lengths are distinct whenever the multiplier adds at least 1 per step, so only
                 // one image can match.
