@@ -95,11 +95,11 @@ namespace Contents.Motors.Commons.RandomTetrisShape
 
         public override bool Equals(object other)
         {
-            RandomTetrisShape other1 = other as RandomTetrisShape;
-            if (ReferenceEquals(other1, null)) return false;
-            return other1._shapeType == this._shapeType && 
-                   other1._imageRotation == this._imageRotation && 
-                   other1._imageColor == this._imageColor;
+            RandomTetrisShape otherShape = other as RandomTetrisShape;
+            if (ReferenceEquals(otherShape, null)) return false;
+            return otherShape._shapeType == this._shapeType && 
+                   otherShape._imageRotation == this._imageRotation && 
+                   otherShape._imageColor == this._imageColor;
         }
     }
 }
