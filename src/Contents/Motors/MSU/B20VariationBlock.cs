@@ -355,11 +355,11 @@ namespace Contents.Motors.MSU
 			// Runs at least once, so there are never fewer than 3 sprites, even with 2 buttons.
 			do
 			{
-				RandomSprite newRandomSprite2 = Dependencies.RandomSprites[randomSpriteId].InstantiateAndGet<RandomSprite>();
-				newRandomSprite2.Init();
-				newRandomSprite2.SetParameters(newRandomSprite);
+				RandomSprite variantCopy = Dependencies.RandomSprites[randomSpriteId].InstantiateAndGet<RandomSprite>();
+				variantCopy.Init();
+				variantCopy.SetParameters(newRandomSprite);
 				
-				_randomSprites.Add(newRandomSprite2);
+				_randomSprites.Add(variantCopy);
 			} while (_randomSprites.Count < _buttons.Count);
 		}
 				
