@@ -31,15 +31,13 @@ namespace Contents.Motors
         /// <param name="y">Valor con el que se multiplica</param>
         public static Multiplication GetMultiplication(int x, int y)
         {
-            var multiplication = new Multiplication()
+            return new Multiplication()
             {
                 _x = x,
                 _y = y,
                 _result = x * y,
                 _operation = MultiplicationToString(x, y)
             };
-
-            return multiplication;
         }
 
         /// <summary>
@@ -64,15 +62,13 @@ namespace Contents.Motors
 
             // The random value becomes _x and the fixed multiple becomes _y, so 4 with multiple 3
             // reads "4 x 3".
-            var multiplication = new Multiplication()
+            return new Multiplication()
             {
                 _x = randomNumber,
                 _y = multiple,
                 _result = randomNumber * multiple,
                 _operation = MultiplicationToString(randomNumber, multiple)
             };
-
-            return multiplication;
         }
 
         /// <summary>
