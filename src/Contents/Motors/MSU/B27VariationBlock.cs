@@ -110,14 +110,14 @@ namespace Contents.Motors.MSU
                 }
                 else
                 {
-                    DominoPiece.DominoSprites correctAnswers;
+                    DominoPiece.DominoSprites wrongSprites;
                     bool isInvalid;
                     // Draws random value pairs from 0 to 6 until the pair matches neither the
                     // correct tile nor the value that joins its neighbour. With one shared value
                     // excluded, a wrong button cannot also fit the chain.
                     do
                     {
-                        correctAnswers = new DominoPiece.DominoSprites(UnityEngine.Random.Range(0, NUMBER_DOMINO_ELEMENTS),UnityEngine.Random.Range(0, NUMBER_DOMINO_ELEMENTS));
+                        wrongSprites = new DominoPiece.DominoSprites(UnityEngine.Random.Range(0, NUMBER_DOMINO_ELEMENTS),UnityEngine.Random.Range(0, NUMBER_DOMINO_ELEMENTS));
                         // isMiddle is true for any hidden index other than 0, so the sprite2
                         // branch runs only when index 0 is hidden.
                         bool isMiddle = _dominoHidden != 0,
@@ -134,15 +134,15 @@ namespace Contents.Motors.MSU
                             eliminatorValue = sprites.sprite2;
                         }
 
-                        bool fst = sprites.sprite1 == correctAnswers.sprite1,
-                             sec = sprites.sprite2 == correctAnswers.sprite2;
+                        bool fst = sprites.sprite1 == wrongSprites.sprite1,
+                             sec = sprites.sprite2 == wrongSprites.sprite2;
 
-                        isInvalid = eliminatorValue == correctAnswers.sprite1 ||
-                                    eliminatorValue == correctAnswers.sprite2 ||
+                        isInvalid = eliminatorValue == wrongSprites.sprite1 ||
+                                    eliminatorValue == wrongSprites.sprite2 ||
                                     (fst && sec);
                         
                     } while (isInvalid);
-                    newPiece.SpritesIndexes = correctAnswers;
+                    newPiece.SpritesIndexes = wrongSprites;
                 }
 
                 _buttonsDominos.Add(newPiece);
