@@ -239,21 +239,21 @@ namespace Contents.Motors.MSU
 
 					for (var i = 1; i < _buttons.Count; i++)
 					{
-						int tetrisRandomAux;
+						int otherShapeIndex;
 
 						// Every button gets a different shape type, so there must be at least as
 						// many TetrisShapes prefabs as buttons. With fewer, this loop never ends.
 						do
 						{
-							tetrisRandomAux = Random.Range(0, Dependencies.TetrisShapes.Length);
-						} while (tetrisRandomAux == tetrisRandom || forbiddenTetrisShape.Contains(tetrisRandomAux));
+							otherShapeIndex = Random.Range(0, Dependencies.TetrisShapes.Length);
+						} while (otherShapeIndex == tetrisRandom || forbiddenTetrisShape.Contains(otherShapeIndex));
 						
-						forbiddenTetrisShape.Add(tetrisRandomAux);
+						forbiddenTetrisShape.Add(otherShapeIndex);
 						
-						var tetrisShapeAux = Dependencies.TetrisShapes[tetrisRandomAux].InstantiateAndGet<RandomTetrisShape>();
-						tetrisShapeAux.Init(Random.Range(0, 4) * 90, color);
+						var otherShape = Dependencies.TetrisShapes[otherShapeIndex].InstantiateAndGet<RandomTetrisShape>();
+						otherShape.Init(Random.Range(0, 4) * 90, color);
 
-						_tetrisShapes.Add(tetrisShapeAux);
+						_tetrisShapes.Add(otherShape);
 					}
 
 					_correctId = Random.Range(0, _tetrisShapes.Count);
