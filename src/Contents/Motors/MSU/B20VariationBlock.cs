@@ -211,28 +211,28 @@ namespace Contents.Motors.MSU
 					var _tetrisShapes = new List<RandomTetrisShape>();
 					_tetrisShapes.Add(tetrisShape);
 
-					int randomAux;
+					int otherShapeIndex;
 
 					// All non-target buttons use one shape type that differs from the target's
 					// type. This needs at least 2 TetrisShapes prefabs, or the loop never ends.
 					do
 					{
-						randomAux = Random.Range(0, Dependencies.TetrisShapes.Length);
-					} while (tetrisRandom == randomAux);
+						otherShapeIndex = Random.Range(0, Dependencies.TetrisShapes.Length);
+					} while (tetrisRandom == otherShapeIndex);
 
 					for (var i = 1; i < _buttons.Count; i++)
 					{
-						var tetrisShapeAux = Dependencies.TetrisShapes[randomAux].InstantiateAndGet<RandomTetrisShape>();
+						var otherShape = Dependencies.TetrisShapes[otherShapeIndex].InstantiateAndGet<RandomTetrisShape>();
 
 						// TetrisShapeExists compares references, and a freshly instantiated shape
 						// is never already in the list. So this loop body always runs exactly
 						// once.
 						do
 						{
-							tetrisShapeAux.Init(Random.Range(0, 4) * 90, color);
-						} while (TetrisShapeExists(tetrisShapeAux, _tetrisShapes));
+							otherShape.Init(Random.Range(0, 4) * 90, color);
+						} while (TetrisShapeExists(otherShape, _tetrisShapes));
 						
-						_tetrisShapes.Add(tetrisShapeAux);
+						_tetrisShapes.Add(otherShape);
 					}
 					
 					_tetrisShapes.ShuffleList();
