@@ -197,7 +197,7 @@ namespace Contents.Motors.MO
             int firstNumber;
 
             // Rerolls the start while its parity matches the last round, so odd and even alternate
-            // between exercises. _lastPair true means the last round was odd.
+            // between exercises. _lastPair true means the last round was even.
             do
             {
                 firstNumber = statement.GenerateStartingNumber;
