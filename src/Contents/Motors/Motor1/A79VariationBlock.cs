@@ -25,25 +25,25 @@ namespace Contents.Motors.Motor1
                     Dependencies.OperationGenerator._parameterType = OperationGenerator.ParameterType.ResultatResta;
                     Dependencies.MotorController.SetTextSize(45, 100);
 
-                    var num = 0;
+                    var parameter = 0;
                     OperationGenerator.OperationsValors[] operationsValueses =
                         new OperationGenerator.OperationsValors[4];
                     List<int> list = new List<int>();
-                    List<int> list2 = new List<int>();
+                    List<int> usedParameters = new List<int>();
                     // Builds four subtractions whose first generator parameter is a distinct value
-                    // from 1 to 4, recorded in list2.
+                    // from 1 to 4, recorded in usedParameters.
                     while (list.Count < 4)
                     {
-                        int num2 = 0;
+                        int draws = 0;
                         while (list.Count < 20)
                         {
-                            num = Random.Range(1, 5);
-                            if (!list2.Contains(num))
+                            parameter = Random.Range(1, 5);
+                            if (!usedParameters.Contains(parameter))
                             {
                                 break;
                             }
 
-                            num2++;
+                            draws++;
                         }
 
                         if (variationId == "72")
@@ -51,18 +51,18 @@ namespace Contents.Motors.Motor1
                             // Variation 72 uses larger grid cells and parameters ending in 1-10.
                             // Variation 73 uses smaller cells and parameters ending in 10-20.
                             Dependencies.Resources.GridLayoutGroup.cellSize = 150 * Vector2.one;
-                            Dependencies.OperationGenerator._parameters = $"{num}-2-1-10";
+                            Dependencies.OperationGenerator._parameters = $"{parameter}-2-1-10";
                         }
                         else if (variationId == "73")
                         {
                             Dependencies.Resources.GridLayoutGroup.cellSize = 100 * Vector2.one;
-                            Dependencies.OperationGenerator._parameters = $"{num}-2-10-20";
+                            Dependencies.OperationGenerator._parameters = $"{parameter}-2-10-20";
                         }
 
-                        operationsValueses[list2.Count] =
+                        operationsValueses[usedParameters.Count] =
                             (OperationGenerator.OperationsValors)Dependencies.OperationGenerator.Generate();
                         list.Add(1);
-                        list2.Add(num);
+                        usedParameters.Add(parameter);
                     }
 
                     // The text after '=' must stay a plain integer, because AddImagesToGrid parses
@@ -77,9 +77,9 @@ namespace Contents.Motors.Motor1
                         $"{operationsValueses[3].operands[0]}{operationsValueses[3].operation}{operationsValueses[3].operands[1]} = {operationsValueses[3].operands[0] - operationsValueses[3].operands[1]}";
                     Dependencies.MotorController.SetStatementText("S1799", null);
                     // The integer Random.Range(1, 5) gives 1 to 4 and chooses the correct option.
-                    int num7 = Random.Range(1, 5);
+                    int correctOption = Random.Range(1, 5);
 
-                    switch (num7)
+                    switch (correctOption)
                     {
                         case 1:
                             statement._OP1Correcta = true;
@@ -104,15 +104,15 @@ namespace Contents.Motors.Motor1
                             break;
                     }
 
-                    num = list2[num7 - 1];
+                    parameter = usedParameters[correctOption - 1];
 
-                    var array = Dependencies.ImageGenerator.GetImagesByCategory(ImageAttributes.Category.Aliments_Elaborats, 1);
+                    var sprites = Dependencies.ImageGenerator.GetImagesByCategory(ImageAttributes.Category.Aliments_Elaborats, 1);
                     // One image is drawn for each unit of the correct subtraction's first operand,
                     // and all of them reuse the single sprite fetched from the category.
-                    statement._images = new Sprite[operationsValueses[num7 - 1].operands[0]];
+                    statement._images = new Sprite[operationsValueses[correctOption - 1].operands[0]];
                     for (int j = 0; j < statement._images.Length; j++)
                     {
-                        statement._images[j] = array[0];
+                        statement._images[j] = sprites[0];
                     }
 
                     break;
@@ -131,8 +131,8 @@ namespace Contents.Motors.Motor1
         public override bool AddImagesToGrid(string variationId)
         {
             Image image = null;
-            int num = 0;
-            int num2 = -1;
+            int imageIndex = 0;
+            int difference = -1;
             string text = string.Empty;
             if (Dependencies.MotorController.TargetStatement._OP1Correcta)
             {
@@ -152,9 +152,8 @@ namespace Contents.Motors.Motor1
             }
 
             // Reads the difference from the text after '='. int.Parse accepts the leading space.
-            num2 = int.Parse(text.Split('=')[1]);
-            var array = Dependencies.MotorController.TargetStatement._images;
-            foreach (var sprite in array)
+            difference = int.Parse(text.Split('=')[1]);
+            foreach (var sprite in Dependencies.MotorController.TargetStatement._images)
             {
                 image = Object.Instantiate(Dependencies.Resources.ImageContainerPrefab, Dependencies.Resources.GridLayout);
                 image.gameObject.SetActive(true);
@@ -162,7 +161,7 @@ namespace Contents.Motors.Motor1
                 Dependencies.MotorController.InstantiatedImages.Add(image.gameObject);
                 // Images with an index equal to or greater than the difference get an X overlay.
                 // For 9-4=5, the first five stay plain and the last four are crossed.
-                if (num2 != -1 && num >= num2)
+                if (difference != -1 && imageIndex >= difference)
                 {
                     image = Object.Instantiate(Dependencies.Resources.ImageContainerPrefab, image.transform);
                     image.transform.localPosition = Vector3.zero;
@@ -179,7 +178,7 @@ namespace Contents.Motors.Motor1
                     }
                 }
 
-                num++;
+                imageIndex++;
             }
 
             return true;
