@@ -34,10 +34,10 @@ namespace Contents.Motors.Motor1
                     OperationGenerator.OperationsValors[] operationsValueses =
                         new OperationGenerator.OperationsValors[4];
 
-                    int num = 0;
+                    int attempts = 0;
 
                     List<int> list = new ();
-                    List<int> list2 = new ();
+                    List<int> usedTargets = new ();
 
                     int lowerValue = 0;
 
@@ -90,24 +90,24 @@ namespace Contents.Motors.Motor1
                     // on the next pass, and its target value is not recorded.
                     while (list.Count < 4)
                     {
-                        int num2 = 0;
+                        int draws = 0;
                         // Draws a target sum that has not been used yet. The integer Random.Range
                         // excludes its upper bound, so variation "41" draws from 10 to 19. Because
-                        // list2 holds the accepted targets, the four options have distinct sums.
-                        while (list2.Count < 20)
+                        // usedTargets holds the accepted targets, the four options have distinct sums.
+                        while (usedTargets.Count < 20)
                         {
                             lowerValue = UnityEngine.Random.Range(minFor, maxFor);
-                            if (!list2.Contains(lowerValue))
+                            if (!usedTargets.Contains(lowerValue))
                             {
                                 break;
                             }
 
-                            num2++;
+                            draws++;
                         }
 
                         // The target is followed by "-2", e.g. "15-2" for a target of 15.
                         Dependencies.OperationGenerator._parameters = $"{lowerValue}-2";
-                        operationsValueses[list2.Count] =
+                        operationsValueses[usedTargets.Count] =
                             (OperationGenerator.OperationsValors)Dependencies.OperationGenerator.Generate();
 
                         // An operation is kept only if its isPortant flag matches the variation.
@@ -116,10 +116,10 @@ namespace Contents.Motors.Motor1
                         if (operationsValueses[list.Count].isPortant == needItIsImportant)
                         {
                             list.Add(1);
-                            list2.Add(lowerValue);
+                            usedTargets.Add(lowerValue);
                         }
 
-                        num++;
+                        attempts++;
                     }
 
                     statement._OP1Text =
@@ -132,9 +132,9 @@ namespace Contents.Motors.Motor1
                         $"{operationsValueses[3].operands[0]} {operationsValueses[3].operation} {operationsValueses[3].operands[1]}";
                     // The integer Random.Range(1, 5) gives 1 to 4, which chooses the correct
                     // button. The other three are flagged as discardable.
-                    int num7 = UnityEngine.Random.Range(1, 5);
+                    int correctOption = UnityEngine.Random.Range(1, 5);
                     int resultado = 0;
-                    switch (num7)
+                    switch (correctOption)
                     {
                         case 1:
                             statement._OP1Correcta = true;
@@ -169,7 +169,7 @@ namespace Contents.Motors.Motor1
                             break;
                     }
 
-                    lowerValue = list2[num7 - 1];
+                    lowerValue = usedTargets[correctOption - 1];
 
                     // The same target is written into the statement and, framed by two translated
                     // texts, into the additional statement line.
