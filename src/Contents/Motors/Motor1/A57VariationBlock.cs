@@ -21,7 +21,7 @@ namespace Contents.Motors.Motor1
         var numerosSumes = new System.Collections.Generic.List<int>();
         Dependencies.MotorController.SetTextSize(60,100);
         
-        int num = 0;
+        int total = 0;
         int minNum;
         int maxNum ;
         int suma;
@@ -55,8 +55,8 @@ namespace Contents.Motors.Motor1
           // are stored, which never happens because the outer loop stops at 4.
           while (numerosSumes.Count < 20)
           {
-            num = UnityEngine.Random.Range(minNum, maxNum);
-            if(!numerosSumes.Contains(num))
+            total = UnityEngine.Random.Range(minNum, maxNum);
+            if(!numerosSumes.Contains(total))
             {
               break;
             }
@@ -65,7 +65,7 @@ namespace Contents.Motors.Motor1
 
           // Builds "total-terms", e.g. "7-2" for a total of 7 in two terms; suma is always 0 here,
           // so the terms are always 2.
-          Dependencies.OperationGenerator._parameters = string.Format("{0}-" + (suma == 0 ? 2 : 3).ToString(), num);
+          Dependencies.OperationGenerator._parameters = string.Format("{0}-" + (suma == 0 ? 2 : 3).ToString(), total);
             
             
           // A generated sum is kept only when its carry flag matches isPortant, which is false
@@ -76,7 +76,7 @@ namespace Contents.Motors.Motor1
           if(valors[numerosResultats.Count].isPortant == isPortant)
           {
             numerosResultats.Add(1);
-            numerosSumes.Add(num);
+            numerosSumes.Add(total);
           }
             
           iter++;
@@ -144,7 +144,7 @@ namespace Contents.Motors.Motor1
             
         // Takes the total for the chosen option, which feeds the rod scale: for 5 it is
         // 1/(0.5)+0.8 = 2.8, for 10 it is 1.8.
-        num = numerosSumes[selected - 1];
+        total = numerosSumes[selected - 1];
 
         // Splits the option text on '+', so the operation symbol must be '+' for every term to
         // parse.
@@ -160,7 +160,7 @@ namespace Contents.Motors.Motor1
         var regletas = Dependencies.RegletGenerator.Create(ints, true);
             
         regletas.transform.SetParent(Dependencies.Resources.GridLayout);
-        regletas.transform.localScale = Vector3.one * (1f/(0.1f * num) + 0.8f);
+        regletas.transform.localScale = Vector3.one * (1f/(0.1f * total) + 0.8f);
             
         Dependencies.Resources.CenterImage.gameObject.SetActive(true);
       }

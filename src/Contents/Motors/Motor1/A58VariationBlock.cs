@@ -21,7 +21,7 @@ namespace Contents.Motors.Motor1
         var numerosSumes = new System.Collections.Generic.List<int>();
         Dependencies.MotorController.SetTextSize(60,100);
         
-        int num = 0;
+        int total = 0;
         int minNum;
         int maxNum ;
         int suma;
@@ -57,8 +57,8 @@ namespace Contents.Motors.Motor1
           int iter2 = 0;
           while (numerosSumes.Count < 20)
           {
-            num = UnityEngine.Random.Range(minNum, maxNum);
-            if(!numerosSumes.Contains(num))
+            total = UnityEngine.Random.Range(minNum, maxNum);
+            if(!numerosSumes.Contains(total))
             {
               break;
             }
@@ -66,7 +66,7 @@ namespace Contents.Motors.Motor1
           }
 
           // suma 1 asks for three terms, e.g. "8-3".
-          Dependencies.OperationGenerator._parameters = string.Format("{0}-" + (suma == 0 ? 2 : 3).ToString(), num);
+          Dependencies.OperationGenerator._parameters = string.Format("{0}-" + (suma == 0 ? 2 : 3).ToString(), total);
             
             
           // A sum is stored only when its carry flag matches isPortant; otherwise the slot is
@@ -77,7 +77,7 @@ namespace Contents.Motors.Motor1
           if(valors[numerosResultats.Count].isPortant == isPortant)
           {
             numerosResultats.Add(1);
-            numerosSumes.Add(num);
+            numerosSumes.Add(total);
           }
             
           iter++;
@@ -145,7 +145,7 @@ namespace Contents.Motors.Motor1
             break;
         }
             
-        num = numerosSumes[selected - 1];
+        total = numerosSumes[selected - 1];
 
         var sum = mathOperation.Split('+');
         int[] ints = new int[sum.Length];
@@ -159,7 +159,7 @@ namespace Contents.Motors.Motor1
             
         regletas.transform.SetParent(Dependencies.Resources.GridLayout);
         // Smaller totals get larger rods: 3 gives about 4.13 and 19 gives about 1.33.
-        regletas.transform.localScale = Vector3.one * (1f/(0.1f * num) + 0.8f);
+        regletas.transform.localScale = Vector3.one * (1f/(0.1f * total) + 0.8f);
             
         Dependencies.Resources.CenterImage.gameObject.SetActive(true);
       }
