@@ -94,9 +94,9 @@ namespace Contents.Motors.Motor2
                             //Sum of a hundred, a ten and a unit
                             case "467":
 
-                                num1 = (int)Random.Range(1, 9) * 100;   //Hundreds
-                                num2 = (int)Random.Range(1, 21) * 10;   //Tens
-                                num3 = (int)Random.Range(1, 21);        //Units
+                                num1 = Random.Range(1, 9) * 100;   //Hundreds
+                                num2 = Random.Range(1, 21) * 10;   //Tens
+                                num3 = Random.Range(1, 21);        //Units
 
                                 Resources.VariationText.text = CreateStatementText(new int[] { num1, num2, num3 }, true, false);
 
