@@ -67,7 +67,7 @@ namespace Contents.Motors.Motor2
 			{
 				// The int overload excludes the upper bound, so the last list entry is never
 				// drawn; the loop rejects 5 and would never end if 5 were the only other entry.
-				maxImage = maxList[(int) Random.Range(0, maxList.Count - 1)];
+				maxImage = maxList[Random.Range(0, maxList.Count - 1)];
 			}
 
 			// Integer division, so a total not divisible by divisor drops the remainder in images
