@@ -157,8 +157,8 @@ namespace Contents.Motors.Motor8
                         bool isDivisiorCorrect = ReadGoal(currentIndexDistribution[2]) != 0;
                         // The divisor check short-circuits these, so a 0 divisor is never used
                         // in the division.
-                        bool isQuotientCorrect = isDivisiorCorrect && auxSolution / ReadGoal(currentIndexDistribution[2]) == (int)ReadGoal(currentIndexDistribution[3]);
-                        bool isRestCorrect = isDivisiorCorrect && auxSolution % ReadGoal(currentIndexDistribution[2]) == (int)ReadGoal(currentIndexDistribution[4]);
+                        bool isQuotientCorrect = isDivisiorCorrect && auxSolution / ReadGoal(currentIndexDistribution[2]) == ReadGoal(currentIndexDistribution[3]);
+                        bool isRestCorrect = isDivisiorCorrect && auxSolution % ReadGoal(currentIndexDistribution[2]) == ReadGoal(currentIndexDistribution[4]);
                         return isDivisiorCorrect && isQuotientCorrect && isRestCorrect;
                     }
                 case 648: // Num_Divisions_Residu
