@@ -46,7 +46,7 @@ namespace Contents.Motors.Motor1 {
 				case "335":
 					Dependencies.MotorController.SetTextSize(24,40);//Set text a little smaller for this variation
 					stringStatement = Dependencies.StatisticGenerator.GetStringStatement(0);
-					((TMP_Text)Dependencies.Resources.AdditionalStatementText).text = stringStatement.StringGeneratedForStatement;
+					Dependencies.Resources.AdditionalStatementText.text = stringStatement.StringGeneratedForStatement;
 					_arrayContent[_rightAnswer] = stringStatement.CorrectResult;
 					
 					for (int i =0;i<NUM_BOXES;i++)
@@ -71,7 +71,7 @@ namespace Contents.Motors.Motor1 {
                     Dependencies.MotorController.SetTextSize(90,60);
 					
 					stringStatement = Dependencies.StatisticGenerator.GetStringStatement(1);
-					((TMP_Text)Dependencies.Resources.AdditionalStatementText).text = stringStatement.StringGeneratedForStatement;
+					Dependencies.Resources.AdditionalStatementText.text = stringStatement.StringGeneratedForStatement;
 					_arrayContent[_rightAnswer] = stringStatement.CorrectResult;
 					
 					for (int i = 0; i < NUM_BOXES; i++)
