@@ -493,7 +493,7 @@ namespace Contents.Motors.Motor1
             {
                 // The answer buttons hold whole numbers, so the selected text must parse as an int
                 // or int.Parse throws.
-                string buttonText = ((TMP_Text)Dependencies.Resources.ButtonComponents[Dependencies.MotorController.SelectedResultRegister].Text).text;
+                string buttonText = Dependencies.Resources.ButtonComponents[Dependencies.MotorController.SelectedResultRegister].Text.text;
 
                 _numSelectedContainers = int.Parse(buttonText);
             }
@@ -517,7 +517,7 @@ namespace Contents.Motors.Motor1
                 // The correct option is skipped, so the hint never shows the answer.
                 if (i != _correctOptionNumber)
                 {
-                    int buttonValue = int.Parse($"{(((TMP_Text)Dependencies.Resources.ButtonComponents[i].Text).text)}");
+                    int buttonValue = int.Parse($"{(Dependencies.Resources.ButtonComponents[i].Text.text)}");
 
                     if (buttonValue < minValue)
                     {
