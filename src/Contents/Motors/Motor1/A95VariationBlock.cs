@@ -144,7 +144,7 @@ namespace Contents.Motors.Motor1
                     // below.
                     correctOp = 1;
                     bool a;
-                    ((TMPro.TMP_Text)Dependencies.Resources.AdditionalStatementText).text = Core.TranslationModule.Components.TextTranslator.GetCurrentLanguageValue("S1685", 0, out a, false) + "\n" + multiplications[0]._result;
+                    Dependencies.Resources.AdditionalStatementText.text = Core.TranslationModule.Components.TextTranslator.GetCurrentLanguageValue("S1685", 0, out a, false) + "\n" + multiplications[0]._result;
 
                     // Before the shuffle, entry 0 holds the correct answer; its operation text is
                     // kept so its new position can be found afterwards.
