@@ -24,7 +24,7 @@ namespace Contents.Motors.Motor3
             int countAdd;
             // Font size 50 is set on each box title's text component.
             foreach (var boxTitle in Dependencies.Motor3.BoxTitles)
-                ((TMP_Text)boxTitle._text.AttachedText).fontSize = 50;
+                boxTitle._text.AttachedText.fontSize = 50;
             left = 0;
             right = 0;
             if (variationId == "47")
@@ -77,8 +77,8 @@ namespace Contents.Motors.Motor3
             foreach (var boxTitle in Dependencies.Motor3.BoxTitles)
                 boxTitle._text.AutoUpdate = false;
 
-            ((TMP_Text)Dependencies.Motor3.BoxTitles[0]._text.AttachedText).text = "= " + left;
-            ((TMP_Text)Dependencies.Motor3.BoxTitles[1]._text.AttachedText).text = "= " + right;
+            Dependencies.Motor3.BoxTitles[0]._text.AttachedText.text = "= " + left;
+            Dependencies.Motor3.BoxTitles[1]._text.AttachedText.text = "= " + right;
 
             stt._boxesResult = new int[total];
             stt._balls = new System.Collections.Generic.List<Motor3_controller.BallAttributes>();
