@@ -582,7 +582,7 @@ namespace Contents.Motors.Motor8
         private int SearchBallWithNumber(int index)
         {
 	        var i = 0;
-	        while (int.Parse(((TMP_Text)Balls[i].Text).text) != _currentStatementData.Draggables[index] 
+	        while (int.Parse(Balls[i].Text.text) != _currentStatementData.Draggables[index] 
 		           || !Balls[i].gameObject.activeSelf)
 	        {
 		        i++;
@@ -596,7 +596,7 @@ namespace Contents.Motors.Motor8
         private int SearchBallWithNumber(List<int> numbers)
         {
             var i = 0;
-            while (!numbers.Contains(int.Parse(((TMP_Text)Balls[i].Text).text))
+            while (!numbers.Contains(int.Parse(Balls[i].Text.text))
                        || !Balls[i].gameObject.activeSelf)
             {
                 i++;
