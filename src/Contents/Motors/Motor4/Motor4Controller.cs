@@ -88,7 +88,7 @@ namespace Contents.Motors.Motor4
             new Color32(254, 166, 6, 255)
         };
         
-        private readonly Color _wrongColor = (Color32)new Color32(240, 98, 97, 255);
+        private readonly Color _wrongColor = new Color32(240, 98, 97, 255);
         private readonly Color _defaultMoleColor = Color.white;
         private readonly int[] _burrowsForRelation = new[] { -1, -1 };
         
