@@ -51,11 +51,11 @@ namespace Contents.Motors.Motor3
 
             // A title is only written when its translation was found; otherwise the box keeps its
             // previous text.
-            if (check) ((TMP_Text)Dependencies.Motor3.BoxTitles[0]._text.AttachedText).text = text + " " + number;
+            if (check) Dependencies.Motor3.BoxTitles[0]._text.AttachedText.text = text + " " + number;
 
             var text2 = Core.TranslationModule.Components.TextTranslator.GetCurrentLanguageValue("S3638", 0, out var check2, false);
 
-            if (check2) ((TMP_Text)Dependencies.Motor3.BoxTitles[1]._text.AttachedText).text = text2 + " " + number;
+            if (check2) Dependencies.Motor3.BoxTitles[1]._text.AttachedText.text = text2 + " " + number;
 
             stt._boxesResult = new int[total];
             stt._balls = new System.Collections.Generic.List<Motor3_controller.BallAttributes>();
