@@ -30,7 +30,7 @@ namespace Contents.Motors.Motor8.A148
         
         public int ReadNum()
         {
-            var num = 0;
+            var number = 0;
             for (var i = 0; i < _goals.Length; i++)
             {
                 if (_goals[i].gameObject.activeSelf)
@@ -38,12 +38,12 @@ namespace Contents.Motors.Motor8.A148
                     // Place value comes from the position in the full array, so hidden leading
                     // goals add nothing. With three goals, the first hidden and digits 4 and 7,
                     // the result is 40 + 7 = 47.
-                    var index = (int)Mathf.Pow(10, _goals.Length - 1 - i);
+                    var placeValue = (int)Mathf.Pow(10, _goals.Length - 1 - i);
                     var figure = int.Parse(((DraggCaseText)_goals[i].ObjectFilling).Text.text);
-                    num += index * figure;
+                    number += placeValue * figure;
                 }
             }
-            return num;
+            return number;
         }
 
         public void ResetIntegerGoal()
@@ -96,9 +96,9 @@ namespace Contents.Motors.Motor8.A148
         /// Gives the decimal digit at pos counted from the units. For example, 472 at pos 1 gives
         /// 7.
         /// </summary>
-        public int GetFigureOnInt(int num, int pos)
+        public int GetFigureOnInt(int number, int pos)
         {
-            return (num / (int)Mathf.Pow(10, pos)) % 10;
+            return (number / (int)Mathf.Pow(10, pos)) % 10;
         }
         
         public int NumberGoals()
@@ -137,9 +137,9 @@ namespace Contents.Motors.Motor8.A148
             return fullGoal;
         }
 
-        public GoalCase GetGoal(int num)
+        public GoalCase GetGoal(int index)
         {
-            return _goals[num];
+            return _goals[index];
         }
 
         public void EmptyGoals()
