@@ -60,15 +60,15 @@ namespace Contents.Motors.Motor8
 					break;
 			}
 
-			// For _result = 3: num1 = 9 and num2 = 16, so the shown number is drawn from 10..15,
+			// For _result = 3: lowerSquare = 9 and upperSquare = 16, so the shown number is drawn from 10..15,
 			// strictly between the two squares.
-			int num1 = (int)Mathf.Pow(_result, 2);
-			int num2 = (int)Mathf.Pow(_result + 1, 2);
+			int lowerSquare = (int)Mathf.Pow(_result, 2);
+			int upperSquare = (int)Mathf.Pow(_result + 1, 2);
 
-			// Starting at num1+1 keeps the number from being a perfect square, so its root is
+			// Starting at lowerSquare+1 keeps the number from being a perfect square, so its root is
 			// never a whole number.
-			int subtraction = UnityEngine.Random.Range(num1+1, num2);
-			Dependencies.Resources.A159ActivityPanel.SquareRoot.SetNumber(subtraction);
+			int radicand = UnityEngine.Random.Range(lowerSquare+1, upperSquare);
+			Dependencies.Resources.A159ActivityPanel.SquareRoot.SetNumber(radicand);
 
 			List<int> values = new List<int>() { _result, _result + 1 };
 			GeneratePossibleAnswers(values);
