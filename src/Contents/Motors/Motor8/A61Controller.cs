@@ -196,25 +196,25 @@ namespace Contents.Motors.Motor8
             List<int> decimalCases = new List<int>();
             for (int i = 0; i < numbers.Length; i++)
             {
-                string num = numbers[i].ToString();
+                string digits = numbers[i].ToString();
 
                 // Each digit gets its own ball, in a random position. For example, 7 × 8 = 56 uses
                 // balls for 7, 8, 5 and 6, and 3 × 2 = 6 uses only three.
-                if (num.Length == 1)
+                if (digits.Length == 1)
                 {
                     int randomIndex = Random.Range(0, _rndOriginPositions.Count);
-                    _balls[_rndOriginPositions[randomIndex]].Text.text = num;
+                    _balls[_rndOriginPositions[randomIndex]].Text.text = digits;
                     _rndOriginPositions.RemoveAt(randomIndex);
                     decimalCases.Add(numbers[i]);
                 }
                 else
                 {
-                    for (int j = 0; j < num.Length; j++)
+                    for (int j = 0; j < digits.Length; j++)
                     {
                         int randomIndex = Random.Range(0, _rndOriginPositions.Count);
-                        _balls[_rndOriginPositions[randomIndex]].Text.text = num[j].ToString();
+                        _balls[_rndOriginPositions[randomIndex]].Text.text = digits[j].ToString();
                         _rndOriginPositions.RemoveAt(randomIndex);
-                        decimalCases.Add(int.Parse(num[j].ToString()));
+                        decimalCases.Add(int.Parse(digits[j].ToString()));
                         // Increments the outer index too, so a two-digit value also ends the outer
                         // loop early. A two-digit operand would therefore leave later values
                         // without balls.
