@@ -8,8 +8,8 @@ namespace Contents.Motors.Motor4 {
             public float Value { get; private set; }
             public LongitudeUnits Unit { get; private set; }
 
-            public LongitudeUnitAndValue(float num, LongitudeUnits unit) {
-                Value = num;
+            public LongitudeUnitAndValue(float value, LongitudeUnits unit) {
+                Value = value;
                 Unit = unit;
             }
         }
@@ -18,8 +18,8 @@ namespace Contents.Motors.Motor4 {
             public float _value;
             public CapacityUnits _unit;
 
-            public CapacityUnitAndValue(float num, CapacityUnits unit) {
-                _value = num;
+            public CapacityUnitAndValue(float value, CapacityUnits unit) {
+                _value = value;
                 _unit = unit;
             }
         }
