@@ -2457,9 +2457,9 @@ namespace Contents.Motors.Motor4
             public float NumberValue { get; }
             public TimeUnits Unit { get; }
 
-            public TimeUnit(float num, TimeUnits unit)
+            public TimeUnit(float value, TimeUnits unit)
             {
-                NumberValue = num;
+                NumberValue = value;
                 Unit = unit;
             }
         }
