@@ -46,7 +46,7 @@ namespace Contents.Motors.Motor1
 
                 Dependencies.Resources.ImageVariationContainer.sprite = _statementImage._image;
                 TimeUnits randomUnit = TimeUnits.s;
-                int flag;
+                int correctOption;
                 { // Esta seccion de codigo elimina tantos elementos de la lista como el numero de botones
                     int diminisher = units.Count - Dependencies.Resources.ButtonComponents.Length;
                     // The pictured unit is never removed, so it always stays among the options
@@ -65,12 +65,12 @@ namespace Contents.Motors.Motor1
                 {// Esta seccion de codigo elige la respuesta correcta
                     // Defaults to slot 1 if no match is found. The loop always finds one, because
                     // the image's unit is kept.
-                    flag = 1;
+                    correctOption = 1;
                     for (int i = 0; i < units.Count; i++)
                     {
                         if (units[i] == _statementImage._timeUnit)
                         {
-                            flag = (i + 1);
+                            correctOption = (i + 1);
                         }
                     }
                 }
@@ -79,7 +79,7 @@ namespace Contents.Motors.Motor1
                 statement._OP3Text = _statementImage._time + " " + UtilFunctions.GetStringTimeUnit(units[2], _statementImage._time);
                 statement._OP4Text = _statementImage._time + " " + UtilFunctions.GetStringTimeUnit(units[3], _statementImage._time);
 
-                switch (flag)
+                switch (correctOption)
                 {
                     case 1:
                         // The chained assignment sets all three flags to true.
