@@ -356,12 +356,12 @@ namespace Contents.Motors.Motor1 {
             // they get no prefix.
             for(int idx = 0; idx < _incorrectIncreasingFractionPatterns.Length; idx++) {
                 _incorrectIncreasingFractionPatterns[idx].Pretext = _incorrectIncreasingFractionPatterns[idx].Numerator > 0
-                    ? "+"
+                    ? POSITIVE_SIGN
                     : string.Empty;
             }
             
             _correctIncreasingFractionPattern = new FractionSerieData(fraction);
-            _correctIncreasingFractionPattern.Pretext = _correctIncreasingFractionPattern.Numerator > 0 ? "+" : string.Empty;
+            _correctIncreasingFractionPattern.Pretext = _correctIncreasingFractionPattern.Numerator > 0 ? POSITIVE_SIGN : string.Empty;
         }
         #endregion
         #region Variation596
