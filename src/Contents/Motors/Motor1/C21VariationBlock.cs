@@ -320,7 +320,7 @@ namespace Contents.Motors.Motor1
                         // that the two are never offered together. With only five solid keys,
                         // three distinct distractors are always reachable, but the loop never ends
                         // if the category holds fewer keys than that.
-                        if (text == options[j] || (text == "prisma" && options[0] == "cub"))
+                        if (text == options[j] || (text == PRISM && options[0] == CUBE))
                         {
                             repeated = true;
                             break;
