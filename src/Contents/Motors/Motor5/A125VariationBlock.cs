@@ -218,8 +218,8 @@ namespace Contents.Motors.Motor5
             {
                 var secondCircle =
                     UnityEngine.GameObject.Instantiate(Dependencies.Resources.SlicedCircle, _tavernCard.GridLayoutGroup.transform).GetComponent<SlicedCircle>();
-                secondCircle.SetLineWidth(3f);
-                secondCircle.InitializeFractionObject(120,  _fractionsCollection[cardId].Denominator, _fractionsCollection[cardId].Numerator - _fractionsCollection[cardId].Denominator);
+                secondCircle.SetLineWidth(CHEESE_LINE_WIDTH);
+                secondCircle.InitializeFractionObject(CHEESE_SIZE,  _fractionsCollection[cardId].Denominator, _fractionsCollection[cardId].Numerator - _fractionsCollection[cardId].Denominator);
             }
         }
 
