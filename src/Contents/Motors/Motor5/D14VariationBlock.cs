@@ -109,7 +109,7 @@ namespace Contents.Motors.Motor5
         private void SetCardSize(GridLayoutGroup gridLayoutGroup)
         {
             gridLayoutGroup.gameObject.SetActive(true);
-            gridLayoutGroup.cellSize = Vector2.one * 160f;
+            gridLayoutGroup.cellSize = Vector2.one * GRID_LAYOUT_SIZE;
         }
     }
 }
