@@ -100,8 +100,8 @@ namespace Contents.Motors.Motor8
             else
             {
                 // In this variation goal 0 holds the sign, so ReadGoal shifts the index by one.
-                int pow1 = (int)Mathf.Pow(ReadGoal(0, false), ReadGoal(1, false));
-                int pow2 = (int)Mathf.Pow(ReadGoal(2, false), ReadGoal(3, false));
+                int pow1 = (int)Mathf.Pow(ReadGoal(BASE1_INDEX, false), ReadGoal(EXPONENT1_INDEX, false));
+                int pow2 = (int)Mathf.Pow(ReadGoal(BASE2_INDEX, false), ReadGoal(EXPONENT2_INDEX, false));
                 return CompareNumbers(pow1, pow2) == _comparation;
             }
         }
@@ -248,8 +248,8 @@ namespace Contents.Motors.Motor8
         {
             // goalConfiguration holds tile indices per goal in base, exponent, base, exponent
             // order.
-            int BasePowPos1 = (int)Mathf.Pow(ReadDraggCaseV253(goalConfiguration[0]), ReadDraggCaseV253(goalConfiguration[1]));
-            int BasePowPos2 = (int)Mathf.Pow(ReadDraggCaseV253(goalConfiguration[2]), ReadDraggCaseV253(goalConfiguration[3]));
+            int BasePowPos1 = (int)Mathf.Pow(ReadDraggCaseV253(goalConfiguration[BASE1_INDEX]), ReadDraggCaseV253(goalConfiguration[EXPONENT1_INDEX]));
+            int BasePowPos2 = (int)Mathf.Pow(ReadDraggCaseV253(goalConfiguration[BASE2_INDEX]), ReadDraggCaseV253(goalConfiguration[EXPONENT2_INDEX]));
 
             return _comparation == CompareNumbers(BasePowPos1, BasePowPos2);
         }
