@@ -56,7 +56,7 @@ namespace Contents.Motors.Motor8
             // Block 2 draggables start at index 2, right after the two used by block 1.
             for (int i = 0; i < data.NumberDraggables; i++)
             {
-                Draggables[2 + i].gameObject.SetActive(true);
+                Draggables[NUMBER_DRAGGABLES_BLOCK1 + i].gameObject.SetActive(true);
             }
             // One goal per Roman character. For example, 14 becomes "XIV", which shows 3 goals
             // starting at index 12.
@@ -69,9 +69,9 @@ namespace Contents.Motors.Motor8
         private void ResetDistributionBlock2()
         {
             //Desactivar todos los goals y draggables
-            for (int i = 0; i < Draggables.Count - 2; i++)
+            for (int i = 0; i < Draggables.Count - NUMBER_DRAGGABLES_BLOCK1; i++)
             {
-                Draggables[2 + i].gameObject.SetActive(false);
+                Draggables[NUMBER_DRAGGABLES_BLOCK1 + i].gameObject.SetActive(false);
             }
             for (int i = 0; i < Goals.Count - NUMBER_GOALS_BLOCK1; i++)
             {
