@@ -37,10 +37,10 @@ namespace Contents.Motors.Motor8
                 Draggables.Add(Random.Range(0, Draggables[0]));
                 DraggablesPredefinedGoal.Add(distributionsInfo[variation].GoalIndexes[REMINDER_GOAL]);
                 // Dividend at most 9 × 9 + 8 = 89, so tens and units are single digits.
-                int aux = Draggables[0] * Draggables[1] + Draggables[2];
-                Draggables.Add(aux % 10);
+                int dividend = Draggables[0] * Draggables[1] + Draggables[2];
+                Draggables.Add(dividend % 10);
                 DraggablesPredefinedGoal.Add(distributionsInfo[variation].GoalIndexes[RESULT_UNITS_GOAL]);
-                Draggables.Add(aux / 10);
+                Draggables.Add(dividend / 10);
                 DraggablesPredefinedGoal.Add(distributionsInfo[variation].GoalIndexes[RESULT_TENS_GOAL]);
             }
             else if (variation == 646)
@@ -51,10 +51,10 @@ namespace Contents.Motors.Motor8
                 DraggablesPredefinedGoal.Add(distributionsInfo[variation].GoalIndexes[FACTOR_2_GOAL]);
                 // Product of two 2..9 factors is 4..81; a product below 10 puts 0 in the tens
                 // slot.
-                int aux = Draggables[0] * Draggables[1];
-                Draggables.Add(aux % 10);
+                int product = Draggables[0] * Draggables[1];
+                Draggables.Add(product % 10);
                 DraggablesPredefinedGoal.Add(distributionsInfo[variation].GoalIndexes[RESULT_UNITS_GOAL]);
-                Draggables.Add(aux / 10);
+                Draggables.Add(product / 10);
                 DraggablesPredefinedGoal.Add(distributionsInfo[variation].GoalIndexes[RESULT_TENS_GOAL]);
             }
         }
