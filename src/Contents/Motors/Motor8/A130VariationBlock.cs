@@ -1,445 +1,607 @@
-using System.Collections.Generic;
 using Contents.Tools;
 using Core.UI.Others;
+using System.Collections.Generic;
+using Core.TranslationModule.Components;
 using TMPro;
 using UnityEngine;
-using Utils;
-using Random = UnityEngine.Random;
-using Debug = UnityEngine.Debug;
 
 namespace Contents.Motors.Motor8
 {
-    /// <summary>
-    /// Holds indexes into the panel's goal, sign and label lists for one layout.
-    /// </summary>
-    public class DistribuitonInfo
+    public class A130VariationBlock : M8VariationBlock
     {
-        public List<int> GoalIndexes { get; private set; }
-        public List<int> SignIndexes { get; private set; }
-        public List<int> LabelsIndexes { get; private set; }
+        private int _statement = -1;
+        private A130VariationData _currentStatementData;
+        private bool _helpExecuted = false;
 
-        public DistribuitonInfo(List<int> goals, List<int> signs, List<int> labels)
+        protected override void InitVariation()
         {
-            GoalIndexes = goals;
-            SignIndexes = signs;
-            LabelsIndexes = labels;
+            Dependencies.MotorController.Balls = Balls = Dependencies.Resources.A130ActivityPanel.Draggables;
+            Dependencies.MotorController.Goals = Goals = Dependencies.Resources.A130ActivityPanel.Goals;
+            Dependencies.Resources.A130ActivityPanel.gameObject.SetActive(true);
+            Dependencies.MotorController.ChangeStepComposition((int)Motor8Controller.ActivityStructure.Composition);
         }
-
+        
         /// <summary>
-        /// Only turns objects on. Anything not listed keeps whatever active state it already had.
+        /// Reads every goal as an integer; int.Parse throws if a goal's filling is absent or its
+        /// text is not a number.
         /// </summary>
-        public void SetBaseDistribution(List<GoalCase> goals, List<WriteObject> signs,
-            List<WriteObject> labels)
-        {
-            foreach (int index in GoalIndexes)
-                goals[index].gameObject.SetActive(true);
+        protected override bool IsValidResult()
+		{
+            A130Distribution distribution = Dependencies.Resources.A130ActivityPanel;
+            List<int> currentIndexDistribution = Dependencies.Resources.A130ActivityPanel.DISTRIBUTION_INFO[VariationId].GoalIndexes;
 
-            foreach (int index in SignIndexes)
-                signs[index].gameObject.SetActive(true);
-
-            foreach (int index in LabelsIndexes)
-                labels[index].gameObject.SetActive(true);
-        }
-
-        public virtual void SetDistribution(int variation, int statement, A130VariationData data,
-            List<GoalCase> goals, List<WriteObject> signs, List<WriteObject> labels)
-        {
-            SetBaseDistribution(goals, signs, labels);
-        }
-    }
-    [System.Serializable]
-    public class V640DistribuitonInfo : DistribuitonInfo
-    {
-        public V640DistribuitonInfo(List<int> goals, List<int> signs, List<int> labels) : base(goals, signs,
-            labels)
-        {
-        }
-
-        public override void SetDistribution(int variation, int statement, A130VariationData data,
-            List<GoalCase> goals, List<WriteObject> signs, List<WriteObject> labels)
-        {
-            SetBaseDistribution(goals, signs, labels);
-            // Even statements hide goal 3 and odd statements hide goal 1, matching the goal orders
-            // in A130VariationData1 for 640.
-            if (statement % 2 == 0)
-                goals[3].gameObject.SetActive(false);
-            else
-                goals[1].gameObject.SetActive(false);
-        }
-    }
-
-    public class V642DistribuitonInfo : DistribuitonInfo
-    {
-        public V642DistribuitonInfo(List<int> goals, List<int> signs, List<int> labels) : base(goals,
-            signs, labels)
-        {
-        }
-
-        public override void SetDistribution(int variation, int statement, A130VariationData data,
-            List<GoalCase> goals, List<WriteObject> signs, List<WriteObject> labels)
-        {
-            SetBaseDistribution(goals, signs, labels);
-            // 642 and 660 share this layout but keep the comparison flag in different data types,
-            // so the cast depends on the variation.
-            if (variation == 642 ? ((A130VariationData2) data)._isQuestionBigger
-                : ((A130VariationData6) data)._isQuestionBigger)
-                signs[1].SetText(">");
-            else
-                signs[1].SetText("<");
-
-            if (variation == 642)
-                labels[0].SetText(((A130VariationData2) data)._numberToCompare.NumberToString());
-        }
-    }
-
-    public class V643DistribuitonInfo : DistribuitonInfo
-    {
-        public const int SECOND_TYPE_FIRST_STATEMENT = 2;
-        public const int THIRD_TYPE_FIRST_STATEMENT = 4;
-
-        public V643DistribuitonInfo(List<int> goals, List<int> signs, List<int> labels) : base(goals,
-            signs, labels)
-        {
-        }
-
-        public override void SetDistribution(int variation, int statement, A130VariationData data,
-            List<GoalCase> goals, List<WriteObject> signs, List<WriteObject> labels)
-        {
-            SetBaseDistribution(goals, signs, labels);
-            // Statements 0-1 hide goal 3 and statements 2-3 hide goal 1. From
-            // THIRD_TYPE_FIRST_STATEMENT on, every goal stays visible.
-            if (statement >= SECOND_TYPE_FIRST_STATEMENT && statement < THIRD_TYPE_FIRST_STATEMENT)
-                goals[1].gameObject.SetActive(false);
-            if (statement < SECOND_TYPE_FIRST_STATEMENT)
-                goals[3].gameObject.SetActive(false);
-
-            if (((A130VariationData2) data)._isQuestionBigger)
-                signs[1].SetText(">");
-            else
-                signs[1].SetText("<");
-
-            labels[0].SetText(((A130VariationData2) data)._numberToCompare.NumberToString());
-        }
-    }
-
-    public class V644DistribuitonInfo : DistribuitonInfo
-    {
-        public V644DistribuitonInfo(List<int> goals, List<int> signs, List<int> labels) : base(goals,
-            signs, labels)
-        {
-        }
-
-        public override void SetDistribution(int variation, int statement, A130VariationData data,
-            List<GoalCase> goals, List<WriteObject> signs, List<WriteObject> labels)
-        {
-            SetBaseDistribution(goals, signs, labels);
-            labels[2].SetText(((A130VariationData3) data)._resultMultiplication.NumberToString());
-        }
-    }
-
-    public class V646DistribuitonInfo : DistribuitonInfo
-    {
-        public V646DistribuitonInfo(List<int> goals, List<int> signs, List<int> labels) : base(goals,
-            signs, labels)
-        {
-        }
-
-        public override void SetDistribution(int variation, int statement, A130VariationData data,
-            List<GoalCase> goals, List<WriteObject> signs, List<WriteObject> labels)
-        {
-            SetBaseDistribution(goals, signs, labels);
-            // Indexed through SignIndexes, unlike the other layouts, which use signs[1] directly.
-            signs[SignIndexes[0]].SetText(":");
-        }
-    }
-
-    public class V648DistribuitonInfo : DistribuitonInfo
-    {
-        public V648DistribuitonInfo(List<int> goals, List<int> signs, List<int> labels) : base(goals,
-            signs, labels)
-        {
-        }
-
-        public override void SetDistribution(int variation, int statement, A130VariationData data,
-            List<GoalCase> goals, List<WriteObject> signs, List<WriteObject> labels)
-        {
-            SetBaseDistribution(goals, signs, labels);
-            // With two goals the third listed goal is hidden, after SetBaseDistribution has shown
-            // it.
-            if (((A130VariationData5) data)._numGoals == 2)
-                goals[GoalIndexes[2]].gameObject.SetActive(false);
-            signs[SignIndexes[0]].SetText(":");
-            labels[0].SetText(((A130VariationData5) data)._divisor.NumberToString());
-            labels[1].SetText(((A130VariationData5) data)._residu.NumberToString());
-        }
-    }
-
-    public class V660DistribuitonInfo : DistribuitonInfo
-    {
-        public V660DistribuitonInfo(List<int> goals = null, List<int> signs = null,
-            List<int> labels = null) : base(goals, signs, labels)
-        {
-            
-        }
-
-        public override void SetDistribution(int variation, int statement, A130VariationData data,
-            List<GoalCase> goals, List<WriteObject> signs, List<WriteObject> labels)
-        {
-            SetBaseDistribution(goals, signs, labels);
-            if (((A130VariationData6) data)._isQuestionBigger)
-                signs[1].SetText(">");
-            else
-                signs[1].SetText("<");
-        }
-    }
-
-    public class A130VariationData
-    {
-        public List<int> Draggables { get; } = new List<int>();
-
-        public List<int> DraggablesPredefinedGoal { get; } = new List<int>();
-
-        /// <summary>
-        /// One entry per statement, giving how many digits to draw. GetNumStatements uses the list
-        /// length, so adding an entry adds a statement. No value may exceed 9, because the digits
-        /// are drawn from 1-9.
-        /// </summary>
-        public static readonly Dictionary<int, List<int>> NUM_DRAGGABLES =
-            new Dictionary<int, List<int>>
+            switch (VariationId)
             {
-                {
-                    639, new List<int> {4, 4, 4, 5, 5, 5}
-                },
-                {
-                    640, new List<int> {3, 3, 3, 3, 4, 4, 4, 4}
-                },
-                {
-                    641, new List<int> {4, 4, 5, 5, 6, 6, 6, 6}
-                },
-                {
-                    642, new List<int> {4, 4, 4, 4}
-                },
-                {
-                    643, new List<int> {3, 3, 4, 4, 4, 4}
-                },
-                {
-                    660, new List<int> {2}
-                }
-            };
-
-        public A130VariationData(int variation, int statement)
-        {
-            List<int> allDraggables = new List<int>
-                {1, 2, 3, 4, 5, 6, 7, 8, 9};
-            // Draws distinct digits from 1-9 without repeats, then sorts them ascending.
-            for (int i = 0; i < NUM_DRAGGABLES[variation][statement]; i++)
-            {
-                int index = Random.Range(0, allDraggables.Count);
-                Draggables.Add(allDraggables[index]);
-                allDraggables.RemoveAt(index);
+                case 639: // Ordre_1_x_2
+                    {
+                        List<int> correctNumbers = _currentStatementData.Draggables.GetRange(0, 2);
+                        int numberFirstIndex = ReadGoal(currentIndexDistribution[0]);
+                        int numberSecondIndex = ReadGoal(currentIndexDistribution[1]);
+                        // Order is free, but a repeated value in both goals also passes since only
+                        // membership is checked.
+                        return correctNumbers.Contains(numberFirstIndex) && correctNumbers.Contains(numberSecondIndex);
+                    }
+                case 640: // Ordre_2_x_2
+                    {
+                        List<int> correctNumbers = _currentStatementData.Draggables;
+                        int numberFirstIndex;
+                        int numberSecondIndex;
+                        int numberThirdIndex;
+                        // When the second goal is hidden the layout is expanded, and the digits
+                        // sit at indexes 2, 3 and 0.
+                        if (distribution.Goals[1].gameObject.activeSelf) // Elements no expands
+                        {
+                            numberFirstIndex = ReadGoal(currentIndexDistribution[0]);
+                            numberSecondIndex = ReadGoal(currentIndexDistribution[1]);
+                            numberThirdIndex = ReadGoal(currentIndexDistribution[2]);
+                        }
+                        else
+                        {
+                            numberFirstIndex = ReadGoal(currentIndexDistribution[2]);
+                            numberSecondIndex = ReadGoal(currentIndexDistribution[3]);
+                            numberThirdIndex = ReadGoal(currentIndexDistribution[0]);
+                        }
+                        return numberFirstIndex == correctNumbers[1] && numberSecondIndex == correctNumbers[2] && numberThirdIndex == correctNumbers[0];
+                    }
+                case 641: // Ordre_2_x_2_coma
+                    {
+                        List<int> correctNumbers = _currentStatementData.Draggables.GetRange(0, 4);
+                        int numberFirstIndex = ReadGoal(currentIndexDistribution[0]);
+                        int numberSecondIndex = ReadGoal(currentIndexDistribution[1]);
+                        int numberThirdIndex = ReadGoal(currentIndexDistribution[2]);
+                        int numberFourthIndex = ReadGoal(currentIndexDistribution[3]);
+                        bool isCorrectFirstFactor;
+                        bool isCorrectSecondFactor;
+                        // Either factor pair can occupy either half of the layout; both halves are
+                        // checked in each order.
+                        if (((A130VariationData1)_currentStatementData)._isQuestionBigger)
+                        {
+                            isCorrectFirstFactor = numberFirstIndex == correctNumbers[0] && numberSecondIndex == correctNumbers[3] 
+                                                  || numberThirdIndex == correctNumbers[0] && numberFourthIndex == correctNumbers[3];
+                            isCorrectSecondFactor = numberFirstIndex == correctNumbers[1] && numberSecondIndex == correctNumbers[2]
+                                                   || numberThirdIndex == correctNumbers[1] && numberFourthIndex == correctNumbers[2];
+                        }
+                        else
+                        {
+                            isCorrectFirstFactor = numberFirstIndex == correctNumbers[0] && numberSecondIndex == correctNumbers[2]
+                                                  || numberThirdIndex == correctNumbers[0] && numberFourthIndex == correctNumbers[2];
+                            isCorrectSecondFactor = numberFirstIndex == correctNumbers[1] && numberSecondIndex == correctNumbers[3]
+                                                   || numberThirdIndex == correctNumbers[1] && numberFourthIndex == correctNumbers[3];
+                            
+                        }
+                        return isCorrectFirstFactor && isCorrectSecondFactor;
+                    }
+                case 642: // Comparar_los
+                    {
+                        List<int> correctNumbers = _currentStatementData.Draggables.GetRange(0, 2);
+                        int numberFirstIndex = ReadGoal(currentIndexDistribution[0]);
+                        int numberSecondIndex = ReadGoal(currentIndexDistribution[1]);
+                        return correctNumbers.Contains(numberFirstIndex) && correctNumbers.Contains(numberSecondIndex);
+                    }
+                case 660: // Comparar_los_coma
+                    {
+                        int number1 = ReadGoal(currentIndexDistribution[0]) * ReadGoal(currentIndexDistribution[1]);
+                        int number2 = ReadGoal(currentIndexDistribution[2]) * 10 + ReadGoal(currentIndexDistribution[3]);
+                        // Compares a single-digit product with the two-digit number; equal values
+                        // count as "not bigger".
+                        return ((A130VariationData6)_currentStatementData)._isQuestionBigger == number1 > number2;
+                    }
+                case 643: // Comparar_los_susp
+                    {
+                        int number1 = ReadGoal(currentIndexDistribution[0]);
+                        // A hidden second goal means a one-digit factor.
+                        if (Dependencies.Resources.A130ActivityPanel.Goals[currentIndexDistribution[1]].gameObject.activeSelf)
+                        {
+                            number1 = number1 * 10 + ReadGoal(currentIndexDistribution[1]);
+                        }
+                    
+                        int number2 = ReadGoal(currentIndexDistribution[2]);
+                        if (Dependencies.Resources.A130ActivityPanel.Goals[currentIndexDistribution[3]].gameObject.activeSelf)
+                        {
+                            number2 = number2 * 10 + ReadGoal(currentIndexDistribution[3]);
+                        }
+                        var csData = (A130VariationData2) _currentStatementData;
+                        return csData._isQuestionBigger == number1 * number2 > csData._numberToCompare;
+                    }
+                case 644: // Num_Multiplicaccions_Tascó_Fàcil
+                    {
+                        int solution = ReadGoal(currentIndexDistribution[0]) * ReadGoal(currentIndexDistribution[1]);
+                        int userSolution = ReadGoal(currentIndexDistribution[2]) * ReadGoal(currentIndexDistribution[3]);
+                        return solution == userSolution;
+                    }
+                case 645: // Num_Multiplicacions_Tascó
+                    {
+                        // First factor times the two-digit number formed from the next two goals,
+                        // for example 2 × 16 = 32.
+                        int solution = ReadGoal(currentIndexDistribution[0]) * (ReadGoal(currentIndexDistribution[1]) * 10 + ReadGoal(currentIndexDistribution[2]));
+                        int userSolution = ReadGoal(currentIndexDistribution[3]) * ReadGoal(currentIndexDistribution[4]);
+                        var isAdequateMultiplication = true;
+                        // After help, the product must also match the predefined answer, not just
+                        // any equal pair.
+                        if (_helpExecuted)
+                        {
+                            isAdequateMultiplication = solution == ((A130VariationData3) _currentStatementData)._resultMultiplication;
+                        }
+                        return solution == userSolution && isAdequateMultiplication;
+                    }
+                case 646: // Num_Divisions_Tasco_Facil
+                    {
+                        int solution = ReadGoal(currentIndexDistribution[0]) * 10 + ReadGoal(currentIndexDistribution[1]);
+                        // The zero check comes first, so short-circuit evaluation avoids division
+                        // by zero.
+                        return ReadGoal(currentIndexDistribution[2]) != 0 && (int)(solution / ReadGoal(currentIndexDistribution[2])) == ReadGoal(currentIndexDistribution[3]);
+                    }
+                case 647: // Num_Divisions_Tasco
+                    {
+                        int auxSolution = ReadGoal(currentIndexDistribution[0]) * 10 + ReadGoal(currentIndexDistribution[1]);
+                        bool isDivisiorCorrect = ReadGoal(currentIndexDistribution[2]) != 0;
+                        // The divisor check short-circuits these, so a 0 divisor is never used
+                        // in the division.
+                        bool isQuotientCorrect = isDivisiorCorrect && auxSolution / ReadGoal(currentIndexDistribution[2]) == ReadGoal(currentIndexDistribution[3]);
+                        bool isRestCorrect = isDivisiorCorrect && auxSolution % ReadGoal(currentIndexDistribution[2]) == ReadGoal(currentIndexDistribution[4]);
+                        return isDivisiorCorrect && isQuotientCorrect && isRestCorrect;
+                    }
+                case 648: // Num_Divisions_Residu
+                    {
+                        int number1 = ReadGoal(currentIndexDistribution[0]) * 10 + ReadGoal(currentIndexDistribution[1]);
+                        var csData = (A130VariationData5)_currentStatementData;
+                        // With three goals the number is three digits, for example 4, 7, 3 gives
+                        // 473.
+                        if (csData._numGoals == 3)
+                        {
+                            number1 = number1 * 10 + ReadGoal(currentIndexDistribution[2]);
+                        }
+                        return number1 % csData._divisor == csData._residu;
+                    }
+                default:
+                    return false;
             }
+		}
+		
+		protected override void SetVariation()
+		{
+            // Statements cycle: after the last one, the modulo wraps back to 0.
+            _statement++;
+            _statement %= A130VariationData.GetNumStatements(VariationId);
+            // Cleared per statement so the stricter 645 check applies only after help on this
+            // exercise.
+            _helpExecuted = false;
 
-            Draggables.Sort();
-        }
-
-        public A130VariationData()
-        {
-        }
-
-        /// <summary>
-        /// Variations without an entry log the message and fall back to a single statement.
-        /// </summary>
-        public static int GetNumStatements(int variation)
-        {
-            switch (variation)
+            Dictionary<int, DistribuitonInfo> dInfo = Dependencies.Resources.A130ActivityPanel.DISTRIBUTION_INFO;
+			switch (VariationId)
             {
-                case 639:
-                case 640:
+                case 639:   // Ordre_1_x_2
+                case 640:   // Ordre_2_x_2
                 case 641:
-                case 642:
+                {
+                    _currentStatementData = new A130VariationData1(VariationId, _statement, dInfo);
+                    break;
+                }
+                case 642:   // Comparar_los
                 case 643:
-                case 660:
-                    return NUM_DRAGGABLES[variation].Count;
-                case 644:
+                {
+                    _currentStatementData = new A130VariationData2(VariationId, _statement, dInfo);
+                    break;
+                }
+                case 644:  // Num_Multiplicaccions_Tascó_Fàcil
                 case 645:
-                    return A130VariationData3.PREDEF_ANSWERS[variation].Count;
+                {
+                    _currentStatementData = new A130VariationData3(VariationId, _statement, dInfo);
+                    break;
+                }
                 case 646:
                 case 647:
-                    return 1;
+                {
+                    _currentStatementData = new A130VariationData4(VariationId, dInfo);
+                    break;
+                }
                 case 648:
-                    return 9;
-            }
+                {
+                    _currentStatementData = new A130VariationData5(VariationId, _statement, dInfo);
+                    break;
+                }
+                case 660:
+                {
+                    _currentStatementData = new A130VariationData6(VariationId, dInfo);
+                    break;
+                }
+                default: 
+                {
+	                Debug.Log("Missing Data decalaration");
+                    break;
+                }
+			}
+			// Unknown variations leave _currentStatementData unchanged; these calls then receive
+			// stale or null data.
+			SetStatements(VariationId, _currentStatementData );
+			Dependencies.Resources.A130ActivityPanel.SetDistribution(VariationId, _statement, _currentStatementData);
+		}
 
-            Debug.Log("Missing GetNumStatements");
-            return 1;
-        }
-    }
-
-    public class A130VariationData1 : A130VariationData
-    {
-        public bool _isQuestionBigger = false;
-
-        public A130VariationData1(int variation, int statement,
-            Dictionary<int, DistribuitonInfo> distributionInfo) : base(variation, statement)
+        private int ReadGoal(int index)
         {
-            _isQuestionBigger = Random.value > 0.5f;
-            // Descending order puts the largest digits first when the question asks for the bigger
-            // result.
-            if (_isQuestionBigger)
-                Draggables.Reverse();
-            int size = distributionInfo[variation].GoalIndexes.Count;
-            // For 640 one goal is hidden in every statement, so it gets no predefined tile.
-            if (variation == 640)
-                size--;
-
-            for (int i = 0; i < size; i++)
-                DraggablesPredefinedGoal.Add(PossiblePreferedGoal(distributionInfo, variation,
-                    statement, i));
+	        // Goal text must hold an integer; an empty goal throws.
+	        return int.Parse(((DraggCaseText)Dependencies.Resources.A130ActivityPanel.Goals[index].ObjectFilling).Text.text);
         }
 
-        private int PossiblePreferedGoal(Dictionary<int, DistribuitonInfo> distributionInfo,
-            int variation, int statement, int draggable)
-        {
+        private void SetStatements(int variation, A130VariationData data)
+		{
             switch (variation)
             {
                 case 639:
-                    return distributionInfo[variation].GoalIndexes[draggable];
-                case 640:
-                    List<int> orderList;
-
-                    // These orders pair with the goal V640DistribuitonInfo hides: goal 3 is never
-                    // used on even statements, and goal 1 never on odd ones.
-                    if (statement % 2 != 0)
-                        orderList = new List<int> {0, 2, 3};
-                    else
-                        orderList = new List<int> {2, 0, 1};
-
-                    return distributionInfo[variation].GoalIndexes[orderList[draggable]];
-                case 641:
-                    List<int> order = new List<int> {0, 2, 3, 1};
-                    if (!_isQuestionBigger)
-                    {
-                        // Changes {0, 2, 3, 1} to {0, 2, 1, 3}, swapping which goals take the last
-                        // two digits when the smaller result is asked for.
-                        order[2] -= 2;
-                        order[3] += 2;
-                    }
-
-                    return distributionInfo[variation].GoalIndexes[order[draggable]];
-            }
-
-            return 0;
-        }
-    }
-
-    public class A130VariationData2 : A130VariationData
-    {
-        public bool _isQuestionBigger = false;
-        public int _numberToCompare;
-
-        public A130VariationData2(int variation, int statement,
-            Dictionary<int, DistribuitonInfo> distributionInfo) : base(variation, statement)
-        {
-            _isQuestionBigger = Random.value > 0.5f;
-            if (_isQuestionBigger)
-                Draggables.Reverse();
-
-            switch (variation)
-            {
-                case 642:
-                    if (_isQuestionBigger)
-                    {
-                        // Rounds the product down to tens and steps down 10 more when it is
-                        // already a multiple of 10, so the product is always strictly bigger. For
-                        // example, 7 × 6 = 42 gives 40, and 6 × 5 = 30 gives 20.
-                        _numberToCompare = (Draggables[0] * Draggables[1] / 10) * 10;
-                        if (_numberToCompare == Draggables[0] * Draggables[1])
-                            _numberToCompare -= 10;
-                    }
-                    else
-                    {
-                        // One more than the product, so the product is always strictly smaller.
-                        _numberToCompare = Draggables[0] * Draggables[1] + 1;
-                    }
-
-                    break;
-                case 643:
-                    if (statement < V643DistribuitonInfo.THIRD_TYPE_FIRST_STATEMENT)
-                    {
-                        if (_isQuestionBigger)
-                        {
-                            // Digits d0, d1 give d0 × d1 × 10, e.g. 9 and 8 give 720.
-                            _numberToCompare = Draggables[0] * Draggables[1] * 10;
-                        }
-                        else
-                        {
-                            // The product d0 × (d1d2) is rounded up to the next ten. For example,
-                            // 1, 2, 3 gives 1 × 23 = 23, which becomes 30.
-                            _numberToCompare = ((Draggables[0] * (Draggables[1] * 10 + Draggables[2]) /
-                                                 10) + 1) * 10;
-                        }
-                    } // 2X2
-                    else
-                    {
-                        if (_isQuestionBigger)
-                        {
-                            // Digits d0, d1 give d0 × d1 × 100, e.g. 9 and 8 give 7200.
-                            _numberToCompare = Draggables[0] * Draggables[1] * 100;
-                        }
-                        else
-                        {
-                            // The product (d0d2) × (d1d3) is rounded up to the next ten. For
-                            // example, 1, 2, 3, 4 gives 13 × 24 = 312, which becomes 320.
-                            _numberToCompare =
-                                (((Draggables[0] * 10 + Draggables[2]) * (Draggables[1] * 10 + Draggables[3]) /
-                                  10) + 1) * 10;
-                        }
-                    }
-
-                    break;
-            }
-
-            int size = distributionInfo[variation].GoalIndexes.Count;
-            // Statements before THIRD_TYPE_FIRST_STATEMENT hide one goal, matching
-            // V643DistribuitonInfo, so that goal gets no predefined tile.
-            if (variation == 643 && statement < V643DistribuitonInfo.THIRD_TYPE_FIRST_STATEMENT)
-                size--;
-            
-            for (int i = 0; i < size; i++)
-                DraggablesPredefinedGoal.Add(PossiblePreferedGoal(distributionInfo, variation,
-                    statement, i));
-        }
-
-        private int PossiblePreferedGoal(Dictionary<int, DistribuitonInfo> distributionInfo,
-            int variation, int statement, int draggable)
-        {
-            if (variation == 642)
-            {
-                return distributionInfo[variation].GoalIndexes[draggable];
-            }
-            else if (statement < V643DistribuitonInfo.SECOND_TYPE_FIRST_STATEMENT)
-            {
-                // Goal 3 is hidden for these statements, so this order never uses index 3.
-                List<int> orderList = new List<int> {2, 0, 1};
-                return distributionInfo[variation].GoalIndexes[orderList[draggable]];
-            }
-            else if (statement < V643DistribuitonInfo.THIRD_TYPE_FIRST_STATEMENT)
-            {
-                // Goal 1 is hidden for these statements, so this order never uses index 1.
-                List<int> orderList = new List<int> {0, 2, 3};
-                return distributionInfo[variation].GoalIndexes[orderList[draggable]];
-            }
-            else
-            {
-                List<int> order = new List<int> {0, 2, 3, 1};
-                if (!_isQuestionBigger)
+	            case 640:
+	            case 641:
                 {
-                    order[2] -= 2;
-                    order[3] += 2;
+	                A130VariationData1 varData = (A130VariationData1)data;
+                    Dependencies.MotorController.SetStatementText(varData._isQuestionBigger ? "C368" : "C369");
+                    break;
                 }
-
-                return distributionInfo[variation].GoalIndexes[order[draggable]];
+                case 642:
+	            case 643:
+                {
+	                var castedData = (A130VariationData2) data;
+                    Dependencies.MotorController.SetStatementText(castedData._isQuestionBigger ? "C371" : "C370",
+	                    new[] {TextTranslator.ValueToId(castedData._numberToCompare)});
+	                break;
+                }
+                case 644:
+	            case 645:
+                {
+                    Dependencies.MotorController.SetStatementText("S4978");
+                    break;
+                }
+                case 646:
+	            {
+                    Dependencies.MotorController.SetStatementText("S4979");
+	                break;
+	            }
+								case 647:
+								{
+										Dependencies.MotorController.SetStatementText("S4983");
+										break;
+								}
+                case 648:
+                {
+                    A130VariationData5 varData = (A130VariationData5)data;
+                    Dependencies.MotorController.SetStatementText("C372", new[] { TextTranslator.ValueToId(varData._residu) });
+                    break;
+                }
+                case 660:
+                {
+		            Dependencies.MotorController.SetStatementText("S5006");
+		            break;
+                }
             }
+        }
+        
+        public override void Help(bool calledByHelper)
+        {
+	        // Base help is invoked again inside some cases after setting help text.
+	        base.Help(calledByHelper);
+
+	        List<int> currentIndexDistribution = Dependencies.Resources.A130ActivityPanel.DISTRIBUTION_INFO[VariationId].GoalIndexes;
+	        switch (VariationId)
+	        {
+		        case 639: // Ordre_1_x_2
+		        {
+			        Dependencies.MotorController.SetHelpText(((A130VariationData1)_currentStatementData)._isQuestionBigger ? "C373" : "C374", null, UIBaffle.BaffleType.horizontal);
+			        base.Help(calledByHelper);
+			        break;
+		        }
+		        case 640:
+		        case 641:
+		        {
+			        A130VariationData1 varData = (A130VariationData1)_currentStatementData;
+			        string[] ids;
+			        if (VariationId == 640)
+			        {
+				        ids = new []
+				        {
+					        TextTranslator.ValueToId(varData.Draggables[0]),
+					        TextTranslator.ValueToId(varData.Draggables[1] * 10 + varData.Draggables[2]),
+					        TextTranslator.ValueToId(varData.Draggables[1]), 
+					        TextTranslator.ValueToId(varData.Draggables[0] * 10 + varData.Draggables[2])
+				        };
+			        }
+			        else
+			        {
+				        ids = new []
+				        {
+					        TextTranslator.ValueToId(varData.Draggables[0] * 10 + varData.Draggables[3]),
+					        TextTranslator.ValueToId(varData.Draggables[1] * 10 + varData.Draggables[2]),
+					        TextTranslator.ValueToId(varData.Draggables[0] * 10 + varData.Draggables[2]), 
+					        TextTranslator.ValueToId(varData.Draggables[1] * 10 + varData.Draggables[3])
+				        };
+			        }
+			        Dependencies.MotorController.SetHelpText(varData._isQuestionBigger ? "C375" : "C376", 
+				        ids, UIBaffle.BaffleType.vertical);
+			        base.Help(calledByHelper);
+			        break;
+		        }
+		        case 642:
+		        case 660:
+		        {
+			        Motor8Controller mc = Dependencies.MotorController;
+			        // Submit stays locked while help rearranges the tiles.
+			        if (!mc.SubmitButton.IsLocked)
+			        {
+						    mc.SubmitButton.Lock();
+			        }
+			        foreach (GoalCase goal in Goals)
+			        {
+				        goal.ObjectFilling?.ResetCase();
+			        }		
+			        
+			        List<int> correctValues = _currentStatementData.Draggables.GetRange(0, 2);
+			        int ballIndex = SearchBallWithNumber(correctValues);
+			        // One correct factor is placed in a random slot and locked; the rest is left
+			        // to the pupil.
+			        int goalIndex = Random.value < .5f ? currentIndexDistribution[0] : currentIndexDistribution[1];
+			        Balls[ballIndex].SendToGoal(Goals[goalIndex]);
+			        Balls[ballIndex].IsLocked = true;
+			        Goals[goalIndex].IsGoalLocked = true;
+			        break;
+		        }
+		        case 643:
+		        {
+			        Motor8Controller mc = Dependencies.MotorController;
+			        if (!mc.SubmitButton.IsLocked)
+			        {
+                        mc.SubmitButton.Lock();
+			        } 
+		            ResetWrongBalls();
+			        
+		            // Draggable 1 is the tile placed; the first two statements fix it in the first
+		            // factor slot and statements 2–3 in the second.
+		            int ballIndex = SearchBallWithNumber(1);
+		            int goalIndex = Random.value < .5f ? currentIndexDistribution[0] : currentIndexDistribution[2];
+		            if (_statement < 2)
+		            {
+		                goalIndex = currentIndexDistribution[0];
+		            }
+		            if (!(_statement < 2) && _statement < 4)
+		            {
+		                goalIndex = currentIndexDistribution[2];
+		            }
+		            Balls[ballIndex].SendToGoal(Goals[goalIndex]);
+		            Balls[ballIndex].IsLocked = true;
+		            Goals[goalIndex].IsGoalLocked = true;
+		            break;
+		        }
+		        case 644:
+		        case 645:
+		        {
+			        Dependencies.Resources.A130ActivityPanel.HelpRedistribution();
+			        Dependencies.Resources.A130ActivityPanel.ActualizeDraggablesPosition();
+			        if (VariationId == 644)
+			        {
+			            // Goals come in pairs; the first filled goal of a pair picks which factor
+			            // pair it belongs to, and that pair cannot be chosen again.
+			            int curArray = -1;
+			            var usedArrays = new List<int> {0, 1};
+			            var factors = new List<int>[]{
+			                _currentStatementData.Draggables.GetRange(0, 2),
+			                _currentStatementData.Draggables.GetRange(2, 2)
+			            };
+			            for (var i = 0; i < currentIndexDistribution.Count; i++)
+			            {
+			                if (i % 2 == 0)
+			                {
+			                    curArray = -1;
+			                }
+
+			                if (!Goals[currentIndexDistribution[i]].ObjectFilling)
+			                {
+			                    continue;
+			                }
+			                
+			                var number = ReadGoal(currentIndexDistribution[i]);
+
+			                if (curArray == -1)
+			                {
+			                    for (var j = 0; j < factors.Length; j++)
+			                    {
+			                        if (!factors[j].Contains(number) || !usedArrays.Contains(j))
+			                        {
+			                            continue;
+			                        }
+			                        curArray = j;
+			                        usedArrays.Remove(curArray);
+			                    }
+			                }
+			               
+			                // Tiles matching their pair are locked; others are returned.
+			                if (curArray != -1 && factors[curArray].Contains(number))
+			                {
+				                Goals[currentIndexDistribution[i]].ObjectFilling.IsLocked = true;
+				                Goals[currentIndexDistribution[i]].IsGoalLocked = true;
+			                }
+			                else
+			                {
+				                Goals[currentIndexDistribution[i]].ObjectFilling.ResetCase();
+			                }
+			            }
+			        }
+			        if (VariationId == 645)
+			        {
+			            A130VariationData3 csData = (A130VariationData3) _currentStatementData;
+			            List<List<int>> orderedIndexes= new List<List<int>>() {
+			                new List<int>() {currentIndexDistribution[0]},
+			                new List<int>() {currentIndexDistribution[1]},
+			                new List<int>() {currentIndexDistribution[2]},
+			                new List<int>() {currentIndexDistribution[3], currentIndexDistribution[4]},
+			                new List<int>() {currentIndexDistribution[3], currentIndexDistribution[4]}
+			            };
+			            // In statement 0 the first two tiles may swap positions.
+			            if (_statement == 0)
+			            {
+			                orderedIndexes[0].Add(currentIndexDistribution[1]);
+			                orderedIndexes[1].Add(currentIndexDistribution[0]);
+			            }
+			        
+			            for (var i = 0; i < Goals.Count; i++)
+			            {
+			                if (!Goals[i].gameObject.activeSelf || !Goals[i].ObjectFilling)
+			                {
+				                continue;
+			                }
+
+			                var goalIndex = ReadGoal(i);
+			                // The value's index in the draggables selects its allowed goals; this
+			                // assumes values are unique in the row.
+			                var ballIndex = csData.Draggables.IndexOf(goalIndex);
+			                if (orderedIndexes[ballIndex].Contains(i))
+			                {
+				                Goals[i].ObjectFilling.IsLocked = true;
+				                Goals[i].IsGoalLocked = true;
+			                }
+			                else
+			                {
+				                Goals[i].ObjectFilling.ResetCase();
+			                }
+			            }
+			        }
+
+			        break;
+		        }
+		        case 646:
+		        {
+			        Dependencies.MotorController.SetHelpText("S5003", null, UIBaffle.BaffleType.horizontal);
+										
+			        Motor8Controller mc = Dependencies.MotorController;
+			        if (!mc.SubmitButton.IsLocked)
+			        {
+					        mc.SubmitButton.Lock();
+			        }
+
+			        List<int> correctValues = ((A130VariationData4)_currentStatementData).Draggables.GetRange(0, 2);
+			        // Either factor is accepted in either factor goal.
+			        bool isGoalOneCorrect = Goals[currentIndexDistribution[2]].ObjectFilling != null 
+			                                && correctValues.Contains(int.Parse(((DraggCaseText)Goals[currentIndexDistribution[2]].ObjectFilling).Text.text));
+			        bool isGoalTwoCorrect = Goals[currentIndexDistribution[3]].ObjectFilling != null 
+			                                && correctValues.Contains(int.Parse(((DraggCaseText)Goals[currentIndexDistribution[3]].ObjectFilling).Text.text));
+			        if (isGoalOneCorrect)
+			        {
+				        Goals[currentIndexDistribution[2]].ObjectFilling.IsLocked = true;
+				        Goals[currentIndexDistribution[2]].IsGoalLocked = true;
+			        }
+			        else if (Goals[currentIndexDistribution[2]].ObjectFilling)
+			        {
+				        Goals[currentIndexDistribution[2]].ObjectFilling.ResetCase();
+			        }
+			        if (isGoalTwoCorrect)
+			        {
+				        Goals[currentIndexDistribution[3]].ObjectFilling.IsLocked = true;
+				        Goals[currentIndexDistribution[3]].IsGoalLocked = true;
+			        }
+			        else if (Goals[currentIndexDistribution[3]].ObjectFilling)
+			        {
+				        Goals[currentIndexDistribution[3]].ObjectFilling.ResetCase();
+			        }
+			        
+			        // Result digits are always cleared when filled.
+			        Goals[currentIndexDistribution[0]].ObjectFilling?.ResetCase();       
+			        Goals[currentIndexDistribution[1]].ObjectFilling?.ResetCase();
+
+			        // If neither factor was right, one is placed randomly.
+			        if (!isGoalOneCorrect && !isGoalTwoCorrect)
+			        {
+				        int correctValue = Random.value < .5f ? 0 : 1;
+				        int goalIndex = Random.value < .5f ? currentIndexDistribution[2] : currentIndexDistribution[3];
+				        
+				        int ballIndex = SearchBallWithNumber(correctValue);
+				        Balls[ballIndex].SendToGoal(Goals[goalIndex]);
+				        Balls[ballIndex].IsLocked = true;
+				        Goals[goalIndex].IsGoalLocked = true;
+			        }
+			        break;
+		        }
+		        case 647:
+		        {
+			        Motor8Controller mc = Dependencies.MotorController;
+			        if (!mc.SubmitButton.IsLocked)
+			        {
+						    mc.SubmitButton.Lock();
+			        } 
+		            ResetWrongBalls();
+
+			        // Slot order follows the draggable order: divisor, quotient, remainder, units,
+			        // tens.
+			        var possibleAnswers = new List<int>
+			        {
+				        currentIndexDistribution[2],
+				        currentIndexDistribution[3],
+				        currentIndexDistribution[4],
+				        currentIndexDistribution[1],
+				        currentIndexDistribution[0],
+			        };
+			        
+			        var chosenIndex = Random.Range(0, _currentStatementData.Draggables.Count);
+		            var ballIndex = SearchBallWithNumber(chosenIndex);
+		            var goalIndex = possibleAnswers[chosenIndex];
+
+                    Balls[ballIndex].SendToGoal(Goals[goalIndex]);
+		            Balls[ballIndex].IsLocked = true;
+		            Goals[goalIndex].IsGoalLocked = true;
+		            break;
+		        }
+		        case 648:
+		        {
+		            base.Help(calledByHelper);
+		            Dependencies.MotorController.SetHelpText("S5004", null, UIBaffle.BaffleType.horizontal);
+		            break;
+		        }
+	        }
+	        // Set even for variations with no help branch.
+	        _helpExecuted = true;
+        }
+
+        /// <summary>
+        /// Returns the first active ball showing draggable[index]; loops past the end and throws if
+        /// none exists.
+        /// </summary>
+        private int SearchBallWithNumber(int index)
+        {
+	        var i = 0;
+	        while (int.Parse(Balls[i].Text.text) != _currentStatementData.Draggables[index] 
+		           || !Balls[i].gameObject.activeSelf)
+	        {
+		        i++;
+	        }
+	        return i;
+        }
+        
+        /// <summary>
+        /// Same search, matching any value in the list.
+        /// </summary>
+        private int SearchBallWithNumber(List<int> numbers)
+        {
+            var i = 0;
+            while (!numbers.Contains(int.Parse(Balls[i].Text.text))
+                       || !Balls[i].gameObject.activeSelf)
+            {
+                i++;
+            }
+            return i;
         }
     }
 }
