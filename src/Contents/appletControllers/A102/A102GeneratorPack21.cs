@@ -1,51 +1,85 @@
+using UnityEngine;
+using static Contents.AppletControllers.A102.A102StatementGenerator;
+
 namespace Contents.AppletControllers.A102
 {
+    /// <summary>
+    /// Twenty-first level: fixed exercises. In each mode the first call gives an addition and every
+    /// later call gives a subtraction.
+    /// </summary>
     public class A102GeneratorPack21 : A102BaseStatementGenerator
     {
-        public override A102StatementGenerator.Operation GenerateCalculatorOperation()
+        public A102GeneratorPack21(bool randomizeOptions, bool hasTutorial, OperationType missingOperation) : base(randomizeOptions, hasTutorial, missingOperation)
         {
-            avt = GenerateRests();
+            // Fixed order array stored for the base class.
+            OperationOrder = new int[] { 1, 3, 5, 2, 4, 0 };
+        }
+        public override Operation GenerateCalculatorOperation()
+        {
+            avt.operandA = 435;
+            avt.operandB = 177;
+            avt.result = 612;
+            avt.text = 435.ToString() + " + " + 177.ToString();
+            avt.operationSign = OperationSign.Sum;
+
+            if (CalculatorUsed)
+            {
+
+                avt.operandA = 805;
+                avt.operandB = 467;
+                avt.result = 338;
+                avt.text = 805.ToString() + " - " + 467.ToString();
+                avt.operationSign = OperationSign.Rest;
+            }
+
+            // Set after the check, so the subtraction only appears from the second call on.
+            CalculatorUsed = true;
 
             return avt;
         }
 
-        /// <summary>
-        /// Four-digit quotient 1001..9998 times 3..6 plus a remainder; operandA reaches at most
-        /// 6*9998+5 = 59993.
-        /// </summary>
-        private A102StatementGenerator.Operation GenerateRests()
+        public override Operation GenerateWriteOperation()
         {
-            // Cada op en un pack primaveral es una división
-            var result = UnityEngine.Random.Range ( 1001, 9999 );
-            var operandB = UnityEngine.Random.Range ( 3, 7 );
-            var remainder = UnityEngine.Random.Range ( 0, operandB );
-            avt.operandA = operandB * result + remainder;
-            avt.operandB = result;
-            avt.result = remainder;
-            // " = remainder" is shown only when the remainder is non-zero.
-            avt.text = avt.operandA + " : " + avt.operandB + (avt.result > 0 ? " = " + avt.result : "");
-            avt.operationSign = A102StatementGenerator.OperationSign.Div;
-            avt.operationMath = A102StatementGenerator.OperationMath.Rest;
-            avt.type = A102StatementGenerator.OperationType.Calculator;
+            avt.operandA = 471;
+            avt.operandB = 365;
+            avt.result = 836;
+            avt.text = 471.ToString() + " + " + 365.ToString();
+            avt.operationSign = OperationSign.Sum;
+
+            if (WriteUsed)
+            {
+                avt.operandA = 962;
+                avt.operandB = 145;
+                avt.result = 817;
+                avt.text = 962.ToString()+ " - "+ 145.ToString();
+                avt.operationSign = OperationSign.Rest;
+            }
+
+            WriteUsed = true;
 
             return avt;
         }
 
-        public override A102StatementGenerator.Operation GenerateWriteOperation()
+        public override Operation GenerateMentalOperation()
         {
-            avt = GenerateRests();
+            avt.operandA = 458;
+            avt.operandB = 199;
+            avt.result = 657;
+            avt.text = 458.ToString() + " + " + 199.ToString();
+            avt.operationSign = OperationSign.Sum;
+
+            if (MentalUsed)
+            {
+                avt.operandA = 876;
+                avt.operandB = 874;
+                avt.result = 2;
+                avt.text = 876.ToString() + " - " + 874.ToString();
+                avt.operationSign = OperationSign.Rest;
+            }
+
+            MentalUsed = true;
 
             return avt;
         }
-		
-        public override A102StatementGenerator.Operation GenerateMentalOperation()
-        {
-            avt = GenerateRests();
-
-            return avt;
-        }
-
-        public A102GeneratorPack21(bool randomizeOptions, bool hasTutorial, A102StatementGenerator.OperationType missingOperation)
-            : base(randomizeOptions, hasTutorial, missingOperation) { }
     }
 }

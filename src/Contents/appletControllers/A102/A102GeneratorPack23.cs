@@ -1,51 +1,69 @@
+using UnityEngine;
+using static Contents.AppletControllers.A102.A102StatementGenerator;
+
 namespace Contents.AppletControllers.A102
 {
+    /// <summary>
+    /// Twenty-third level: square roots of perfect squares. operandB is unused and set to 0.
+    /// </summary>
     public class A102GeneratorPack23 : A102BaseStatementGenerator
     {
-        public override A102StatementGenerator.Operation GenerateCalculatorOperation()
+        public A102GeneratorPack23(bool randomizeOptions, bool hasTutorial, OperationType missingOperation) : base(randomizeOptions, hasTutorial, missingOperation)
         {
-            avt = GenerateSquares();
+        }
+
+      
+        public override Operation GenerateCalculatorOperation()
+        {
+            int number;
+
+
+            // Roots 15..34. Redrawn when the square ends in 0, which rejects roots 20 and 30. For
+            // example, 27 gives 729.
+            do
+            {
+                number = Random.Range(15, 35);
+                number = number * number;
+            } while (number%10==0);
+            avt.operandA = number;
+            avt.operandB = 0;
+            // The number is a perfect square, so the cast from the float root is exact.
+            avt.result = (int)Mathf.Sqrt(number);
+            avt.text = " ¹ " +number.ToString();
+
+            avt.operationSign = OperationSign.Sqrt;
+            avt.operationMath = OperationMath.Sqrt;
+
+            CalculatorUsed = true;
 
             return avt;
         }
 
-        /// <summary>
-        /// Perfect squares 4..81 with roots 2..9; text stays empty because the panel draws the root
-        /// widget from operandA.
-        /// </summary>
-        private A102StatementGenerator.Operation GenerateSquares()
+        // este paquete no se utiliza en el la etapa de escritura
+        public override Operation GenerateWriteOperation()
         {
-            // Cada op en un pack primaveral es una raíz cuadrada
-            // el operando es la raíz
-            // el resultado también pero el texto no es necesario
-            var operand = UnityEngine.Random.Range(2, 10);
-            var operandSquare = operand * operand;
-            var result = operandSquare;
-            avt.operandA = result;
-            avt.operandB = operand;
-            avt.result = operand;
-            avt.text = "";
-            avt.operationSign = A102StatementGenerator.OperationSign.Sqrt;
-            avt.operationMath = A102StatementGenerator.OperationMath.Sqrt;
-            avt.type = A102StatementGenerator.OperationType.Write;
-
             return avt;
         }
-        public override A102StatementGenerator.Operation GenerateWriteOperation()
-        {
-            avt = GenerateSquares();
 
-            return avt;
-        }
-		
-        public override A102StatementGenerator.Operation GenerateMentalOperation()
+
+        public override Operation GenerateMentalOperation()
         {
-            avt = GenerateSquares();
+            // Roots 2..10, squares 4..100.
+            int number = Random.Range(2, 11);
+            number = number * number;
+            
+            avt.operandA = number;
+            avt.operandB = 0;
+            avt.result = (int)Mathf.Sqrt(number);
+            avt.text = " ¹ " + number.ToString();
+
+            avt.operationSign = OperationSign.Sqrt;
+            avt.operationMath = OperationMath.Sqrt;
+
+            MentalUsed = true;
 
             return avt;
         }
 
-        public A102GeneratorPack23(bool randomizeOptions, bool hasTutorial, A102StatementGenerator.OperationType missingOperation)
-            : base(randomizeOptions, hasTutorial, missingOperation) { }
     }
 }
