@@ -80,11 +80,11 @@ namespace Utils.PolygonGenerators
 
             subgridOptions = options[subGridLength];
 
-            int finalVector2 = UnityEngine.Random.Range(0, subgridOptions.Length);
+            int optionSelected = UnityEngine.Random.Range(0, subgridOptions.Length);
 
             for (int i = 0; i < HEXAGON_VERTEXES; i++)
             {
-                optionFinal[i] = subgridOptions[finalVector2][i];
+                optionFinal[i] = subgridOptions[optionSelected][i];
             }
 
             optionFinal = PolygonTransformationController.TransformShape(optionFinal, gridPoints);
