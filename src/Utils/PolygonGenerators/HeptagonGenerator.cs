@@ -63,13 +63,13 @@ namespace Utils.PolygonGenerators
 
             subgridOptions = options[subGridLength];
 
-            int finalVector2 = UnityEngine.Random.Range(0, subgridOptions.Length);
+            int optionSelected = UnityEngine.Random.Range(0, subgridOptions.Length);
 
             for (int i = 0; i < HEPTAGON_VERTEXES; i++)
             {
                 // Keeps subgrid indices here; the conversion to real points happens after
                 // TransformShape.
-                optionFinal[i] = subgridOptions[finalVector2][i];
+                optionFinal[i] = subgridOptions[optionSelected][i];
             }
 
             optionFinal = PolygonTransformationController.TransformShape(optionFinal, gridPoints);
