@@ -97,13 +97,13 @@ namespace Utils.PolygonGenerators
             // Any size without a key here makes the lookup throw.
             subgridOptions = options[subGridLength];
 
-            int finalVector2 = UnityEngine.Random.Range(0, subgridOptions.Length);
+            int optionSelected = UnityEngine.Random.Range(0, subgridOptions.Length);
 
             for (int i = 0; i < QUADRILATERAL_VERTEXES; i++)
             {
                 // Table indices are read directly as [row][column], so the chosen option must fit
                 // inside gridPoints.
-                optionFinal[i] = gridPoints[subgridOptions[finalVector2][i].x][subgridOptions[finalVector2][i].y];
+                optionFinal[i] = gridPoints[subgridOptions[optionSelected][i].x][subgridOptions[optionSelected][i].y];
             }
 
             return optionFinal;
