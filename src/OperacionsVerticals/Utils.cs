@@ -107,8 +107,7 @@ namespace OperacionsVerticals
                 {
                     if (intOps[i].Count > 0)
                     {
-                        int aux = intOps[i].Dequeue();
-                        total = total + aux;
+                        total = total + intOps[i].Dequeue();
                     }
                 }
 
