@@ -369,9 +369,9 @@ namespace OperacionsVerticals {
             int block = -1;
             List<B10Unit> existingGroup;
             
-            var tmp = FindGroup();
-            block = tmp.Item1;
-            existingGroup = tmp.Item2;
+            var foundGroup = FindGroup();
+            block = foundGroup.Item1;
+            existingGroup = foundGroup.Item2;
 
             int previousBlock = block;
 
@@ -379,9 +379,9 @@ namespace OperacionsVerticals {
                 _help3AddGrade2Grup = GroupExistingGroup(existingGroup, block);
                 yield return StartCoroutine(_help3AddGrade2Grup);
 
-                tmp = FindGroup();
-                block = tmp.Item1;
-                existingGroup = tmp.Item2;
+                foundGroup = FindGroup();
+                block = foundGroup.Item1;
+                existingGroup = foundGroup.Item2;
 
                 // previousBlock is never updated, so the pause happens the first time the found
                 // column differs from the initial one.
