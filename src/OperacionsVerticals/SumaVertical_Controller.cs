@@ -581,9 +581,9 @@ namespace OperacionsVerticals {
                 if(FreeGadget) {
                     Help.NextStepButton.SetActive(true);
 
-                    if(Help.Operation == 0 ||
-                        Help.Operation == 1 ||
-                        Help.Operation == 3) {
+                    if(Help.Operation == (int)Utils.Operations.Suma ||
+                        Help.Operation == (int)Utils.Operations.Resta ||
+                        Help.Operation == (int)Utils.Operations.SumaPortant) {
                         for(int i = 1; i < AInputsB1.Count; i++) {
                             if(Help.B10Step == 1) {
                                 AInputsB1[i].B10.SetActive(false);
@@ -607,16 +607,16 @@ namespace OperacionsVerticals {
         /// the remaining operands' blocks, 1 shows subtraction blocks, and 3 later runs carrying.
         /// </summary>
         private void AInput_OnB10SumaRestaStep1() {
-            if(Help.Operation == 0 || (Help.Operation == 3 && Help.B10Step == 1)) {
+            if(Help.Operation == (int)Utils.Operations.Suma || (Help.Operation == (int)Utils.Operations.SumaPortant && Help.B10Step == 1)) {
                 for(int i = 1; i < AInputsB1.Count; i++) {
                     AInputsB1[i].SetB10WithAnimation(false, null);
                 }
                 Help.NextStepButton.SetActive(true);
             }
-            else if(Help.Operation == 1) {
+            else if(Help.Operation == (int)Utils.Operations.Resta) {
                 Help.SetB10WithAnimation(true, AInputsB1[1].Text.text);
             }
-            else if(Help.Operation == 3) {
+            else if(Help.Operation == (int)Utils.Operations.SumaPortant) {
                 _help3AddGrade2 = Help2SumaPortant();
                 StartCoroutine(_help3AddGrade2);
             }
@@ -1512,13 +1512,13 @@ namespace OperacionsVerticals {
                     Help.B10Step = 1;
                     // Operation type 2 (also treated below as a periodic decimal) rebuilds the
                     // blocks and reapplies borrowing.
-                    if(Help.Operation == 2) {
+                    if(Help.Operation == (int)Utils.Operations.RestaPortant) {
                         Help.ResetB10();
                         Help.SetB10();
                         ManageRestaPortant();
                     }
                     else {
-                        if(Help.Operation == 3 && Help.ResetOnNextState) {
+                        if(Help.Operation == (int)Utils.Operations.SumaPortant && Help.ResetOnNextState) {
                             foreach(AdjustableInput ai in AInputsB1) {
                                 ai.ResetB10();
                             }
@@ -1543,7 +1543,7 @@ namespace OperacionsVerticals {
             }
 
             // let's check periodic decimal
-            bool IsPeriodicDecimal = Utils.GetOperationType(BuildOperandsVector(), Operation) == 2;
+            bool IsPeriodicDecimal = Utils.GetOperationType(BuildOperandsVector(), Operation) == (int)Utils.Operations.RestaPortant;
 
             if(InputLinesManager != null) {
                 InputLinesManager.OperationModified(BuildOperandsVector(), IsPeriodicDecimal);
