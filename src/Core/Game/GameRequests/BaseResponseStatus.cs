@@ -53,14 +53,14 @@ namespace Core.Game.GameRequests
                         }
                         break;
                     default:
-                        LogUnhandledType("Unknown case, client error. GeneralStatusCode: ", (int) statusCode,
+                        LogUnhandledType("Unknown case, client error. GeneralStatusCode: ", statusCode,
                             responseStatusMessage.Message);
                         break;
                 }
             }
             else
             {
-                LogUnhandledType("Unhandled GeneralStatusCode", (int) statusCode, responseStatusMessage.Message);
+                LogUnhandledType("Unhandled GeneralStatusCode", statusCode, responseStatusMessage.Message);
             }
         }
 
