@@ -146,19 +146,19 @@ namespace Core.UI.Components
             OnClose?.Invoke();
         }
 
-        private void InstantiateTutorialPages(int n)
+        private void InstantiateTutorialPages(int compositionId)
         {
             for (int i = 0; i < _pagesNumber; i++)
             {
-                GameObject go = Instantiate(_tutorialPage, transform.position, Quaternion.identity, _tutorialPagesContainer.transform) as GameObject;
+                GameObject go = Instantiate(_tutorialPage, transform.position, Quaternion.identity, _tutorialPagesContainer.transform);
                 go.name = "tutorialPage_" + i;
                 go.GetComponent<TutorialPageLoad>().SetPageValues(
-                    _tutorialInputs._tutorialCompositions[n]._tutorialPages[i]._tutorialSprite,
-                    _tutorialInputs._tutorialCompositions[n]._tutorialPages[i]._tutorialPrefab,
-                    _tutorialInputs._tutorialCompositions[n]._tutorialPages[i]._tutorialText,
-                    _tutorialInputs._tutorialCompositions[n]._tutorialPages[i]._characterTextEnabled,
-                    _tutorialInputs._tutorialCompositions[n]._tutorialPages[i]._characterText,
-                    _tutorialInputs._tutorialCompositions[n]._tutorialPages[i]._tutorialTextParams);
+                    _tutorialInputs._tutorialCompositions[compositionId]._tutorialPages[i]._tutorialSprite,
+                    _tutorialInputs._tutorialCompositions[compositionId]._tutorialPages[i]._tutorialPrefab,
+                    _tutorialInputs._tutorialCompositions[compositionId]._tutorialPages[i]._tutorialText,
+                    _tutorialInputs._tutorialCompositions[compositionId]._tutorialPages[i]._characterTextEnabled,
+                    _tutorialInputs._tutorialCompositions[compositionId]._tutorialPages[i]._characterText,
+                    _tutorialInputs._tutorialCompositions[compositionId]._tutorialPages[i]._tutorialTextParams);
             }
         }
 
