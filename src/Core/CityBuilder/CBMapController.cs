@@ -510,7 +510,7 @@ namespace Core.CityBuilder
         {
             float multiplier = 1 / slotSize;
 
-            return (float) Mathf.RoundToInt(value * multiplier) / multiplier;
+            return Mathf.RoundToInt(value * multiplier) / multiplier;
         }
 
         public static CBElementDefinition InitializeElement(CBMapController mapController, GameObject tileInstance, CBRawElementDefinition editorElementDefinition, string rawElement)
