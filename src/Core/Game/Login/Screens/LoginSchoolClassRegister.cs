@@ -135,7 +135,7 @@ namespace Core.Game.Login.Screens
             // Assumes the course is in Courses; FirstOrDefault returning null would throw on
             // intValue.
             int colorIndex = LoginInstance.SchoolInformation.Courses.FirstOrDefault(course => course.id == editingClassroom.course).intValue;
-            _iconColor.color = (Color)Definitions.Colors.GetCourseColor(colorIndex);
+            _iconColor.color = Definitions.Colors.GetCourseColor(colorIndex);
             _nonSetObject.gameObject.SetActive(false);
             _iconImage.preserveAspect = true;
             _iconImage.gameObject.SetActive(true);
