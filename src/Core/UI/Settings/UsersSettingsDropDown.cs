@@ -46,9 +46,9 @@ namespace Core.UI.Settings
 			{
                 // A null icon falls back to index 0. The icon value must be within the range of
                 // both UserIcons and IconBackgroundColors.
-                _userImageField.sprite = _iconsLibrary.UserIcons[(int)AccountData.LoggedUser.icon.GetValueOrDefault()];
+                _userImageField.sprite = _iconsLibrary.UserIcons[AccountData.LoggedUser.icon.GetValueOrDefault()];
 
-                _userImageField.transform.parent.GetComponent<Image>().color = _iconsLibrary.IconBackgroundColors[(int)AccountData.LoggedUser.icon.GetValueOrDefault()];
+                _userImageField.transform.parent.GetComponent<Image>().color = _iconsLibrary.IconBackgroundColors[AccountData.LoggedUser.icon.GetValueOrDefault()];
                 List<Core.Game.Entities.UserManagement.User> users = AccountData.HouseInformation.Users;
 				// Panels beyond users.Count are deactivated here, so a panel activated earlier
 				// does not stay active.
