@@ -25,8 +25,7 @@ namespace Core.DeepLink.Mappers
         {
             // Enum.Parse throws if deepLinkID is null or names no DeepLinkType member, and is
             // case-sensitive.
-            var deepLink = new BaseDeepLink((DeepLinkType)Enum.Parse(typeof(DeepLinkType), baseDeepLinkDto.deepLinkID));
-            return deepLink;
+            return new BaseDeepLink((DeepLinkType)Enum.Parse(typeof(DeepLinkType), baseDeepLinkDto.deepLinkID));
         }
     }
 }
