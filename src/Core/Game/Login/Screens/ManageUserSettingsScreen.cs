@@ -189,14 +189,14 @@ namespace Core.Game.Login.Screens
         {
             // Clean generated values
 
-            foreach (GameObject obj in _availableIcons)
+            foreach (GameObject icon in _availableIcons)
             {
-                Destroy(obj);
+                Destroy(icon);
             }
 
-            foreach (GameObject obj in _availablePlans)
+            foreach (GameObject plan in _availablePlans)
             {
-                Destroy(obj);
+                Destroy(plan);
             }
 
             _nameField.text = string.Empty;
@@ -333,8 +333,7 @@ namespace Core.Game.Login.Screens
             // While the loading animation runs, interactability is left to the loading effect.
             if (!_submitButton.LoadingEffect.IsRunning)
             {
-                bool _config = _nameField.text != string.Empty && _selectedIcon > -1 && _selectedEducationalPlan != null;
-                _submitButton.Interactable = _config;
+                _submitButton.Interactable = _nameField.text != string.Empty && _selectedIcon > -1 && _selectedEducationalPlan != null;
 
             }
         }
