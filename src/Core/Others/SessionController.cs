@@ -55,13 +55,13 @@ namespace Core.Others
         { 
             get 
             {
-                bool c = false;
+                bool completed = false;
                 if (_activities != null)
                 {
                     // False while no session is set, even though nothing is left to run.
-                    c = _currentActivity >= _activities.Length;
+                    completed = _currentActivity >= _activities.Length;
                 }
-                return c;
+                return completed;
             } 
         }
         //Getters
