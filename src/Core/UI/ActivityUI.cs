@@ -341,9 +341,9 @@ namespace Core.UI
 		/// same number of Unlocks in the other branch. _manipulativeZoneButton is locked twice when
 		/// widgets are enabled, and unlocked twice to match.
 		/// </summary>
-		void ManageButtonState(bool b)
+		void ManageButtonState(bool unlocked)
 		{
-			if (b == false)
+			if (unlocked == false)
 			{
 				_audioButton.Lock();
 				_manipulativeZoneButton.Lock();
