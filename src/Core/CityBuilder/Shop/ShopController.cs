@@ -321,9 +321,9 @@ namespace Core.CityBuilder.Shop
         private void CreateCategoryMap(CBBuildingCollectionController buildingCollection)
         {
             var buildingArray = new List<BuildingDataEntityExtended>();
-            foreach (BuildingDataEntityExtended a in buildingCollection.BuildingDataDictionary.Values)
+            foreach (BuildingDataEntityExtended buildingData in buildingCollection.BuildingDataDictionary.Values)
             {
-                buildingArray.Add(a);
+                buildingArray.Add(buildingData);
             }
 
             // Ascending unlock level, so each category lists earlier-unlocked buildings first.
@@ -366,9 +366,9 @@ namespace Core.CityBuilder.Shop
 
             _notificationShopButton.Disable();
 
-            foreach (List<ShopItem> a in _categoryShopItems.Values)
+            foreach (List<ShopItem> categoryItems in _categoryShopItems.Values)
             {
-                foreach (ShopItem item in a)
+                foreach (ShopItem item in categoryItems)
                 {
                     // A badge marks a free building the player has not placed yet.
                     if (item.Quantity == 0 && item.State == ShopItem.States.Free)
@@ -449,14 +449,14 @@ namespace Core.CityBuilder.Shop
                 GameController.Instance.PickableSystem.LastPickedObject.Building.Row);
         }
 
-        private void OnCollisionStateIsChanged(bool b)
+        private void OnCollisionStateIsChanged(bool collisionState)
         {
-            UpdateConfirmButtons(b);
+            UpdateConfirmButtons(collisionState);
         }
 
-        private void UpdateConfirmButtons(bool b)
+        private void UpdateConfirmButtons(bool collisionState)
         {
-            if (b)
+            if (collisionState)
             {
                 // True means a collision, shown with the unable sprite; only the first confirm
                 // button is updated.
