@@ -169,9 +169,9 @@ namespace Core.Game.Login.Screens
 		private void Awake()
 		{
 			base.Awake();
-			foreach (GameObject i in _mobileOnlyGameObjects)
+			foreach (GameObject mobileOnlyObject in _mobileOnlyGameObjects)
 			{
-				i.SetActive(false);
+				mobileOnlyObject.SetActive(false);
 			}
 		}
 
