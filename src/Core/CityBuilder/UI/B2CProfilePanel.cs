@@ -124,11 +124,11 @@ namespace Core.CityBuilder.UI
             _usersDropDown.SetActive(!_isUsersDropDownShown);
             if (!AlleraLoginData.SchoolCodeOption)
             {
-                foreach (GameObject t in _disablingGameObjects)
+                foreach (GameObject disablingObject in _disablingGameObjects)
                 {
                     // Restores the hidden objects when the dropdown closes, and hides them when it
                     // opens; this is skipped for school codes.
-                    t.SetActive(_isUsersDropDownShown);
+                    disablingObject.SetActive(_isUsersDropDownShown);
                 }   
             }
             _isUsersDropDownShown = !_isUsersDropDownShown;
