@@ -581,22 +581,22 @@ namespace Core.TranslationModule.Components
                 if (idValue != null && encodedString[i] == ID_PREFIX_SUFFIX_CHAR)
                 {
 
-                    string value0 = string.Empty;
+                    string idText = string.Empty;
                     
                     if (idValue != keyToIgnore)
                     {
                         keyIds.Add(idValue);
                         if (idValue.Length > 0 && idValue[0] == NUMBER_ID_PREFIX_CHAR)
                         {
-                            value0 = GetNumberByLanguageSeparator(idValue);
+                            idText = GetNumberByLanguageSeparator(idValue);
                         }
                         else
                         {
-                            value0 = DecodeStringIntoText(keyIds, isMicroStatement, idValue);
+                            idText = DecodeStringIntoText(keyIds, isMicroStatement, idValue);
                         }
                     }
 
-                    decodedString += value0;
+                    decodedString += idText;
                     idValue = null;
                     continue;
                 }
