@@ -873,11 +873,11 @@ namespace Core.Contents
                 }
 
                 length += 1;
-                var array = new int[length];
+                var bucketCounts = new int[length];
                 //Reset count array
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < bucketCounts.Length; i++)
                 {
-                    array[i] = 0;
+                    bucketCounts[i] = 0;
                 }
 
                 int index = -1;
@@ -914,20 +914,20 @@ namespace Core.Contents
                         continue;
                     }
 
-                    array[value]++;
+                    bucketCounts[value]++;
                 }
 
                 if (index != -1)
                 {
                     // This is the count of statements from the first unrecorded one to the end of
                     // the pack. For 10 statements with index 6 it stores 4.
-                    array[array.Length - 1] = _hyperStepHits.Length - index;
+                    bucketCounts[bucketCounts.Length - 1] = _hyperStepHits.Length - index;
                 }
 
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < bucketCounts.Length; i++)
                 {
-                    metric.metric += array[i] != 0 ? array[i].ToString() : "0";
-                    if (i < array.Length - 1)
+                    metric.metric += bucketCounts[i] != 0 ? bucketCounts[i].ToString() : "0";
+                    if (i < bucketCounts.Length - 1)
                     {
                         metric.metric += "-";
                     }
