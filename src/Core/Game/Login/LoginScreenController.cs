@@ -211,14 +211,14 @@ namespace Core.Game.Login
                 _inputFields != null && _inputFields.Length > 0)
             {
                 int lenght = _inputFields.Length;
-                int aux = _selectedInput < 0 ? lenght - 1 : _selectedInput;
+                int startIndex = _selectedInput < 0 ? lenght - 1 : _selectedInput;
                 // Steps to the next active, interactable field and wraps around. With nothing
                 // selected (-1) it starts at 0. If no field qualifies, it stops after a full cycle
                 // back on the start field, or on the last field when starting from -1.
                 do
                 {
                     _selectedInput = (_selectedInput + 1) % lenght;
-                } while (_selectedInput != aux &&
+                } while (_selectedInput != startIndex &&
                         (!_inputFields[_selectedInput].gameObject.activeSelf ||
                          !_inputFields[_selectedInput].gameObject.activeInHierarchy ||
                          !_inputFields[_selectedInput].interactable)
