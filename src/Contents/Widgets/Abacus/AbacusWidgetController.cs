@@ -138,23 +138,23 @@ namespace Contents.Widgets.Abacus
         private IEnumerator UpdateNumberNextFrame()
         {
             yield return null;
-            int num = 0;
+            int abacusValue = 0;
             if (_abacusComposition == AbacusComposition.dual)
             {
                 // For example, 3 balls on pole 0 and 2 on pole 1 give 23.
-                num = _abacus[0].TotalBalls + _abacus[1].TotalBalls * 10;
+                abacusValue = _abacus[0].TotalBalls + _abacus[1].TotalBalls * 10;
             }
             else
             {
-                num = _abacus[0].TotalBalls;
+                abacusValue = _abacus[0].TotalBalls;
                 for (int i = 1; i < _abacus.Length; i++)
                 {
                     // Pole i is weighted by 10 to the power i, for example 1, 2, 0, 1 balls give
                     // 1021.
-                    num += _abacus[i].TotalBalls * (int)Mathf.Pow(10, i);
+                    abacusValue += _abacus[i].TotalBalls * (int)Mathf.Pow(10, i);
                 }
             }
-            _number.text = Utils.UtilFunctions.NumberToString(num);
+            _number.text = Utils.UtilFunctions.NumberToString(abacusValue);
 
         }
     }
