@@ -87,7 +87,7 @@ namespace Contents.Widgets.Abacus
         {
             _abacusComposition = (AbacusComposition)composition;
 
-            switch ((AbacusComposition)_abacusComposition)
+            switch (_abacusComposition)
             {
                 case AbacusComposition.dual:
                     for (int i = 0; i < 2; i++)
