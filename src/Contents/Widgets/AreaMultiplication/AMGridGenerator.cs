@@ -1222,7 +1222,7 @@ namespace Contents.Widgets.AreaMultiplication
         {
             foreach (var disposableItem in disposableList)
             {
-                ((IAMDisposable)disposableItem).Dispose();
+                disposableItem.Dispose();
             }
             disposableList.Clear();
         }
