@@ -321,19 +321,18 @@ namespace Contents.Widgets.Geopla.Shape
         {
             get
             {
-                var result = false;
-                var result2 = false;
+                var lengthDiffers = false;
+                var angleDiffers = false;
                 float currentAngle = -1f;
-                // Outer loop stops at the first mismatch. result means a length differs and
-                // result2 means an angle differs.
-                for (int i = 0; i < _vectorsList.Count && !result && !result2; i++)
+                // Outer loop stops at the first mismatch.
+                for (int i = 0; i < _vectorsList.Count && !lengthDiffers && !angleDiffers; i++)
                 {
                     var vector = _vectorsList[i];
 
                     var currentVectorPosition =
                         vector.B.transform.position - vector.A.transform.position;
                     
-                    for (int j = 0; j < _vectorsList.Count && !result; j++)
+                    for (int j = 0; j < _vectorsList.Count && !lengthDiffers; j++)
                     {
                         var vectorToIterate = _vectorsList[j];
                             
@@ -344,7 +343,7 @@ namespace Contents.Widgets.Geopla.Shape
                             var currentLenght = (float)Math.Round(currentVectorPosition.magnitude,2);
                             var vectorToIterateLenght = (float)Math.Round(vectorToIteratePosition.magnitude,2);
                             
-                            result = currentLenght != vectorToIterateLenght;
+                            lengthDiffers = currentLenght != vectorToIterateLenght;
                         }
                     }
 
@@ -361,13 +360,13 @@ namespace Contents.Widgets.Geopla.Shape
                     }
                     else
                     {
-                        result2 = vectorAngle != currentAngle;                        
+                        angleDiffers = vectorAngle != currentAngle;                        
                         
                     }
                 }
 
                 // With no sides, both flags stay false, so the result is true.
-                return !result && !result2;
+                return !lengthDiffers && !angleDiffers;
             }
         }
         
