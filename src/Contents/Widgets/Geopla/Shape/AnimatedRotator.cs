@@ -72,9 +72,9 @@ namespace Contents.Widgets.Geopla.Shape
 
             }
             // The loop can stop short of t = 1, so the exact final angle is set here.
-            Vector3 rotation2 = tmpParent.eulerAngles;
-            rotation2 = new Vector3(rotation2.x, rotation2.y, angle);
-            tmpParent.eulerAngles = rotation2;
+            Vector3 finalRotation = tmpParent.eulerAngles;
+            finalRotation = new Vector3(finalRotation.x, finalRotation.y, angle);
+            tmpParent.eulerAngles = finalRotation;
             _shape.transform.SetParent(previousParent);
             OnRotationAnimationEnd?.Invoke();
         }
