@@ -80,8 +80,8 @@ namespace Contents.Widgets.Base10
             {
                 for (int i = 0; i < lValue; i++)
                 {
-                    Image aux = Instantiate(_regletImage, transform);
-                    _composingReglets.Add(aux);
+                    Image cellImage = Instantiate(_regletImage, transform);
+                    _composingReglets.Add(cellImage);
                 }
             }
             else
@@ -111,7 +111,7 @@ namespace Contents.Widgets.Base10
             // for 3 cells at -w.
             int groups = _composingReglets.Count / 2;
             float rest = _composingReglets.Count % 2 == 0 ? - _regletImage.rectTransform.sizeDelta.x / 2 : 0;
-            float aux = -(_regletImage.rectTransform.sizeDelta.x * groups + rest);
+            float cellPosition = -(_regletImage.rectTransform.sizeDelta.x * groups + rest);
 
             int rot = Mathf.RoundToInt(transform.localEulerAngles.x);
 
@@ -140,13 +140,13 @@ namespace Contents.Widgets.Base10
             {
                 Vector3 pos = _composingReglets[i].rectTransform.anchoredPosition3D;
                 if (vert)
-                    pos.x = aux;
+                    pos.x = cellPosition;
                 else
-                    pos.y = aux;
+                    pos.y = cellPosition;
 
                 _composingReglets[i].rectTransform.anchoredPosition3D = pos;
                 // The step uses cell width on both axes, so cells are assumed square.
-                aux += _regletImage.rectTransform.sizeDelta.x;
+                cellPosition += _regletImage.rectTransform.sizeDelta.x;
             }
 
             UpdatePanelPosition();
@@ -278,10 +278,10 @@ namespace Contents.Widgets.Base10
             {
                 // Moves the value panel past the rod's end: half the cells times width, two cell
                 // heights, plus half a cell for odd values.
-                float aux = Mathf.RoundToInt(_value / 2) * _regletImage.rectTransform.sizeDelta.x + _regletImage.rectTransform.sizeDelta.y *2 + (_value % 2 == 0 ? 0 : _regletImage.rectTransform.sizeDelta.x / 2);
-                _panel.anchoredPosition = new Vector2(0, aux);
-                aux = Mathf.RoundToInt(otherReglet._value / 2) * otherReglet._regletImage.rectTransform.sizeDelta.x + otherReglet._regletImage.rectTransform.sizeDelta.y * 2 + (otherReglet._value % 2 == 0 ? 0 : otherReglet._regletImage.rectTransform.sizeDelta.x / 2);
-                otherReglet._panel.anchoredPosition = new Vector2(0, aux);
+                float panelY = Mathf.RoundToInt(_value / 2) * _regletImage.rectTransform.sizeDelta.x + _regletImage.rectTransform.sizeDelta.y *2 + (_value % 2 == 0 ? 0 : _regletImage.rectTransform.sizeDelta.x / 2);
+                _panel.anchoredPosition = new Vector2(0, panelY);
+                panelY = Mathf.RoundToInt(otherReglet._value / 2) * otherReglet._regletImage.rectTransform.sizeDelta.x + otherReglet._regletImage.rectTransform.sizeDelta.y * 2 + (otherReglet._value % 2 == 0 ? 0 : otherReglet._regletImage.rectTransform.sizeDelta.x / 2);
+                otherReglet._panel.anchoredPosition = new Vector2(0, panelY);
 
                 _panel.rotation = Quaternion.Euler(0, 0, -90);
                 otherReglet._panel.rotation = Quaternion.Euler(0, 0, -90);
@@ -351,15 +351,15 @@ namespace Contents.Widgets.Base10
                 _panel.anchoredPosition = new Vector2(-100, 0);
             else if (_panel.localEulerAngles.z == 90)
             {
-                float aux = -Mathf.RoundToInt(_value / 2) * _regletImage.rectTransform.sizeDelta.x - _regletImage.rectTransform.sizeDelta.y * 2 - (_value % 2 == 0 ? 0 : _regletImage.rectTransform.sizeDelta.x / 2);
-                _panel.anchoredPosition = new Vector2(0, aux);
+                float panelY = -Mathf.RoundToInt(_value / 2) * _regletImage.rectTransform.sizeDelta.x - _regletImage.rectTransform.sizeDelta.y * 2 - (_value % 2 == 0 ? 0 : _regletImage.rectTransform.sizeDelta.x / 2);
+                _panel.anchoredPosition = new Vector2(0, panelY);
             }
             else if(_panel.localEulerAngles.z == 180)
                 _panel.anchoredPosition = new Vector2(100, 0);
             else if(_panel.localEulerAngles.z == 270)
             {
-                float aux = Mathf.RoundToInt(_value / 2) * _regletImage.rectTransform.sizeDelta.x + _regletImage.rectTransform.sizeDelta.y * 2 + (_value % 2 == 0 ? 0 : _regletImage.rectTransform.sizeDelta.x / 2);
-                _panel.anchoredPosition = new Vector2(0, aux);
+                float panelY = Mathf.RoundToInt(_value / 2) * _regletImage.rectTransform.sizeDelta.x + _regletImage.rectTransform.sizeDelta.y * 2 + (_value % 2 == 0 ? 0 : _regletImage.rectTransform.sizeDelta.x / 2);
+                _panel.anchoredPosition = new Vector2(0, panelY);
             }
         }
 
