@@ -1068,34 +1068,34 @@ namespace Contents.Widgets.Geopla.Shape
             var u = (float)0;
             var v = (float)0;
 
-            var temp = new Vector2[VertexsCount];
+            var vertices = new Vector2[VertexsCount];
 
             var currentVector = VectorsList[0];
             for(var i = 0 ; i < VectorsList.Count; i++)
             {
 
                 // Positions are rounded to 2 decimals so float noise does not change the result.
-                temp[i].x = (float)Math.Round(currentVector.A.transform.position.x, 2);
-                temp[i].y = (float)Math.Round(currentVector.A.transform.position.y, 2);
+                vertices[i].x = (float)Math.Round(currentVector.A.transform.position.x, 2);
+                vertices[i].y = (float)Math.Round(currentVector.A.transform.position.y, 2);
                 currentVector = currentVector.RightAdjacentVector;
             }
             
-            for(var rep = 0; rep < temp.Length; rep++)
+            for(var rep = 0; rep < vertices.Length; rep++)
             {
                 // Dividing by the minimum vertex distance turns world units into grid steps, so
                 // one grid cell has area 1.
-                temp[rep].x = temp[rep].x / GPGridController.Instance.MinGPVertexDistance;
-                temp[rep].y = temp[rep].y / GPGridController.Instance.MinGPVertexDistance;
+                vertices[rep].x = vertices[rep].x / GPGridController.Instance.MinGPVertexDistance;
+                vertices[rep].y = vertices[rep].y / GPGridController.Instance.MinGPVertexDistance;
             }
             
             // For a square with corners (0,0), (2,0), (2,2), (0,2), u - v is 8, giving an area of
             // 4. The sign depends on the winding direction, which is why the absolute value is
             // taken.
-            for(var i = 0; i < temp.Length; i++)
+            for(var i = 0; i < vertices.Length; i++)
             {
 
-                u = u + temp[i].x * temp[(i + 1) % temp.Length].y;
-                v = v + temp[(i + 1) % temp.Length].x * temp[i].y;
+                u = u + vertices[i].x * vertices[(i + 1) % vertices.Length].y;
+                v = v + vertices[(i + 1) % vertices.Length].x * vertices[i].y;
                 
             }
 
