@@ -654,8 +654,7 @@ namespace Contents.Widgets.Geopla.Shape
                     float sa = Mathf.Sin(angle);
                     float rotRPX = ((RotPoint.x) * ca) - ((RotPoint.y) * sa);
                     float rotRPY = ((RotPoint.x) * sa) + ((RotPoint.y) * ca);
-                    var temp = new Vector2(rotRPX + averagePosition.x, rotRPY + averagePosition.y);
-                    points[i] = temp;
+                    points[i] = new Vector2(rotRPX + averagePosition.x, rotRPY + averagePosition.y);
                 }
             }
             
