@@ -173,19 +173,19 @@ namespace Contents.Widgets.LNBLocation.Planets
             
             var time = 0f;
             var selectionImage = _outline.GetComponent<Image>();
-            var tmp = selectionImage.color;
+            var outlineColor = selectionImage.color;
             // Sin goes negative half the time; those frames clamp to invisible, which gives the
             // blink its pauses.
             while (time < 15)
             {
-                tmp.a = Mathf.Sin(time);
-                selectionImage.color = tmp;
+                outlineColor.a = Mathf.Sin(time);
+                selectionImage.color = outlineColor;
                 time += Time.deltaTime * 5;
                 yield return null;
             }
             _outline.SetActive(false);
-            tmp.a = 1;
-            selectionImage.color = tmp;
+            outlineColor.a = 1;
+            selectionImage.color = outlineColor;
             
             _planetController.CanSelectPlanet = true;
             _a65Controller.InHelp = false;
