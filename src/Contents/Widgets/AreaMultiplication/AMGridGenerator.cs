@@ -365,8 +365,7 @@ namespace Contents.Widgets.AreaMultiplication
             }
             // Every failing path has already returned, so this only ever evaluates to true. The
             // cached fields keep the outcome of the last call.
-            bool result = _cachedAreFullGridsMultiplicationsCorrect && _cachedAreThereNoShadowsOrItsDraggingShadow && _cachedIsValidationOk && !_cachedIsDragging;
-            return result;
+            return _cachedAreFullGridsMultiplicationsCorrect && _cachedAreThereNoShadowsOrItsDraggingShadow && _cachedIsValidationOk && !_cachedIsDragging;
         }
 
         public void StartGridCreation(int columnPosition, int rowPosition, AMGridDecoration decoration)
