@@ -500,7 +500,7 @@ namespace Contents.Widgets.NumericGrid
         private void CellNumberChanged(string text)
         {
             // Any edit to a cell whose target is shown clears its feedback first.
-            if((int)_textState == (int)CellState.ShowText)
+            if(_textState == CellState.ShowText)
             {
                 ChangeState(CellState.Neutral);
             }
