@@ -21,20 +21,18 @@ namespace Contents.Widgets.Geopla.GridGenerators
             var pivotY = pivotX * 0.86605f * 2f;
             var initialPoint = new Vector2(minBounds.position.x + pivotX / 2, maxBounds.position.y - pivotY / 2);
 
-            // Here "column" walks rows and "row" walks columns; the names are swapped relative to
-            // the bounds.
-            for (int column = 0; column < maxRows; column++)
+            for (int row = 0; row < maxRows; row++)
             {
-                for (int row = 0; row < maxColumns; row++)
+                for (int column = 0; column < maxColumns; column++)
                 {
-                    if (column % 2 == 0 && (row % 2 == 0))
+                    if (row % 2 == 0 && (column % 2 == 0))
                     {
-                        points.Add(new Vector2(row * pivotX, (-column) * pivotY) + initialPoint);
+                        points.Add(new Vector2(column * pivotX, (-row) * pivotY) + initialPoint);
                     }
 
-                    if ((column % 2 != 0) && (row % 2 != 0))
+                    if ((row % 2 != 0) && (column % 2 != 0))
                     {
-                        points.Add(new Vector2(row * pivotX, (-column) * pivotY) + initialPoint);
+                        points.Add(new Vector2(column * pivotX, (-row) * pivotY) + initialPoint);
                     }
                 }
             }
