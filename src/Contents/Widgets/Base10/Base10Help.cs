@@ -51,20 +51,20 @@ namespace Contents.Widgets.Base10
                 // at x + 0.75.
                 for (int i = 0; i < numberDecompositionA._units; i++)
                 {
-                    _base10.CreateRegletExplicit(0, false, _transformA.position + new Vector3(0.25f * i, -0.1f, 0), false);
+                    _base10.CreateRegletExplicit(Reglet.Types.Reglet1, false, _transformA.position + new Vector3(0.25f * i, -0.1f, 0), false);
                 }
                 for (int i = 0; i < numberDecompositionA._tens; i++)
                 {
                     // Subtracting a negative x offset moves each ten to the right; all tens share
                     // a row 2 below the anchor.
-                    _base10.CreateRegletExplicit(1, false, _transformA.position - new Vector3(-0.25f * i, 2, 0), false);
+                    _base10.CreateRegletExplicit(Reglet.Types.Reglet10, false, _transformA.position - new Vector3(-0.25f * i, 2, 0), false);
                 }
                 int auxHundredPos = 1;
                 for (int i = 0; i < numberDecompositionA._hundreds; i++)
                 {
                     // The sign flip staggers hundreds up and down by 0.1 around 3.5 below the
                     // anchor, so with the 0.4 step each one overlaps its neighbour in a zig-zag.
-                    _base10.CreateRegletExplicit(2, false, _transformA.position - new Vector3(-0.6f - 0.4f * i, 3.5f + 0.1f * auxHundredPos, 0), false);
+                    _base10.CreateRegletExplicit(Reglet.Types.Reglet100, false, _transformA.position - new Vector3(-0.6f - 0.4f * i, 3.5f + 0.1f * auxHundredPos, 0), false);
                     auxHundredPos = -auxHundredPos;
                 }
                 for (int i = 0; i < numberDecompositionA._thousands; i++)
@@ -72,8 +72,8 @@ namespace Contents.Widgets.Base10
                     // Six thousands fit on the first row at 5.6 below; the seventh onward wrap to
                     // a second row at 6, restarting x via i % 6, so a twelfth would sit on the
                     // sixth.
-                    if (i < 6) _base10.CreateRegletExplicit(3, false, _transformA.position - new Vector3(-0.6f - 0.6f * i, 5.6f, 0), false);
-                    else _base10.CreateRegletExplicit(3, false, _transformA.position - new Vector3(-0.6f - (i%6) * 0.6f, 6f, 0), false);
+                    if (i < 6) _base10.CreateRegletExplicit(Reglet.Types.Reglet1000, false, _transformA.position - new Vector3(-0.6f - 0.6f * i, 5.6f, 0), false);
+                    else _base10.CreateRegletExplicit(Reglet.Types.Reglet1000, false, _transformA.position - new Vector3(-0.6f - (i%6) * 0.6f, 6f, 0), false);
                 }
             }
 
@@ -83,22 +83,22 @@ namespace Contents.Widgets.Base10
             {             
                 for (int i = 0; i < numberDecompositionB._units; i++)
                 {
-                    _base10.CreateRegletExplicit(0, false, _transformB.position + new Vector3(0.25f * i, -0.1f, 0), false);
+                    _base10.CreateRegletExplicit(Reglet.Types.Reglet1, false, _transformB.position + new Vector3(0.25f * i, -0.1f, 0), false);
                 }
                 for (int i = 0; i < numberDecompositionB._tens; i++)
                 {
-                    _base10.CreateRegletExplicit(1, false, _transformB.position - new Vector3(-0.25f * i, 2, 0), false);
+                    _base10.CreateRegletExplicit(Reglet.Types.Reglet10, false, _transformB.position - new Vector3(-0.25f * i, 2, 0), false);
                 }
                 int auxHundredPos = 1;
                 for (int i = 0; i < numberDecompositionB._hundreds; i++)
                 {
-                    _base10.CreateRegletExplicit(2, false, _transformB.position - new Vector3(-0.6f - 0.4f * i, 3.5f + 0.1f * auxHundredPos, 0), false);
+                    _base10.CreateRegletExplicit(Reglet.Types.Reglet100, false, _transformB.position - new Vector3(-0.6f - 0.4f * i, 3.5f + 0.1f * auxHundredPos, 0), false);
                     auxHundredPos = -auxHundredPos;
                 }
                 for (int i = 0; i < numberDecompositionB._thousands; i++)
                 {
-                    if (i < 6) _base10.CreateRegletExplicit(3, false, _transformB.position - new Vector3(-0.6f - 0.6f * i, 5.6f, 0), false);
-                    else _base10.CreateRegletExplicit(3, false, _transformB.position - new Vector3(-0.6f - (i % 6) * 0.6f, 6f, 0), false);
+                    if (i < 6) _base10.CreateRegletExplicit(Reglet.Types.Reglet1000, false, _transformB.position - new Vector3(-0.6f - 0.6f * i, 5.6f, 0), false);
+                    else _base10.CreateRegletExplicit(Reglet.Types.Reglet1000, false, _transformB.position - new Vector3(-0.6f - (i % 6) * 0.6f, 6f, 0), false);
                 }
             }
         }
