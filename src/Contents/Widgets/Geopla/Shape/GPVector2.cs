@@ -141,9 +141,9 @@ namespace Contents.Widgets.Geopla.Shape
         /// </summary>
         public static GPVector2 CreateVector(GPVertex vertexA, GPVertex vertexB, Transform parent, GPShape shape, GPColorsTool.MaterialAndColor materialAndColor, Type type, GPMeasurePanel measurePanel = null)
         {
-            GameObject gameObject = new GameObject();
+            GameObject vectorObject = new GameObject();
 
-            GPVector2 gpVector = gameObject.AddComponent<GPVector2>();
+            GPVector2 gpVector = vectorObject.AddComponent<GPVector2>();
             gpVector.gameObject.AddComponent<RectTransform>();
             gpVector.transform.SetParent(parent);
             gpVector.transform.position = parent.position;
