@@ -59,13 +59,13 @@ namespace Contents.Widgets.Base10
                     // a row 2 below the anchor.
                     _base10.CreateRegletExplicit(Reglet.Types.Reglet10, false, _transformA.position - new Vector3(-0.25f * i, 2, 0), false);
                 }
-                int auxHundredPos = 1;
+                int hundredStaggerSign = 1;
                 for (int i = 0; i < numberDecompositionA._hundreds; i++)
                 {
                     // The sign flip staggers hundreds up and down by 0.1 around 3.5 below the
                     // anchor, so with the 0.4 step each one overlaps its neighbour in a zig-zag.
-                    _base10.CreateRegletExplicit(Reglet.Types.Reglet100, false, _transformA.position - new Vector3(-0.6f - 0.4f * i, 3.5f + 0.1f * auxHundredPos, 0), false);
-                    auxHundredPos = -auxHundredPos;
+                    _base10.CreateRegletExplicit(Reglet.Types.Reglet100, false, _transformA.position - new Vector3(-0.6f - 0.4f * i, 3.5f + 0.1f * hundredStaggerSign, 0), false);
+                    hundredStaggerSign = -hundredStaggerSign;
                 }
                 for (int i = 0; i < numberDecompositionA._thousands; i++)
                 {
@@ -89,11 +89,11 @@ namespace Contents.Widgets.Base10
                 {
                     _base10.CreateRegletExplicit(Reglet.Types.Reglet10, false, _transformB.position - new Vector3(-0.25f * i, 2, 0), false);
                 }
-                int auxHundredPos = 1;
+                int hundredStaggerSign = 1;
                 for (int i = 0; i < numberDecompositionB._hundreds; i++)
                 {
-                    _base10.CreateRegletExplicit(Reglet.Types.Reglet100, false, _transformB.position - new Vector3(-0.6f - 0.4f * i, 3.5f + 0.1f * auxHundredPos, 0), false);
-                    auxHundredPos = -auxHundredPos;
+                    _base10.CreateRegletExplicit(Reglet.Types.Reglet100, false, _transformB.position - new Vector3(-0.6f - 0.4f * i, 3.5f + 0.1f * hundredStaggerSign, 0), false);
+                    hundredStaggerSign = -hundredStaggerSign;
                 }
                 for (int i = 0; i < numberDecompositionB._thousands; i++)
                 {
