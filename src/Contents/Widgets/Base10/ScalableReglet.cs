@@ -75,10 +75,10 @@ namespace Contents.Widgets.Base10
         private void Generate(int nValue)
         {
             // Positive difference adds cells, negative removes them from the front of the list.
-            var lValue = _composingReglets == null ? nValue : nValue - _composingReglets.Count;
-            if (lValue >= 0)
+            var cellDifference = _composingReglets == null ? nValue : nValue - _composingReglets.Count;
+            if (cellDifference >= 0)
             {
-                for (int i = 0; i < lValue; i++)
+                for (int i = 0; i < cellDifference; i++)
                 {
                     Image cellImage = Instantiate(_regletImage, transform);
                     _composingReglets.Add(cellImage);
@@ -86,13 +86,13 @@ namespace Contents.Widgets.Base10
             }
             else
             {
-                for (int i = 0; i < -lValue; i++)
+                for (int i = 0; i < -cellDifference; i++)
                 {
                     // Destroy is deferred, so the objects are removed from the list in a separate
                     // pass.
                     Destroy(_composingReglets[i].gameObject);
                 }
-                for (int i = 0; i < -lValue; i++)
+                for (int i = 0; i < -cellDifference; i++)
                     _composingReglets.RemoveAt(0);
             }
 
