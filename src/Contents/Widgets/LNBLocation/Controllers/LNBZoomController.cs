@@ -175,10 +175,10 @@ namespace Contents.Widgets.LNBLocation.Controllers
         /// </summary>
         public void MarkSelectedPlanet(float planetNumber)
         {
-            var auxObject = Instantiate(_zoomZoneMark, _sliderLineController._lineTransform);
-            _planetMark = auxObject;
+            var planetMark = Instantiate(_zoomZoneMark, _sliderLineController._lineTransform);
+            _planetMark = planetMark;
 
-            auxObject.transform.localScale = new Vector3(0.1f, 1.1f, 1.1f);
+            planetMark.transform.localScale = new Vector3(0.1f, 1.1f, 1.1f);
 
             // The two Abs terms cancel, so this equals IntervalNumber.
             var tickQuantity = Mathf.Abs(_poolingController.BottomLine.LinePosts[0].PostNumber) + _poolingController.IntervalNumber - Mathf.Abs(_poolingController.BottomLine.LinePosts[0].PostNumber);
@@ -188,7 +188,7 @@ namespace Contents.Widgets.LNBLocation.Controllers
             // of that post.
             var percentage = (planetObjective - initialObjective) / tickQuantity;
 
-            auxObject.transform.localPosition = new Vector3(_poolingController.BottomLine.LinePosts[0].transform.localPosition.x + (50 * percentage), 0, 0);
+            planetMark.transform.localPosition = new Vector3(_poolingController.BottomLine.LinePosts[0].transform.localPosition.x + (50 * percentage), 0, 0);
         }
 
         public void DeselectPlanet()
@@ -254,7 +254,7 @@ namespace Contents.Widgets.LNBLocation.Controllers
                 _poolingController.AddLastNumbers();
 
                 _zoomAnimationController.gameObject.SetActive(true);
-                GameObject auxObject = null;
+                GameObject zoomMark = null;
 
                                 
                 // The post's side sets the new start: right post starts at its number, left post
@@ -262,27 +262,27 @@ namespace Contents.Widgets.LNBLocation.Controllers
                 // interval next to or around that post.
                 if(_actualPost.CompareTag(TAG_RIGHT_POST))
                 {
-                    auxObject = Instantiate(_zoomZoneMark, prefabObjectController._lineTransform);
-                    auxObject.transform.localPosition = parentTransform.localPosition + new Vector3(actualLineRect.width / 2, 0, 0);
+                    zoomMark = Instantiate(_zoomZoneMark, prefabObjectController._lineTransform);
+                    zoomMark.transform.localPosition = parentTransform.localPosition + new Vector3(actualLineRect.width / 2, 0, 0);
 
                     _poolingController.StartingNumber = actualLinePostController.PostNumber;
                 }
                 else if(_actualPost.CompareTag(TAG_LEFT_POST))
                 {
-                    auxObject = Instantiate(_zoomZoneMark, prefabObjectController._lineTransform);
-                    auxObject.transform.localPosition = parentTransform.localPosition - new Vector3(actualLineRect.width / 2, 0, 0);
+                    zoomMark = Instantiate(_zoomZoneMark, prefabObjectController._lineTransform);
+                    zoomMark.transform.localPosition = parentTransform.localPosition - new Vector3(actualLineRect.width / 2, 0, 0);
 
                     _poolingController.StartingNumber = actualLinePostController.PostNumber - _poolingController.IntervalNumber;
                 }
                 else if(_actualPost.CompareTag(TAG_CENTER_POST))
                 {
-                    auxObject = Instantiate(_zoomZoneMark, prefabObjectController._lineTransform);
-                    auxObject.transform.localPosition = parentTransform.localPosition;
+                    zoomMark = Instantiate(_zoomZoneMark, prefabObjectController._lineTransform);
+                    zoomMark.transform.localPosition = parentTransform.localPosition;
 
                     _poolingController.StartingNumber = actualLinePostController.PostNumber - _poolingController.IntervalNumber / 2;
                 }
                 
-                prefabObjectController.ZoomMark = auxObject;
+                prefabObjectController.ZoomMark = zoomMark;
                 // Index 2 in the movement controller's line list is where the history line goes.
                 _movementController._lines.Insert(2, prefabObjectController);
 
@@ -351,9 +351,9 @@ namespace Contents.Widgets.LNBLocation.Controllers
 
                 if ((_a65Controller.InTutorial || _a65Controller.InHelp) && _actualPost.CompareTag(TAG_RIGHT_POST))
                 {
-                    var auxLinePost = _actualPost.transform.parent.parent.GetComponent<LinePostController>();
+                    var linePost = _actualPost.transform.parent.parent.GetComponent<LinePostController>();
 
-                    OnRightColliderEnter?.Invoke(auxLinePost);
+                    OnRightColliderEnter?.Invoke(linePost);
 
                     // A post carries one tag, so the return only skips the left-post check.
                     return;
@@ -361,9 +361,9 @@ namespace Contents.Widgets.LNBLocation.Controllers
 
                 if ((_a65Controller.InTutorial || _a65Controller.InHelp) && _actualPost.CompareTag(TAG_LEFT_POST))
                 {
-                    var auxLinePost = _actualPost.transform.parent.parent.GetComponent<LinePostController>();
+                    var linePost = _actualPost.transform.parent.parent.GetComponent<LinePostController>();
 
-                    OnLeftColliderEnter?.Invoke(auxLinePost);
+                    OnLeftColliderEnter?.Invoke(linePost);
                 }
             }
         }
