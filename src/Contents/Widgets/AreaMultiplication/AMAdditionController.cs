@@ -227,24 +227,24 @@ namespace Contents.Widgets.AreaMultiplication
 
             foreach (var grid in _gridGenerator.CurrentGridList)
             {
-                List<AMFullGrid> gridAuxList = new List<AMFullGrid>();
+                List<AMFullGrid> alignedGrids = new List<AMFullGrid>();
 
                 switch(_gridGenerator.CurrentAlignmentType)
                 {
                     case AMGridValidator.AlignmentType.Row:
                         // A grid counts as partially aligned when another grid shares its rows (or
                         // columns, for Column alignment); Undetermined is treated as Row.
-                        gridAuxList = _gridGenerator.CurrentGridList.FindAll(x => x.GridDefinition.AreRowsAlignedWithGrid(grid.GridDefinition) && !(x == grid));
+                        alignedGrids = _gridGenerator.CurrentGridList.FindAll(x => x.GridDefinition.AreRowsAlignedWithGrid(grid.GridDefinition) && !(x == grid));
                         break;
                     case AMGridValidator.AlignmentType.Column:
-                        gridAuxList = _gridGenerator.CurrentGridList.FindAll(x => x.GridDefinition.AreColumnsAlignedWithGrid(grid.GridDefinition) && !(x == grid));
+                        alignedGrids = _gridGenerator.CurrentGridList.FindAll(x => x.GridDefinition.AreColumnsAlignedWithGrid(grid.GridDefinition) && !(x == grid));
                         break;
                     case AMGridValidator.AlignmentType.Undetermined:
-                        gridAuxList = _gridGenerator.CurrentGridList.FindAll(x => x.GridDefinition.AreRowsAlignedWithGrid(grid.GridDefinition) && !(x == grid));
+                        alignedGrids = _gridGenerator.CurrentGridList.FindAll(x => x.GridDefinition.AreRowsAlignedWithGrid(grid.GridDefinition) && !(x == grid));
                         break;
                 }
 
-                if (gridAuxList.Count > 0)
+                if (alignedGrids.Count > 0)
                 {
                     parcialGridsAnswered++;
                 }
