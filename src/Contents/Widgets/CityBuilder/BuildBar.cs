@@ -116,17 +116,17 @@ namespace Contents.Widgets.CityBuilder
         /// </summary>
         public void DeactivateRndBuilder()
         {
-            List<int> lst = new List<int>();
+            List<int> activeBuilderIndices = new List<int>();
 
             for (int i = 0; i < Builders.Count; i++)
             {
                 if (Builders[i].gameObject.activeSelf)
                 {
-                    lst.Add(i);
+                    activeBuilderIndices.Add(i);
                 }
             }
 
-            Builders[lst[UnityEngine.Random.Range(0,lst.Count)]].gameObject.SetActive(false);
+            Builders[activeBuilderIndices[UnityEngine.Random.Range(0,activeBuilderIndices.Count)]].gameObject.SetActive(false);
         }
 
         /// <summary>
