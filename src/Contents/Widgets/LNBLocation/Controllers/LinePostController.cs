@@ -49,20 +49,20 @@ namespace Contents.Widgets.LNBLocation.Controllers
         public void SetText(float value)
         {
             _postNumber = value;
-            string auxString = "";
+            string postText = "";
 
             if (_a65Controller.PackInfos[_a65Controller.CurrentPack].isResultInteger)
             {
-                auxString = UtilFunctions.NumberToString(Mathf.FloorToInt(_postNumber));
+                postText = UtilFunctions.NumberToString(Mathf.FloorToInt(_postNumber));
             }
             else if ((_a65Controller.PackInfos[_a65Controller.CurrentPack].specialTrait == A65Controller.SpecialTrait.Exception)
                 && (_sliderController.LineInterval < 1))
             {
-                auxString = UtilFunctions.NumberToString(_postNumber, _a65Controller.PackInfos[_a65Controller.CurrentPack].numbersAfterComa);
+                postText = UtilFunctions.NumberToString(_postNumber, _a65Controller.PackInfos[_a65Controller.CurrentPack].numbersAfterComa);
             }
             else
             {
-                auxString = UtilFunctions.NumberToString(_postNumber);
+                postText = UtilFunctions.NumberToString(_postNumber);
             }
 
             // Lines with a negative index show labels only every fifth interval, e.g. interval 1
@@ -73,7 +73,7 @@ namespace Contents.Widgets.LNBLocation.Controllers
                 {
                     if (_postNumber % (_poolingController.IntervalNumber * 5) == 0)
                     {
-                        _text.text = auxString;
+                        _text.text = postText;
                     }
                     else
                     {
@@ -90,7 +90,7 @@ namespace Contents.Widgets.LNBLocation.Controllers
 
                     if (Mathf.Approximately((float)displayValueRounded % 5, 0))
                     {
-                        _text.text = auxString;
+                        _text.text = postText;
                     }
                     else
                     {
@@ -100,7 +100,7 @@ namespace Contents.Widgets.LNBLocation.Controllers
             }
             else
             {
-                _text.text = auxString;
+                _text.text = postText;
             }
         }
 
