@@ -178,6 +178,20 @@ public class SelectorTests : SceneTest, System.IDisposable
     }
 
     [Fact]
+    public void AnActivityStartedAtHomeIsTrackedAsAFamilyOneAndAtSchoolAsASchoolOne()
+    {
+        Core.Game.Data.AccountData.SchoolInformation = null;
+        Firebase.Analytics.FirebaseAnalytics.LoggedEvents.Clear();
+        var activity = StartActivity();
+        Assert.Equal(new[] { "family_activity" }, Firebase.Analytics.FirebaseAnalytics.LoggedEvents);
+
+        Core.Game.Data.AccountData.SchoolInformation = new Core.Game.Login.LoginSchoolInformation();
+        typeof(Core.Contents.Applet).GetMethod("LogAnalyticsActivityStart", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(activity.Applet, null);
+        Core.Game.Data.AccountData.SchoolInformation = null;
+        Assert.Equal(new[] { "family_activity", "school_activity" }, Firebase.Analytics.FirebaseAnalytics.LoggedEvents);
+    }
+
+    [Fact]
     public void AComposedTextTranslatesAnIdGivenAsParameterAndLeavesTheMissingOnesEmpty()
     {
         TranslationsAPIHandler.UpdateReleaseTextsFile(

@@ -675,9 +675,9 @@ namespace Core.Contents
         {
             TrackEventServicesType trackEventServicesType = GetEventServicesUsed();
 
-            // With no school information the school_activity event is logged, otherwise
+            // With school information the school_activity event is logged, otherwise
             // family_activity.
-            if(Game.Data.AccountData.SchoolInformation == null)
+            if(Game.Data.AccountData.SchoolInformation != null)
             {
                 AnalyticsHelper.LogEvent(trackEventServicesType, AnalyticsHelper.EventType.school_activity);
                 return;
