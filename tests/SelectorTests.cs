@@ -192,6 +192,26 @@ public class SelectorTests : SceneTest, System.IDisposable
     }
 
     [Fact]
+    public void AHyperstepActivityCountsEachOfItsHyperstepsAndTheStatementsNeverReached()
+    {
+        var activity = StartActivity();
+        // Four hypersteps with no retry: more hypersteps than steps.
+        activity.Applet.ChangeHyperStepsComposition(4, new[] { 0, 0, 0, 0 }, new[] { 0, 0, 0, 0 });
+
+        for (int i = 0; i < 4; i++)
+        {
+            activity.Answer(true);
+            activity.PlayExpression();
+        }
+        Assert.Equal(1, activity.Applet.CurrentStatement);
+
+        // One statement right at first try, the other 99 of the pack never reached.
+        var metrics = (Core.Game.Entities.SessionsModule.UserAppletMetrics)typeof(Core.Contents.Applet).GetMethod("SetMetrics", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(activity.Applet, new object[] { new Core.Game.Entities.SessionsModule.UserAppletMetrics() });
+        Assert.Equal("1-99", metrics.metric);
+    }
+
+    [Fact]
     public void AComposedTextTranslatesAnIdGivenAsParameterAndLeavesTheMissingOnesEmpty()
     {
         TranslationsAPIHandler.UpdateReleaseTextsFile(

@@ -1329,15 +1329,15 @@ namespace Core.Contents
                      _hyperStepHits == null)
             {
                 // There is one row per statement in the pack. Each row is indexed by hyperstep and
-                // holds the step at which it was resolved.
+                // holds the step at which it was resolved, or -1 until then.
                 _hyperStepHits = new int[MaxPackStatement - MinPackStatement + 1][];
 
                 for (int i = 0; i < _hyperStepHits.Length; i++)
                 {
-                    _hyperStepHits[i] = new int[MaxSteps + 3];
+                    _hyperStepHits[i] = new int[HyperStepsCount];
                     for (int j = 0; j < _hyperStepHits[i].Length; j++)
                     {
-                        _hyperStepHits[i][j] = 0;
+                        _hyperStepHits[i][j] = -1;
                     }
                 }
             }
