@@ -347,6 +347,7 @@ namespace Core.Game.Home
             _mainPanel.SetActive(true);
         }
 
+#if UNITY_EDITOR
         private void DebugMode()
         {
             string data = JsonUtility.ToJson(new LoginSchoolScreenLogin.LoginDataRequest()
@@ -382,6 +383,7 @@ namespace Core.Game.Home
                     }
                 });
         }
+#endif
 
         private void UpdateFrontEnd()
         {
