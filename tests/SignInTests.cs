@@ -203,6 +203,24 @@ public partial class SignInTests : SceneTest
         Assert.False(string.IsNullOrEmpty(RequestsController.Token));
     }
 
+    [Fact]
+    public void Coming_back_to_the_intro_lets_the_user_choose_the_mode_again()
+    {
+        Utils.EncryptedPlayerPrefs.DeleteKey("LoginMode");
+        var login = LoginScene((LoginController.LoginScreens.menu, typeof(LoginHouseScreenIntro)),
+            (LoginController.LoginScreens.house_home, typeof(LoginScreenController)));
+        var intro = Screen<LoginHouseScreenIntro>(login);
+        intro.GoHome();
+        Assert.True(Runtime.RunUntil(() => login.Navigation.Last().screenId == LoginController.LoginScreens.house_home && !login.IsTransitioning, 30));
+
+        login.Back();
+        Assert.True(Runtime.RunUntil(() => !login.IsTransitioning, 30));
+        Runtime.RunFrames(2);
+        Assert.Equal(LoginController.LoginScreens.menu, login.Navigation.Last().screenId);
+        Assert.True(Get<GameObject>(intro, "_face").activeSelf);
+        Assert.Equal(LoginController.LoginBranch.none, login.CurrentBranch);
+    }
+
     /// <summary>Answers the parental gate as a grown-up would: works out the multiplication shown.</summary>
     private static void AnswerParentalGate(ParentalPanelController gate, bool right = true)
     {

@@ -64,12 +64,9 @@ namespace Core.Game.Login.Screens
                 return;
             }
 
+            _isFirstTimeOpen = false;
             if (!string.IsNullOrEmpty(loginMode))
             {
-                // Cleared only when a mode was saved. With no saved mode, the next enable still
-                // counts as a first open.
-                _isFirstTimeOpen = false;
-
                 if (loginMode == "Home")
                     StartCoroutine(ExecuteNextFrame(GoHome));
                 else if (loginMode == "School")
