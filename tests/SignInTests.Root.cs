@@ -27,6 +27,14 @@ public partial class SignInTests
         Button buy = null;
         var login = LoginScene(screen =>
             {
+                if (screen is LoginHouseTimers)
+                {
+                    var timers = screen.GetComponent<Core.Game.Login.Others.TimerInputController>();
+                    Set(timers, "_days", Enumerable.Range(0, 7).Select(_ => Build<Core.Game.Login.Others.DayInputCheck>(parent: screen.transform)).ToArray());
+                    Set(timers, "_dropdownListContainer", screen.transform);
+                    Fill(timers, screen.transform, 4);
+                    Set(screen, "_timerInputController", timers);
+                }
                 if (!(screen is LoginScreenB2CFreeTry)) return;
                 var go = new GameObject("Buy");
                 go.SetActive(false);
@@ -42,7 +50,7 @@ public partial class SignInTests
             (LoginController.LoginScreens.house_register, typeof(LoginScreenController)),
             (LoginController.LoginScreens.house_b2c_free_try, typeof(LoginScreenB2CFreeTry)),
             (LoginController.LoginScreens.house_b2c_payment_error, typeof(LoginScreenController)),
-            (LoginController.LoginScreens.house_b2c_timers, typeof(LoginScreenController)));
+            (LoginController.LoginScreens.house_b2c_timers, typeof(LoginHouseTimers)));
         try
         {
             login.GoToScreen(LoginController.LoginScreens.house_b2c_free_try);
@@ -61,6 +69,9 @@ public partial class SignInTests
             Assert.True(Runtime.RunUntil(() => Shown(login, LoginController.LoginScreens.house_b2c_free_try), 30));
             Get<Button>(offer, "_freeButton").onClick.Invoke();
             Assert.True(Runtime.RunUntil(() => Shown(login, LoginController.LoginScreens.house_b2c_timers), 30));
+            Assert.False(SceneIs("AppStartLoadingAllera")); // the timers wait for a choice
+            Get<Button>(Screen<LoginHouseTimers>(login), "_skipButton").onClick.Invoke();
+            Assert.True(SceneIs("AppStartLoadingAllera"));
         }
         finally
         {

@@ -23,10 +23,6 @@ namespace Core.Game.Login.Screens
         {
             base.Awake();
 
-            // GoToLogin runs in Awake, before the user can make any choice. The skip and accept
-            // paths call it again.
-            GoToLogin();
-
             InitializeButtons();
         }
 
