@@ -132,6 +132,25 @@ public class StartTests
     }
 
     [Fact]
+    public void The_host_the_server_gives_stays_in_use_after_another_host_lookup()
+    {
+        var initialHost = RequestPaths.HOST;
+        try
+        {
+            RequestPaths.ChangeHost("http://localhost:8001");
+            Assert.Equal("http://localhost:8001", RequestPaths.HOST);
+
+            _ = RequestPaths.LoadingPaths.GET_HOST; // as a later start looks the host up again
+
+            Assert.Equal("http://localhost:8001/api/session/get", RequestPaths.CityModulePaths.GET_SESSION);
+        }
+        finally
+        {
+            RequestPaths.ChangeHost(initialHost);
+        }
+    }
+
+    [Fact]
     public void A_stored_account_with_a_wrong_password_opens_the_login_screen_its_profile_picks()
     {
         StoreAccount("family@example.com", "not-the-password");

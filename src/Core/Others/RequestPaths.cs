@@ -31,29 +31,29 @@ namespace Core.Others
             get
             {
                 // Always returns the built-in constant for the status and ignores ChangeHost. It
-                // writes the same _hostPath that HOST caches, so after a read here HOST returns
-                // this constant until ChangeHost clears _searchedHost.
+                // keeps its own value, so the host that HOST caches is left as it is.
+                string routingHost = _hostPath;
                 switch (RequestsController.GetHostStatus())
                 {
                     case TargetStatus.development:
-                        _hostPath = ROUTING_HOST_DEV;
+                        routingHost = ROUTING_HOST_DEV;
                         break;
                     case TargetStatus.production:
-                        _hostPath = ROUTING_HOST_PROD;
+                        routingHost = ROUTING_HOST_PROD;
                         break;
                     case TargetStatus.local:
-                        _hostPath = ROUTING_HOST_LOCAL;
+                        routingHost = ROUTING_HOST_LOCAL;
                         break;
                     // An unmatched status keeps whatever _hostPath already held, which is null if
                     // nothing has set it yet.
                     default:
                         break;
                 }
-                return _hostPath;
+                return routingHost;
             }
         }
         /// <summary>
-        /// Shared by ROUTING_HOST and HOST, and both getters overwrite it.
+        /// The host HOST resolves and caches.
         /// </summary>
         private static string _hostPath; //No se puede inicializar aqui pues segun como se compile puede cambiar ROUTING_HOST con su valor APPLICATION_MODE
 
