@@ -519,6 +519,28 @@ public class CityTests : SceneTest
     }
 
     [Fact]
+    public void A_session_the_server_failed_to_give_is_asked_for_again_by_the_accept_button()
+    {
+        SignIn("family@example.com");
+        bool failed = false;
+        Backend.Server.Map("GET", "/api/session/get", request => { failed = true; return Backend.Response.Json(500, new { message = "Server down" }); });
+        Contents.UI.UtilsUI.JalleViaButton accept;
+        try
+        {
+            accept = City().MapUI.SessionPanelController.AcceptButton;
+            Assert.True(Runtime.RunUntil(() => failed && accept.Interactable, 10));
+        }
+        finally
+        {
+            Backend.CityRoutes.Register();
+        }
+
+        accept.AttachedButton.onClick.Invoke();
+
+        Assert.True(Runtime.RunUntil(() => Core.Others.SessionController.IsSet, 10));
+    }
+
+    [Fact]
     public void The_feelings_after_a_session_are_sent_before_going_on()
     {
         SignIn("family@example.com");

@@ -413,13 +413,12 @@ namespace Core.CityBuilder
 
                 _isFetchingSession = false;
 
-                // On failure the button stays disabled with its loading text; pressing it again
-                // cannot retry because it is no longer interactable.
+                // Enabled on failure too, so pressing it again retries the request.
+                _mapUI.SessionPanelController.AcceptButton.HideLoadingText();
+                _mapUI.SessionPanelController.AcceptButton.Interactable = true;
+
                 if (responseResult)
                 {
-                    _mapUI.SessionPanelController.AcceptButton.HideLoadingText();
-                    _mapUI.SessionPanelController.AcceptButton.Interactable = true;
-
                     // An empty or missing activity list is taken to mean the free time is used up.
                     _mapUI.SessionPanelController.FreeTimeExceeded = sessionEntity == null || sessionEntity.activities == null || sessionEntity.activities.Length == 0;
 
