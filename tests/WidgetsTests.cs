@@ -328,6 +328,17 @@ public class WidgetsTests : SceneTest
         }
         Assert.Equal(Color.red, grid.GridCells[5]._ruleSetSquare.color);
 
+        // Squares and circles asked for while the colours are hidden leave the marks that
+        // showing the colours brings back.
+        grid.GridCells[1].ChangeState(Contents.Widgets.NumericGrid.NumericGridCell.CellState.Circle, colorToApply: Color.green);
+        grid.ToggleColorsHideShow();
+        grid.AddMultiplicationTable(table);
+        grid.GridCells[1].ChangeState(Contents.Widgets.NumericGrid.NumericGridCell.CellState.Circle, colorToApply: Color.green);
+        grid.ToggleColorsHideShow();
+        Assert.IsType<Contents.Widgets.NumericGrid.SquareStateHandler>(grid.GridCells[2].AestheticState);
+        Assert.IsType<Contents.Widgets.NumericGrid.CircledStateHandler>(grid.GridCells[1].AestheticState);
+
+        grid.GridCells[1].ChangeState(Contents.Widgets.NumericGrid.NumericGridCell.CellState.NoColors);
         grid.RemoveMultiplicationTable();
         Assert.All(grid.GridCells, c => Assert.IsType<Contents.Widgets.NumericGrid.UnmarkedStateHandler>(c.AestheticState));
     }

@@ -117,14 +117,13 @@ namespace Contents.Widgets.NumericGrid
                 case CellState.Square:
                     
                     if (_currentAestheticState.GetType() == typeof(MaskedStateHandler)) return;
-                    _previousAestheticState = _currentAestheticState;
                     
                     // If there is no rule set and primes are off, or colours are hidden, the call
-                    // returns after _previousAestheticState was already overwritten. A later
-                    // RestoreColors then re-enters the current state, not the one from before this
-                    // call.
+                    // returns before _previousAestheticState is overwritten, so a later
+                    // RestoreColors still re-enters the marks from before HideColors.
                     if (ruleSet == null && !NumericGridLayoutController.Instance.UsePrimeNumbers ||
                         NumericGridLayoutController.Instance.IsHiddenColors) return;
+                    _previousAestheticState = _currentAestheticState;
                     
                     var isRuleToBeApplied = false;
                     var isPrimeToBeApplied = false;
@@ -194,9 +193,9 @@ namespace Contents.Widgets.NumericGrid
                         return;
                     }
                         
-                    _previousAestheticState = _currentAestheticState;
-                    
                     if (NumericGridLayoutController.Instance.IsHiddenColors) return;
+                    
+                    _previousAestheticState = _currentAestheticState;
 
                     if (_paintedCircle.enabled)
                     {
