@@ -121,6 +121,19 @@ public class WidgetsTests : SceneTest
         Assert.All(first, p => Assert.InRange(p.x, 0, 4));
         Assert.All(second, p => Assert.InRange(p.x, 5, 9));
         Assert.Equal(pins.OrderBy(p => p.x).ThenBy(p => p.y), first.Concat(second).OrderBy(p => p.x).ThenBy(p => p.y));
+
+        // Asked for three segments on the 10 by 10 board, it gives three whatever the widths,
+        // including a tie at five and five.
+        var board = new List<Vector2>();
+        for (int y = 0; y < 10; y++)
+            for (int x = 0; x < 10; x++)
+                board.Add(new Vector2(x, y));
+        for (int seed = 0; seed < 20; seed++)
+        {
+            Random.InitState(seed);
+            Assert.Equal(3, new Contents.Widgets.Geopla.GridGenerators.SubGridGenerator()
+                .NewSubDivide(board.ToArray(), Contents.Widgets.Geopla.GridGenerators.SubGridGenerator.SubDivisionType.SegmentNumber, 3).Count);
+        }
     }
 
     [Fact]

@@ -320,7 +320,7 @@ namespace Contents.Widgets.Geopla.GridGenerators
 
         /// <summary>
         /// Like TwoSubgrids, but the wider band is also cut into two row parts of 3..5 and the
-        /// remainder. When the widths tie at 5 and 5, both bands are cut, which gives four parts.
+        /// remainder. When the widths tie at 5 and 5, only the first band is cut.
         /// </summary>
         private List<Vector2[][]> ThreeSubgrids(int[] columns, Vector2[] gridPoints)
         {
@@ -329,11 +329,11 @@ namespace Contents.Widgets.Geopla.GridGenerators
             columns[0] = UnityEngine.Random.Range(2, 7);
             columns[1] = 10 - columns[0];
 
-            int bigColumnSize = Mathf.Max(columns);
+            int bigColumn = Array.IndexOf(columns, Mathf.Max(columns));
             for (int j = 0; j < columns.Length; j++)
             {
                 var rowSplit = new int[] { 10 };
-                if (bigColumnSize == columns[j])
+                if (bigColumn == j)
                 {
                     rowSplit = new int[2];
                     rowSplit[0] = UnityEngine.Random.Range(3, 6);
