@@ -137,6 +137,23 @@ public class WidgetsTests : SceneTest
     }
 
     [Fact]
+    public void OrthogonalGeoplaneBoardIsCentredWhenRowsAndColumnsDiffer()
+    {
+        var min = new GameObject("min").transform;
+        var max = new GameObject("max").transform;
+        max.position = new Vector3(6, 6, 0);
+        var generatorObject = new GameObject("Generator");
+        generatorObject.SetActive(false);
+        var generator = generatorObject.AddComponent<Contents.Widgets.Geopla.GridGenerators.GPOrtogonalGridGenerator>();
+        foreach (var (rows, columns) in new[] { (2, 3), (3, 2) })
+        {
+            var pins = generator.Generate(min, max, rows, columns);
+            Assert.Equal(3f, pins.Average(p => p.x), 3);
+            Assert.Equal(3f, pins.Average(p => p.y), 3);
+        }
+    }
+
+    [Fact]
     public void CalculatorKeysBuildTheOperationAndEqualsShowsItsResult()
     {
         var calculator = new GameObject().AddComponent<Contents.Widgets.Calculator.Calculator>();

@@ -11,11 +11,11 @@ namespace Contents.Widgets.Geopla.GridGenerators
 
             var pivotX = (maxBounds.position.x - minBounds.position.x) / maxColumns;
             var pivotY = (maxBounds.position.y - minBounds.position.y) / maxRows;
-            var initialPoint = new Vector2(minBounds.position.x + pivotX / 2, maxBounds.position.y - pivotY / 2);
 
             // Both steps take the smaller spacing so cells stay square; the longer side then fixes
             // the size.
             pivotX = pivotY = Mathf.Min(pivotX, pivotY);
+            var initialPoint = new Vector2(minBounds.position.x + pivotX / 2, maxBounds.position.y - pivotY / 2);
             if (maxColumns > maxRows)
             {
                 // Shifts the start inward by half the unused span so a non-square grid is centred,
