@@ -336,9 +336,10 @@ public class A14Controller : Applet
                 }
                 else
                 {
-                    // For three digits, only the hundreds digit is kept. For 347, newNumber goes
-                    // from "34" to "3", giving arrow = 300. The tens digit is not drawn and i
-                    // moves past the hundreds template.
+                    // For three digits, the hundreds digit is one label and the tens digit is
+                    // drawn as tens. For 347, newNumber goes from "34" to "3", giving arrow = 300
+                    // and four tens; i moves past the hundreds and tens templates.
+                    int tens = (int)char.GetNumericValue(newNumber[newNumber.Length - 1]);
                     newNumber = newNumber.Remove(newNumber.Length - 1);
                     if (int.TryParse(newNumber, out index))
                     {
@@ -360,6 +361,16 @@ public class A14Controller : Applet
 
                         tmpGo.fontSize = tmpGo.fontSize * 1.5f;
                         i++;
+                        for (int t = 0; t < tens; t++, i++)
+                        {
+                            _bossa1[i].SetActive(true);
+                            _bossa1[i].GetComponent<Image>().enabled = false;
+                            _bossa1[i].transform.GetChild(0).gameObject.SetActive(true);
+
+                            TextMeshProUGUI tenText = Instantiate(_bossa1[i], _totalHelp).GetComponentInChildren<TextMeshProUGUI>();
+                            tenText.text = 10 + "";
+                            tenText.fontSize = tenText.fontSize * 1.5f;
+                        }
                     }
 
                 }
@@ -403,6 +414,7 @@ public class A14Controller : Applet
                 else
                 {
                     i = 0;
+                    int tens = (int)char.GetNumericValue(newNumber1[newNumber1.Length - 1]);
                     newNumber1 = newNumber1.Remove(newNumber1.Length - 1);
                     if (int.TryParse(newNumber1, out index))
                     {
@@ -419,11 +431,21 @@ public class A14Controller : Applet
 
                         tmpGo.fontSize = tmpGo.fontSize * 1.5f;
                         i++;
+                        for (int t = 0; t < tens; t++, i++)
+                        {
+                            _bossa2[i].SetActive(true);
+                            _bossa2[i].GetComponent<Image>().enabled = false;
+                            _bossa2[i].transform.GetChild(0).gameObject.SetActive(true);
+
+                            TextMeshProUGUI tenText = Instantiate(_bossa2[i], _totalHelp).GetComponentInChildren<TextMeshProUGUI>();
+                            tenText.text = 10 + "";
+                            tenText.fontSize = tenText.fontSize * 1.5f;
+                        }
                     }
 
                 }
             }
-            // i carries over from the tens loop or hundreds label of the second number, or stays at the value left
+            // i carries over from the tens loop or hundreds label and tens of the second number, or stays at the value left
             // by the first number when numberC has no tens.
             for (int k = i; k < units + i; k++)
             {

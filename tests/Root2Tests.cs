@@ -762,4 +762,43 @@ public partial class Root2Tests : SceneTest
         Assert.Equal(Color.green, backgrounds[2].color);
         Assert.True(Runtime.RunUntil(() => screen.Bar.TotalProgress > 0f, 1f));
     }
+
+    [Fact]
+    public void A14_help_splits_a_three_digit_number_in_hundreds_tens_and_units()
+    {
+        var screen = ActivityScreen();
+        var a14 = OnScreen<A14Controller>(screen);
+        Pack(a14, 0, 0, 1);
+        object parameters = Get(a14, "_nonHyperstepsAppletParameters");
+        Set(parameters, "_maxHelps", 1);
+        Set(a14, "_nonHyperstepsAppletParameters", parameters);
+        var cases = Enumerable.Range(0, 3).Select(i => Input("case " + i)).ToArray();
+        cases.ToList().ForEach(c => c.gameObject.AddComponent<Image>());
+        Set(a14, "_statements", Structs(typeof(A14Controller), "Statement", new object[] { "_num", new[] { 3, 347, 350 }, "_activeCase", 0 }));
+        Set(a14, "_caseInput", cases.Select(c => c.AttachedText).ToArray());
+        Set(a14, "_inputsView", new GameObject("inputs"));
+        Set(a14, "_helpView", new GameObject("help"));
+        GameObject[] Bags(string name) => Enumerable.Range(0, 19).Select(i =>
+        {
+            var bag = Make<Image>(name + i).gameObject;
+            Make<TextMeshProUGUI>("label", bag.transform).gameObject.SetActive(false);
+            bag.SetActive(false);
+            return bag;
+        }).ToArray();
+        Set(a14, "_bossa1", Bags("bag a"));
+        Set(a14, "_bossa2", Bags("bag b"));
+        var total = Make<GridLayoutGroup>("total help").transform;
+        Set(a14, "_totalHelp", total);
+        Set(a14, "_numberPanels", new Image[0]);
+        a14.gameObject.SetActive(true);
+        Runtime.RunFrames(1);
+
+        // 347 and 350 are drawn as a hundreds label, one bag of 10 per ten and one bag per unit.
+        var help = screen.UI.GetUIComponent<UIHelpComponentPro>();
+        Assert.True(Runtime.RunUntil(() => help.CurrentState == UIHelpComponentPro.State.idle, 5f));
+        help.OnCharacterClick(null);
+        var bags = total.Cast<Transform>().Select(b => b.GetChild(0).gameObject.activeSelf ? int.Parse(b.GetChild(0).GetComponent<TextMeshProUGUI>().text.Split('<')[0]) : 1);
+        Assert.Equal(347 + 350, bags.Sum());
+        Assert.Equal(1 + 4 + 7 + 1 + 5, bags.Count());
+    }
 }
