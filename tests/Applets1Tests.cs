@@ -239,13 +239,12 @@ public class Applets1Tests : SceneTest
         Assert.Same(lights[1], ((Image)Get(applet, "_semafor")).sprite);
     }
 
-    [Fact]
-    public void A6CardsPairedByTheirNumberAreRightAndACrossedPairIsRed()
+    /// <summary>A6 on its board: six cards in their containers under six holders, the hand, and numbers drawn as text or
+    /// hands; the preset statement holds these numbers.</summary>
+    private static A6Controller A6(ActivityUI ui, int[] numbers, int pack, out System.Collections.Generic.List<Card> cards, out SolutionHolder[] holders, out Camera camera, out Core.UI.TutorialHand.TutorialHandController hands)
     {
-        var ui = Screen("S23");
         var o = Inactive("A6");
         var applet = o.AddComponent<A6Controller>();
-        var numbers = new[] { 2, 2, 3, 3, 5, 5 };
         object statement = System.Activator.CreateInstance(typeof(A6Controller).GetNestedType("A6Statement", BindingFlags.NonPublic));
         Set(statement, "_imageBoxes", numbers.Select(n => new ImageBox(n, Contents.Motors.Commons.NumberRepresentation.RepresentationType.Text)).ToList());
         Set(statement, "_range", new Contents.Motors.Commons.Range(1, 9));
@@ -253,7 +252,7 @@ public class Applets1Tests : SceneTest
         statements.SetValue(statement, 0);
         Set(applet, "_a6Statements", statements);
         var board = new GameObject("board", typeof(RectTransform));
-        var cards = Enumerable.Range(0, 6).Select(i =>
+        cards = Enumerable.Range(0, 6).Select(i =>
         {
             var card = new Card();
             var container = Make<RectTransform>("container " + i, board.transform);
@@ -268,7 +267,7 @@ public class Applets1Tests : SceneTest
             return card;
         }).ToList();
         Set(applet, "_cardsList", cards);
-        var holders = Enumerable.Range(0, 6).Select(i =>
+        holders = Enumerable.Range(0, 6).Select(i =>
         {
             var holder = new SolutionHolder();
             Set(holder, "_cardHolder", Make<RectTransform>("holder " + i, board.transform));
@@ -277,14 +276,25 @@ public class Applets1Tests : SceneTest
             return holder;
         }).ToArray();
         Set(applet, "_solutionHolders", holders);
-        var camera = new GameObject("camera").AddComponent<Camera>();
+        camera = new GameObject("camera").AddComponent<Camera>();
         Set(applet, "_sceneCamera", camera);
         var sprites = o.AddComponent<Contents.Motors.Commons.NumberAsSprites>();
         var text = Inactive("number as text");
         Set(text.AddComponent<Contents.Motors.Commons.NumberAsText>(), "_text", text.AddComponent<TextMeshProUGUI>());
         Set(sprites, "_numberAsText", text);
+        var fingers = Inactive("hands").AddComponent<Contents.Motors.Commons.NumberAsHands>();
+        Set(fingers, "_horizontalLayout", Make<HorizontalLayoutGroup>("row", fingers.transform));
+        Set(fingers, "_referenceImage", Make<Image>("hand", fingers.transform));
+        Set(fingers, "_numberRepresentations", Enumerable.Range(0, 6).Select(n =>
+        {
+            var representation = new Contents.Motors.Commons.NumberRepresentation();
+            Set(representation, "_numberValue", n);
+            Set(representation, "_numberAsSprite", new System.Collections.Generic.List<Sprite> { new Sprite() });
+            return representation;
+        }).ToList());
+        Set(sprites, "_numberAsHands", fingers.gameObject);
         Set(applet, "_numberAsSprites", sprites);
-        var hands = Make<Core.UI.TutorialHand.TutorialHandController>("hands");
+        hands = Make<Core.UI.TutorialHand.TutorialHandController>("hands");
         var dragHand = Inactive("drag hand");
         Set(dragHand.AddComponent<Core.UI.TutorialHand.TutorialHandAnimation>(), "_handImages", new Image[0]);
         Set(dragHand.GetComponent<Core.UI.TutorialHand.TutorialHandAnimation>(), "_armImage", Make<Image>("arm", dragHand.transform));
@@ -298,7 +308,16 @@ public class Applets1Tests : SceneTest
         foreach (var part in new[] { "_widgetButtons", "_pauseButton", "_helpCharactersHolder" })
             Set(references, part, new GameObject(part));
         Set(applet, "_interfaceReferences", references);
-        Start(applet, ui, 1);
+        Start(applet, ui, 1, pack: pack);
+        return applet;
+    }
+
+    [Fact]
+    public void A6CardsPairedByTheirNumberAreRightAndACrossedPairIsRed()
+    {
+        var ui = Screen("S23");
+        var numbers = new[] { 2, 2, 3, 3, 5, 5 };
+        var applet = A6(ui, numbers, 0, out var cards, out var holders, out var camera, out var hands);
 
         // "Pair the cards that show the same number": each card shows its number; the hand drags the first card to the first holder.
         Assert.Equal("S23", ui.GetUIComponent<UIStatementTextComponent>().Translator.Id);
@@ -336,6 +355,29 @@ public class Applets1Tests : SceneTest
         ui.SubmitButton.OnPointerClick(null);
         Assert.Equal(Color.green, holders[1].ValidationImage.color);
         Assert.True(Runtime.RunUntil(() => ui.GetUIComponent<UIBarComponent>().TotalProgress > 0f, 5f));
+    }
+
+    [Fact]
+    public void A6HintOfAPreSchoolRoundCompletesThePairTheFirstPlacedCardWasMovedTo()
+    {
+        // A pre-school round with cards placed (pack 4): one card of each number sits in holders 0, 2 and 4,
+        // the numbers shown as text and as hands.
+        var ui = Screen("S23");
+        Random.InitState(2);
+        var applet = A6(ui, new int[0], 4, out var cards, out var holders, out var camera, out _);
+        var moved = holders[0].CurrentCard;
+        Assert.Contains(moved, cards);
+
+        // The player moves that card on to holder 1 before the hint's 4 seconds are up; the hint then
+        // brings its partner to holder 0.
+        applet.OnObjectSelected(cards.IndexOf(moved) + 1);
+        Input.mousePosition = camera.WorldToScreenPoint(holders[1].CardHolder.position);
+        applet.OnObjectDeselected();
+        Assert.False(holders[0].Occupied);
+        Runtime.RunSeconds(4.5f);
+        Assert.True(holders[0].Occupied);
+        Assert.NotSame(moved, holders[0].CurrentCard);
+        Assert.Equal(holders[1].CurrentImageBox.Number, holders[0].CurrentImageBox.Number);
     }
 
     [Fact]

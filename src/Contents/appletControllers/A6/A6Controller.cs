@@ -569,12 +569,15 @@ namespace Contents.AppletControllers.A6
             }
             else
             {
-                // With cards pre-placed, the hint completes the first pair only while no more than
-                // half the holders are filled.
-                if (_preSchoolStatements[CurrentPack].HasCardPlaced && CountOccupiedSolutionHolders() <= _solutionHolders.Length / 2)
+                // With cards pre-placed, the hint completes the first pair that has one holder
+                // filled and the other free, only while no more than half the holders are filled.
+                var placedHolderIndex = 0;
+                while (placedHolderIndex < _solutionHolders.Length && (!_solutionHolders[placedHolderIndex].Occupied || _solutionHolders[placedHolderIndex ^ 1].Occupied))
+                    placedHolderIndex++;
+                if (_preSchoolStatements[CurrentPack].HasCardPlaced && CountOccupiedSolutionHolders() <= _solutionHolders.Length / 2 && placedHolderIndex < _solutionHolders.Length)
                 {
-                    var firstCardIndex = FindPairCardIndex(_cardsList.IndexOf(_solutionHolders[firstHolderIndex].CurrentCard));
-                    SetCardWithHand(firstCardIndex, secondHolderIndex);
+                    var firstCardIndex = FindPairCardIndex(_cardsList.IndexOf(_solutionHolders[placedHolderIndex].CurrentCard));
+                    SetCardWithHand(firstCardIndex, placedHolderIndex ^ 1);
                 }
             }
         }
