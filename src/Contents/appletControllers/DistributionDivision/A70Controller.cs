@@ -37,8 +37,7 @@ public class A70Controller : Core.Contents.Applet {
 
     private readonly A70Pack _a70Pack = new A70Pack();
     /// <summary>
-    /// Two metrics handlers: SetMetrics reads this one while actions are recorded on
-    /// MetricsHandler.
+    /// Not read: the actions are recorded on MetricsHandler, and SetMetrics reads that one too.
     /// </summary>
     private readonly A70MetricsHandler _metricsHandler = new A70MetricsHandler();
 
