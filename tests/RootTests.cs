@@ -347,6 +347,32 @@ public partial class RootTests : SceneTest
     }
 
     [Fact]
+    public void Characters_blinking_on_their_own_keep_their_own_pace()
+    {
+        GameObject ClosedEyes(float secondsBetweenBlinks)
+        {
+            var character = new GameObject("Character").AddComponent<Cinematic.CharacterDirector>();
+            var faces = character.gameObject.AddComponent<Cinematic.CharacterFaceDirector>();
+            var face = new GameObject("Face").AddComponent<Cinematic.CharacterFace>();
+            var closed = new GameObject("Closed");
+            closed.SetActive(false);
+            Set(face, "_faceGameObject", face.gameObject);
+            Set(face, "_eyesOpenGameObject", new GameObject("Open"));
+            Set(face, "_eyesClosedGameObject", closed);
+            Set(faces, "_characterFaces", new List<Cinematic.CharacterFace> { face });
+            Set(character, "_characterFaceDirector", faces);
+            Set(character, "_isAutoBlinkEnabled", true);
+            Set(character, "_timeBetweenBlinksRange", new MyBox.RangedFloat(secondsBetweenBlinks, secondsBetweenBlinks));
+            return closed;
+        }
+
+        // A quick blinker's blinks don't put off a slower one's.
+        ClosedEyes(1f);
+        var slow = ClosedEyes(2f);
+        Assert.True(Runtime.RunUntil(() => slow.activeSelf, 4f));
+    }
+
+    [Fact]
     public void Unit_conversions_turn_lengths_masses_capacities_and_surfaces_into_other_units()
     {
         Assert.Equal(1.25f, ConversionController.ConvertLongitudeTo(125, LongitudeUnits.cm, LongitudeUnits.m));

@@ -99,8 +99,7 @@ namespace Cinematic
 
         private void Start()
         {
-            // The event is global, so a blink finishing on any character clears this character's
-            // blinking flag and resets its timer too.
+            // The event is global, so OnBlinkFinished ignores blinks of other characters' faces.
             EventManager.AddListener<Director.Events.BlinkFinishedEvent>(OnBlinkFinished);
         }
 
@@ -145,6 +144,8 @@ namespace Cinematic
 
         private void OnBlinkFinished(Director.Events.BlinkFinishedEvent e)
         {
+            if (e.FaceDirector != _characterFaceDirector)
+                return;
             _isBlinking = false;
             _timeSinceLastBlink = 0f;
         }

@@ -112,7 +112,7 @@ namespace Cinematic
             // each time.
             if (_blinkFinishedEvent == null)
             {
-                _blinkFinishedEvent = new Director.Events.BlinkFinishedEvent();
+                _blinkFinishedEvent = new Director.Events.BlinkFinishedEvent { FaceDirector = this };
             }
             EventManager.TriggerEvent(_blinkFinishedEvent);
         }

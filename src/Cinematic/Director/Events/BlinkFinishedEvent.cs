@@ -7,5 +7,6 @@ namespace Cinematic.Director.Events
     /// </summary>
     public class BlinkFinishedEvent : GameEvent
     {
+        public CharacterFaceDirector FaceDirector { get; set; }
     }
 }
