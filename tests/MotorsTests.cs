@@ -237,6 +237,18 @@ public class MotorsTests : SceneTest
     }
 
     [Fact]
+    public void IntersectionDotsGoWhereTwoEqualCirclesCross()
+    {
+        var dots = new List<RectTransform> { Make<RectTransform>("dot 1"), Make<RectTransform>("dot 2") };
+        var intersection = new GameObject("intersection").AddComponent<IntersectionDot>();
+
+        // Radius 2 around (0, 0) and (2, 2): the circles cross at (0, 2) and (2, 0).
+        intersection.UpdateIntersectionDots(2f, Vector2.zero, new Vector2(2, 2), dots, 1f);
+        Assert.True(dots[0].localPosition == new Vector3(0, 2, 0));
+        Assert.True(dots[1].localPosition == new Vector3(2, 0, 0));
+    }
+
+    [Fact]
     public void ModeStatementsHaveTheMostFrequentNumberAsAnswer()
     {
         object statement = new StatisticTypes.StatementsOnAString();

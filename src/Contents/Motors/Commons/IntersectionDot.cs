@@ -70,25 +70,14 @@ namespace Contents.Motors.Commons
             }
             else
             {
-                float lowerCenterXValue = centerA.x < centerB.x ? centerA.x : centerB.x;
-                // This branch takes the midpoint along x from the plain distance, which matches
-                // the geometry only when the centres share the same y.
-                result.x = lowerCenterXValue + distance / 2.0f;
-
-                //x² -2*x*xC +xC² + (yI -yC)²
-                float a = 1;
-                float b = -2 * centerA.y;
-                float c = (centerA.y * centerA.y) + ((result.x -
-                                                      centerA.x) *
-                                                     (result.x - centerA.x)) - radius * radius;
-                
-                var finalResult = Utils.UtilFunctions.SecondGradeEquation(a, b, c);
-
-                result.y = finalResult.result1;
-                results.result1 = result;
-
-                result.y = finalResult.result2;
-                results.result2 = result;
+                // The crossings sit on the perpendicular bisector, half a chord from the midpoint
+                // (NaN when the circles do not meet); seen from the left centre, the first is the
+                // upper one.
+                Vector2 leftToRight = centerA.x < centerB.x ? centerB - centerA : centerA - centerB;
+                Vector2 halfChord = Vector2.Perpendicular(leftToRight) / distance *
+                                    Mathf.Sqrt(radius * radius - distance * distance / 4.0f);
+                results.result1 = (centerA + centerB) / 2.0f + halfChord;
+                results.result2 = (centerA + centerB) / 2.0f - halfChord;
             }
             
             return results;
