@@ -306,6 +306,45 @@ public partial class Motors3Tests : SceneTest
         Assert.False(Grade(draw, 2));
     }
 
+    [Fact]
+    public void BarChartSecondQuestionOffersTheLowestColumnAndThreeOthers()
+    {
+        var motor = Inactive<Motor1Controller>("motor 1");
+        var statementObject = new GameObject("statement");
+        statementObject.AddComponent<TextMeshProUGUI>();
+        var translator = statementObject.AddComponent<TextTranslator>();
+        statementObject.AddComponent<SoundTranslator>();
+        Set(motor, "_statementTextComponent", statementObject.AddComponent<UIStatementTextComponent>());
+        var dependencies = Make<Contents.Motors.Motor1.DependenciesM1>("dependencies");
+        var resources = Make<Contents.Motors.Motor1.ResourcesManagerM1>("resources");
+        var options = new GameObject("options");
+        Set(resources, "_motor1ButtonComponents", Enumerable.Range(0, 4).Select(i => Make<Contents.Motors.Motor1.Motor1ButtonComponents>("box " + i, options.transform)).ToArray());
+        Set(motor, "_dependencies", dependencies);
+        Set(motor, "_opcionsPare", options);
+        Set(motor, "_buttonPostions", Enumerable.Range(0, 4).Select(i => new GameObject("slot " + i).transform).ToArray());
+        Set(dependencies, "_resources", resources);
+        Set(dependencies, "_motorController", motor);
+        var chart = Make<GraphicsGenerator>("chart");
+        var columns = new[] { "Mon", "Tue", "Wed", "Thu", "Fri" }.Select(d => new GraphicsGenerator.Column { Identifier = d }).ToArray();
+        Set(chart, "_grid", new GraphicsGenerator.Grid { Columns = columns, IdColumnLowestValue = 2 });
+        object questions = new GraphicsGenerator.Statement();
+        Set(questions, "_secondQuestion", "S2");
+        Set(chart, "_actualStatement", questions);
+        Set(dependencies, "_graphicsGenerator", chart);
+        var block = new Contents.Motors.Motor1.E12VariationBlock();
+        Set(block, "_statementCounter", 1);
+
+        // With this seed the first distractor's draw is the top of its range, which a float range includes.
+        Random.InitState(30477794);
+        var statement = block.GenerateVariation("340", dependencies);
+        Assert.Equal("S2", translator.Id);
+        var answers = new[] { statement._OP1Text, statement._OP2Text, statement._OP3Text, statement._OP4Text };
+        var right = new[] { statement._OP1Correcta, statement._OP2Correcta, statement._OP3Correcta, statement._OP4Correcta };
+        Assert.Equal("Wed", answers[System.Array.IndexOf(right, true)]);
+        Assert.Equal(4, answers.Distinct().Count());
+        Assert.Subset(new HashSet<string> { "Mon", "Tue", "Wed", "Thu", "Fri" }, answers.ToHashSet());
+    }
+
     private static Contents.Motors.PAES.RangeValue Range(float min, float max)
     {
         var range = new Contents.Motors.PAES.RangeValue();

@@ -61,7 +61,7 @@ namespace Contents.Motors.Motor1
                         {
                             do
                             {
-                                randomIndex = (int)UnityEngine.Random.Range(0f, grid.Columns.Length);
+                                randomIndex = UnityEngine.Random.Range(0, grid.Columns.Length);
                             } while (options[_correctBox] == grid.Columns[randomIndex].Identifier || UtilFunctions.ValueExistsInArray(grid.Columns[randomIndex].Identifier, options));
                             options[i] = grid.Columns[randomIndex].Identifier;
                         }
@@ -85,7 +85,7 @@ namespace Contents.Motors.Motor1
                                 // as duplicates and at least four distinct values are needed.
                                 do
                                 {
-                                    randomIndex = (int)UnityEngine.Random.Range(0f, grid.Columns.Length);
+                                    randomIndex = UnityEngine.Random.Range(0, grid.Columns.Length);
                                 } while (options[_correctBox] == grid.Columns[randomIndex].Value.ToString() || UtilFunctions.ValueExistsInArray(grid.Columns[randomIndex].Value.ToString(), options));
                                 options[i] = grid.Columns[randomIndex].Value.ToString();
                             }
@@ -103,7 +103,7 @@ namespace Contents.Motors.Motor1
                             {
                                 do
                                 {
-                                    randomIndex = (int)UnityEngine.Random.Range(0f, grid.Columns.Length);
+                                    randomIndex = UnityEngine.Random.Range(0, grid.Columns.Length);
                                 } while (options[_correctBox] == grid.Columns[randomIndex].Identifier || UtilFunctions.ValueExistsInArray(grid.Columns[randomIndex].Identifier, options));
                                 options[i] = grid.Columns[randomIndex].Identifier;
                             }
