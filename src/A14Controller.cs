@@ -376,7 +376,7 @@ public class A14Controller : Applet
                 }
             }
             // Units continue after the tens, so a number with tens t and units u needs t + u
-            // bossas in _bossa1. For 99 that is 18.
+            // bossas in _bossa1, and one more for a hundreds label. For 99 that is 18.
             for (int k = i; k < units + i; k++)
             {
                 _bossa1[k].SetActive(true);
