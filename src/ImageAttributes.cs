@@ -165,8 +165,8 @@ public class ImageAttributes : MonoBehaviour
     }
 
     /// <summary>
-    /// Unlike the category version, index is not range-checked here: any value other than -1 is
-    /// used as given.
+    /// As the category version: index -1 picks at random; any other out-of-range index falls back
+    /// to 0.
     /// </summary>
     public Picture GetImageByInteger(int integer, int index = -1)
     {
@@ -175,7 +175,7 @@ public class ImageAttributes : MonoBehaviour
         List<Picture> aux = _picturesInteger.ContainsKey(integer) ? _picturesInteger[integer] : null;
         if (aux != null)
         {
-            int indexToSeek = index == -1 ? UnityEngine.Random.Range(0, aux.Count) : index;
+            int indexToSeek = index == -1 ? UnityEngine.Random.Range(0, aux.Count) : ((index >= 0 && index < aux.Count) ? index : 0);
             pictureReturned = aux[indexToSeek];
         }
         return pictureReturned;
@@ -401,13 +401,14 @@ public class ImageAttributes : MonoBehaviour
         return pictureReturned;
     }
     /// <summary>
-    /// Keyed by integer; throws for an unknown integer, ignores index and appends to NumberOfPictures.
+    /// Keyed by integer; an unknown integer returns the default picture. Ignores index and appends
+    /// to NumberOfPictures.
     /// </summary>
     public Picture GetPictureByInteger(int integer, int index = -1)
     {
         Picture pictureReturned = _defaultPicture;
 
-        List<Picture> references = _picturesInteger[integer];
+        List<Picture> references = _picturesInteger.ContainsKey(integer) ? _picturesInteger[integer] : null;
 
         if (references != null)
         {
@@ -417,7 +418,7 @@ public class ImageAttributes : MonoBehaviour
                 NumberOfPictures.Add(references[i]._integer);
             }
         }
-        Picture aux = references[UnityEngine.Random.Range(0, references.Count)];
+        Picture aux = references != null ? references[UnityEngine.Random.Range(0, references.Count)] : null;
         if (aux != null)
         {
             pictureReturned = aux;

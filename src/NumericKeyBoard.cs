@@ -406,10 +406,8 @@ public class NumericKeyBoard : UIComponent
         {
             int decimalValuesLenght = DecimalValuesInText;
 
-            // Decimal-filled fires only when the decimal digits equal both MaxCharacters and
-            // MaxDecimalValues.
-            if (decimalValuesLenght == ActiveInputField.MaxCharacters
-                && decimalValuesLenght == ActiveInputField.MaxDecimalValues)
+            // Decimal-filled fires when the decimal digits reach MaxDecimalValues.
+            if (decimalValuesLenght == ActiveInputField.MaxDecimalValues)
             {
                 OnDecimalFieldFilled?.Invoke(ActiveInputField.AttachedText);
             }

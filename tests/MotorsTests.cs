@@ -249,6 +249,25 @@ public class MotorsTests : SceneTest
     }
 
     [Fact]
+    public void PicturesAskedByIntegerFallBackLikeThoseAskedByCategory()
+    {
+        var owner = new GameObject("pictures");
+        owner.SetActive(false);
+        var images = Pictures(owner, ImageAttributes.Category.Euros, 2);
+        var fallback = new ImageAttributes.Picture { _imageName = "default" };
+        Set(images, "_defaultPicture", fallback);
+        owner.SetActive(true);
+        var picture = images.GetImageByCategory(ImageAttributes.Category.Euros, 0);
+
+        // An index past the pictures with that integer gives the first one, as by category.
+        Assert.Same(picture, images.GetImageByCategory(ImageAttributes.Category.Euros, 1));
+        Assert.Same(picture, images.GetImageByInteger(2, 1));
+        // An integer with no pictures gives the default picture.
+        Assert.Same(fallback, images.GetImageByInteger(3));
+        Assert.Same(fallback, images.GetPictureByInteger(3));
+    }
+
+    [Fact]
     public void ModeStatementsHaveTheMostFrequentNumberAsAnswer()
     {
         object statement = new StatisticTypes.StatementsOnAString();

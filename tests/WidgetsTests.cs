@@ -102,6 +102,27 @@ public class WidgetsTests : SceneTest
     }
 
     [Fact]
+    public void KeyboardTellsWhenAllTheDecimalsOfAFieldAreTyped()
+    {
+        var keyboard = Keyboard();
+        var field = InputField(new GameObject("field", typeof(RectTransform)));
+        // Three integer digits and two decimals.
+        field.MaxCharacters = 3;
+        field.ActiveDecimalValues = true;
+        field.MaxDecimalValues = 2;
+        keyboard.ActiveQuavezoInputField(field);
+        int filled = 0;
+        keyboard.OnDecimalFieldFilled += _ => filled++;
+
+        keyboard.AddNumberToTextField("4");
+        keyboard.AddDecimalToInputField();
+        keyboard.AddNumberToTextField("2");
+        Assert.Equal(0, filled);
+        keyboard.AddNumberToTextField("5");
+        Assert.Equal(1, filled);
+    }
+
+    [Fact]
     public void GeoplaneBoardSplitsIntoSubgridsThatShareNoPin()
     {
         // A board of 10 columns by 5 rows, row by row; two subgrids of at least 5 columns each.
