@@ -281,8 +281,8 @@ public class WidgetsTests : SceneTest
         Assert.InRange(int.Parse(text.text), 1, 99);
     }
 
-    [Fact]
-    public void GeoplaneShapeFollowsAVertexDroppedOnAnotherPin()
+    /// <summary>A unit square on a 3 by 3 board of pins, as the shape generator lays it out.</summary>
+    private static Contents.Widgets.Geopla.Shape.GPShape GeoplaneSquare()
     {
         // A 3 by 3 board of pins one unit apart.
         var pin = new GameObject("Pin", typeof(RectTransform));
@@ -317,8 +317,14 @@ public class WidgetsTests : SceneTest
         Set(generator, "_shapeTemplate", shape);
         Set(generator, "_vertexTemplate", new[] { vertex, vertex });
 
-        var square = generator.Generate(new[] { new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0) },
+        return generator.Generate(new[] { new Vector2(0, 0), new Vector2(0, 1), new Vector2(1, 1), new Vector2(1, 0) },
             Contents.Widgets.Geopla.Shape.GPVector2.Type.rubber, default, Contents.Widgets.Geopla.Shape.GPShape.PolygonTypes.square, false);
+    }
+
+    [Fact]
+    public void GeoplaneShapeFollowsAVertexDroppedOnAnotherPin()
+    {
+        var square = GeoplaneSquare();
 
         Assert.True(square.IsClosed);
         Assert.Equal(4, square.VertexsCount);
@@ -336,6 +342,28 @@ public class WidgetsTests : SceneTest
         Assert.Equal(new Vector2(2, 2), (Vector2)corner.transform.position);
         Assert.False(square.ShapeIsRegular);
         Assert.Equal(2f, square.CalculateAreaOfShape());
+    }
+
+    [Fact]
+    public void GeoplaneShapeIsSelectedByAClickOnOneOfItsEdges()
+    {
+        var square = GeoplaneSquare();
+        // The geoplane that keeps the list of selected shapes; its own start is not played.
+        var board = new GameObject("Geoplane");
+        board.SetActive(false);
+        var geoplane = board.AddComponent<Contents.Widgets.Geopla.GPGeoplaController>();
+        Set(square, "_geoplaController", geoplane);
+        Assert.False(square.IsSelected);
+
+        // A click on the listener along an edge selects its shape; a second click deselects it.
+        var edge = square.VectorsList[0].GetComponentInChildren<UnityEngine.EventSystems.EventTrigger>();
+        edge.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        Assert.True(square.IsSelected);
+        Assert.Contains(square, geoplane.SelectedShapes);
+
+        edge.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
+        Assert.False(square.IsSelected);
+        Assert.Empty(geoplane.SelectedShapes);
     }
 
     private static QuavezoInputField InputField(GameObject parent)

@@ -468,8 +468,8 @@ namespace Contents.Widgets.Geopla.Shape
             _imageOutline.effectDistance = new Vector2(5.0f, 5.0f);
             _imageOutline.effectColor = new Color32(186, 207, 255, 255);
 
-            // Only splittable shapes get the wide transparent listener that receives drags; the
-            // visible line never takes raycasts.
+            // Only splittable shapes get the wide transparent listener that receives clicks and
+            // drags; the visible line never takes raycasts.
             if (_shape.IsSplittable)
             {
                 Image listenerImage = new GameObject("Listener").AddComponent<Image>();
@@ -483,6 +483,9 @@ namespace Contents.Widgets.Geopla.Shape
 
                 EventTrigger eventTrigger = listenerImage.gameObject.AddComponent<EventTrigger>();
                 EventTrigger.Entry entry = new EventTrigger.Entry();
+                entry.eventID = EventTriggerType.PointerClick;
+                entry.callback.AddListener(OnImageClick);
+                eventTrigger.triggers.Add(entry);
 
                 if (VectorType == Type.rubber)
                 {
