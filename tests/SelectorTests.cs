@@ -11,7 +11,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // The language switch of the activity selector's screens and the activity screen's statement,
-// streak and character expressions.
+// streak, character expressions, progress bar and pause.
 public class SelectorTests : SceneTest, System.IDisposable
 {
     public SelectorTests()
@@ -212,6 +212,38 @@ public class SelectorTests : SceneTest, System.IDisposable
     }
 
     [Fact]
+    public void TheBarFillsByTheSizeOfThePackTheSessionGivesNotTheScenesDefaultOne()
+    {
+        // The scene's default pack has a hundred statements; the session plays the one of ten.
+        var activity = StartActivity(pack: 1);
+        var bar = activity.UI.GetUIComponent<UIBarComponent>();
+
+        activity.Answer(true);
+        // Finishing the ten statements fills 130% of the bar: 0.13 a statement.
+        Assert.Equal(0.13f, bar.TotalProgress, 3);
+    }
+
+    [Fact]
+    public void APauseTakenAfterHalfTheTimeGivesBackTheTimeSinceTheHalf()
+    {
+        // The back end gives the time limit in seconds, as the activity counts its time.
+        var activity = StartActivity(maxDuration: 20);
+        Runtime.RunSeconds(12f);
+
+        // Paused after 12 s and resumed: the time counted goes back to the half, 10 s.
+        activity.UI.PauseButtonComponent.OnPointerClick(null);
+        Runtime.RunSeconds(0.6f);
+        activity.UI.PauseButtonComponent.OnPointerClick(null);
+
+        // 9 s more is 19 s counted, still short of the limit: the activity goes on.
+        Runtime.RunSeconds(9f);
+        activity.Answer(true);
+        activity.PlayExpression();
+        Assert.Equal(Core.Contents.Applet.State.inited, Get(activity.Applet, "_currentState"));
+        Assert.False(activity.UI.IsLocked);
+    }
+
+    [Fact]
     public void AComposedTextTranslatesAnIdGivenAsParameterAndLeavesTheMissingOnesEmpty()
     {
         TranslationsAPIHandler.UpdateReleaseTextsFile(
@@ -324,14 +356,14 @@ public class SelectorTests : SceneTest, System.IDisposable
         }
     }
 
-    /// <summary>The activity screen that an activity's scene holds, with the activity in a session.</summary>
-    private static Activity StartActivity()
+    /// <summary>The activity screen that an activity's scene holds, with the activity in a session: its pack and its time limit in seconds.</summary>
+    private static Activity StartActivity(int pack = 0, int maxDuration = 1000)
     {
         Core.Game.Data.AccountData.IsLogged = false;
         Core.Others.SessionController.Set(new Core.CityBuilder.Entities.SessionEntity
         {
             session = 1,
-            activities = new[] { new Core.Game.Entities.SessionsModule.Activity { codename = "A3", scene_name = "A3", max_duration = 1000, min_duration = 1000 } },
+            activities = new[] { new Core.Game.Entities.SessionsModule.Activity { codename = "A3", scene_name = "A3", pack = pack, max_duration = maxDuration, min_duration = 1000 } },
         });
         new GameObject("sound").AddComponent<SoundManager>();
         var audios = new GameObject("audios");
@@ -453,16 +485,32 @@ public class SelectorTests : SceneTest, System.IDisposable
         Set(ui, "_helpComponentPro", help);
         screenObject.SetActive(true);
 
-        // The activity: one pack of a hundred statements, one retry after a wrong answer, no helps.
+        // The pause panel, shown and hidden by the pause button.
+        var pause = ui.PauseButtonComponent;
+        foreach (var panel in new[] { "_pausePanelText", "_pauseInfoPanel" })
+        {
+            var panelObject = new GameObject(panel);
+            panelObject.SetActive(false);
+            Set(pause, panel, panelObject);
+            Set(pause, panel.Replace("PanelText", "TextAnimator").Replace("InfoPanel", "InfoAnimator"), panelObject.AddComponent<Animator>());
+        }
+        var toggle = new GameObject("toggle").AddComponent<ButtonColorToggleSwitch>();
+        Set(toggle, "_buttons", System.Array.CreateInstance(typeof(ButtonColorToggleSwitch).GetNestedType("buttonImages", BindingFlags.NonPublic), 0));
+        Set(pause, "_toggle", toggle);
+
+        // The activity: a pack of a hundred statements and one of ten, one retry after a wrong answer, no helps.
         var appletObject = new GameObject("A3");
         appletObject.SetActive(false);
         var applet = appletObject.AddComponent<SelectorTestApplet>();
         Set(applet, "_activityUI", ui);
         var packType = typeof(Core.Contents.Applet).GetNestedType("Pack", BindingFlags.NonPublic);
-        var packs = System.Array.CreateInstance(packType, 1);
-        object pack = System.Activator.CreateInstance(packType);
-        Set(pack, "_maxStatement", 99);
-        packs.SetValue(pack, 0);
+        var packs = System.Array.CreateInstance(packType, 2);
+        for (int i = 0; i < 2; i++)
+        {
+            object entry = System.Activator.CreateInstance(packType);
+            Set(entry, "_maxStatement", i == 0 ? 99 : 9);
+            packs.SetValue(entry, i);
+        }
         Set(applet, "_packs", packs);
         var parametersType = typeof(Core.Contents.Applet).GetNestedType("NonHyperstepsAppletParameters", BindingFlags.NonPublic);
         object parameters = System.Activator.CreateInstance(parametersType);
