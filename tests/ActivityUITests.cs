@@ -103,6 +103,36 @@ public class ActivityUITests : SceneTest, System.IDisposable
     }
 
     [Fact]
+    public void TextsReadFromTheSheetsCsvKeepTheirQuotedCommasAndNoLineEnd()
+    {
+        // The sheets' CSV export quotes a text that holds a comma and ends its rows with "\r\n".
+        var processData = typeof(TranslationsAPIHandler).GetMethod("ProcessData", BindingFlags.Static | BindingFlags.NonPublic);
+        processData.Invoke(null, new object[] {
+            "id,audio,keySearch,catTraduction,castTraduction,engTraduction,microCatText,microCastText,microEngText,audioTet,audioSuperTet,audioSuperMegaTet,baskTraduction,microBaskText\r\n" +
+            "S7,,,\"Hola, Anna\",\"Hola, Anna\",\"Hello, Anna\",,,,,,,Kaixo Anna,\r\n", 0 });
+        processData.Invoke(null, new object[] {
+            "id,scene,catTraduction,castTraduction,engTraduction,microCatText,microCastText,microEngText,baskTraduction,microBaskText\r\n" +
+            "C7,,\"Tens {n}, {who}\",\"Tienes {n}, {who}\",\"You have {n}, {who}\",,,,{n} dituzu {who},\r\n", 1 });
+
+        var go = new GameObject("text");
+        var label = go.AddComponent<TextMeshProUGUI>();
+        var translator = go.AddComponent<TextTranslator>();
+        translator.SetImmediate("S7");
+        Assert.Equal("Hello, Anna", label.text);
+        translator.SetImmediate("C7", new[] { "3", "Anna" });
+        Assert.Equal("You have 3, Anna", label.text);
+
+        // The last field, empty, leaves the Basque short text to the long one.
+        LanguageManager.CurrentLanguage = SystemLanguage.Basque;
+        translator.IsMicroStatement = true;
+        Assert.False(translator.HasMicroStatement);
+        Assert.Equal("3 dituzu Anna", label.text);
+        translator.SetImmediate("S7");
+        Assert.Equal("Kaixo Anna", label.text);
+        LanguageManager.CurrentLanguage = SystemLanguage.English;
+    }
+
+    [Fact]
     public void NumbersAreReadAsWordKeysInEachLanguage()
     {
         // 2345 in English: two thousand three hundred and forty-five.

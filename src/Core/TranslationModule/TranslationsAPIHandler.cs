@@ -4,6 +4,8 @@ using UnityEngine.Networking;
 using Core.TranslationModule.Dictionaries;
 using Core.TranslationModule.Entities;
 using System;
+using System.Collections.Generic;
+using System.Text;
 using Utils;
 
 namespace Core.TranslationModule
@@ -353,11 +355,11 @@ namespace Core.TranslationModule
         /// <summary>
         /// dictionaryType 0 fills the simple dictionary; any other value fills the composed one.
         /// The target is cleared first, so an exception part-way leaves it partially filled. Rows
-        /// are split on '\n' and fields on every comma, and row 0 is a header and skipped.
+        /// are split on '\n' or "\r\n" and fields by SplitFields, and row 0 is a header and skipped.
         /// </summary>
         private static void ProcessData(string responseData, int dictionaryType)
         {
-            string[] response = responseData.Split('\n');
+            string[] response = responseData.Replace("\r\n", "\n").Split('\n');
 
             string[] register = null;
 
@@ -367,7 +369,7 @@ namespace Core.TranslationModule
 
                 for (int j = 1; j < response.Length; j++)
                 {
-                    register = response[j].Split(',');
+                    register = SplitFields(response[j]);
 
                     // Rows with 5 or fewer fields, such as blank lines, are skipped. Rows with 6
                     // to 13 fields throw. Columns: 0 id, 1 audio, 3–5 Catalan/Spanish/English, 6–8
@@ -411,7 +413,7 @@ namespace Core.TranslationModule
 
                 for (int j = 1; j < response.Length; j++)
                 {
-                    register = response[j].Split(',');
+                    register = SplitFields(response[j]);
 
 
 
@@ -445,6 +447,42 @@ namespace Core.TranslationModule
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Splits a CSV row on the commas outside quotes. A field that starts with a quote is read
+        /// up to its closing quote, without the quotes, and "" inside it stands for one quote.
+        /// </summary>
+        private static string[] SplitFields(string row)
+        {
+            List<string> fields = new List<string>();
+            StringBuilder field = new StringBuilder();
+            bool quoted = false;
+
+            for (int i = 0; i < row.Length; i++)
+            {
+                if (row[i] == '"' && quoted && i + 1 < row.Length && row[i + 1] == '"')
+                {
+                    field.Append('"');
+                    i++;
+                }
+                else if (row[i] == '"' && (quoted || field.Length == 0))
+                {
+                    quoted = !quoted;
+                }
+                else if (row[i] == ',' && !quoted)
+                {
+                    fields.Add(field.ToString());
+                    field.Clear();
+                }
+                else
+                {
+                    field.Append(row[i]);
+                }
+            }
+            fields.Add(field.ToString());
+
+            return fields.ToArray();
         }
 
         /// <summary>
